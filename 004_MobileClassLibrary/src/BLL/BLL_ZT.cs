@@ -1,0 +1,9 @@
+namespace BLL
+{
+    /// <summary>
+    /// Has no members, so creating it gives nothing to call.
+    /// </summary>
+    public class BLL_ZT
+    {
+    }
+}

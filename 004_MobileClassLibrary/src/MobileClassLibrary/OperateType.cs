@@ -1,0 +1,16 @@
+namespace MobileClassLibrary
+{
+    public enum OperateType
+    {
+        /// <summary>
+        /// Explicit values 0 to 2 must stay in step with the audit operation codes they are
+        /// compared with.
+        /// </summary>
+        MYAUDIT = 0,
+       /// <summary>
+        /// 取消审核
+        /// </summary>
+        CANCELAUDIT = 1,
+        DOAUDIT=2
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.MobileControls;
+using ProductCommon;
+
+public partial class Test : System.Web.UI.MobileControls.MobilePage
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+
+    }
+    #region 商品
+    private void PtypeControl1_SelectedPtype_Click(object sender, System.EventArgs e)
+    {
+        txtPtypeName.Text = this.PtypeControl1.RetPtypeInfo.FullName;
+        txtPtypeCode.Text = this.PtypeControl1.RetPtypeInfo.BarCode;
+        this.ActiveForm = this.Form1;
+    }
+    #endregion
+    #region 往来单位
+    protected void Command1_Click(object sender, EventArgs e)
+    {
+        this.ActiveForm = this.Form2;
+    }
+    protected void Command2_Click(object sender, EventArgs e)
+    {
+        this.ActiveForm = this.Form3;
+    }
+    #endregion
+}
