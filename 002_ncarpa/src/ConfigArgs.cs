@@ -140,7 +140,7 @@ namespace ncarpa
         /// </summary>
         void ParseCreateDefaultVirtualDir()
         {
-            if (args.Length != 2 && parseIndex != 0)
+            if (args.Length != 2 || parseIndex != 0)
                 throw new EConfigError("错误的参数！");
             CommandType = ConfigCommandType.CreateVirtual;
             virtualDirName = args[parseIndex++];

@@ -1,7 +1,6 @@
 using System.Text;
 using System.Web;
 using DBUtility;
-using NetManage;
 using Procedures;
 using MobileClassLibrary;
 

@@ -37,7 +37,7 @@ public class BLLByCM
         DBHelper.connectionString = App.GetConStr();
         DataTable dtCode = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
         
-        return dtCode.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dtCode);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public class BLLByCM
         DBHelper.connectionString = App.GetConStr();
         DataTable dtCode = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
         
-        return dtCode.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dtCode);
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ public class BLLByCM
             DBHelper.connectionString = App.GetConStr();
             DataTable dt = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
             
-            return dt.GetDataTableNo();
+            return MobileTable.GetDataTableNo(dt);
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ public class BLLByCM
             DBHelper.connectionString = App.GetConStr();
             DataTable dt = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
            
-            return dt.GetDataTableNo();
+            return MobileTable.GetDataTableNo(dt);
             
         
     }
@@ -148,7 +148,7 @@ public class BLLByCM
         DBHelper.connectionString = App.GetConStr();
         DataTable dtCode = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
 
-        return dtCode.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dtCode);
     }
 
 
@@ -174,7 +174,7 @@ public class BLLByCM
         DBHelper.connectionString = App.GetConStr();
         DataTable dtCode = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
         
-        return dtCode.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dtCode);
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public class BLLByCM
         DBHelper.connectionString = App.GetConStr();
         DataTable dtCode = DBHelper.Query(sbCode.ToString(), sp).Tables[0];
         
-        return dtCode.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dtCode);
     }
     #endregion
 
@@ -685,7 +685,7 @@ public class BLLByCM
         
         // The filter was set before the columns were added and the loop ran; ToTable copies only
         // the rows that pass the filter, with the new price column included.
-        return dv.ToTable().GetDataTableNo();
+        return MobileTable.GetDataTableNo(dv.ToTable());
     }
     #endregion
 
@@ -727,7 +727,7 @@ public class BLLByCM
                 }
             }
 
-            return dt.GetDataTableNo();
+            return MobileTable.GetDataTableNo(dt);
     }
 
 
@@ -786,7 +786,7 @@ public class BLLByCM
         // decimal.Parse throws if ARTotal00 returned an empty string from a null column.
         GetResultTable(dt,decimal.Parse(ARTotal00(atypeid,isClient)),isClient);
         
-        return dt.GetDataTableNo();
+        return MobileTable.GetDataTableNo(dt);
     }
 
     /// <summary>
@@ -1122,7 +1122,7 @@ public class BLLByCM
         // code is matched against barcode, and fullname against user code, pinyin or full name;
         // both are escaped first.
         dv.RowFilter = "( usercode like '%" + filterName + "%' or namepy like '%" + filterName + "%' or fullname like '%" + filterName + "%') and barcode like '%" + filterCode + "%'";
-        return dv.ToTable().GetDataTableNo();
+        return MobileTable.GetDataTableNo(dv.ToTable());
 
 
 

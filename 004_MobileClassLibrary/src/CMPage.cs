@@ -8,7 +8,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.MobileControls;
 using System.Web.UI.WebControls.WebParts;
-using System.Web.Mobile;
 using MobileClassLibrary;
 
 using System.Data.Common;

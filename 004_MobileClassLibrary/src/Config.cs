@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 using MobileClassLibrary;
+using DBUtility;
 
 public class UserConfig
 {
@@ -245,7 +246,7 @@ public class UserConfig
                 XmlNodeList nd = doc.GetElementsByTagName(de.Key.ToString());
                 if (nd.Count != 0)
                 {
-                    nd.Item(0).InnerText = MobileClassLibrary.Encrypt.Encode(de.Value.ToString());
+                    nd.Item(0).InnerText = DBUtility.Encrypt.Encode(de.Value.ToString());
                 }
             }
             doc.Save(UserConfig.xmlPath);
@@ -274,10 +275,10 @@ public class UserConfig
             doc.Load(filePath);
             // All four tags and keys must exist; a missing one throws, and the error message is
             // returned instead of the file being saved.
-            doc.GetElementsByTagName("username").Item(0).InnerText = MobileClassLibrary.Encrypt.Encode(serverInfo["username"].ToString());
-            doc.GetElementsByTagName("pwd").Item(0).InnerText = MobileClassLibrary.Encrypt.Encode(serverInfo["pwd"].ToString());
-            doc.GetElementsByTagName("servername").Item(0).InnerText = MobileClassLibrary.Encrypt.Encode(serverInfo["servername"].ToString());
-            doc.GetElementsByTagName("constr").Item(0).InnerText = MobileClassLibrary.Encrypt.Encode(serverInfo["constr"].ToString());
+            doc.GetElementsByTagName("username").Item(0).InnerText = DBUtility.Encrypt.Encode(serverInfo["username"].ToString());
+            doc.GetElementsByTagName("pwd").Item(0).InnerText = DBUtility.Encrypt.Encode(serverInfo["pwd"].ToString());
+            doc.GetElementsByTagName("servername").Item(0).InnerText = DBUtility.Encrypt.Encode(serverInfo["servername"].ToString());
+            doc.GetElementsByTagName("constr").Item(0).InnerText = DBUtility.Encrypt.Encode(serverInfo["constr"].ToString());
             doc.Save(filePath);
         }
         catch (Exception ex)

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using MobileClassLibrary;
 using AppCodeCommon;
 using Model;
-using Reader;
 using System.Text;
 using PageCommon;
 using MobileControls = System.Web.UI.MobileControls;
@@ -1196,7 +1195,7 @@ public partial class GoodsBill : System.Web.UI.MobileControls.MobilePage
 
         // A beta build may always save; otherwise the registration check decides, with 50 passed
         // as its limit argument.
-        return betaVertion || Reg.CanSaveBill(50, App.GetConStr(), App.LoginAccountTtype);
+        return betaVertion || MobileClassLibrary.Reg.CanSaveBill(50, App.GetConStr(), App.LoginAccountTtype);
 
     }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI.MobileControls;
 using System.Web;
-using App;
+using static App;
 using MobileClassLibrary;
 using System.Data;
 

@@ -147,7 +147,7 @@ public class LimArrangeHelper
         SqlParameter[] paras = new SqlParameter[2];
         paras[0] = new SqlParameter("@UserID", userid);
         paras[1] = new SqlParameter("@Type", (int)type);
-        using (IDataReader r = DbHelperSQL.ProductDbHelper().RunProcedure(procName, paras))
+        using (IDataReader r = DbHelperSQL.ProductDbHelper().RunProdtable(procName, paras).CreateDataReader())
         {
             while (r != null && r.Read())
             {

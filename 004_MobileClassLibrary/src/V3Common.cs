@@ -22,7 +22,7 @@ public class V3Common
     {
         // Only normal accounts rebuild the pickers; for other account types the lists keep their
         // previous items.
-        if (App.LoginAccountTtype == UserAccountType.Normal)
+        if (App.LoginAccountTtype == MobileClassLibrary.AccountTtype.Normal)
         {
             drpUnit1.Items.Clear();
             System.Web.UI.MobileControls.MobileListItem lis1 = new System.Web.UI.MobileControls.MobileListItem();

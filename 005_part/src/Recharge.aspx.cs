@@ -30,7 +30,7 @@ public partial class Recharge : System.Web.UI.MobileControls.MobilePage
     #region 业务方法
     private void GetAccountInfo()
     {
-        UserInfo pageInfo = ServiceHelper.QueryUserInfo(ProductCommon.UserConfig.CardNo, ProductCommon.UserConfig.CardPwd);
+        UserInfo pageInfo = ServiceHelper.QueryUserInfo(UserConfig.CardNo, UserConfig.CardPwd);
         SetPage(pageInfo);
     }
     protected void CommandRecharge_Click(object sender, EventArgs e)

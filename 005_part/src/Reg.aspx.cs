@@ -34,9 +34,9 @@ public partial class Reg : System.Web.UI.MobileControls.MobilePage
         RegService.RegInfo ri = new RegService.RegInfo();
         ri.CardNo = TBCardNum.Text.Trim();
         ri.CertPassword = TBPwd.Text.Trim();
-        ri.HardWarekey = MobileClassLibrary.Reg.GetHardWareKey();
+        ri.HardWarekey = new MobileClassLibrary.HardIdHelper().GetHardId();
 
-        ri.DogNo = MobileClassLibrary.Reg.GetDogNum(App.LoginAccountTtype, App.GetConStr(), out msg);
+        ri.DogNo = MobileClassLibrary.Reg.GetDogNum(App.LoginAccountTtype, App.GetConStr(), ref msg);
 
         try
         {
@@ -71,7 +71,7 @@ public partial class Reg : System.Web.UI.MobileControls.MobilePage
 
         ri.CardNo = TBCardNum.Text.Trim();
         ri.CertPassword = TBPwd.Text.Trim();
-        ri.HardWarekey = MobileClassLibrary.Reg.GetHardWareKey();
+        ri.HardWarekey = new MobileClassLibrary.HardIdHelper().GetHardId();
         ri.DogNo = "test";
 
         try

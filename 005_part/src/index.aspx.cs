@@ -9,6 +9,7 @@ using System.Web.UI.MobileControls;
 using Model;
 using BLL;
 using ProductCommon;
+using DBUtility;
 
 public partial class Default : System.Web.UI.MobileControls.MobilePage
 {

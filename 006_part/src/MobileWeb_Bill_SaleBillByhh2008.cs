@@ -371,7 +371,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
                     (BaseObject)Session.Contents["ktype"],
                     (BaseObject)Session.Contents["etype"],
                     Convert.ToDateTime(this.TBDate.Text),
-                    this.TBVip.Text.Trim(), (int)QueryMode.VagueQuery, TBBar.Text, out errorMsg);
+                    this.TBVip.Text.Trim(), (int)QueryMode.VagueQuery, TBBar.Text, ref errorMsg);
         DataFormat.LiteDt(dt);
         PtypeList.Fields[6].DataField = "factqty";
         PtypeList.DataSource = dt;
@@ -426,7 +426,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandE":
                 baseType = BaseType.EType;
                 strExpression = this.TBE.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 EList.DataSource = dt;
                 EList.DataBind();
@@ -434,7 +434,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandBtype":
                 baseType = BaseType.BType;
                 strExpression = this.TBBtype.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 BtypeList.DataSource = dt;
                 BtypeList.DataBind();
@@ -442,7 +442,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandK":
                 baseType = BaseType.KType;
                 strExpression = this.TBStock.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 StockList.DataSource = dt;
                 StockList.DataBind();
@@ -573,7 +573,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandE":
                 baseType = BaseType.EType;
                 strExpression = this.TBE.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 EList.DataSource = dt;
                 EList.DataBind();
@@ -581,7 +581,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandBtype":
                 baseType = BaseType.BType;
                 strExpression = this.TBBtype.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 BtypeList.DataSource = dt;
                 BtypeList.DataBind();
@@ -589,7 +589,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             case "CommandK":
                 baseType = BaseType.KType;
                 strExpression = this.TBStock.Text.Trim();
-                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, out errorMsg);
+                dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, baseType, strExpression, ((User)Session.Contents["CurUser"]).TypeId, ref errorMsg);
                 DataFormat.LiteDt(dt);
                 StockList.DataSource = dt;
                 StockList.DataBind();
@@ -606,7 +606,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
                                 (BaseObject)Session.Contents["ktype"],
                                 (BaseObject)Session.Contents["etype"],
                                 Convert.ToDateTime(this.TBDate.Text),
-                                this.TBVip.Text.Trim(), (int)QueryMode.MoreAccurateQuery, TBBar.Text, out errorMsg);
+                                this.TBVip.Text.Trim(), (int)QueryMode.MoreAccurateQuery, TBBar.Text, ref errorMsg);
                 if (errorMsg != "") {
                     Common.MessageBox(errorMsg);
                     ActiveForm = FormBody;
@@ -702,17 +702,17 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
     /// 资料选择框内选择资料填入的事件
     /// </summary>
     protected void BaseSelEd(object sender, ObjectListSelectEventArgs e) {
-        string errorMsg;
+        string errorMsg = "";
         switch (((ObjectList)sender).ID) {
             case "EList":
                 this.TBE.Text = e.ListItem[3];
                 // The session object is looked up again by full name rather than by ID, so two
                 // records with the same name would resolve to the same one.
-                Session.Contents["etype"] = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.EType, App.GetConStr(), out errorMsg);
+                Session.Contents["etype"] = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.EType, App.GetConStr(), ref errorMsg);
                 break;
             case "BtypeList":
                 TBBtype.Text = e.ListItem[3];
-                BaseObject baseObject = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.BType, App.GetConStr(), out errorMsg);
+                BaseObject baseObject = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.BType, App.GetConStr(), ref errorMsg);
                 Session.Contents["btype"] = baseObject;
                 LabelDiscount.Text = DataFormat.CutZero(((BType)baseObject).Discount).ToString();
                 // The customer's price type is stored only for Common accounts. V3 pricing takes
@@ -724,12 +724,12 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
                 break;
             case "StockList":
                 TBStock.Text = e.ListItem[3];
-                Session.Contents["ktype"] = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.KType, App.GetConStr(), out errorMsg);
+                Session.Contents["ktype"] = BaseConvert.GetBaseByName(e.ListItem[3], BaseType.KType, App.GetConStr(), ref errorMsg);
                 break;
             case "PtypeList":
                 TBBar.Text = e.ListItem["EntryCode"];
                 TBPtype.Text = e.ListItem["FullName"];
-                Session.Contents["ptype"] = BaseConvert.GetBaseByName(e.ListItem["FullName"], BaseType.PType, App.GetConStr(), out errorMsg);
+                Session.Contents["ptype"] = BaseConvert.GetBaseByName(e.ListItem["FullName"], BaseType.PType, App.GetConStr(), ref errorMsg);
 
                 // The picked goods ID is kept in ViewState so it is still available on later
                 // postbacks.
@@ -862,7 +862,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             }
             txtNum.Text = ptypeDt.Rows[index]["Qty"].ToString();
         }
-        Session.Contents["ptype"] = BaseConvert.GetBaseByName(ptypeDt.Rows[index]["FullName"].ToString(), BaseType.PType, App.GetConStr(), out errorMsg);
+        Session.Contents["ptype"] = BaseConvert.GetBaseByName(ptypeDt.Rows[index]["FullName"].ToString(), BaseType.PType, App.GetConStr(), ref errorMsg);
     }
     #endregion
     #region 删除选中的行
@@ -928,7 +928,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             return;
         }
         string infoMsg = "";
-        if (!GoodsBill.CanSave(Convert.ToBoolean(Application["IsReg"]), out infoMsg)) {
+        if (!GoodsBill.CanSave(Convert.ToBoolean(Application["IsReg"]), ref infoMsg)) {
             Common.MessageBox("超过入单数量，请注册正版软件后再使用！");
             Common.Redirect("~/Default.aspx");
             return;
@@ -1067,7 +1067,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             // The out ucode overload runs only when HasPriceTrack is false. The only callers
             // already require HasPriceTrack, so unit code 1 is used and ucode stays 0.
             if (!App.LoginUser.HasPriceTrack) {
-                preprice1 = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, out ucode);
+                preprice1 = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, ref ucode);
             } else {
                 preprice1 = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, 1);
             }

@@ -7,7 +7,6 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.MobileControls;
 using System.Web.UI.HtmlControls;
-using System.Web.UI.MobileControls.Adapters;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using MobileClassLibrary;

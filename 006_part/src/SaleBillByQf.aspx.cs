@@ -625,7 +625,7 @@ public partial class MobileWeb_Bill_SaleBillByQf : GoodsBill, System.Web.Session
         //清除单据编号
         //(销售单)单据编码
         System.Web.UI.MobileControls.TextBox LblCode = ((System.Web.UI.MobileControls.TextBox)this.FindControl("TBCode"));
-        LblCode.Text = BillOperation.GetBillCode(this.App.GetConStr(), "销售单", DateTime.Now, App.LoginAccountTtype);
+        LblCode.Text = BillOperation.GetBillCode(App.GetConStr(), "销售单", DateTime.Now, App.LoginAccountTtype);
     }
     private void ClearPtype()
     {

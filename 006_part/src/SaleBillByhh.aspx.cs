@@ -5,11 +5,9 @@ using System.Web.Caching;
 using System.Web.Mail;
 using System.Data;
 using System.Data.SqlClient;
-using System.Web.Mobile;
 using System.Web.UI;
 using System.Web.UI.MobileControls;
 using MobileClassLibrary;
-using DataAccess;
 using AppCodeCommon;
 
 public class MobileWeb_Bill_SaleBillByhh : GoodsBill, System.Web.SessionState.IRequiresSessionState

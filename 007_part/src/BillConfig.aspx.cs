@@ -126,7 +126,7 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
         }
         if (App.LoginAccountTtype == AccountTtype.QUASI)
         {
-            dt = BLL.BLLByQF.GetLegalStock(condition);
+            dt = BLLByQF.GetLegalStock(condition);
         }
         if (App.LoginAccountTtype == AccountTtype.COMMON)
         {
@@ -185,7 +185,7 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
                 condition = this.TBE.Text.Trim();
                 if (App.LoginAccountTtype == AccountTtype.QUASI)
                 {
-                    dt = BLL.BLLByQF.GetEmployee(condition);
+                    dt = BLLByQF.GetEmployee(condition);
                 }
                 else if (App.LoginAccountTtype == AccountTtype.COMMON)
                 {
@@ -217,7 +217,7 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
                 }
                 if (App.LoginAccountTtype == AccountTtype.QUASI)
                 {
-                    dt = BLL.BLLByQF.GetLegalStock(condition);
+                    dt = BLLByQF.GetLegalStock(condition);
                 }
                 if (App.LoginAccountTtype == AccountTtype.COMMON)
                 {

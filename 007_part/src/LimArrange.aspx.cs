@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using MobileClassLibrary;
+using DBUtility;
 
 public partial class MobileWeb_Config_LimArrange : System.Web.UI.Page
 {

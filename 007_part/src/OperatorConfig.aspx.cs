@@ -12,11 +12,12 @@ using System.Data.SqlClient;
 using ProductCommon;
 using BLL;
 using MobileClassLibrary;
-using Maticsoft.DBUtility;
 using Model;
 using System.Data.OleDb;
 using DBUtility;
 using AppCodeCommon;
+using System.Web.Profile;
+using ASP;
 
 
 public partial class MobileWeb_Config_OperatorConfig : MobilePage
@@ -138,7 +139,7 @@ public partial class MobileWeb_Config_OperatorConfig : MobilePage
             {
                 PageChecker.ThrowException(string.Empty == UserConfig.UserCount.Trim(), "请先在管家婆手机版服务器设置-用户配置-更新资料！");
                 int MaxUsage = int.Parse(UserConfig.UserCount);
-                if (!Reg.CanAddOperator(MaxUsage))
+                if (!MobileClassLibrary.Reg.CanAddOperator(MaxUsage))
                 {
                     Common.MessageBox("您所使用的软件只能有" + MaxUsage + "个操作员（不包括管理员）！");
                     return;
@@ -224,7 +225,7 @@ public partial class MobileWeb_Config_OperatorConfig : MobilePage
             else
             {
                 int MaxUsage = ServiceHelper.ServerUserInfo.UseCount;
-                bool boFlag = Reg.CanAddOperator(MaxUsage);
+                bool boFlag = MobileClassLibrary.Reg.CanAddOperator(MaxUsage);
                 string strTip = string.Format("您所使用的软件只能有{0}个操作员（不包括管理员）！", MaxUsage);
                 PageChecker.ThrowException(!boFlag, strTip);
             }

@@ -783,11 +783,11 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
             {
                 // The lookup overload used depends on HasPriceTrack. Only the out-parameter
                 // overload returns the unit index ucode, so ucode stays 0 on the other path.
-                Price = BLL.BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, out ucode);
+                Price = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, ref ucode);
             }
             else
             {
-                Price = BLL.BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, 1);
+                Price = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, 1);
             }
             if (Price != 0)
             {
@@ -807,7 +807,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
     {
         if (HiddenVariables["vip"] == null)
         {
-            decimal Price = BLL.BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, ucode);
+            decimal Price = BLLByHH2008.GetPriceTrackBySale(btypeid, ptypeid, ucode);
 
             if (Price != 0)
             {
@@ -824,7 +824,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
     {
         if (HiddenVariables["vip"] == null)
         {
-            decimal Price = BLL.BLLByHH2008.GetSalediscount(btypeid, ptypeid);
+            decimal Price = BLLByHH2008.GetSalediscount(btypeid, ptypeid);
             if (Price != 0)
             {
                 TBDiscount.Text = NumberUtils.toRoundTrz(Price, 4);
@@ -836,7 +836,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
     {
         if (HiddenVariables["vip"] == null)
         {
-            decimal Price = BLL.BLLByHH2008.GetSalediscount(btypeid, ptypeid, ucode);
+            decimal Price = BLLByHH2008.GetSalediscount(btypeid, ptypeid, ucode);
             if (Price != 0)
             {
                 TBDiscount.Text = NumberUtils.toRoundTrz(Price, 4);

@@ -11,7 +11,6 @@ using System.Web.SessionState;
 using MobileClassLibrary;
 using Model;
 using AppCodeCommon;
-using System.Web.UI.MobileControls.Adapters;
 
 
 

@@ -16,6 +16,7 @@ using System.Web.Services;
 using System.Web.UI.Adapters;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using System.Web.Profile;
 
 public partial class MobileWeb_Account_FArapCxListByCM : System.Web.UI.MobileControls.MobilePage
 {

@@ -11,6 +11,7 @@ using System.Transactions;
 using Model;
 using AppCodeCommon;
 using MobileClassLibrary;
+using System.Web.Profile;
 
 public partial class MobileWeb_Account_FArapCxListByhh8 : System.Web.UI.MobileControls.MobilePage
 {

@@ -9,7 +9,6 @@ using System.Web.SessionState;
 using MobileClassLibrary;
 using Model;
 using AppCodeCommon;
-using System.Web.UI.MobileControls.Adapters;
 using System.Web.UI.WebControls;
 
 public partial class MobileWeb_Account_FArapCxListByhhII : MobilePage, IRequiresSessionState

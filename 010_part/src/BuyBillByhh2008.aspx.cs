@@ -8,11 +8,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using System.Web.Mobile;
 using System.Web.UI.MobileControls;
 using Model;
 using MobileClassLibrary;
-using ICSharpCode.SharpZipLib;
 
 public partial class MobileWeb_Buy_BuyBillByhh2008 : GoodsBill
 {

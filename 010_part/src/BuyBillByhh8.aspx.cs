@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BLL;
 using AppCodeCommon;
-using BLLByHH2008;
 using MobileClassLibrary;
 using Model;
 using PageCommon;
@@ -756,13 +755,13 @@ public partial class MobileWeb_Buy_BuyBillByhh8 : HHPage
             p.Unit2 = argDt.Rows[0]["unit2"].ToString();
             p.Unit3 = argDt.Rows[0]["unit3"].ToString();
             decimal unitRate1 = new decimal(0);
-            if (argDt.Rows[0]["UnitRate1"].ToString().HasValue())
+            if (Common.HasValue(argDt.Rows[0]["UnitRate1"].ToString()))
             {
                 unitRate1 = decimal.Parse(argDt.Rows[0]["UnitRate1"].ToString());
             }
             p.UnitRate1 = unitRate1;
             decimal unitRate2 = new decimal(0);
-            if (argDt.Rows[0]["UnitRate2"].ToString().HasValue())
+            if (Common.HasValue(argDt.Rows[0]["UnitRate2"].ToString()))
             {
                 unitRate2 = decimal.Parse(argDt.Rows[0]["UnitRate2"].ToString());
             }
@@ -778,13 +777,13 @@ public partial class MobileWeb_Buy_BuyBillByhh8 : HHPage
             p.Unit2 = item.ListItem["unit2"].ToString();
             p.Unit3 = item.ListItem["unit3"].ToString();
             decimal unitRate1 = new decimal(0);
-            if (item.ListItem["UnitRate1"].ToString().HasValue())
+            if (Common.HasValue(item.ListItem["UnitRate1"].ToString()))
             {
                 unitRate1 = decimal.Parse(item.ListItem["UnitRate1"].ToString());
             }
             p.UnitRate1 = unitRate1;
             decimal unitRate2 = new decimal(0);
-            if (item.ListItem["UnitRate2"].ToString().HasValue())
+            if (Common.HasValue(item.ListItem["UnitRate2"].ToString()))
             {
                 unitRate2 = decimal.Parse(item.ListItem["UnitRate2"].ToString());
             }
@@ -800,13 +799,13 @@ public partial class MobileWeb_Buy_BuyBillByhh8 : HHPage
             p.Unit2 = dr["unit2"].ToString();
             p.Unit3 = dr["unit3"].ToString();
             decimal unitRate1 = new decimal(0);
-            if (dr["UnitRate1"].ToString().HasValue())
+            if (Common.HasValue(dr["UnitRate1"].ToString()))
             {
                 unitRate1 = decimal.Parse(dr["UnitRate1"].ToString());
             }
             p.UnitRate1 = unitRate1;
             decimal unitRate2 = new decimal(0);
-            if (dr["UnitRate2"].ToString().HasValue())
+            if (Common.HasValue(dr["UnitRate2"].ToString()))
             {
                 unitRate2 = decimal.Parse(dr["UnitRate2"].ToString());
             }

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.MobileControls;
 using DBUtility;
-using Model.ModelHelper;
 
 public partial class WebControls_MultiUnitsControl : System.Web.UI.MobileControls.MobileUserControl
 {

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.MobileControls;
-using Model.ModelHelper;
 using BLL;
 using Model;
 public partial class WebUserControl2 : System.Web.UI.MobileControls.MobileUserControl

@@ -6,12 +6,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Model.ModelHelper;
 using MobileClassLibrary;
 using System.Web.UI.MobileControls;
 using BLL;
 using Model;
-using Config;
 
 public partial class WebControls_StypeControl : System.Web.UI.MobileControls.MobileUserControl
 {

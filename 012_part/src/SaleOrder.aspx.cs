@@ -340,7 +340,7 @@ public partial class MobileWeb_Sale_SaleOrder : GoodsBill, System.Web.SessionSta
             this.Ptype = (PType)(BaseConvert.GetBaseByName(OrderList.Rows[index]["FullName"].ToString(),
                 BaseType.PType,
                 App.GetConStr(),
-                out result));
+                ref result));
         }
     }
 

@@ -81,7 +81,7 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
         string pid = this.TBBar.Text.Trim();
         string ptype = this.TBPtype.Text.Trim();
 
-        dt = this.BLLByCM.GetPtype(ptype, pid);
+        dt = BLLByCM.GetPtype(ptype, pid);
 
         DataFormat.LiteDt(dt);
         this.PtypeList.DataSource = dt;
@@ -120,7 +120,7 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
                 case "CommandE":
                     baseType = BaseType.职员;
                     fid = this.TBE.Text.Trim();
-                    dt = this.BLLByCM.GetEmployeeTree(fid);
+                    dt = BLLByCM.GetEmployeeTree(fid);
                     DataFormat.LiteDt(dt);
                     this.EList.DataSource = dt;
                     this.EList.DataBind();
@@ -130,7 +130,7 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
                         baseType = BaseType.往来单位;
                         fid = this.TBBtype.Text.Trim();
 
-                        dt = this.BLLByCM.GetBtype(fid);
+                        dt = BLLByCM.GetBtype(fid);
 
                         DataFormat.LiteDt(dt);
                         this.BtypeList.DataSource = dt;
@@ -141,7 +141,7 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
                     {
                         baseType = BaseType.仓库;
                         fid = this.TBStock.Text.Trim();
-                        dt = this.BLLByCM.GetStock(fid);
+                        dt = BLLByCM.GetStock(fid);
                         this.StockList.DataSource = dt;
                         this.StockList.DataBind();
                         break;
@@ -158,7 +158,7 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
                             return;
                         }
                         string TBV = this.TBVip.Text.ToString();
-                        dt = this.BLLByCM.GetPtype(ptype, bar);
+                        dt = BLLByCM.GetPtype(ptype, bar);
                         DataFormat.LiteDt(dt);
                         this.PtypeList.DataSource = dt;
                         this.PtypeList.DataBind();
@@ -516,8 +516,8 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
         if (this.SelectionListPrice.Selection != null)
         {
             this.TBPrice.Text = this.SelectionListPrice.Selection.Value;
-            int ptem = ((BaseObject)(this.Session["ptype"])).TypeId;
-            int bTem = ((BaseObject)(this.Session["btype"])).TypeId;
+            string ptem = ((BaseObject)(this.Session["ptype"])).TypeId;
+            string bTem = ((BaseObject)(this.Session["btype"])).TypeId;
             this.lblUnit.Text = this.SelectionListPrice.Selection.Text;
         }
         ActiveForm = FormBody;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Web;
 using System.Web.SessionState;
-using System.Web.Mobile;
 using System.Web.UI;
 using System.Web.UI.MobileControls;
 using Model;

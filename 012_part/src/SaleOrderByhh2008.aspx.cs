@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Web.UI.MobileControls;
 using MobileClassLibrary;
 using System.Web.SessionState;
-using ManagementReport_DAL;
 using Model;
 
 public partial class MobileWeb_Sale_SaleOrderByhh2008 : GoodsBill, IRequiresSessionState

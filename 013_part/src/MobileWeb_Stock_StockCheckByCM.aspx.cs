@@ -10,8 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using System.Data.SqlClient;
 using MobileClassLibrary;
-using MobileClassLibrary.DataAccess;
-using MobileClassLibrary.DialogControls;
 
 public partial class MobileWeb_Stock_StockCheckByCM : CMPage
 {

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using BLLByQF;
 using Model;
 using MobileControls = System.Web.UI.MobileControls;
 
@@ -441,7 +440,7 @@ public partial class MobileWeb_Stock_StockCheckByQf : GoodsBill
 
         // Saving is blocked once CanSave refuses, which depends on the registration flag in
         // Application["IsReg"].
-        if (!BLLByQF.CanSave(Convert.ToBoolean(Application["IsReg"]), ref strError))
+        if (!CanSave(Convert.ToBoolean(Application["IsReg"]), ref strError))
         {
             MobileClassLibrary.Common.MessageBox("超过入单数量，请注册正版软件后再使用！");
             MobileClassLibrary.Common.Redirect("~/Default.aspx");

@@ -12,7 +12,6 @@ using Model;
 using BLL;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
-using Utility;
 using AppCodeCommon;
 
 public partial class MobileWeb_Stock_StockState : GoodsBill
@@ -144,12 +143,12 @@ public partial class MobileWeb_Stock_StockState : GoodsBill
 
     protected void ChooseStock_Click(object sender, EventArgs e)
     {
-        string kname;
+        string kname = "";
         DataTable dt = MobileClassLibrary.SelBaseInfo.ReturnDt(App.GetConStr(),
             App.LoginAccountTtype, MobileClassLibrary.BaseType.Stock,
             TBStock.Text.Trim(),
             ((User)Session.Contents["CurUser"]).TypeId,
-            out kname);
+            ref kname);
         if (dt == null || dt.Rows.Count <= 0)
         {
             MobileClassLibrary.Common.MessageBox("库存中无此数据！");

@@ -13,7 +13,6 @@ using Model;
 using BLL;
 using DBUtility;
 using MobileClassLibrary;
-using Account;
 
 public partial class MobileWeb_Stock_StockStateByCM: CMPage
 {

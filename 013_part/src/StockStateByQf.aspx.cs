@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.MobileControls;
 using MobileClassLibrary;
 using Model;
-using DAL;
 using BLL;
 
 public partial class MobileWeb_Stock_StockStateByQf  : GoodsBill 
@@ -134,7 +133,7 @@ public partial class MobileWeb_Stock_StockStateByQf  : GoodsBill
             TBStock.Text = user.DefaultStock;
             //转换得到仓库信息。
             
-            LabelKtypeId.Text = BaseConvert.GetBaseByName(TBStock.Text, BaseType.StockInfo,App.GetConStr(),out szErrorMessage).TypeId;
+            LabelKtypeId.Text = BaseConvert.GetBaseByName(TBStock.Text, BaseType.StockInfo,App.GetConStr(),ref szErrorMessage).TypeId;
         }
 
     }

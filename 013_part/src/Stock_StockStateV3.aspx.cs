@@ -129,7 +129,7 @@ public partial class Stock_StockStateV3 : GoodsBill
 
 
         // Looks up by fullname, which is not set earlier in this handler.
-        this.Session.Contents["ktype"] = BaseConvert.GetBaseByName(fullname, BaseType.StockInfo, App.GetConStr(), out szErrorMessage);
+        this.Session.Contents["ktype"] = BaseConvert.GetBaseByName(fullname, BaseType.StockInfo, App.GetConStr(), ref szErrorMessage);
         this.ActiveForm = FormStockStatus;
     }
 

@@ -1,15 +1,10 @@
 using System;
 using System.Data;
 using System.Web;
-using System.Web.Mobile;
 using System.Web.Profile;
 using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.MobileControls;
-using DRADEREX.DBUtility;
-using DRADEREX.Model;
-using DRADEREX.BLL;
-using DRADEREX.Common;
 using System.Data.SqlClient;
 
 public partial class MobileWeb_Bank_CashBankByhh8 : HHPage

@@ -223,7 +223,7 @@ namespace MobileClassLibrary
         /// </summary>
         public static void AddTrialBillNum()
         {
-            UserType ut = MobileClassLibrary.ServiceHelper.GetUserType();
+            UserType ut = ServiceHelper.GetUserType();
             if (ut == UserType.Trial)
             {
                 Reg.AddBetaBillNum();

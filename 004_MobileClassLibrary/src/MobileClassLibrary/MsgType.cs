@@ -44,6 +44,10 @@ namespace MobileClassLibrary
         /// <summary>
         /// 试用账套消息-天数黄色预警
         /// </summary>
-        trialdaysless
+        trialdaysless,
+        /// <summary>
+        /// 未注册用户
+        /// </summary>
+        notRegisterUser
     }
 }

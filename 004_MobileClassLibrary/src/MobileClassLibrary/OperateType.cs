@@ -11,6 +11,11 @@ namespace MobileClassLibrary
         /// 取消审核
         /// </summary>
         CANCELAUDIT = 1,
-        DOAUDIT=2
+        DOAUDIT=2,
+        // Passed on by name (ToString), so each has a value of its own.
+        InitialAudit = 3,
+        AuditPass = 4,
+        Refund = 5,
+        审核 = 6
     }
 }

@@ -8,6 +8,7 @@ namespace MobileClassLibrary
         /// <summary>
         /// Starts at 1, not 0, so a default zero does not select this preset.
         /// </summary>
-        DefaultPrePrice=1
+        DefaultPrePrice=1,
+        Price1 = DefaultPrePrice
     }
 }

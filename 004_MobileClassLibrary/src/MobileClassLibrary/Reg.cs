@@ -120,7 +120,7 @@ namespace MobileClassLibrary
         /// </summary>
         public static void AddTrialBillNum()
         {
-            UserType ut = MobileClassLibrary.ServiceHelper.GetUserType();
+            UserType ut = ServiceHelper.GetUserType();
             // Only trial users have their bill count raised; other user types leave the counter
             // untouched.
             if (ut == UserType.Trial)

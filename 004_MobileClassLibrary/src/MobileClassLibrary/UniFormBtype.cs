@@ -12,7 +12,9 @@ namespace MobileClassLibrary
         /// <summary>供应商</summary>
         Supplier = 2,
         /// <summary>客户</summary>
-        Btype = 1
+        Btype = 1,
+        /// <summary>客户和供应商</summary>
+        Both = 0
     }
 
 }

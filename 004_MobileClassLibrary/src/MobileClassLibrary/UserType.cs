@@ -16,6 +16,7 @@ namespace MobileClassLibrary
         /// <summary>
         /// 正式用户
         /// </summary>
-        normal
+        normal,
+        Trial = trial
     }
 }

@@ -22,7 +22,7 @@ namespace MobileClassLibrary
                 {
                     return "";
                 }
-                string d = Encrypt.Decode(enddate.ToString());
+                string d = DBUtility.Encrypt.Decode(enddate.ToString());
                 return d;
             }
             else

@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Web;
-using System.Web.Mobile;
 namespace MobileClassLibrary
 {
 	/// <summary>

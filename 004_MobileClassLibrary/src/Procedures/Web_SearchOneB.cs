@@ -2,7 +2,6 @@ using MobileClassLibrary;
 using Model;
 using System.Data;
 using System.Data.SqlClient;
-using DataAccess;
 
 namespace Procedures
 {

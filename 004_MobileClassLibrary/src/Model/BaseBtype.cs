@@ -1,0 +1,40 @@
+namespace Model
+{
+    /// <summary>
+    /// The customer or supplier chosen in the BtypeControl list, with its preset price key.
+    /// </summary>
+    public class BaseBtype
+    {
+        private string _typeid;
+
+        public string TypeID
+        {
+            get { return _typeid; }
+            set { _typeid = value; }
+        }
+
+        private string _usercode;
+
+        public string UserCode
+        {
+            get { return _usercode; }
+            set { _usercode = value; }
+        }
+
+        private string _fullname;
+
+        public string FullName
+        {
+            get { return _fullname; }
+            set { _fullname = value; }
+        }
+
+        private string _price;
+
+        public string Price
+        {
+            get { return _price; }
+            set { _price = value; }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The site reads its server settings from db\Message.xml, each value written through DBUtility.Encrypt.
+    /// </summary>
+    public class SettingsFileTests
+    {
+        internal static void WriteSettings(string softType, string server, string user, string pwd)
+        {
+            // The site reads BaseDirectory + @"db\Message.xml"; the test writes where that path leads.
+            string dir = AppDomain.CurrentDomain.BaseDirectory + "db";
+            Directory.CreateDirectory(dir);
+            string constr = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=", user, pwd, server);
+            File.WriteAllText(Path.Combine(dir, "Message.xml"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><root>" +
+                "<softtype>" + DBUtility.Encrypt.Encode(softType) + "</softtype>" +
+                "<servername>" + DBUtility.Encrypt.Encode(server) + "</servername>" +
+                "<username>" + DBUtility.Encrypt.Encode(user) + "</username>" +
+                "<pwd>" + DBUtility.Encrypt.Encode(pwd) + "</pwd>" +
+                "<constr>" + DBUtility.Encrypt.Encode(constr) + "</constr>" +
+                "<usernum></usernum><cardnum></cardnum><cardpwd></cardpwd><dognum></dognum><hardwarekey></hardwarekey>" +
+                "<mobileversion>3.0</mobileversion></root>");
+        }
+
+        [Fact]
+        public void UserConfigReadsTheEncodedSettingsFile()
+        {
+            WriteSettings("HHuang", "127.0.0.1", "sa", "秘密pw");
+
+            Assert.False(UserConfig.IsUserConfigEmpty);
+            Assert.Equal("HHuang", UserConfig.SoftType);
+            Assert.Equal("秘密pw", UserConfig.DBPwd);
+            Assert.EndsWith("Data Source=127.0.0.1;Initial Catalog=", UserConfig.ConnectionString);
+            Assert.Equal(MobileClassLibrary.AccountTtype.HHuang, Product.SoftType);
+            Assert.Equal("3.0", UserConfig.MobileVersion);
+            Assert.Equal(string.Empty, UserConfig.CardNo);
+        }
+    }
+}
