@@ -24,6 +24,9 @@ namespace ASP {
 			// Each new session gets its own PtypeDt instance under the key "PtypeDt", so pages
 			// reading that key see per-visitor data rather than a shared object.
 			Session.Add("PtypeDt",new MobileClassLibrary.PtypeDt());
+			// The server and login of the settings file (constr, ending with "Initial Catalog=") for
+			// App.GetConStr and the SQL helper; read at each new session, so a new configuration applies.
+			Session["sysconstr"] = DBUtility.DbHelperSQL.ServerConnectionString = UserConfig.ConnectionString;
         }
         
         private void Session_End(object sender, System.EventArgs e) {

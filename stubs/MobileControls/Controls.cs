@@ -48,7 +48,7 @@ namespace System.Web.UI.MobileControls
             if (literal == null)
                 base.AddParsedSubObject(obj);
             else if (literal.Text.Trim().Length > 0)
-                Text = literal.Text.Trim();
+                Text = HttpUtility.HtmlDecode(literal.Text.Trim());
         }
     }
 

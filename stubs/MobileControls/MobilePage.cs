@@ -102,7 +102,8 @@ namespace System.Web.UI.MobileControls
             if (postedState == null)
             {
                 string raw = Request.Form[StateField];
-                postedState = string.IsNullOrEmpty(raw) ? new object[3] : (object[])new ObjectStateFormatter().Deserialize(raw);
+                postedState = string.IsNullOrEmpty(raw) ? new object[3]
+                    : (object[])new ObjectStateFormatter().Deserialize(new IO.MemoryStream(Convert.FromBase64String(raw)));
             }
             return postedState[index];
         }
@@ -110,8 +111,12 @@ namespace System.Web.UI.MobileControls
         protected override void SavePageStateToPersistenceMedium(object state)
         {
             Form form = ActiveForm;
-            object[] envelope = { state, form == null ? null : form.UniqueID, hiddenVariables == null ? null : new Hashtable(hiddenVariables) };
-            savedState = new ObjectStateFormatter().Serialize(envelope);
+            IDictionary hidden = HiddenVariables;
+            object[] envelope = { state, form == null ? null : form.UniqueID, hidden.Count == 0 ? null : new Hashtable(hidden) };
+            // Serialized through a stream: Mono's Serialize(object) pads its result with the unused buffer.
+            IO.MemoryStream stream = new IO.MemoryStream();
+            new ObjectStateFormatter().Serialize(stream, envelope);
+            savedState = Convert.ToBase64String(stream.ToArray());
         }
 
         protected override object LoadPageStateFromPersistenceMedium()
