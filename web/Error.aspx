@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="Error" AutoEventWireup="true" %>
+<mobile:Form id="FormError" runat="server" />
