@@ -34,7 +34,7 @@ stop_one() {
 stop_all() {
 	stop_one nginx nginx
 	stop_one fastcgi fastcgi-mono-server
-	stop_sql_stand_in
+	stop_stand_ins
 }
 
 build_if_needed() {
@@ -45,15 +45,28 @@ build_if_needed() {
 	fi
 }
 
-# --- SQL Server stand-in ------------------------------------------------------------------------------------
-# The site's databases are served by the SQL Server stand-in (stubs/SqlServer, 127.0.0.1:1433). Start it here,
-# record its pid as "$RUN/sqlserver.pid", and stop it in stop_sql_stand_in; until then the site runs without it.
-start_sql_stand_in() {
-	:
+# --- Stand-ins -----------------------------------------------------------------------------------------------
+# The maker's licence servers: stubs/Licence on 127.0.0.1:8081, which Web.config's defaultProxy points the
+# registration service's fixed address at. SQL Server: stubs/SqlServer on 127.0.0.1:1433 with the login below, its
+# databases in .run/sql (the sample account sets of stubs/SqlServer/seed, created on the first start).
+SQL_USER=sa
+SQL_PASSWORD=Mobile-2026
+
+start_stand_ins() {
+	nohup mono "$ROOT/stubs/Licence/bin/Licence.exe" --port 8081 >"$RUN/log/licence.log" 2>&1 </dev/null &
+	echo $! >"$RUN/licence.pid"
+	if [ ! -f "$RUN/sql/master.db" ]; then
+		sh "$ROOT/stubs/SqlServer/seed/seed.sh" "$RUN/sql" >"$RUN/log/seed.log" 2>&1
+	fi
+	nohup mono "$ROOT/stubs/SqlServer/bin/SqlServer.exe" --port 1433 --user "$SQL_USER" --password "$SQL_PASSWORD" \
+		--data "$RUN/sql" >"$RUN/log/sqlserver.log" 2>&1 </dev/null &
+	echo $! >"$RUN/sqlserver.pid"
+	for _ in $(seq 100); do grep -q listening "$RUN/log/sqlserver.log" && break; sleep 0.2; done
 }
 
-stop_sql_stand_in() {
-	:
+stop_stand_ins() {
+	stop_one licence Licence.exe
+	stop_one sqlserver SqlServer.exe
 }
 # ------------------------------------------------------------------------------------------------------------
 
@@ -110,14 +123,14 @@ if [ "${1:-}" = "stop" ]; then
 	exit 0
 fi
 
-if running nginx nginx && running fastcgi fastcgi-mono-server; then
+if running nginx nginx && running fastcgi fastcgi-mono-server && running licence Licence.exe && running sqlserver SqlServer.exe; then
 	echo "$URL"
 	exit 0
 fi
 stop_all
 mkdir -p "$RUN/log"
 build_if_needed
-start_sql_stand_in
+start_stand_ins
 start_fastcgi
 start_nginx
 if ! wait_until_up; then

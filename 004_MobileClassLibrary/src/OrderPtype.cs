@@ -3,6 +3,7 @@ using MobileClassLibrary;
 /// <summary>
 ///OrderPtype 的摘要说明
 /// </summary>
+[System.Serializable]
 public class OrderPtype : PType
 {
     /// <summary>

@@ -131,6 +131,8 @@ namespace System.Web.UI.MobileControls
 
         protected override void Render(HtmlTextWriter writer)
         {
+            // Names the response encoding in the Content-Type header too (Mono leaves the charset out by default).
+            Response.Charset = Response.ContentEncoding.WebName;
             Form form = ActiveForm;
             string action = IO.Path.GetFileName(Request.FilePath) + Request.Url.Query;
             writer.Write("<!DOCTYPE html>\n<html>\n<head>\n<meta charset=\"utf-8\"/>\n");

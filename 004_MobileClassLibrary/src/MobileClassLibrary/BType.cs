@@ -12,6 +12,7 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// BType 的摘要说明
 	/// </summary>
+	[System.Serializable]
 	public class BType : BaseObject
 	{
 		/// <summary>

@@ -11,6 +11,7 @@ namespace MobileClassLibrary
     /// <summary>
     /// EType 的摘要说明
     /// </summary>
+    [System.Serializable]
     public class EType : BaseObject
     {
         /// <summary>

@@ -11,6 +11,7 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// KType 的摘要说明
 	/// </summary>
+	[System.Serializable]
 	public class KType : BaseObject
 	{
 		/// <summary>

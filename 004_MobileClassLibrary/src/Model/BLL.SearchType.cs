@@ -9,6 +9,7 @@ namespace Model
     /// <summary>
     /// 搜索基类
     /// </summary>
+    [System.Serializable]
     public class BaseSearch
     {
         private string _parid;
@@ -63,6 +64,7 @@ namespace Model
     /// V3定制
     /// 
     /// </summary>
+    [System.Serializable]
     public class SearchBtype : BaseSearch
     {
         private string _fullname;

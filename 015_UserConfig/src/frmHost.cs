@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace UserConfig
+{
+    /// <summary>
+    /// 宿主窗口：不显示，持有各工具窗口（每种一个实例），程序启动时显示用户配置窗口，关闭该窗口时退出程序
+    /// </summary>
+    public class frmHost : Form
+    {
+        private static frmHost host = null;
+        private static frmUserConfig userConfigForm = null;
+        private static frmAccountConfig registerAccountConfigForm = null;
+
+        /// <summary>
+        /// 显示过的工具窗口，退出时逐个移除关闭事件
+        /// </summary>
+        private static List<FormBase> forms = new List<FormBase>();
+
+        /// <summary>
+        /// 手机版用户配置窗口（启动时显示）
+        /// </summary>
+        public static FormBase UserConfigForm
+        {
+            get
+            {
+                if (userConfigForm == null) userConfigForm = new frmUserConfig();
+                return userConfigForm;
+            }
+        }
+
+        /// <summary>
+        /// 注册窗口
+        /// </summary>
+        /// <remarks>
+        /// The user configuration window: there the mobile-edition account is looked up on the account service and
+        /// bound to this machine's code, and its licence data goes into Message.xml. It comes after the account-set
+        /// form when that was opened for registration, since the site needs its database settings first.
+        /// </remarks>
+        public static FormBase RegisterForm
+        {
+            get { return UserConfigForm; }
+        }
+
+        /// <summary>
+        /// 为注册配置账套信息的窗口（保存后打开注册窗口）
+        /// </summary>
+        public static FormBase RegisterAccountConfigForm
+        {
+            get
+            {
+                if (registerAccountConfigForm == null) registerAccountConfigForm = new frmAccountConfig(true);
+                return registerAccountConfigForm;
+            }
+        }
+
+        /// <summary>
+        /// 程序启动：创建宿主并显示用户配置窗口
+        /// </summary>
+        public static void Start()
+        {
+            host = new frmHost();
+            // The handle lets the exit run from the message loop, after the closing window's own events.
+            host.CreateHandle();
+            UserConfigForm.FormClosing += UserConfigForm_FormClosing;
+            UserConfigForm.CustomShow();
+        }
+
+        /// <summary>
+        /// 窗口显示前调用：记录宿主持有的窗口
+        /// </summary>
+        public static void FormSingleShow(FormBase form)
+        {
+            if (!forms.Contains(form)) forms.Add(form);
+        }
+
+        /// <summary>
+        /// 退出程序：先移除各窗口的关闭事件，窗口才能真正关闭
+        /// </summary>
+        public static void Exit()
+        {
+            foreach (FormBase form in forms)
+            {
+                form.FormRemoveCloseEvent();
+            }
+            Application.Exit();
+        }
+
+        private static void UserConfigForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // FormBase has already cancelled this close and hidden the window; the exit follows once this event is done.
+            if (e.CloseReason == CloseReason.UserClosing)
+                host.BeginInvoke(new MethodInvoker(Exit));
+        }
+    }
+}

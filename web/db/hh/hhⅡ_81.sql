@@ -1,0 +1,597 @@
+-- Objects of the mobile add-on in an HH account database (version hhⅡ_81). Run by the config tool and
+-- Procedure.AddProductProcedure with osql -d <account database>; re-runnable: tables keep their rows,
+-- procedures are rebuilt. Reads the product's own tables employee, stock, btype, ptype, DlyNdx,
+-- DlyNdxOrder, vipcards and vipcardtypes, with the 8.1 column names (etypeid, efullname, eusercode, ktypeid,
+-- kfullname, btypeid, bfullname, ptypeid, pfullname, ...).
+
+-- Operators of the mobile site: employees allowed to log in, with their password and defaults.
+-- MangerBTypeID '00001' = all customers, MangerKTypeID '00000' = all warehouses, '' = the rows of
+-- MB_BType_L / MB_KType_L.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_LoginUser')
+CREATE TABLE MB_LoginUser (
+	ETypeId varchar(50) NOT NULL PRIMARY KEY,
+	PassWord varchar(10) NOT NULL DEFAULT '',
+	Lim varchar(10) NOT NULL DEFAULT '',
+	Arrange varchar(200) NOT NULL DEFAULT '',
+	DefStock varchar(50) NOT NULL DEFAULT '',
+	DefEtype varchar(50) NOT NULL DEFAULT '',
+	isUnit int NOT NULL DEFAULT 0,
+	isPriceTrack int NOT NULL DEFAULT 0,
+	isSalediscount int NOT NULL DEFAULT 0,
+	DefXsQty varchar(50) NOT NULL DEFAULT '1',
+	DefRkQty varchar(50) NOT NULL DEFAULT '1',
+	DefXsPrice varchar(50) NOT NULL DEFAULT '',
+	MangerBTypeID varchar(50) NOT NULL DEFAULT '00001',
+	MangerKTypeID varchar(50) NOT NULL DEFAULT '00000'
+)
+GO
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_BType_L')
+CREATE TABLE MB_BType_L (
+	etypeid varchar(50) NOT NULL,
+	typeid varchar(50) NOT NULL
+)
+GO
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_KType_L')
+CREATE TABLE MB_KType_L (
+	etypeid varchar(50) NOT NULL,
+	typeid varchar(50) NOT NULL
+)
+GO
+-- Menu: isvisible = 0 shows an entry; WebUrl is relative to the site root.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_WebMenu')
+CREATE TABLE MB_WebMenu (
+	WebID int NOT NULL PRIMARY KEY,
+	WebName nvarchar(50) NOT NULL,
+	WebUrl varchar(200) NOT NULL,
+	isvisible int NOT NULL DEFAULT 0
+)
+GO
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserMenuRelation')
+CREATE TABLE MB_UserMenuRelation (
+	ETypeId varchar(50) NOT NULL,
+	WebID int NOT NULL
+)
+GO
+-- List columns a menu page can show (FieldData = the list's data field) and the ones each operator sees.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_Fields')
+CREATE TABLE MB_Fields (
+	FieldID int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+	WebID int NOT NULL,
+	FieldName nvarchar(50) NOT NULL,
+	FieldData varchar(50) NOT NULL,
+	isvisible int NOT NULL DEFAULT 0
+)
+GO
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserFieldRelation')
+CREATE TABLE MB_UserFieldRelation (
+	EtypeID varchar(50) NOT NULL,
+	FieldID int NOT NULL,
+	WebID int NOT NULL
+)
+GO
+-- Column layouts the bill approval pages save, per product version and bill type.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SaveConfigInfo')
+CREATE TABLE Mb_SaveConfigInfo (
+	producttype varchar(50) NOT NULL,
+	billtype varchar(50) NOT NULL,
+	configstr varchar(4000) NOT NULL
+)
+GO
+-- Bill defaults of the whole account set (the newest row counts).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SysConfig')
+CREATE TABLE Mb_SysConfig (
+	id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
+	DefStockID varchar(50) NULL,
+	DefEtypeID varchar(50) NULL,
+	isUnit int NULL,
+	isPriceTrack int NULL,
+	DefXsQty varchar(50) NULL,
+	DefRkQty varchar(50) NULL,
+	isSalediscount int NULL,
+	DefStock varchar(50) NULL,
+	DefEtype varchar(50) NULL
+)
+GO
+-- Trial period of the account set, every value encoded by the site; one row, written at the first login.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_StartEnddate')
+CREATE TABLE Mb_StartEnddate (
+	begindate varchar(100) NULL,
+	enddate varchar(100) NULL,
+	limitday varchar(100) NULL,
+	billcount varchar(100) NULL,
+	usercount varchar(100) NULL,
+	rounding varchar(100) NULL
+)
+GO
+-- Last sequence number given out per bill-number head (head = prefix-yyyyMMdd).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_BillCodeNo')
+CREATE TABLE MB_BillCodeNo (
+	BillHead varchar(50) NOT NULL PRIMARY KEY,
+	LastNo int NOT NULL
+)
+GO
+
+-- The administrator can log in (empty password) as soon as the add-on is installed, and sees every menu entry.
+IF NOT EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = '00000')
+	INSERT INTO MB_LoginUser (ETypeId) SELECT etypeid FROM employee WHERE etypeid = '00000'
+GO
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 1) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (1, N'销售单', 'Bill/SaleBillByhh8.aspx?billtype=XK')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 2) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (2, N'销售订单', 'Sale/SaleOrderByhh8.aspx?billtype=XD')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 3) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (3, N'进货单', 'Buy/BuyBillByhh8.aspx?billtype=CG')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 4) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (4, N'库存盘点', 'Stock/StockCheckByhhII.aspx?billtype=pd')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 5) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (5, N'库存状况', 'Stock/StockStateBy8.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 6) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (6, N'应收款', 'Account/FArapCxListByhhII.aspx?type=ys')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 7) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (7, N'应付款', 'Account/FArapCxListByhhII.aspx?type=yf')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 8) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (8, N'经营利润', 'Account/GainReportByhh8.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 9) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (9, N'现金银行', 'Bank/CashBankByhh8.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 10) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (10, N'单据审核', 'Check/CHkBillHH81.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 11) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (11, N'单据设置', 'Config/BillConfig.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (12, N'操作员设置', 'Config/OperatorConfig.aspx')
+GO
+IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00000')
+	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00000', WebID FROM MB_WebMenu ORDER BY WebID
+GO
+
+-- Login: the operator by full name or user code and password; no row = refused.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_CheckLogin')
+DROP PROCEDURE MB_CheckLogin
+GO
+CREATE PROCEDURE MB_CheckLogin
+	@loginerName varchar(50),
+	@PassWord varchar(10)
+AS
+SELECT e.efullname AS FullName, e.etypeid AS typeId, e.eusercode AS UserCode,
+	l.DefStock, l.DefEtype, l.DefXsQty, l.DefRkQty, l.DefXsPrice,
+	l.isUnit, l.isPriceTrack, l.isSalediscount AS IsSaleDiscount
+FROM MB_LoginUser l INNER JOIN employee e ON e.etypeid = l.ETypeId
+WHERE e.deleted = 0 AND e.isstop = 0 AND (e.efullname = @loginerName OR e.eusercode = @loginerName)
+	AND l.PassWord = ISNULL(@PassWord, '')
+ORDER BY l.ETypeId
+GO
+
+-- The operators (administrator included) with their rights; MBTypePath / MKTypePath are filled by the page.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_LoginUserList')
+DROP PROCEDURE MB_LoginUserList
+GO
+CREATE PROCEDURE MB_LoginUserList
+AS
+SELECT l.ETypeId, e.eusercode AS UserCode, e.efullname AS FullName, l.Arrange, l.Lim,
+	l.MangerBTypeID, l.MangerKTypeID, '' AS MBTypePath, '' AS MKTypePath
+FROM MB_LoginUser l INNER JOIN employee e ON e.etypeid = l.ETypeId
+WHERE e.deleted = 0 AND e.isstop = 0
+ORDER BY l.ETypeId
+GO
+
+-- Makes an employee an operator (empty password, all customers and warehouses); 0 rows when already one.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_AddLoginUser')
+DROP PROCEDURE MB_AddLoginUser
+GO
+CREATE PROCEDURE MB_AddLoginUser
+	@EtypeId varchar(50)
+AS
+INSERT INTO MB_LoginUser (ETypeId)
+SELECT e.etypeid FROM employee e
+WHERE e.etypeid = @EtypeId AND e.deleted = 0 AND e.isstop = 0
+	AND NOT EXISTS (SELECT * FROM MB_LoginUser l WHERE l.ETypeId = @EtypeId)
+GO
+
+-- Removes an operator and its customer / warehouse rights; the administrator stays.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_DelLoginUser')
+DROP PROCEDURE MB_DelLoginUser
+GO
+CREATE PROCEDURE MB_DelLoginUser
+	@EtypeId varchar(50)
+AS
+DELETE FROM MB_BType_L WHERE etypeid = @EtypeId AND @EtypeId <> '00000'
+DELETE FROM MB_KType_L WHERE etypeid = @EtypeId AND @EtypeId <> '00000'
+DELETE FROM MB_LoginUser WHERE ETypeId = @EtypeId AND ETypeId <> '00000'
+GO
+
+-- Changes one setting of an operator: @Type 0 default warehouse and handler, 1 rights string,
+-- 3 password, 4 column layout.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_ModifyLim')
+DROP PROCEDURE MB_ModifyLim
+GO
+CREATE PROCEDURE MB_ModifyLim
+	@Type int,
+	@EtypeId varchar(50),
+	@DefStock varchar(50) = NULL,
+	@DefEtype varchar(50) = NULL,
+	@Lim varchar(10) = NULL,
+	@PassWord varchar(10) = NULL,
+	@Arrange varchar(200) = NULL
+AS
+IF @Type = 0
+	UPDATE MB_LoginUser SET DefStock = ISNULL(@DefStock, ''), DefEtype = ISNULL(@DefEtype, '') WHERE ETypeId = @EtypeId
+ELSE IF @Type = 1
+	UPDATE MB_LoginUser SET Lim = ISNULL(@Lim, '') WHERE ETypeId = @EtypeId
+ELSE IF @Type = 3
+	UPDATE MB_LoginUser SET PassWord = ISNULL(@PassWord, '') WHERE ETypeId = @EtypeId
+ELSE IF @Type = 4
+	UPDATE MB_LoginUser SET Arrange = ISNULL(@Arrange, '') WHERE ETypeId = @EtypeId
+GO
+
+-- Grants customers (@Type 0) or warehouses (@Type 3): @TypeIDs '00000' = all of them, otherwise a
+-- comma list of type ids added to the operator's list.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Insert')
+DROP PROCEDURE MB_UserRange_Insert
+GO
+CREATE PROCEDURE MB_UserRange_Insert
+	@UserID varchar(50),
+	@Type int,
+	@TypeIDs varchar(4000)
+AS
+SET @TypeIDs = ISNULL(@TypeIDs, '')
+IF @Type = 3
+BEGIN
+	IF @TypeIDs = '00000'
+	BEGIN
+		DELETE FROM MB_KType_L WHERE etypeid = @UserID
+		UPDATE MB_LoginUser SET MangerKTypeID = '00000' WHERE ETypeId = @UserID
+	END
+	ELSE
+	BEGIN
+		UPDATE MB_LoginUser SET MangerKTypeID = '' WHERE ETypeId = @UserID
+		INSERT INTO MB_KType_L (etypeid, typeid)
+		SELECT @UserID, s.ktypeid FROM stock s
+		WHERE CHARINDEX(',' + s.ktypeid + ',', ',' + @TypeIDs + ',') > 0
+			AND NOT EXISTS (SELECT * FROM MB_KType_L k WHERE k.etypeid = @UserID AND k.typeid = s.ktypeid)
+	END
+END
+ELSE
+BEGIN
+	IF @TypeIDs = '00000'
+	BEGIN
+		DELETE FROM MB_BType_L WHERE etypeid = @UserID
+		UPDATE MB_LoginUser SET MangerBTypeID = '00001' WHERE ETypeId = @UserID
+	END
+	ELSE
+	BEGIN
+		UPDATE MB_LoginUser SET MangerBTypeID = '' WHERE ETypeId = @UserID
+		INSERT INTO MB_BType_L (etypeid, typeid)
+		SELECT @UserID, b.btypeid FROM btype b
+		WHERE CHARINDEX(',' + b.btypeid + ',', ',' + @TypeIDs + ',') > 0
+			AND NOT EXISTS (SELECT * FROM MB_BType_L k WHERE k.etypeid = @UserID AND k.typeid = b.btypeid)
+	END
+END
+GO
+
+-- Takes one customer (@Type 0) or warehouse (@Type 3) away, named by full name or type id; the
+-- "all" row (type id 00000) takes the whole grant away.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Del')
+DROP PROCEDURE MB_UserRange_Del
+GO
+CREATE PROCEDURE MB_UserRange_Del
+	@UserID varchar(50),
+	@Type int,
+	@FullName varchar(50)
+AS
+IF @Type = 3
+BEGIN
+	IF @FullName = '00000' OR @FullName = N'全部仓库'
+		UPDATE MB_LoginUser SET MangerKTypeID = '' WHERE ETypeId = @UserID AND MangerKTypeID = '00000'
+	ELSE
+		DELETE FROM MB_KType_L WHERE etypeid = @UserID
+			AND (typeid = @FullName OR typeid IN (SELECT ktypeid FROM stock WHERE kfullname = @FullName))
+END
+ELSE
+BEGIN
+	IF @FullName = '00000' OR @FullName = N'全部客户'
+		UPDATE MB_LoginUser SET MangerBTypeID = '' WHERE ETypeId = @UserID AND MangerBTypeID = '00001'
+	ELSE
+		DELETE FROM MB_BType_L WHERE etypeid = @UserID
+			AND (typeid = @FullName OR typeid IN (SELECT btypeid FROM btype WHERE bfullname = @FullName))
+END
+GO
+
+-- The customers (@Type 0) or warehouses (@Type 3) an operator may use: typeid, fullname, usercode;
+-- one row with type id 00000 when all are granted.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Query')
+DROP PROCEDURE MB_UserRange_Query
+GO
+CREATE PROCEDURE MB_UserRange_Query
+	@UserID varchar(50),
+	@Type int
+AS
+IF @Type = 3
+BEGIN
+	IF EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @UserID AND MangerKTypeID = '00000')
+		SELECT '00000' AS typeid, N'全部仓库' AS fullname, '' AS usercode
+	ELSE
+		SELECT s.ktypeid AS typeid, s.kfullname AS fullname, s.kusercode AS usercode FROM MB_KType_L k INNER JOIN stock s ON s.ktypeid = k.typeid
+		WHERE k.etypeid = @UserID ORDER BY s.ktypeid
+END
+ELSE
+BEGIN
+	IF EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @UserID AND MangerBTypeID = '00001')
+		SELECT '00000' AS typeid, N'全部客户' AS fullname, '' AS usercode
+	ELSE
+		SELECT b.btypeid AS typeid, b.bfullname AS fullname, b.busercode AS usercode FROM MB_BType_L k INNER JOIN btype b ON b.btypeid = k.typeid
+		WHERE k.etypeid = @UserID ORDER BY b.btypeid
+END
+GO
+
+-- The type ids an operator may use, one row each (column typeid); 00000 = all.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRangeTypeID_Query')
+DROP PROCEDURE MB_UserRangeTypeID_Query
+GO
+CREATE PROCEDURE MB_UserRangeTypeID_Query
+	@UserID varchar(50),
+	@Type int
+AS
+IF @Type = 3
+BEGIN
+	IF EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @UserID AND MangerKTypeID = '00000')
+		SELECT '00000' AS typeid
+	ELSE
+		SELECT DISTINCT typeid FROM MB_KType_L WHERE etypeid = @UserID
+END
+ELSE
+BEGIN
+	IF EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @UserID AND MangerBTypeID = '00001')
+		SELECT '00000' AS typeid
+	ELSE
+		SELECT DISTINCT typeid FROM MB_BType_L WHERE etypeid = @UserID
+END
+GO
+
+-- The type id of a record given by user code (or type id) of a base type (0/1 customer or supplier,
+-- 2 employee, 3 warehouse, 4 product); '' when there is none.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetTypeIds')
+DROP PROCEDURE MB_GetTypeIds
+GO
+CREATE PROCEDURE MB_GetTypeIds
+	@UserCode varchar(50),
+	@BaseType int,
+	@TypeId varchar(50) OUTPUT
+AS
+SET @TypeId = NULL
+IF @BaseType = 3
+	SELECT TOP 1 @TypeId = ktypeid FROM stock WHERE kusercode = @UserCode OR ktypeid = @UserCode ORDER BY ktypeid
+ELSE IF @BaseType = 2
+	SELECT TOP 1 @TypeId = etypeid FROM employee WHERE eusercode = @UserCode OR etypeid = @UserCode ORDER BY etypeid
+ELSE IF @BaseType = 4
+	SELECT TOP 1 @TypeId = ptypeid FROM ptype WHERE pusercode = @UserCode OR ptypeid = @UserCode ORDER BY ptypeid
+ELSE
+	SELECT TOP 1 @TypeId = btypeid FROM btype WHERE busercode = @UserCode OR btypeid = @UserCode ORDER BY btypeid
+SET @TypeId = ISNULL(@TypeId, '')
+GO
+
+-- One level of the customer (default) / warehouse ('S', 'KType', 'Stock') / product / employee tree for the
+-- rights picker: @PreOrNext 0 or 2 = the children of @TypeId, 1 = the level @TypeId is on.
+-- Columns typeid, usercode, fullname, parid, SonNum (number of children).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_SelBaseForUser')
+DROP PROCEDURE MB_SelBaseForUser
+GO
+CREATE PROCEDURE MB_SelBaseForUser
+	@Type int,
+	@BaseType varchar(10),
+	@TypeId varchar(50),
+	@PreOrNext int = 0
+AS
+DECLARE @ParId varchar(50)
+SET @ParId = @TypeId
+IF UPPER(@BaseType) IN ('S', 'KTYPE', 'STOCK')
+BEGIN
+	IF @PreOrNext = 1
+		SELECT @ParId = parid FROM stock WHERE ktypeid = @TypeId
+	SELECT t.ktypeid AS typeid, t.kusercode AS usercode, t.kfullname AS fullname, t.parid,
+		(SELECT COUNT(*) FROM stock c WHERE c.parid = t.ktypeid) AS SonNum
+	FROM stock t WHERE t.parid = @ParId ORDER BY t.ktypeid
+END
+ELSE IF UPPER(@BaseType) IN ('PTYPE', 'P')
+BEGIN
+	IF @PreOrNext = 1
+		SELECT @ParId = parid FROM ptype WHERE ptypeid = @TypeId
+	SELECT t.ptypeid AS typeid, t.pusercode AS usercode, t.pfullname AS fullname, t.parid,
+		(SELECT COUNT(*) FROM ptype c WHERE c.parid = t.ptypeid) AS SonNum
+	FROM ptype t WHERE t.parid = @ParId ORDER BY t.ptypeid
+END
+ELSE IF UPPER(@BaseType) IN ('EMPLOYEE', 'ETYPE', 'E')
+BEGIN
+	IF @PreOrNext = 1
+		SELECT @ParId = parid FROM employee WHERE etypeid = @TypeId
+	SELECT t.etypeid AS typeid, t.eusercode AS usercode, t.efullname AS fullname, t.parid,
+		(SELECT COUNT(*) FROM employee c WHERE c.parid = t.etypeid) AS SonNum
+	FROM employee t WHERE t.parid = @ParId AND t.deleted = 0 AND t.isstop = 0 ORDER BY t.etypeid
+END
+ELSE
+BEGIN
+	IF @PreOrNext = 1
+		SELECT @ParId = parid FROM btype WHERE btypeid = @TypeId
+	SELECT t.btypeid AS typeid, t.busercode AS usercode, t.bfullname AS fullname, t.parid,
+		(SELECT COUNT(*) FROM btype c WHERE c.parid = t.btypeid) AS SonNum
+	FROM btype t WHERE t.parid = @ParId ORDER BY t.btypeid
+END
+GO
+
+-- Search of a base-information list by code or name, exact full name first. @typeName is a name of
+-- MobileClassLibrary.BaseType (any of the names of a value, any case); @ETypeId and @PriceMode are
+-- accepted and not used. Rows are the table's own columns; only records without children (employees: all
+-- that are not deleted).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SelBaseInfo')
+DROP PROCEDURE Mb_SelBaseInfo
+GO
+CREATE PROCEDURE Mb_SelBaseInfo
+	@typeName varchar(50),
+	@oldData varchar(50) = '',
+	@ETypeId varchar(50) = '',
+	@PriceMode varchar(50) = '0'
+AS
+DECLARE @Kind varchar(10)
+SET @oldData = ISNULL(@oldData, '')
+SET @Kind = CASE
+	WHEN UPPER(@typeName) IN ('BTYPE', 'B', 'SUPPLIER', N'往来单位', N'单位', N'收银机类', N'供应商类') THEN 'B'
+	WHEN UPPER(@typeName) IN ('EMPLOYEE', 'ETYPE', 'E', 'SELE', N'职员', N'员工', N'会员类') THEN 'E'
+	WHEN UPPER(@typeName) = 'OPERATOR' THEN 'O'
+	WHEN UPPER(@typeName) IN ('STOCK', 'KTYPE', 'K', 'STOCKINFO', N'仓库', N'库类') THEN 'K'
+	WHEN UPPER(@typeName) IN ('PTYPE', 'P', 'PRODUCT', N'商品', N'物流类') THEN 'P'
+	ELSE '' END
+IF @Kind = 'B'
+	SELECT t.btypeid AS TypeId, t.busercode AS UserCode, t.bfullname AS FullName, t.* FROM btype t
+	WHERE NOT EXISTS (SELECT * FROM btype c WHERE c.parid = t.btypeid)
+		AND (t.bfullname = @oldData OR t.busercode LIKE '%' + @oldData + '%' OR t.bfullname LIKE '%' + @oldData + '%')
+	ORDER BY CASE WHEN t.bfullname = @oldData THEN 0 ELSE 1 END, t.busercode
+ELSE IF @Kind = 'E' OR @Kind = 'O'
+	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName, t.* FROM employee t
+	WHERE t.deleted = 0 AND t.isstop = 0
+		AND (@Kind = 'E' OR EXISTS (SELECT * FROM MB_LoginUser l WHERE l.ETypeId = t.etypeid))
+		AND (t.efullname = @oldData OR t.eusercode LIKE '%' + @oldData + '%' OR t.efullname LIKE '%' + @oldData + '%')
+	ORDER BY CASE WHEN t.efullname = @oldData THEN 0 ELSE 1 END, t.eusercode
+ELSE IF @Kind = 'K'
+	SELECT t.ktypeid AS TypeId, t.kusercode AS UserCode, t.kfullname AS FullName, t.* FROM stock t
+	WHERE NOT EXISTS (SELECT * FROM stock c WHERE c.parid = t.ktypeid)
+		AND (t.kfullname = @oldData OR t.kusercode LIKE '%' + @oldData + '%' OR t.kfullname LIKE '%' + @oldData + '%')
+	ORDER BY CASE WHEN t.kfullname = @oldData THEN 0 ELSE 1 END, t.kusercode
+ELSE IF @Kind = 'P'
+	SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.* FROM ptype t
+	WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+		AND (t.pfullname = @oldData OR t.pusercode LIKE '%' + @oldData + '%' OR t.pfullname LIKE '%' + @oldData + '%')
+	ORDER BY CASE WHEN t.pfullname = @oldData THEN 0 ELSE 1 END, t.pusercode
+ELSE
+	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
+GO
+
+-- As Mb_SelBaseInfo, classes (records with children) included.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SelBaseInfo_FArapCxList')
+DROP PROCEDURE Mb_SelBaseInfo_FArapCxList
+GO
+CREATE PROCEDURE Mb_SelBaseInfo_FArapCxList
+	@typeName varchar(50),
+	@oldData varchar(50) = '',
+	@ETypeId varchar(50) = ''
+AS
+DECLARE @Kind varchar(10)
+SET @oldData = ISNULL(@oldData, '')
+SET @Kind = CASE
+	WHEN UPPER(@typeName) IN ('BTYPE', 'B', 'SUPPLIER', N'往来单位', N'单位', N'收银机类', N'供应商类') THEN 'B'
+	WHEN UPPER(@typeName) IN ('EMPLOYEE', 'ETYPE', 'E', 'SELE', 'OPERATOR', N'职员', N'员工', N'会员类') THEN 'E'
+	WHEN UPPER(@typeName) IN ('STOCK', 'KTYPE', 'K', 'STOCKINFO', N'仓库', N'库类') THEN 'K'
+	WHEN UPPER(@typeName) IN ('PTYPE', 'P', 'PRODUCT', N'商品', N'物流类') THEN 'P'
+	ELSE '' END
+IF @Kind = 'B'
+	SELECT t.btypeid AS TypeId, t.busercode AS UserCode, t.bfullname AS FullName, t.* FROM btype t
+	WHERE t.bfullname = @oldData OR t.busercode LIKE '%' + @oldData + '%' OR t.bfullname LIKE '%' + @oldData + '%'
+	ORDER BY CASE WHEN t.bfullname = @oldData THEN 0 ELSE 1 END, t.busercode
+ELSE IF @Kind = 'E'
+	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName, t.* FROM employee t
+	WHERE t.deleted = 0
+		AND (t.efullname = @oldData OR t.eusercode LIKE '%' + @oldData + '%' OR t.efullname LIKE '%' + @oldData + '%')
+	ORDER BY CASE WHEN t.efullname = @oldData THEN 0 ELSE 1 END, t.eusercode
+ELSE IF @Kind = 'K'
+	SELECT t.ktypeid AS TypeId, t.kusercode AS UserCode, t.kfullname AS FullName, t.* FROM stock t
+	WHERE t.kfullname = @oldData OR t.kusercode LIKE '%' + @oldData + '%' OR t.kfullname LIKE '%' + @oldData + '%'
+	ORDER BY CASE WHEN t.kfullname = @oldData THEN 0 ELSE 1 END, t.kusercode
+ELSE IF @Kind = 'P'
+	SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.* FROM ptype t
+	WHERE t.pfullname = @oldData OR t.pusercode LIKE '%' + @oldData + '%' OR t.pfullname LIKE '%' + @oldData + '%'
+	ORDER BY CASE WHEN t.pfullname = @oldData THEN 0 ELSE 1 END, t.pusercode
+ELSE
+	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
+GO
+
+-- Product search of the HH bill pages by @NMODE: 0 = barcode, 1 = part of the code, 2 = part of the name;
+-- the other parameters are accepted and not used. Columns of ptype, only products without children.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
+DROP PROCEDURE MB_hh_GetBSGoodsList
+GO
+CREATE PROCEDURE MB_hh_GetBSGoodsList
+	@NMODE int,
+	@CUSTOM1 varchar(500),
+	@SZKTYPEID varchar(50) = '',
+	@SZBTYPEID varchar(50) = '',
+	@OPERATORID varchar(50) = '',
+	@VipCode varchar(50) = ''
+AS
+SET @CUSTOM1 = ISNULL(@CUSTOM1, '')
+SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.* FROM ptype t
+WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+	AND ((@NMODE = 0 AND t.BarCode = @CUSTOM1)
+		OR (@NMODE = 1 AND t.pusercode LIKE '%' + @CUSTOM1 + '%')
+		OR (@NMODE = 2 AND t.pfullname LIKE '%' + @CUSTOM1 + '%'))
+ORDER BY t.pusercode
+GO
+
+-- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
+-- numbered after every number given out before and every number the bill tables hold.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetBillCode')
+DROP PROCEDURE MB_GetBillCode
+GO
+CREATE PROCEDURE MB_GetBillCode
+	@Type int,
+	@BillName varchar(50),
+	@MONTH varchar(5),
+	@DAY varchar(5),
+	@Date varchar(20),
+	@BCode varchar(200) OUTPUT
+AS
+DECLARE @Head varchar(50), @No int, @Max varchar(50)
+SET @Head = CASE WHEN @BillName = N'销售订单' THEN 'M-SHD' WHEN @BillName = N'销售单' THEN 'M-XS'
+	WHEN @BillName = N'盘点单' THEN 'M-PD' ELSE 'M-DJ' END
+SET @Head = @Head + '-' + CONVERT(varchar(4), YEAR(GETDATE())) + RIGHT('0' + @MONTH, 2) + RIGHT('0' + @DAY, 2)
+IF NOT EXISTS (SELECT * FROM MB_BillCodeNo WHERE BillHead = @Head)
+	INSERT INTO MB_BillCodeNo (BillHead, LastNo) VALUES (@Head, 0);
+SELECT @No = LastNo FROM MB_BillCodeNo WHERE BillHead = @Head
+SELECT @Max = MAX(number) FROM DlyNdxOrder WHERE number LIKE @Head + '-____'
+IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
+	IF CONVERT(int, RIGHT(@Max, 4)) > @No
+		SET @No = CONVERT(int, RIGHT(@Max, 4))
+SET @Max = NULL
+SELECT @Max = MAX(number) FROM DlyNdx WHERE number LIKE @Head + '-____'
+IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
+	IF CONVERT(int, RIGHT(@Max, 4)) > @No
+		SET @No = CONVERT(int, RIGHT(@Max, 4))
+SET @No = @No + 1
+UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
+SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
+GO
+
+-- Member card discount: no row when the card number is unknown; discount (percent, first column),
+-- EndDate (card valid until).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetVippreference')
+DROP PROCEDURE MB_GetVippreference
+GO
+CREATE PROCEDURE MB_GetVippreference
+	@Type int,
+	@MVipCode varchar(50),
+	@PtypeId varchar(50) = ''
+AS
+SELECT t.discount AS discount, c.ValidDate AS EndDate
+FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
+WHERE c.cardno = @MVipCode
+GO
+
+-- Trial period: stores the values the site sends (encoded) when the account set has none yet, and
+-- returns the stored row (begindate, enddate, limitday, billcount, usercount, rounding).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertDate')
+DROP PROCEDURE MB_InsertDate
+GO
+CREATE PROCEDURE MB_InsertDate
+	@BeginDate varchar(100),
+	@EndDate varchar(100),
+	@LimitDay varchar(100),
+	@BillCount varchar(100),
+	@UserCount varchar(100),
+	@Rounding varchar(100)
+AS
+IF NOT EXISTS (SELECT * FROM Mb_StartEnddate)
+	INSERT INTO Mb_StartEnddate (begindate, enddate, limitday, billcount, usercount, rounding)
+	VALUES (@BeginDate, @EndDate, @LimitDay, @BillCount, @UserCount, @Rounding);
+SELECT TOP 1 begindate, enddate, limitday, billcount, usercount, rounding FROM Mb_StartEnddate
+GO
+
+-- Saves the column layout (@configstr) of a product version and bill type, and returns the saved row.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_AddConfigInfo')
+DROP PROCEDURE MB_AddConfigInfo
+GO
+CREATE PROCEDURE MB_AddConfigInfo
+	@producttype varchar(50),
+	@configstr varchar(4000),
+	@billtype varchar(50)
+AS
+IF EXISTS (SELECT * FROM Mb_SaveConfigInfo WHERE producttype = @producttype AND billtype = @billtype)
+	UPDATE Mb_SaveConfigInfo SET configstr = ISNULL(@configstr, '') WHERE producttype = @producttype AND billtype = @billtype
+ELSE
+	INSERT INTO Mb_SaveConfigInfo (producttype, billtype, configstr) VALUES (@producttype, @billtype, ISNULL(@configstr, ''));
+SELECT producttype, billtype, configstr FROM Mb_SaveConfigInfo WHERE producttype = @producttype AND billtype = @billtype
+GO
