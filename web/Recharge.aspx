@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Recharge" AutoEventWireup="true" %>
 <mobile:Form id="FormRecharge" runat="server">
-    <mobile:Label id="registerId" runat="server" />
+    <mobile:TextBox id="registerId" runat="server" />
     <mobile:Label id="userCount" runat="server" />
     <mobile:Label id="remnantDay" runat="server" />
     <mobile:Label id="endDate" runat="server" />

@@ -5,7 +5,7 @@
 //------------------------------------------------------------------------------
 
 public partial class Recharge {
-    protected global::System.Web.UI.MobileControls.Label registerId;
+    protected global::System.Web.UI.MobileControls.TextBox registerId;
     protected global::System.Web.UI.MobileControls.TextBox rechargePwd;
     protected global::System.Web.UI.MobileControls.Label userCount;
     protected global::System.Web.UI.MobileControls.Label remnantDay;

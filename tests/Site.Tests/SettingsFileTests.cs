@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using Xunit;
 
+// The tests share the settings file and the running site, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Site.Tests
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Xml;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -72,6 +73,12 @@ namespace UserConfig.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
                 File.Copy(file, to, true);
             }
+            // The site's own file may be configured by now (the site's tests do it); as shipped, every node is empty.
+            XmlDocument settings = new XmlDocument();
+            settings.Load(ConfigurationHelper.XmlInfoFilePath);
+            foreach (XmlNode node in settings.DocumentElement.ChildNodes)
+                if (node.Name != "mobileversion") node.InnerText = string.Empty;
+            settings.Save(ConfigurationHelper.XmlInfoFilePath);
             ConfigurationHelper.DbServer = null;
             ConfigurationHelper.DbUserName = null;
             ConfigurationHelper.DbPwd = null;

@@ -167,7 +167,7 @@ namespace DBUtility
 
         public DataTable QueryTable(string sql, params SqlParameter[] cmdParms)
         {
-            return Query(sql, cmdParms).Tables[0];
+            return FirstTable(Query(sql, cmdParms));
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace DBUtility
         /// </summary>
         public DataTable RunProdtable(string storedProcName, params SqlParameter[] parameters)
         {
-            return Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName).Tables[0];
+            return FirstTable(Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName));
         }
 
         public DataSet RunProcedure(string storedProcName, SqlParameter[] parameters, string tableName)
@@ -238,6 +238,16 @@ namespace DBUtility
         }
 
         #endregion
+
+        /// <summary>
+        /// The first table, taken out of its data set so that callers can add it to one of their own.
+        /// </summary>
+        static DataTable FirstTable(DataSet ds)
+        {
+            DataTable table = ds.Tables[0];
+            ds.Tables.Remove(table);
+            return table;
+        }
 
         DataSet Fill(CommandType commandType, string commandText, SqlParameter[] parameters, string tableName)
         {

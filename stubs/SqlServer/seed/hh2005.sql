@@ -1,6 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the HH2005 product's own tables that the mobile
--- site's login, menu, operator, rights, bill-number and trial code reads, with a few rows. Run into the
--- sample hh2005 account database before web/db/hh/hh2005.sql; re-runnable.
+-- site's login, menu, operator, rights, bill-number and trial code reads, and the tables and procedures
+-- of its profit, cash-and-bank and draft-audit pages, with a few rows. Run into the sample hh2005 account
+-- database before web/db/hh/hh2005.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, SubName varchar(50) NOT NULL, SubValue nvarchar(100) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'employee')
@@ -21,7 +22,10 @@ CREATE TABLE ptype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) N
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDly')
 CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdx')
-CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL)
+CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL,
+	vchtype int NOT NULL DEFAULT 0, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', dtypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0,
+	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
 CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcardtypes')
@@ -30,6 +34,26 @@ CREATE TABLE vipcardtypes (cardtypeid int NOT NULL PRIMARY KEY, cardkind nvarcha
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcards')
 CREATE TABLE vipcards (cardid int NOT NULL PRIMARY KEY, cardno varchar(50) NOT NULL, btypeid varchar(50) NOT NULL,
 	cardtypeid int NOT NULL, ValidDate datetime NOT NULL, usedcount int NOT NULL DEFAULT 0, CardState int NOT NULL DEFAULT 1)
+-- Accounts (5 characters a level; total00 = opening balance), departments, bill types (vchtype 0 = the
+-- class of all bills; comment '1' = audited on the phone), the account lines of posted bills and the
+-- audit steps of draft bills (one row a level with its auditor; Audited = 1 once passed).
+-- Bills: DlyNdx.draft = 1 for a draft, not posted yet.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'atype')
+CREATE TABLE atype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
+	fullname nvarchar(50) NOT NULL, sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0,
+	total00 decimal(18, 4) NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'dtype')
+CREATE TABLE dtype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
+	fullname nvarchar(50) NOT NULL)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vchtype')
+CREATE TABLE vchtype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, vchtype int NOT NULL,
+	fullname nvarchar(50) NOT NULL, name nvarchar(50) NOT NULL, sonnum int NOT NULL DEFAULT 0, comment varchar(10) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'dlya')
+CREATE TABLE dlya (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,
+	atypeid varchar(50) NOT NULL, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	total decimal(18, 4) NOT NULL DEFAULT 0, comment nvarchar(200) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAudit')
+CREATE TABLE VchAudit (Vchcode int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL, Audited int NOT NULL DEFAULT 0)
 GO
 
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'DOG_DOGNO')
@@ -75,4 +99,252 @@ IF NOT EXISTS (SELECT * FROM vipcardtypes)
 	INSERT INTO vipcardtypes (cardtypeid, cardkind, discount) VALUES (1, N'金卡', 90)
 IF NOT EXISTS (SELECT * FROM vipcards)
 	INSERT INTO vipcards (cardid, cardno, btypeid, cardtypeid, ValidDate) VALUES (1, 'VIP001', '0000100001', 1, '2030-12-31')
+GO
+
+-- System values of the profit and cash pages, accounts, departments, bill types, three posted bills with
+-- their account lines (cash and bank balances, income and expenses) and three drafts at different audit
+-- steps: one waiting for 管理员, one passed by 张三 and waiting for 管理员, one passed by both.
+IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'startdate')
+	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (6, 'startdate', '2011-01-01')
+IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'Period')
+	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (7, 'Period', '1')
+IF NOT EXISTS (SELECT * FROM atype)
+BEGIN
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', '1', N'资产类', 3, 4)
+	INSERT INTO atype (typeid, parid, usercode, fullname, total00) VALUES ('0000100001', '00001', '101', N'现金', 1000)
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('0000100002', '00001', '102', N'银行存款', 2, 2)
+	INSERT INTO atype (typeid, parid, usercode, fullname, total00) VALUES ('000010000200001', '0000100002', '10201', N'工商银行', 5000)
+	INSERT INTO atype (typeid, parid, usercode, fullname, total00) VALUES ('000010000200002', '0000100002', '10202', N'建设银行', 2000)
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000100005', '00001', '113', N'应收账款')
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00002', '00000', '2', N'负债类', 1, 1)
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000200001', '00002', '201', N'应付账款')
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00003', '00000', '3', N'收入类', 2, 2)
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000300001', '00003', '301', N'销售收入')
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000300002', '00003', '302', N'其他收入')
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00004', '00000', '4', N'费用类', 2, 2)
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000400001', '00004', '401', N'销售成本')
+	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000400002', '00004', '402', N'办公费用')
+END
+IF NOT EXISTS (SELECT * FROM dtype)
+BEGIN
+	INSERT INTO dtype (typeid, parid, usercode, fullname) VALUES ('00001', '00000', 'D01', N'销售部')
+	INSERT INTO dtype (typeid, parid, usercode, fullname) VALUES ('00002', '00000', 'D02', N'采购部')
+END
+IF NOT EXISTS (SELECT * FROM vchtype)
+BEGIN
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, sonnum) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 8)
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100001', '00001', 11, N'销售单', N'销售单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100002', '00001', 34, N'进货单', N'进货单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100003', '00001', 45, N'销售退货单', N'销售退货单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100004', '00001', 6, N'进货退货单', N'进货退货单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100005', '00001', 151, N'销售订单', N'销售订单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100006', '00001', 36, N'费用单', N'费用单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100007', '00001', 93, N'其他收入单', N'其他收入单', '1')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100008', '00001', 125, N'库存盘点单', N'库存盘点单', '0')
+END
+IF NOT EXISTS (SELECT * FROM DlyNdx WHERE number = 'XS-20110105-0001')
+BEGIN
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110105-0001', '2011-01-05', 11, '0000100001', '00001', '00001', '00001', 480, N'华东商场销售', 0)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110106-0001', '2011-01-06', 34, '0000200001', '00001', '00001', '00002', 300, N'明达食品厂进货', 0)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('FY-20110110-0001', '2011-01-10', 36, '', '00002', '', '00001', 50, N'办公用品', 0)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110112-0001', '2011-01-12', 11, '0000100002', '00002', '00002', '00001', 240, N'城西超市销售', 1)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110113-0001', '2011-01-13', 34, '0000200001', '00001', '00001', '00002', 120, N'明达食品厂进货', 1)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110114-0001', '2011-01-14', 11, '0000100001', '00001', '00001', '00001', 96, N'华东商场销售', 1)
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000300001', btypeid, etypeid, 480 FROM DlyNdx WHERE number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000100001', btypeid, etypeid, 480 FROM DlyNdx WHERE number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000400001', btypeid, etypeid, 300 FROM DlyNdx WHERE number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '000010000200001', btypeid, etypeid, -300 FROM DlyNdx WHERE number = 'JH-20110106-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '0000400002', btypeid, etypeid, 50, summary FROM DlyNdx WHERE number = 'FY-20110110-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '0000100001', btypeid, etypeid, -50, summary FROM DlyNdx WHERE number = 'FY-20110110-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00000', 0 FROM DlyNdx WHERE number = 'XS-20110112-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE number = 'JH-20110113-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE number = 'JH-20110113-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE number = 'XS-20110114-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 1 FROM DlyNdx WHERE number = 'XS-20110114-0001'
+END
+GO
+
+-- A system value by name (sysdata), '' when missing.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetSysValue')
+DROP PROCEDURE p_hh_GetSysValue
+GO
+CREATE PROCEDURE p_hh_GetSysValue
+	@szName varchar(50),
+	@szReturn varchar(100) = '' OUTPUT
+AS
+SET @szReturn = NULL
+SELECT @szReturn = SubValue FROM sysdata WHERE SubName = @szName
+SET @szReturn = ISNULL(@szReturn, '')
+GO
+
+-- Accounts without sub-accounts below @szAtypeID ('00000' = all); @cMode 'S': those of the income (00003)
+-- and expense (00004) classes only. @szPeriod is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetAtypeInfo')
+DROP PROCEDURE p_hh_GetAtypeInfo
+GO
+CREATE PROCEDURE p_hh_GetAtypeInfo
+	@cMode char(1) = 'S',
+	@szAtypeID varchar(50) = '00000',
+	@szPeriod varchar(10) = ''
+AS
+SELECT a.typeid, a.parid, a.usercode, a.fullname, a.sonnum
+FROM atype a
+WHERE a.sonnum = 0 AND (ISNULL(@szAtypeID, '') IN ('', '00000') OR a.typeid LIKE @szAtypeID + '%')
+	AND (@cMode <> 'S' OR a.typeid LIKE '00003%' OR a.typeid LIKE '00004%')
+ORDER BY a.typeid
+GO
+
+-- Accounts without sub-accounts (@cMode 'C': those below cash 0000100001 and bank 0000100002; @szAtypeId:
+-- that account only) with ttl00 = the balance when period @szPeriod began (its first day: sysdata startdate
+-- plus @szPeriod - 1 months) and ttl = the account lines since.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'F_GetAllAtypeInfo')
+DROP PROCEDURE F_GetAllAtypeInfo
+GO
+CREATE PROCEDURE F_GetAllAtypeInfo
+	@cMode char(1) = 'C',
+	@szAtypeId varchar(50) = '',
+	@szPeriod varchar(10) = '1'
+AS
+DECLARE @Start varchar(20), @Begin datetime
+SELECT @Start = SubValue FROM sysdata WHERE SubName = 'startdate'
+SET @Begin = DATEADD(month, CASE WHEN ISNUMERIC(@szPeriod) = 1 THEN CAST(@szPeriod AS int) - 1 ELSE 0 END, ISNULL(@Start, '1900-01-01'))
+SELECT a.typeid, a.usercode, a.fullname,
+	CAST(a.total00 + ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid = a.typeid AND d.date < @Begin), 0) AS decimal(18, 2)) AS ttl00,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid = a.typeid AND d.date >= @Begin), 0) AS decimal(18, 2)) AS ttl
+FROM atype a
+WHERE a.sonnum = 0 AND (@cMode <> 'C' OR a.typeid LIKE '0000100001%' OR a.typeid LIKE '0000100002%')
+	AND (ISNULL(@szAtypeId, '') = '' OR a.typeid = @szAtypeId)
+ORDER BY a.typeid
+GO
+
+-- Balance up to @szEndDate: 'ATYPE' of account @szAtypeid and its sub-accounts (opening balances and
+-- lines), 'BTYPE' of customer or supplier @szBtypeid on that account (its lines). @dQty = @dTotal.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetCurrentTotal')
+DROP PROCEDURE P_HH_GetCurrentTotal
+GO
+CREATE PROCEDURE P_HH_GetCurrentTotal
+	@szSelect varchar(20),
+	@szAtypeid varchar(25),
+	@szPtypeid varchar(25) = '',
+	@szBtypeid varchar(25) = '',
+	@szEtypeid varchar(25) = '',
+	@szKtypeid varchar(25) = '',
+	@szEndDate varchar(10),
+	@dQty money = 0 OUTPUT,
+	@dTotal money = 0 OUTPUT
+AS
+DECLARE @End datetime
+SET @End = DATEADD(day, 1, @szEndDate)
+IF @szSelect = 'BTYPE'
+	SELECT @dTotal = ISNULL(SUM(d.total), 0) FROM dlya d
+	WHERE d.atypeid LIKE @szAtypeid + '%' AND d.btypeid = @szBtypeid AND d.date < @End
+ELSE
+	SELECT @dTotal = ISNULL((SELECT SUM(a.total00) FROM atype a WHERE a.typeid LIKE @szAtypeid + '%'), 0)
+		+ ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid LIKE @szAtypeid + '%' AND d.date < @End), 0)
+SET @dQty = @dTotal
+GO
+
+-- Account lines of posted bills dated @szBeginDate to @szEndDate on account @szAtypeId and its
+-- sub-accounts, of customer @szBtypeId, employee @szEtypeId and bill type @Vchtype when given ('0' = all),
+-- by date: Increase / Reduce = the amount the line adds to / takes from the account; aname = the employee.
+-- The other filters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetDlyMemo')
+DROP PROCEDURE P_HH_GetDlyMemo
+GO
+CREATE PROCEDURE P_HH_GetDlyMemo
+	@cMode char(1) = 'A',
+	@Vchtype varchar(10) = '0',
+	@szAtypeId varchar(50) = '',
+	@szPtypeId varchar(50) = '',
+	@szBtypeId varchar(50) = '',
+	@szEtypeId varchar(50) = '',
+	@szKtypeId varchar(50) = '',
+	@szDtypeId varchar(50) = '',
+	@szZTypeID varchar(50) = '',
+	@szPeriod varchar(10) = '',
+	@szBeginDate datetime,
+	@szEndDate datetime,
+	@szKtypeId2 varchar(50) = ''
+AS
+SELECT n.Vchcode, n.date, n.number, n.vchtype, d.atypeid, d.btypeid, d.etypeid, e.fullname AS aname, d.comment,
+	CAST(CASE WHEN d.total > 0 THEN d.total ELSE 0 END AS decimal(18, 4)) AS Increase,
+	CAST(CASE WHEN d.total < 0 THEN -d.total ELSE 0 END AS decimal(18, 4)) AS Reduce
+FROM dlya d INNER JOIN DlyNdx n ON n.Vchcode = d.Vchcode LEFT JOIN employee e ON e.typeid = d.etypeid
+WHERE d.atypeid LIKE ISNULL(@szAtypeId, '') + '%'
+	AND (ISNULL(@szBtypeId, '') = '' OR d.btypeid = @szBtypeId)
+	AND (ISNULL(@szEtypeId, '') = '' OR d.etypeid = @szEtypeId)
+	AND (ISNULL(@Vchtype, '') IN ('', '0') OR n.vchtype = @Vchtype)
+	AND d.date >= @szBeginDate AND d.date < DATEADD(day, 1, @szEndDate)
+ORDER BY d.date, d.id
+GO
+
+-- Bill types the phone audits: the class of all bills (vchtype 0) first, then (@nMode '1') the types marked
+-- comment '1'; other modes: every type.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetVchtype')
+DROP PROCEDURE P_HH_GetVchtype
+GO
+CREATE PROCEDURE P_HH_GetVchtype
+	@nMode varchar(10) = '1'
+AS
+SELECT typeid, vchtype, fullname, name FROM vchtype WHERE vchtype = 0
+UNION ALL
+SELECT typeid, vchtype, fullname, name FROM vchtype WHERE sonnum = 0 AND vchtype <> 0 AND (@nMode <> '1' OR comment = '1')
+GO
+
+-- Draft bills with their audit state for operator @Operatorid. @OperateType 'AuditPass' passes the step of
+-- draft @VchCode that waits for @Operatorid; 'Refund' sends it back to its first step; other types only list.
+-- State: 0 no audit steps, 1 none passed, 2 some passed, 3 all passed; MyState 1: the next step is
+-- @Operatorid's; ICanDo: 2 @Operatorid passed a step, 1 has a step to pass; InputName1..5: the auditors.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_MyAudit')
+DROP PROCEDURE P_HH_MyAudit
+GO
+CREATE PROCEDURE P_HH_MyAudit
+	@OperateType varchar(50),
+	@VchCode int = 0,
+	@Operatorid varchar(50) = ''
+AS
+IF @OperateType = 'AuditPass' AND @VchCode > 0
+	UPDATE VchAudit SET Audited = 1
+	WHERE Vchcode = @VchCode AND etypeid = @Operatorid AND Audited = 0
+		AND AuditLevel = (SELECT MIN(v.AuditLevel) FROM VchAudit v WHERE v.Vchcode = @VchCode AND v.Audited = 0)
+IF @OperateType = 'Refund' AND @VchCode > 0
+	UPDATE VchAudit SET Audited = 0 WHERE Vchcode = @VchCode
+SELECT n.Vchcode AS vchCode, n.date, n.number, n.vchtype, v.name AS cdjtype, b.fullname AS BType, e.fullname AS etype,
+	d.fullname AS dType, n.total AS Total, n.summary AS SUMMARY,
+	CASE WHEN NOT EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode) THEN 0
+		WHEN NOT EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 0) THEN 3
+		WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 1) THEN 2 ELSE 1 END AS State,
+	CASE WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 0 AND x.etypeid = @Operatorid
+		AND x.AuditLevel = (SELECT MIN(y.AuditLevel) FROM VchAudit y WHERE y.Vchcode = n.Vchcode AND y.Audited = 0)) THEN 1 ELSE 0 END AS MyState,
+	CASE WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 1 AND x.etypeid = @Operatorid) THEN 2
+		WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.etypeid = @Operatorid) THEN 1 ELSE 0 END AS ICanDo,
+	ISNULL((SELECT MAX(a.fullname) FROM VchAudit x INNER JOIN employee a ON a.typeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 1), '') AS InputName1,
+	ISNULL((SELECT MAX(a.fullname) FROM VchAudit x INNER JOIN employee a ON a.typeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 2), '') AS InputName2,
+	ISNULL((SELECT MAX(a.fullname) FROM VchAudit x INNER JOIN employee a ON a.typeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 3), '') AS InputName3,
+	ISNULL((SELECT MAX(a.fullname) FROM VchAudit x INNER JOIN employee a ON a.typeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 4), '') AS InputName4,
+	ISNULL((SELECT MAX(a.fullname) FROM VchAudit x INNER JOIN employee a ON a.typeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 5), '') AS InputName5
+FROM DlyNdx n
+	LEFT JOIN vchtype v ON v.vchtype = n.vchtype AND v.sonnum = 0
+	LEFT JOIN btype b ON b.typeid = n.btypeid
+	LEFT JOIN employee e ON e.typeid = n.etypeid
+	LEFT JOIN dtype d ON d.typeid = n.dtypeid
+WHERE n.draft = 1
+ORDER BY n.date, n.Vchcode
 GO

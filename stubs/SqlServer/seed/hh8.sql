@@ -1,6 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the HH 8.1 products' own tables (hh366_81 and
 -- hhⅡ_81: prefixed column names) that the mobile site's login, menu, operator, rights, bill-number and
--- trial code reads, with a few rows. Run into each sample HH 8.1 account database before
+-- trial code reads, and the tables and procedures of its stock-count, account, profit, cash-and-bank and
+-- bill-audit pages, with a few rows. Run into each sample HH 8.1 account database before
 -- web/db/hh/<version>.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, SubName varchar(50) NOT NULL, SubValue nvarchar(100) NOT NULL)
@@ -24,7 +25,10 @@ CREATE TABLE ptype (ptypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) 
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDly')
 CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdx')
-CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL)
+CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL,
+	vchtype int NOT NULL DEFAULT 0, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', dtypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0,
+	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
 CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VIPCardTypes')
@@ -34,6 +38,30 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VIPCards')
 CREATE TABLE VIPCards (cardid int NOT NULL PRIMARY KEY, cardno varchar(50) NOT NULL, btypeid varchar(50) NOT NULL,
 	CardTypeID int NOT NULL, ValidDate datetime NOT NULL, SavePass varchar(20) NOT NULL DEFAULT '', usedcount int NOT NULL DEFAULT 0,
 	cardstate int NOT NULL DEFAULT 1)
+-- Accounts (5 characters a level; total00 = opening balance), departments, bill types (VCHTYPE 0 = the
+-- class of all bills; comment '1' = audited on the phone), the account lines of posted bills, the audit
+-- steps of draft bills (one row a level with its auditor; Audited = 1 once passed) and the stock counts
+-- opened per warehouse (closed = 1 once finished).
+-- Bills: DlyNdx.draft = 1 for a draft, not posted yet.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'atype')
+CREATE TABLE atype (atypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, ausercode varchar(50) NOT NULL,
+	afullname nvarchar(50) NOT NULL, sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0,
+	total00 decimal(18, 4) NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'dtype')
+CREATE TABLE dtype (dtypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, dusercode varchar(50) NOT NULL,
+	dfullname nvarchar(50) NOT NULL)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vchtype')
+CREATE TABLE vchtype (vTYPEID varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, VCHTYPE int NOT NULL,
+	vFULLNAME nvarchar(50) NOT NULL, vName nvarchar(50) NOT NULL, vSONNUM int NOT NULL DEFAULT 0, comment varchar(10) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'dlya')
+CREATE TABLE dlya (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,
+	atypeid varchar(50) NOT NULL, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	total decimal(18, 4) NOT NULL DEFAULT 0, comment nvarchar(200) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAudit')
+CREATE TABLE VchAudit (Vchcode int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL, Audited int NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckTag')
+CREATE TABLE CheckTag (ktypeid varchar(50) NOT NULL, date datetime NOT NULL, updatetag int NOT NULL, etypeid varchar(50) NOT NULL DEFAULT '',
+	closed int NOT NULL DEFAULT 0)
 GO
 
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'DOG_DOGNO')
@@ -79,4 +107,321 @@ IF NOT EXISTS (SELECT * FROM VIPCardTypes)
 	INSERT INTO VIPCardTypes (CardTypeID, cardkind, discount) VALUES (1, N'金卡', 90)
 IF NOT EXISTS (SELECT * FROM VIPCards)
 	INSERT INTO VIPCards (cardid, cardno, btypeid, CardTypeID, ValidDate) VALUES (1, 'VIP001', '0000100001', 1, '2030-12-31')
+GO
+
+-- System values of the profit, cash and account pages, accounts, departments, bill types, an open stock
+-- count of 总仓, three posted bills with their account lines (cash and bank balances, income and expenses,
+-- a customer's receivable and advance) and three drafts at different audit steps: one waiting for 管理员,
+-- one passed by 张三 and waiting for 管理员, one passed by both.
+IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'startdate')
+	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (6, 'startdate', '2011-01-01')
+IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'Period')
+	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (7, 'Period', '1')
+IF NOT EXISTS (SELECT * FROM atype)
+BEGIN
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, sonnum, soncount) VALUES ('00001', '00000', '1', N'资产类', 3, 4)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, total00) VALUES ('0000100001', '00001', '101', N'现金', 1000)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, sonnum, soncount) VALUES ('0000100002', '00001', '102', N'银行存款', 2, 2)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, total00) VALUES ('000010000200001', '0000100002', '10201', N'工商银行', 5000)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, total00) VALUES ('000010000200002', '0000100002', '10202', N'建设银行', 2000)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000100005', '00001', '113', N'应收账款')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, sonnum, soncount) VALUES ('00002', '00000', '2', N'负债类', 2, 2)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000200001', '00002', '201', N'应付账款')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000200002', '00002', '202', N'预收账款')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, sonnum, soncount) VALUES ('00003', '00000', '3', N'收入类', 2, 2)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000300001', '00003', '301', N'销售收入')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000300002', '00003', '302', N'其他收入')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname, sonnum, soncount) VALUES ('00004', '00000', '4', N'费用类', 2, 2)
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000400001', '00004', '401', N'销售成本')
+	INSERT INTO atype (atypeid, parid, ausercode, afullname) VALUES ('0000400002', '00004', '402', N'办公费用')
+END
+IF NOT EXISTS (SELECT * FROM dtype)
+BEGIN
+	INSERT INTO dtype (dtypeid, parid, dusercode, dfullname) VALUES ('00001', '00000', 'D01', N'销售部')
+	INSERT INTO dtype (dtypeid, parid, dusercode, dfullname) VALUES ('00002', '00000', 'D02', N'采购部')
+END
+IF NOT EXISTS (SELECT * FROM vchtype)
+BEGIN
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, vSONNUM) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 8)
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100001', '00001', 11, N'销售单', N'销售单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100002', '00001', 34, N'进货单', N'进货单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100003', '00001', 45, N'销售退货单', N'销售退货单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100004', '00001', 6, N'进货退货单', N'进货退货单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100005', '00001', 151, N'销售订单', N'销售订单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100006', '00001', 36, N'费用单', N'费用单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100007', '00001', 93, N'其他收入单', N'其他收入单', '1')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100008', '00001', 125, N'库存盘点单', N'库存盘点单', '0')
+END
+IF NOT EXISTS (SELECT * FROM CheckTag)
+	INSERT INTO CheckTag (ktypeid, date, updatetag, etypeid) VALUES ('00001', '2011-01-31', 1, '00000')
+IF NOT EXISTS (SELECT * FROM DlyNdx WHERE Number = 'XS-20110105-0001')
+BEGIN
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110105-0001', '2011-01-05', 11, '0000100001', '00001', '00001', '00001', 480, N'华东商场销售', 0)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110106-0001', '2011-01-06', 34, '0000200001', '00001', '00001', '00002', 300, N'明达食品厂进货', 0)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('FY-20110110-0001', '2011-01-10', 36, '', '00002', '', '00001', 50, N'办公用品', 0)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110112-0001', '2011-01-12', 11, '0000100002', '00002', '00002', '00001', 240, N'城西超市销售', 1)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110113-0001', '2011-01-13', 34, '0000200001', '00001', '00001', '00002', 120, N'明达食品厂进货', 1)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110114-0001', '2011-01-14', 11, '0000100001', '00001', '00001', '00001', 96, N'华东商场销售', 1)
+	-- The sale of 480: 400 in cash, 80 on account, of which 50 from the customer's advance.
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000300001', btypeid, etypeid, 480 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000100001', btypeid, etypeid, 400 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000100005', btypeid, etypeid, 80 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000200002', btypeid, etypeid, -50 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000400001', btypeid, etypeid, 300 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '000010000200001', btypeid, etypeid, -300 FROM DlyNdx WHERE Number = 'JH-20110106-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '0000400002', btypeid, etypeid, 50, summary FROM DlyNdx WHERE Number = 'FY-20110110-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '0000100001', btypeid, etypeid, -50, summary FROM DlyNdx WHERE Number = 'FY-20110110-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00000', 0 FROM DlyNdx WHERE Number = 'XS-20110112-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 1 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
+END
+GO
+
+-- A system value by name (sysdata), '' when missing.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetSysValue')
+DROP PROCEDURE p_hh_GetSysValue
+GO
+CREATE PROCEDURE p_hh_GetSysValue
+	@szName varchar(50),
+	@szReturn varchar(100) = '' OUTPUT
+AS
+SET @szReturn = NULL
+SELECT @szReturn = SubValue FROM sysdata WHERE SubName = @szName
+SET @szReturn = ISNULL(@szReturn, '')
+GO
+
+-- Period @lPeriod (@lMode 1: the current one, sysdata Period) and its first and last day: the month that
+-- begins sysdata startdate plus @lPeriod - 1 months. No dates when the account set has no start date.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetPeriodOrDate')
+DROP PROCEDURE p_hh_GetPeriodOrDate
+GO
+CREATE PROCEDURE p_hh_GetPeriodOrDate
+	@lMode int = 1,
+	@lPeriod int = 0 OUTPUT,
+	@szBeginDate varchar(10) = '' OUTPUT,
+	@szEndDate varchar(10) = '' OUTPUT
+AS
+DECLARE @Start varchar(20), @Value varchar(20), @Begin datetime
+SELECT @Start = SubValue FROM sysdata WHERE SubName = 'startdate'
+SELECT @Value = SubValue FROM sysdata WHERE SubName = 'Period'
+IF @lMode = 1
+	SET @lPeriod = CASE WHEN ISNUMERIC(@Value) = 1 THEN CAST(@Value AS int) ELSE 1 END
+IF ISNULL(@Start, '') = '' OR ISNULL(@lPeriod, 0) < 1
+BEGIN
+	SET @szBeginDate = ''
+	SET @szEndDate = ''
+END
+ELSE
+BEGIN
+	SET @Begin = DATEADD(month, @lPeriod - 1, @Start)
+	SET @szBeginDate = CONVERT(varchar(10), @Begin, 23)
+	SET @szEndDate = CONVERT(varchar(10), DATEADD(day, -1, DATEADD(month, 1, @Begin)), 23)
+END
+GO
+
+-- Accounts without sub-accounts below @szAtypeID ('00000' = all); @cMode 'S': those of the income (00003)
+-- and expense (00004) classes only. @szPeriod is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetAtypeInfo')
+DROP PROCEDURE p_hh_GetAtypeInfo
+GO
+CREATE PROCEDURE p_hh_GetAtypeInfo
+	@cMode char(1) = 'S',
+	@szAtypeID varchar(50) = '00000',
+	@szPeriod varchar(10) = ''
+AS
+SELECT a.atypeid, a.parid, a.ausercode AS usercode, a.afullname AS fullname, a.sonnum
+FROM atype a
+WHERE a.sonnum = 0 AND (ISNULL(@szAtypeID, '') IN ('', '00000') OR a.atypeid LIKE @szAtypeID + '%')
+	AND (@cMode <> 'S' OR a.atypeid LIKE '00003%' OR a.atypeid LIKE '00004%')
+ORDER BY a.atypeid
+GO
+
+-- Accounts without sub-accounts (@cMode 'C': those below cash 0000100001 and bank 0000100002; @szAtypeId:
+-- that account only) with ttl00 = the balance when period @szPeriod began (its first day: sysdata startdate
+-- plus @szPeriod - 1 months) and ttl = the account lines since.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'F_GetAllAtypeInfo')
+DROP PROCEDURE F_GetAllAtypeInfo
+GO
+CREATE PROCEDURE F_GetAllAtypeInfo
+	@cMode char(1) = 'C',
+	@szAtypeId varchar(50) = '',
+	@szPeriod varchar(10) = '1'
+AS
+DECLARE @Start varchar(20), @Begin datetime
+SELECT @Start = SubValue FROM sysdata WHERE SubName = 'startdate'
+SET @Begin = DATEADD(month, CASE WHEN ISNUMERIC(@szPeriod) = 1 THEN CAST(@szPeriod AS int) - 1 ELSE 0 END, ISNULL(@Start, '1900-01-01'))
+SELECT a.atypeid, a.ausercode AS usercode, a.afullname AS fullname,
+	CAST(a.total00 + ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid = a.atypeid AND d.date < @Begin), 0) AS decimal(18, 2)) AS ttl00,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid = a.atypeid AND d.date >= @Begin), 0) AS decimal(18, 2)) AS ttl
+FROM atype a
+WHERE a.sonnum = 0 AND (@cMode <> 'C' OR a.atypeid LIKE '0000100001%' OR a.atypeid LIKE '0000100002%')
+	AND (ISNULL(@szAtypeId, '') = '' OR a.atypeid = @szAtypeId)
+ORDER BY a.atypeid
+GO
+
+-- Balance up to @szEndDate: 'ATYPE' of account @szAtypeid and its sub-accounts (opening balances and
+-- lines), 'BTYPE' of customer or supplier @szBtypeid on that account (its lines); @dQty = @dTotal;
+-- @YSdTotal = the customer's balance on the advance account 0000200002. @OPERATORID is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetCurrentTotal')
+DROP PROCEDURE P_HH_GetCurrentTotal
+GO
+CREATE PROCEDURE P_HH_GetCurrentTotal
+	@szSelect varchar(20),
+	@szAtypeid varchar(25),
+	@szPtypeid varchar(25) = '',
+	@szBtypeid varchar(25) = '',
+	@szEtypeid varchar(25) = '',
+	@szKtypeid varchar(25) = '',
+	@szEndDate varchar(10),
+	@OPERATORID varchar(50) = '',
+	@dQty money = 0 OUTPUT,
+	@dTotal money = 0 OUTPUT,
+	@YSdTotal money = 0 OUTPUT
+AS
+DECLARE @End datetime
+SET @End = DATEADD(day, 1, @szEndDate)
+IF @szSelect = 'BTYPE'
+	SELECT @dTotal = ISNULL(SUM(d.total), 0) FROM dlya d
+	WHERE d.atypeid LIKE @szAtypeid + '%' AND d.btypeid = @szBtypeid AND d.date < @End
+ELSE
+	SELECT @dTotal = ISNULL((SELECT SUM(a.total00) FROM atype a WHERE a.atypeid LIKE @szAtypeid + '%'), 0)
+		+ ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid LIKE @szAtypeid + '%' AND d.date < @End), 0)
+SET @dQty = @dTotal
+SELECT @YSdTotal = ISNULL(SUM(d.total), 0) FROM dlya d
+WHERE d.atypeid = '0000200002' AND d.btypeid = ISNULL(@szBtypeid, '') AND d.date < @End
+GO
+
+-- Account lines of posted bills dated @szBeginDate to @szEndDate on account @szAtypeId and its
+-- sub-accounts, of customer @szBtypeId, employee @szEtypeId and bill type @Vchtype when given ('0' = all),
+-- by date: Increase / Reduce = the amount the line adds to / takes from the account; Total3 / Total4 = what
+-- the same bill adds to / takes from the customer's advance (account 0000200002); aname = the employee.
+-- The other filters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetDlyMemo')
+DROP PROCEDURE P_HH_GetDlyMemo
+GO
+CREATE PROCEDURE P_HH_GetDlyMemo
+	@cMode char(1) = 'A',
+	@Vchtype varchar(10) = '0',
+	@szAtypeId varchar(50) = '',
+	@szPtypeId varchar(50) = '',
+	@szBtypeId varchar(50) = '',
+	@szEtypeId varchar(50) = '',
+	@szKtypeId varchar(50) = '',
+	@szDtypeId varchar(50) = '',
+	@szZTypeID varchar(50) = '',
+	@szPeriod varchar(10) = '',
+	@szBeginDate datetime,
+	@szEndDate datetime,
+	@szKtypeId2 varchar(50) = '',
+	@OPERATORID varchar(50) = ''
+AS
+SELECT n.Vchcode, n.date, n.Number AS number, n.vchtype, d.atypeid, d.btypeid, d.etypeid, e.efullname AS aname, d.comment,
+	CAST(CASE WHEN d.total > 0 THEN d.total ELSE 0 END AS decimal(18, 4)) AS Increase,
+	CAST(CASE WHEN d.total < 0 THEN -d.total ELSE 0 END AS decimal(18, 4)) AS Reduce,
+	CAST(ISNULL((SELECT SUM(y.total) FROM dlya y WHERE y.Vchcode = d.Vchcode AND y.btypeid = d.btypeid
+		AND y.atypeid = '0000200002' AND y.total > 0), 0) AS decimal(18, 4)) AS Total3,
+	CAST(ISNULL((SELECT -SUM(y.total) FROM dlya y WHERE y.Vchcode = d.Vchcode AND y.btypeid = d.btypeid
+		AND y.atypeid = '0000200002' AND y.total < 0), 0) AS decimal(18, 4)) AS Total4
+FROM dlya d INNER JOIN DlyNdx n ON n.Vchcode = d.Vchcode LEFT JOIN employee e ON e.etypeid = d.etypeid
+WHERE d.atypeid LIKE ISNULL(@szAtypeId, '') + '%'
+	AND (ISNULL(@szBtypeId, '') = '' OR d.btypeid = @szBtypeId)
+	AND (ISNULL(@szEtypeId, '') = '' OR d.etypeid = @szEtypeId)
+	AND (ISNULL(@Vchtype, '') IN ('', '0') OR n.vchtype = @Vchtype)
+	AND d.date >= @szBeginDate AND d.date < DATEADD(day, 1, @szEndDate)
+ORDER BY d.date, d.id
+GO
+
+-- The open stock count of warehouse @ktypeid (@mode 0) and its date and number; when none is open and @date
+-- is given, one is opened for that date (@mode 1); none open and no date: @mode -1, no date.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_AddOneCheckTag')
+DROP PROCEDURE p_hh_AddOneCheckTag
+GO
+CREATE PROCEDURE p_hh_AddOneCheckTag
+	@ktypeid varchar(50),
+	@date varchar(10) = '' OUTPUT,
+	@updatetag int = 0 OUTPUT,
+	@etypeid varchar(50) = '',
+	@mode int = 0 OUTPUT
+AS
+DECLARE @Tag int
+SELECT @Tag = MAX(updatetag) FROM CheckTag WHERE ktypeid = @ktypeid AND closed = 0
+SET @mode = 0
+IF @Tag IS NULL AND ISNULL(@date, '') <> ''
+BEGIN
+	SELECT @Tag = ISNULL(MAX(updatetag), 0) + 1 FROM CheckTag
+	INSERT INTO CheckTag (ktypeid, date, updatetag, etypeid) VALUES (@ktypeid, @date, @Tag, ISNULL(@etypeid, ''))
+	SET @mode = 1
+END
+IF @Tag IS NULL
+BEGIN
+	SET @date = ''
+	SET @updatetag = NULL
+	SET @mode = -1
+END
+ELSE
+	SELECT @date = CONVERT(varchar(10), date, 23), @updatetag = updatetag FROM CheckTag WHERE ktypeid = @ktypeid AND updatetag = @Tag
+GO
+
+-- Draft bills with their audit state for operator @Operatorid. @OperateType 'AuditPass' passes the step of
+-- draft @VchCode that waits for @Operatorid; 'Refund' sends it back to its first step; other types only list.
+-- State: 0 no audit steps, 1 none passed, 2 some passed, 3 all passed; MyState 1: the next step is
+-- @Operatorid's; ICanDo: 2 @Operatorid passed a step, 1 has a step to pass; InputName1..5: the auditors.
+-- @Mode is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_MyAudit')
+DROP PROCEDURE P_HH_MyAudit
+GO
+CREATE PROCEDURE P_HH_MyAudit
+	@OperateType varchar(50),
+	@VchCode int = 0,
+	@Operatorid varchar(50) = '',
+	@Mode varchar(10) = '1'
+AS
+IF @OperateType = 'AuditPass' AND @VchCode > 0
+	UPDATE VchAudit SET Audited = 1
+	WHERE Vchcode = @VchCode AND etypeid = @Operatorid AND Audited = 0
+		AND AuditLevel = (SELECT MIN(v.AuditLevel) FROM VchAudit v WHERE v.Vchcode = @VchCode AND v.Audited = 0)
+IF @OperateType = 'Refund' AND @VchCode > 0
+	UPDATE VchAudit SET Audited = 0 WHERE Vchcode = @VchCode
+SELECT n.Vchcode AS vchCode, n.date, n.Number AS number, n.vchtype, v.vName AS cdjtype, b.bfullname AS BType,
+	e.efullname AS etype, d.dfullname AS dtype, n.total AS Total, n.summary AS SUMMARY,
+	CASE WHEN NOT EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode) THEN 0
+		WHEN NOT EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 0) THEN 3
+		WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 1) THEN 2 ELSE 1 END AS State,
+	CASE WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 0 AND x.etypeid = @Operatorid
+		AND x.AuditLevel = (SELECT MIN(y.AuditLevel) FROM VchAudit y WHERE y.Vchcode = n.Vchcode AND y.Audited = 0)) THEN 1 ELSE 0 END AS MyState,
+	CASE WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.Audited = 1 AND x.etypeid = @Operatorid) THEN 2
+		WHEN EXISTS (SELECT * FROM VchAudit x WHERE x.Vchcode = n.Vchcode AND x.etypeid = @Operatorid) THEN 1 ELSE 0 END AS ICanDo,
+	ISNULL((SELECT MAX(a.efullname) FROM VchAudit x INNER JOIN employee a ON a.etypeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 1), '') AS InputName1,
+	ISNULL((SELECT MAX(a.efullname) FROM VchAudit x INNER JOIN employee a ON a.etypeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 2), '') AS InputName2,
+	ISNULL((SELECT MAX(a.efullname) FROM VchAudit x INNER JOIN employee a ON a.etypeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 3), '') AS InputName3,
+	ISNULL((SELECT MAX(a.efullname) FROM VchAudit x INNER JOIN employee a ON a.etypeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 4), '') AS InputName4,
+	ISNULL((SELECT MAX(a.efullname) FROM VchAudit x INNER JOIN employee a ON a.etypeid = x.etypeid
+		WHERE x.Vchcode = n.Vchcode AND x.AuditLevel = 5), '') AS InputName5
+FROM DlyNdx n
+	LEFT JOIN vchtype v ON v.VCHTYPE = n.vchtype AND v.vSONNUM = 0
+	LEFT JOIN btype b ON b.btypeid = n.btypeid
+	LEFT JOIN employee e ON e.etypeid = n.etypeid
+	LEFT JOIN dtype d ON d.dtypeid = n.dtypeid
+WHERE n.draft = 1
+ORDER BY n.date, n.Vchcode
 GO

@@ -132,6 +132,9 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 14) INSERT INTO MB_WebMenu
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 15) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (15, N'进货单(2008)', 'Buy/BuyBillByhh2008.aspx?billtype=CG')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 16) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (16, N'经营利润(2008)', 'Account/GainReportByhh2008.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 17) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (17, N'现金银行(2008)', 'Bank/CashBankByhh2008.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
 GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00000')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00000', WebID FROM MB_WebMenu ORDER BY WebID

@@ -118,6 +118,9 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 9) INSERT INTO MB_WebMenu 
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 10) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (10, N'单据审核', 'Apply/CheckV3.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 11) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (11, N'单据设置', 'Config/BillConfig.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (12, N'操作员设置', 'Config/OperatorConfig.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
 GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu ORDER BY WebID
