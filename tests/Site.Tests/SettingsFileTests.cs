@@ -17,16 +17,7 @@ namespace Site.Tests
             // The site reads BaseDirectory + @"db\Message.xml"; the test writes where that path leads.
             string dir = AppDomain.CurrentDomain.BaseDirectory + "db";
             Directory.CreateDirectory(dir);
-            string constr = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=", user, pwd, server);
-            File.WriteAllText(Path.Combine(dir, "Message.xml"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><root>" +
-                "<softtype>" + DBUtility.Encrypt.Encode(softType) + "</softtype>" +
-                "<servername>" + DBUtility.Encrypt.Encode(server) + "</servername>" +
-                "<username>" + DBUtility.Encrypt.Encode(user) + "</username>" +
-                "<pwd>" + DBUtility.Encrypt.Encode(pwd) + "</pwd>" +
-                "<constr>" + DBUtility.Encrypt.Encode(constr) + "</constr>" +
-                "<usernum></usernum><cardnum></cardnum><cardpwd></cardpwd><dognum></dognum><hardwarekey></hardwarekey>" +
-                "<mobileversion>3.0</mobileversion></root>");
+            SiteSettings.Write(Path.Combine(dir, "Message.xml"), softType, server, user, pwd);
         }
 
         [Fact]

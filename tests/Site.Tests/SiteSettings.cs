@@ -17,13 +17,22 @@ namespace Site.Tests
 
         public void Configure(string softType)
         {
-            string constr = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=", User, Password, Server);
-            File.WriteAllText(file, original
-                .Replace("<softtype></softtype>", "<softtype>" + DBUtility.Encrypt.Encode(softType) + "</softtype>")
-                .Replace("<servername></servername>", "<servername>" + DBUtility.Encrypt.Encode(Server) + "</servername>")
-                .Replace("<username></username>", "<username>" + DBUtility.Encrypt.Encode(User) + "</username>")
-                .Replace("<pwd></pwd>", "<pwd>" + DBUtility.Encrypt.Encode(Password) + "</pwd>")
-                .Replace("<constr></constr>", "<constr>" + DBUtility.Encrypt.Encode(constr) + "</constr>"));
+            Write(file, softType, Server, User, Password);
+        }
+
+        /// <summary>A settings file as the configuration tool writes it: the server part encoded, the licence part empty.</summary>
+        internal static void Write(string file, string softType, string server, string user, string pwd)
+        {
+            string constr = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=", user, pwd, server);
+            File.WriteAllText(file,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><root>" +
+                "<softtype>" + DBUtility.Encrypt.Encode(softType) + "</softtype><softvertion></softvertion>" +
+                "<servername>" + DBUtility.Encrypt.Encode(server) + "</servername>" +
+                "<username>" + DBUtility.Encrypt.Encode(user) + "</username>" +
+                "<pwd>" + DBUtility.Encrypt.Encode(pwd) + "</pwd>" +
+                "<constr>" + DBUtility.Encrypt.Encode(constr) + "</constr>" +
+                "<usernum></usernum><cardnum></cardnum><cardpwd></cardpwd><dognum></dognum><hardwarekey></hardwarekey>" +
+                "<mobileversion>3.0</mobileversion></root>");
         }
 
         public void Dispose()
