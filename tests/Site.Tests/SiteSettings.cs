@@ -24,7 +24,7 @@ namespace Site.Tests
         internal static void Write(string file, string softType, string server, string user, string pwd)
         {
             string constr = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=", user, pwd, server);
-            File.WriteAllText(file,
+            Save(file,
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><root>" +
                 "<softtype>" + DBUtility.Encrypt.Encode(softType) + "</softtype><softvertion></softvertion>" +
                 "<servername>" + DBUtility.Encrypt.Encode(server) + "</servername>" +
@@ -37,7 +37,19 @@ namespace Site.Tests
 
         public void Dispose()
         {
-            File.WriteAllText(file, original);
+            Save(file, original);
+        }
+
+        /// <summary>
+        /// Replaces the file in one step (rename), so the configuration tool's tests, which copy the site's db/ while
+        /// these run, never read it half written.
+        /// </summary>
+        static void Save(string file, string text)
+        {
+            string next = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Message.xml.new");
+            File.WriteAllText(next, text);
+            if (File.Exists(file)) File.Replace(next, file, null);
+            else File.Move(next, file);
         }
     }
 }
