@@ -1,48 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): rows of the sample account set v3_60demo
--- (V3 6.0). Run after seed/v3.sql and web/db/v3/V3_60.sql; re-runnable.
--- Logins: 管理员 / admin (administrator 00001) password 123; 张三 / zhangsan password 111;
--- 李四 / lisi password 222 (one customer, one warehouse); 王五 is an employee who is not an operator yet.
+-- (V3 6.0). Run after seed/v3.sql and web/db/v3/V3_60.sql; then seed/v3demo.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysdata WHERE subno = 30)
 	INSERT INTO sysdata (subno, subname, subvalue) VALUES (30, 'version', '6.0.0')
 IF NOT EXISTS (SELECT * FROM V3ZTInfo)
 	INSERT INTO V3ZTInfo (ZTName) VALUES (N'V3 6.0 示例账套')
-GO
-UPDATE MB_LoginUser SET PassWord = '123' WHERE ETypeId = '00001' AND PassWord = ''
-IF NOT EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = '00002')
-	INSERT INTO MB_LoginUser (ETypeId, PassWord) VALUES ('00002', '111')
-IF NOT EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = '00003')
-BEGIN
-	INSERT INTO MB_LoginUser (ETypeId, PassWord, MangerBTypeID, MangerKTypeID) VALUES ('00003', '222', '', '')
-	INSERT INTO MB_BType_L (etypeid, typeid) VALUES ('00003', '0000100001')
-	INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00003', '00002')
-END
-IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00002')
-	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00002', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 11) ORDER BY WebID
-IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00003')
-	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00003', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 5) ORDER BY WebID
-IF NOT EXISTS (SELECT * FROM Mb_SysConfig)
-	INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype)
-	VALUES ('00001', '00002', 0, 0, '1', '1', 0, N'总仓', N'张三')
-GO
--- List columns of the bill pages (lines) and the stock count page, every one shown to every operator.
-IF NOT EXISTS (SELECT * FROM MB_Fields)
-BEGIN
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'Qty' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'折扣', 'Discount' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'Total' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'UserCode' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'Unit1' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'账面数量', 'QTY' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盘点数量', 'PDQty' FROM MB_WebMenu m WHERE m.WebID = 4
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盈亏数量', 'YKQty' FROM MB_WebMenu m WHERE m.WebID = 4
-END
-IF NOT EXISTS (SELECT * FROM MB_UserFieldRelation)
-	INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID)
-	SELECT l.ETypeId, f.FieldID, f.WebID FROM MB_LoginUser l, MB_Fields f ORDER BY l.ETypeId, f.FieldID
 GO
