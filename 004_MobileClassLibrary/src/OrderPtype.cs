@@ -3,7 +3,6 @@ using MobileClassLibrary;
 /// <summary>
 ///OrderPtype 的摘要说明
 /// </summary>
-[System.Serializable]
 public class OrderPtype : PType
 {
     /// <summary>

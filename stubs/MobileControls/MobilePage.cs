@@ -8,12 +8,16 @@ namespace System.Web.UI.MobileControls
     /// <summary>
     /// A page whose Forms are not HTML forms: only the active one renders, inside one HTML form that posts back to
     /// the page. Page state (Mono's view state and control state, the active form's ID and the hidden variables)
-    /// travels in the __VIEWSTATE field that this class writes and reads itself, as there is no HtmlForm to do it.
+    /// stays on the server, in a short history in the user's session; the __VIEWSTATE field that this class writes
+    /// and reads itself (there is no HtmlForm to do it) only names the history entry the post-back goes with.
     /// </summary>
     public class MobilePage : Page
     {
         const string StateField = "__VIEWSTATE";
         const string FormId = "__mobileform";
+        const string HistoryKey = "__mobilepagestatehistory";
+        /// <summary>How many page states a session keeps.</summary>
+        const int HistorySize = 6;
 
         Form activeForm;
         bool activatePending;
@@ -102,8 +106,17 @@ namespace System.Web.UI.MobileControls
             if (postedState == null)
             {
                 string raw = Request.Form[StateField];
-                postedState = string.IsNullOrEmpty(raw) ? new object[3]
-                    : (object[])new ObjectStateFormatter().Deserialize(new IO.MemoryStream(Convert.FromBase64String(raw)));
+                if (string.IsNullOrEmpty(raw)) postedState = new object[3];
+                else
+                {
+                    StateHistory history = Session[HistoryKey] as StateHistory;
+                    postedState = history == null ? null : history.Find(raw);
+                    if (postedState == null)
+                    {
+                        postedState = new object[3];
+                        OnViewStateExpire(EventArgs.Empty);
+                    }
+                }
             }
             return postedState[index];
         }
@@ -113,10 +126,48 @@ namespace System.Web.UI.MobileControls
             Form form = ActiveForm;
             IDictionary hidden = HiddenVariables;
             object[] envelope = { state, form == null ? null : form.UniqueID, hidden.Count == 0 ? null : new Hashtable(hidden) };
-            // Serialized through a stream: Mono's Serialize(object) pads its result with the unused buffer.
-            IO.MemoryStream stream = new IO.MemoryStream();
-            new ObjectStateFormatter().Serialize(stream, envelope);
-            savedState = Convert.ToBase64String(stream.ToArray());
+            StateHistory history = Session[HistoryKey] as StateHistory;
+            if (history == null) Session[HistoryKey] = history = new StateHistory();
+            savedState = history.Add(envelope);
+        }
+
+        /// <summary>
+        /// The state a post-back names is no longer in the session (it expired, or the history moved past it).
+        /// </summary>
+        protected virtual void OnViewStateExpire(EventArgs e)
+        {
+            throw new Exception("The page state this post-back names is no longer in the session: the session expired "
+                + "or its page history (" + HistorySize + " entries) moved past it.");
+        }
+
+        /// <summary>The last page states of one session, each under its own number.</summary>
+        sealed class StateHistory
+        {
+            readonly ArrayList keys = new ArrayList();
+            readonly Hashtable states = new Hashtable();
+            int next;
+
+            public string Add(object[] envelope)
+            {
+                string key;
+                lock (this)
+                {
+                    key = (++next).ToString();
+                    keys.Add(key);
+                    states[key] = envelope;
+                    if (keys.Count > HistorySize)
+                    {
+                        states.Remove(keys[0]);
+                        keys.RemoveAt(0);
+                    }
+                }
+                return key;
+            }
+
+            public object[] Find(string key)
+            {
+                lock (this) return states[key] as object[];
+            }
         }
 
         protected override object LoadPageStateFromPersistenceMedium()

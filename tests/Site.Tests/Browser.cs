@@ -44,6 +44,13 @@ namespace Site.Tests
             return Send(request, Encoding.UTF8.GetBytes(body.ToString()));
         }
 
+        /// <summary>Follows a link of a list or a calendar: posts the page back with the link's event target and argument.</summary>
+        public string PostEvent(string target, string argument, params string[] nameValues)
+        {
+            var fields = new List<string>(nameValues) { "__EVENTTARGET", target, "__EVENTARGUMENT", argument };
+            return Post(null, fields.ToArray());
+        }
+
         string Send(HttpWebRequest request, byte[] body)
         {
             request.CookieContainer = cookies;

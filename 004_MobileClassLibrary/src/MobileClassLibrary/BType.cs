@@ -12,7 +12,6 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// BType 的摘要说明
 	/// </summary>
-	[System.Serializable]
 	public class BType : BaseObject
 	{
 		/// <summary>

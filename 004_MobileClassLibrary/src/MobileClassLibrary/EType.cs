@@ -11,7 +11,6 @@ namespace MobileClassLibrary
     /// <summary>
     /// EType 的摘要说明
     /// </summary>
-    [System.Serializable]
     public class EType : BaseObject
     {
         /// <summary>

@@ -11,13 +11,8 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// Same idea as PtypeDt, but with unitCode, prodate, costPrice and costtotal for cost tracking.
 	/// </summary>
-	[System.Serializable]
 	public class HPtypeTable : DataTable
 	{
-		protected HPtypeTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
-		{
-		}
-
 		public HPtypeTable()
 		{
 			this.Columns.Add(new DataColumn("PTypeId"));

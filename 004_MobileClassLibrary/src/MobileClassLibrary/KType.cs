@@ -11,7 +11,6 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// KType 的摘要说明
 	/// </summary>
-	[System.Serializable]
 	public class KType : BaseObject
 	{
 		/// <summary>

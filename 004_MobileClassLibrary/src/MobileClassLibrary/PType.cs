@@ -13,7 +13,6 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// PType 的摘要说明
 	/// </summary>
-	[System.Serializable]
 	public class PType : BaseObject
 	{
 		private string produceDate;//生产日期

@@ -11,13 +11,8 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// Stocktake grid. All columns are untyped, so every value is held as a string.
 	/// </summary>
-	[System.Serializable]
 	public class StockCheckDT : DataTable
 	{
-		protected StockCheckDT(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
-		{
-		}
-
 		public StockCheckDT()
 		{
 			this.Columns.Add(new DataColumn("PTypeId"));

@@ -12,7 +12,6 @@ namespace MobileClassLibrary
 	/// <summary>
 	/// BaseObject 的摘要说明
 	/// </summary>
-	[System.Serializable]
 	public class BaseObject
 	{
 		private string parid;//父类型ID

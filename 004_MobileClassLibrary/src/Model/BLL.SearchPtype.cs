@@ -3,7 +3,6 @@ namespace Model
     /// <summary>
     /// 更多搜索条件
     /// </summary>
-    [System.Serializable]
     public class SearchMore : BaseSearch
     {
         private string _searchtype;
@@ -45,7 +44,6 @@ namespace Model
     /// <summary>
     /// 商品搜索条件
     /// </summary>
-    [System.Serializable]
     public class SearchPtype : SearchMore
     {
         private string _searchDate;

@@ -9,7 +9,6 @@ namespace Model
     /// <summary>
     /// 搜索基类
     /// </summary>
-    [System.Serializable]
     public class BaseSearch
     {
         private string _parid;
@@ -64,7 +63,6 @@ namespace Model
     /// V3定制
     /// 
     /// </summary>
-    [System.Serializable]
     public class SearchBtype : BaseSearch
     {
         private string _fullname;

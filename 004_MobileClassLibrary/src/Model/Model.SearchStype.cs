@@ -3,7 +3,6 @@ namespace Model
     /// <summary>
     /// [数据实体]销售报表
     /// </summary>
-    [System.Serializable]
     public class SearchStype : SearchMore
     {
         public SearchStype() { }

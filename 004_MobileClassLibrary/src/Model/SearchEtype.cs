@@ -3,7 +3,6 @@ namespace Model
     /// <summary>
     /// Search filter for entries stored in another database, named by DbName.
     /// </summary>
-    [System.Serializable]
     public class SearchEtype: SearchMore
     {
         private string _DbName;
