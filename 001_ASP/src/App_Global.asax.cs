@@ -24,8 +24,8 @@ namespace ASP {
 			// Each new session gets its own PtypeDt instance under the key "PtypeDt", so pages
 			// reading that key see per-visitor data rather than a shared object.
 			Session.Add("PtypeDt",new MobileClassLibrary.PtypeDt());
-			// The server and login of the settings file (constr, ending with "Initial Catalog=") for
-			// App.GetConStr and the SQL helper; read at each new session, so a new configuration applies.
+			// 配置文件中的服务器及登录部分（constr，以 "Initial Catalog=" 结尾），供 App.GetConStr 和 SQL 帮助类使用；
+			// 每个新会话重新读取，新配置即可生效
 			Session["sysconstr"] = DBUtility.DbHelperSQL.ServerConnectionString = UserConfig.ConnectionString;
         }
         

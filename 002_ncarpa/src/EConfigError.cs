@@ -3,7 +3,7 @@ using System;
 namespace ncarpa
 {
     /// <summary>
-    /// An error meant for the user: Main prints only its message and exits with 0.
+    /// 提示给用户的错误：Main 只输出其消息，并以 0 退出
     /// </summary>
     public class EConfigError : Exception
     {

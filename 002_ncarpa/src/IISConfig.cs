@@ -7,8 +7,7 @@ using System.Security.AccessControl;
 namespace ncarpa
 {
     /// <summary>
-    /// Creates, updates and removes IIS web sites and virtual directories through the IIS
-    /// metabase (the ADSI "IIS://" provider), and lets the IIS user write to a directory.
+    /// 通过 IIS 元数据库（ADSI "IIS://"）创建、更新、删除网站和虚拟目录，并给 IIS 用户目录的写权限
     /// </summary>
     public class IISConfig
     {
@@ -21,7 +20,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Creates the virtual directory under the default web site, or updates it when it exists.
+        /// 在默认网站下创建虚拟目录，已存在时更新
         /// </summary>
         public void CreateVirtualDir()
         {
@@ -33,8 +32,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Creates the web site named by -h, or updates the one with that name. With -p the site
-        /// listens on that port; without it -h is also the host header, on port 80.
+        /// 创建 -h 指定名称的网站，已存在时更新；有 -p 时使用该端口，否则 -h 同时作主机头，端口 80
         /// </summary>
         public void CreateWebSite()
         {
@@ -79,7 +77,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Sets up again every virtual directory and web site bound to the directory given by -u.
+        /// 重新设置绑定到 -u 目录的所有虚拟目录和网站
         /// </summary>
         public void UpdateWebSiteOrVDir()
         {
@@ -88,8 +86,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Deletes every virtual directory and web site bound to the directory given by -r. A site
-        /// is bound through its Root virtual directory, and goes as a whole.
+        /// 删除绑定到 -r 目录的所有虚拟目录和网站；网站经其 Root 虚拟目录绑定，整个删除
         /// </summary>
         public void RemoveDir()
         {
@@ -103,7 +100,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Lets the IIS user modify the directory given by -sr.
+        /// 给 IIS 用户 -sr 目录的修改权限
         /// </summary>
         public void SetVDirWritable()
         {
@@ -115,8 +112,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Makes the entry an application on the -d directory that reads and runs scripts, and
-        /// lets the IIS user write to its data directory.
+        /// 设为指向 -d 目录的应用程序（可读、可运行脚本），并给 IIS 用户其 data 目录的写权限
         /// </summary>
         void SetApplication(DirectoryEntry entry)
         {
@@ -143,8 +139,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// The Root virtual directories of the web sites and the virtual directories whose Path is
-        /// the -r/-u directory. Throws when there is none.
+        /// 路径为 -r/-u 目录的网站 Root 虚拟目录及虚拟目录；一个也没有时抛出异常
         /// </summary>
         List<DirectoryEntry> FindBoundEntries()
         {
@@ -168,7 +163,7 @@ namespace ncarpa
             string path = Convert.ToString(vdir.Properties["Path"].Value).TrimEnd('\\');
             if (string.Compare(path, cargs.VirtualDir.TrimEnd('\\'), true) == 0)
             {
-                // What lies below a bound entry goes or is updated with it.
+                // 其下的虚拟目录随之删除或更新
                 list.Add(vdir);
                 return;
             }
@@ -180,7 +175,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// ASP.NET runs as ASPNET on IIS5 and as NETWORK SERVICE from IIS6 on.
+        /// IIS5 上 ASP.NET 以 ASPNET 运行，IIS6 起以 NETWORK SERVICE 运行
         /// </summary>
         static string GetIISUser()
         {

@@ -6,12 +6,12 @@ using System.IO;
 namespace ncarpa
 {
     /// <summary>
-    /// Backs up and restores databases of the local SQL Server.
+    /// 本机 SQL Server 数据库的备份与恢复
     /// </summary>
     public class SqlConfig
     {
         /// <summary>
-        /// Writes a full backup of dbName to backupPath, a file on the server, replacing it.
+        /// 将 dbName 完整备份到服务器上的文件 backupPath（覆盖原文件）
         /// </summary>
         public void BackupDB(string user, string pwd, string dbName, string backupPath)
         {
@@ -25,8 +25,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// Restores the backup in backupPath as dbName, replacing it if it exists. Every file of
-        /// the backup goes into dataDir, a folder on the server, named after dbName.
+        /// 将 backupPath 中的备份恢复为 dbName（已存在时覆盖）；备份中的各文件放到服务器上的 dataDir 目录，按 dbName 命名
         /// </summary>
         public void RestoreDB(string user, string pwd, string dbName, string backupPath, string dataDir)
         {
@@ -69,7 +68,7 @@ namespace ncarpa
         }
 
         /// <summary>
-        /// A database name as a bracketed T-SQL identifier.
+        /// 数据库名加方括号，作 T-SQL 标识符
         /// </summary>
         static string QuoteName(string name)
         {

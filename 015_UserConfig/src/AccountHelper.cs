@@ -7,8 +7,8 @@ namespace UserConfig
     /// 服务器上的账套数据库列表（列 order、FullName、dbname、vertion；不支持的库标为 Deleted）
     /// </summary>
     /// <remarks>
-    /// The lists are the site's own (BLL in Mobile.dll, beside this program in the site's bin/); they read through
-    /// DbHelperSQL.ServerConnectionString, which ConfigurationHelper.ConnectionString sets.
+    /// 列表取自网站自己的代码（Mobile.dll 中的 BLL，与本程序同在网站的 bin/ 中），经 DbHelperSQL.ServerConnectionString 读取，
+    /// 该值由 ConfigurationHelper.ConnectionString 设置
     /// </remarks>
     public static class AccountHelper
     {

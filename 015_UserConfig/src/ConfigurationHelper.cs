@@ -10,8 +10,7 @@ namespace UserConfig
     /// 配置信息：网站的 db\Message.xml（各值经 DBUtility.Encrypt 编码）及本机信息
     /// </summary>
     /// <remarks>
-    /// Each setting reads its node of the file, decoded as the site reads it, until the program sets it; a set value
-    /// holds for this run only. The forms write the file themselves (Document, then Save to XmlInfoFilePath).
+    /// 各设置在程序赋值前读取文件中对应节点，按网站的方式解码；赋值只在本次运行有效。文件由各窗口自己写入（取 Document，再 Save 到 XmlInfoFilePath）
     /// </remarks>
     public static class ConfigurationHelper
     {

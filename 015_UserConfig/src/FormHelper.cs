@@ -14,7 +14,7 @@ namespace UserConfig
         public static Service service = new Service();
 
         /// <summary>
-        /// Shows a message box: text, icon. Tests put their own in its place to read the messages instead.
+        /// 显示消息框（文本、图标）；测试时换成自己的方法以读取消息
         /// </summary>
         public static ShowMessageHandler ShowMessage = delegate(string text, MessageBoxIcon icon)
         {

@@ -13,7 +13,7 @@ namespace UserConfig
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // The host stays hidden; it shows the user configuration window and ends the message loop on exit.
+            // 宿主窗口不显示，由它显示用户配置窗口，退出时结束消息循环
             frmHost.Start();
             Application.Run();
         }

@@ -6,7 +6,7 @@ namespace UserConfig
     /// 删除确认：确定返回 DialogResult.OK，取消或关闭返回 DialogResult.Cancel
     /// </summary>
     /// <remarks>
-    /// Not a FormBase: FormBase cancels every close, and a modal dialog has to close for ShowDialog to return.
+    /// 不继承 FormBase：FormBase 会取消所有关闭，而模式对话框须关闭 ShowDialog 才能返回
     /// </remarks>
     public partial class frmDelConfirm : Form
     {

@@ -33,9 +33,8 @@ namespace UserConfig
         /// 注册窗口
         /// </summary>
         /// <remarks>
-        /// The user configuration window: there the mobile-edition account is looked up on the account service and
-        /// bound to this machine's code, and its licence data goes into Message.xml. It comes after the account-set
-        /// form when that was opened for registration, since the site needs its database settings first.
+        /// 即用户配置窗口：在账号服务上查询手机版账号并绑定本机机器码，授权信息写入 Message.xml。为注册打开账套配置窗口时，
+        /// 在其后显示，因为网站先要有数据库设置
         /// </remarks>
         public static FormBase RegisterForm
         {
@@ -60,7 +59,7 @@ namespace UserConfig
         public static void Start()
         {
             host = new frmHost();
-            // The handle lets the exit run from the message loop, after the closing window's own events.
+            // 创建句柄，退出才能经消息循环在关闭窗口自己的事件之后执行
             host.CreateHandle();
             UserConfigForm.FormClosing += UserConfigForm_FormClosing;
             UserConfigForm.CustomShow();
@@ -88,7 +87,7 @@ namespace UserConfig
 
         private static void UserConfigForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // FormBase has already cancelled this close and hidden the window; the exit follows once this event is done.
+            // FormBase 已取消本次关闭并隐藏窗口，本事件结束后再退出
             if (e.CloseReason == CloseReason.UserClosing)
                 host.BeginInvoke(new MethodInvoker(Exit));
         }

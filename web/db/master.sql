@@ -1,8 +1,8 @@
--- System objects of the mobile add-on in master (run by the config tool and Procedure.AddMasterProcedure
--- with osql -d master). Re-runnable: the account-set list keeps its rows, the view and procedure are rebuilt.
+-- 手机版在 master 中的系统对象（由配置工具和 Procedure.AddMasterProcedure 以 osql -d master 执行）；
+-- 可重复执行：账套列表保留原有数据，视图和存储过程重建
 
--- The account-set list: one row per account database the mobile site offers at login
--- ([order] numbered by the server, dbname, fullname, zttype = version key, e.g. v3_60 or hhⅡ_81).
+-- 账套列表：手机网站登录时可选的每个账套库一行
+-- （[order] 由服务器编号，dbname，fullname，zttype 为版本标识，如 v3_60、hhⅡ_81）
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GraspcwZt')
 CREATE TABLE MB_GraspcwZt (
 	[order] int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
@@ -12,7 +12,7 @@ CREATE TABLE MB_GraspcwZt (
 )
 GO
 
--- The same list under the name the site's login page reads.
+-- 同一列表，用网站登录页读取的名称
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_SolmevelZt')
 DROP VIEW MB_SolmevelZt
 GO
@@ -21,7 +21,7 @@ AS
 SELECT [order], dbname, fullname, zttype FROM MB_GraspcwZt
 GO
 
--- Adds an account set to the list, or renames it and sets its version when the database is listed already.
+-- 将账套加入列表；库已在列表中时改名并设置其版本
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_solmevel_addzt')
 DROP PROCEDURE MB_solmevel_addzt
 GO

@@ -12,8 +12,7 @@ namespace DBUtility
     public class DbHelperSQL
     {
         /// <summary>
-        /// Server and login part of the connection string, ending with "Initial Catalog=" so that a
-        /// database name completes it. The program hands it in from its settings (Message.xml's constr).
+        /// 连接串的服务器及登录部分，以 "Initial Catalog=" 结尾，后接数据库名；由程序从配置（Message.xml 的 constr）传入
         /// </summary>
         public static string ServerConnectionString = string.Empty;
 
@@ -240,7 +239,7 @@ namespace DBUtility
         #endregion
 
         /// <summary>
-        /// The first table, taken out of its data set so that callers can add it to one of their own.
+        /// 第一个表，从数据集中移出，调用方可将其加入自己的数据集
         /// </summary>
         static DataTable FirstTable(DataSet ds)
         {
@@ -265,9 +264,8 @@ namespace DBUtility
         }
 
         /// <summary>
-        /// Opens the connection and builds the command; null entries of the parameter array are
-        /// skipped (the procedure's defaults apply). Callers clear the parameters after the call so
-        /// that the same SqlParameter objects can go to another command.
+        /// 打开连接并生成命令；参数数组中为 null 的项跳过（用存储过程的默认值）。调用后由调用方清空参数，
+        /// 同一组 SqlParameter 才能再交给其他命令
         /// </summary>
         static SqlCommand PrepareCommand(SqlConnection connection, CommandType commandType, string commandText, SqlParameter[] parameters)
         {

@@ -21,14 +21,13 @@ namespace MobileClassLibrary
         Operator = 5,
         /// <summary>导购</summary>
         SelE = 6,
-        // Other names the pages use. A name for the same kind of record shares its value, because
-        // BaseConvert.GetBase and the Mb_SelBaseInfo procedure pick the record kind by value and name.
+        // 页面使用的其他名称；同类资料的名称取同一值，BaseConvert.GetBase 和 Mb_SelBaseInfo 按值和名称区分资料类型
         BType = Btype, B = Btype, 往来单位 = Btype, 单位 = Btype, 收银机类 = Btype,
         供应商类 = Supplier,
         EType = Employee, Etype = Employee, E = Employee, ETYPE = Employee, 职员 = Employee, 员工 = Employee, 会员类 = Employee,
         KType = Stock, Ktype = Stock, K = Stock, STOCK = Stock, StockInfo = Stock, 仓库 = Stock, 库类 = Stock,
         PType = Ptype, P = Ptype, Product = Ptype, 商品 = Ptype, 物流类 = Ptype,
-        // Labels with no record kind of their own; each differs from every other label of its switch.
+        // 无对应资料类型的标签，各自取值，与同一 switch 中的其他标签不重复
         YWY = 7,
         BTypeRePlace = 8,
         Center = 9,

@@ -11,7 +11,7 @@ namespace MobileClassLibrary
     public class DBHelper
     {
         /// <summary>
-        /// Connection used by the static methods; one value for the whole process.
+        /// 静态方法使用的连接串，整个进程共用一个值
         /// </summary>
         public static string connectionString;
 

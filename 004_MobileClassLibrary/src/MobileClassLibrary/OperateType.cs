@@ -12,7 +12,7 @@ namespace MobileClassLibrary
         /// </summary>
         CANCELAUDIT = 1,
         DOAUDIT=2,
-        // Passed on by name (ToString), so each has a value of its own.
+        // 按名称（ToString）传递，各自取值
         InitialAudit = 3,
         AuditPass = 4,
         Refund = 5,

@@ -1,7 +1,7 @@
 namespace Model
 {
     /// <summary>
-    /// The customer or supplier chosen in the BtypeControl list, with its preset price key.
+    /// BtypeControl 列表中选中的往来单位（客户或供应商），Price 为其预设价格的字段名
     /// </summary>
     public class BaseBtype
     {

@@ -1,12 +1,10 @@
--- Objects of the mobile add-on in an HH account database (version hhⅡ_81). Run by the config tool and
--- Procedure.AddProductProcedure with osql -d <account database>; re-runnable: tables keep their rows,
--- procedures are rebuilt. Reads the product's own tables employee, stock, btype, ptype, DlyNdx,
--- DlyNdxOrder, vipcards and vipcardtypes, with the 8.1 column names (etypeid, efullname, eusercode, ktypeid,
--- kfullname, btypeid, bfullname, ptypeid, pfullname, ...).
+-- 手机版在辉煌账套数据库中的对象（版本 hhⅡ_81），由配置工具和 Procedure.AddProductProcedure 以 osql -d <账套库> 执行；
+-- 可重复执行：表保留原有数据，存储过程重建。读取产品自己的表 employee、stock、btype、ptype、DlyNdx、
+-- DlyNdxOrder、vipcards、vipcardtypes，列名按 8.1（etypeid、efullname、eusercode、ktypeid、
+-- kfullname、btypeid、bfullname、ptypeid、pfullname 等）
 
--- Operators of the mobile site: employees allowed to log in, with their password and defaults.
--- MangerBTypeID '00001' = all customers, MangerKTypeID '00000' = all warehouses, '' = the rows of
--- MB_BType_L / MB_KType_L.
+-- 手机版操作员：可登录的职员及其密码、默认值
+-- MangerBTypeID '00001' 为全部客户，MangerKTypeID '00000' 为全部仓库，'' 为 MB_BType_L / MB_KType_L 中的记录
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_LoginUser')
 CREATE TABLE MB_LoginUser (
 	ETypeId varchar(50) NOT NULL PRIMARY KEY,
@@ -37,7 +35,7 @@ CREATE TABLE MB_KType_L (
 	typeid varchar(50) NOT NULL
 )
 GO
--- Menu: isvisible = 0 shows an entry; WebUrl is relative to the site root.
+-- 菜单：isvisible = 0 显示该项；WebUrl 相对网站根目录
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_WebMenu')
 CREATE TABLE MB_WebMenu (
 	WebID int NOT NULL PRIMARY KEY,
@@ -52,7 +50,7 @@ CREATE TABLE MB_UserMenuRelation (
 	WebID int NOT NULL
 )
 GO
--- List columns a menu page can show (FieldData = the list's data field) and the ones each operator sees.
+-- 菜单页面列表可显示的列（FieldData 为列表的数据字段），及各操作员看到的列
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_Fields')
 CREATE TABLE MB_Fields (
 	FieldID int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
@@ -69,7 +67,7 @@ CREATE TABLE MB_UserFieldRelation (
 	WebID int NOT NULL
 )
 GO
--- Column layouts the bill approval pages save, per product version and bill type.
+-- 单据审核页面保存的列布局，按产品版本和单据类型
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SaveConfigInfo')
 CREATE TABLE Mb_SaveConfigInfo (
 	producttype varchar(50) NOT NULL,
@@ -77,7 +75,7 @@ CREATE TABLE Mb_SaveConfigInfo (
 	configstr varchar(4000) NOT NULL
 )
 GO
--- Bill defaults of the whole account set (the newest row counts).
+-- 整个账套的单据默认值（以最新一行为准）
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SysConfig')
 CREATE TABLE Mb_SysConfig (
 	id int IDENTITY(1, 1) NOT NULL PRIMARY KEY,
@@ -92,7 +90,7 @@ CREATE TABLE Mb_SysConfig (
 	DefEtype varchar(50) NULL
 )
 GO
--- Trial period of the account set, every value encoded by the site; one row, written at the first login.
+-- 账套的试用期，各值由网站编码；只有一行，首次登录时写入
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_StartEnddate')
 CREATE TABLE Mb_StartEnddate (
 	begindate varchar(100) NULL,
@@ -103,7 +101,7 @@ CREATE TABLE Mb_StartEnddate (
 	rounding varchar(100) NULL
 )
 GO
--- Last sequence number given out per bill-number head (head = prefix-yyyyMMdd).
+-- 各单据编号头（前缀-yyyyMMdd）已发出的最后序号
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_BillCodeNo')
 CREATE TABLE MB_BillCodeNo (
 	BillHead varchar(50) NOT NULL PRIMARY KEY,
@@ -111,7 +109,7 @@ CREATE TABLE MB_BillCodeNo (
 )
 GO
 
--- The administrator can log in (empty password) as soon as the add-on is installed, and sees every menu entry.
+-- 安装后管理员即可登录（密码为空），可见全部菜单
 IF NOT EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = '00000')
 	INSERT INTO MB_LoginUser (ETypeId) SELECT etypeid FROM employee WHERE etypeid = '00000'
 GO
@@ -135,7 +133,7 @@ IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00000')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00000', WebID FROM MB_WebMenu ORDER BY WebID
 GO
 
--- Login: the operator by full name or user code and password; no row = refused.
+-- 登录：按全名或编号及密码查操作员，无记录即拒绝
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_CheckLogin')
 DROP PROCEDURE MB_CheckLogin
 GO
@@ -152,7 +150,7 @@ WHERE e.deleted = 0 AND e.isstop = 0 AND (e.efullname = @loginerName OR e.euserc
 ORDER BY l.ETypeId
 GO
 
--- The operators (administrator included) with their rights; MBTypePath / MKTypePath are filled by the page.
+-- 操作员（含管理员）及其权限；MBTypePath / MKTypePath 由页面填写
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_LoginUserList')
 DROP PROCEDURE MB_LoginUserList
 GO
@@ -165,7 +163,7 @@ WHERE e.deleted = 0 AND e.isstop = 0
 ORDER BY l.ETypeId
 GO
 
--- Makes an employee an operator (empty password, all customers and warehouses); 0 rows when already one.
+-- 将职员设为操作员（密码为空，全部客户和仓库）；已是操作员时影响 0 行
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_AddLoginUser')
 DROP PROCEDURE MB_AddLoginUser
 GO
@@ -178,7 +176,7 @@ WHERE e.etypeid = @EtypeId AND e.deleted = 0 AND e.isstop = 0
 	AND NOT EXISTS (SELECT * FROM MB_LoginUser l WHERE l.ETypeId = @EtypeId)
 GO
 
--- Removes an operator and its customer / warehouse rights; the administrator stays.
+-- 删除操作员及其客户、仓库权限；管理员不删
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_DelLoginUser')
 DROP PROCEDURE MB_DelLoginUser
 GO
@@ -190,8 +188,7 @@ DELETE FROM MB_KType_L WHERE etypeid = @EtypeId AND @EtypeId <> '00000'
 DELETE FROM MB_LoginUser WHERE ETypeId = @EtypeId AND ETypeId <> '00000'
 GO
 
--- Changes one setting of an operator: @Type 0 default warehouse and handler, 1 rights string,
--- 3 password, 4 column layout.
+-- 修改操作员的一项设置：@Type 0 默认仓库和经手人，1 权限串，3 密码，4 列布局
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_ModifyLim')
 DROP PROCEDURE MB_ModifyLim
 GO
@@ -214,8 +211,7 @@ ELSE IF @Type = 4
 	UPDATE MB_LoginUser SET Arrange = ISNULL(@Arrange, '') WHERE ETypeId = @EtypeId
 GO
 
--- Grants customers (@Type 0) or warehouses (@Type 3): @TypeIDs '00000' = all of them, otherwise a
--- comma list of type ids added to the operator's list.
+-- 授予客户（@Type 0）或仓库（@Type 3）权限：@TypeIDs 为 '00000' 时授予全部，否则为逗号分隔的 typeid，加入操作员的列表
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Insert')
 DROP PROCEDURE MB_UserRange_Insert
 GO
@@ -259,8 +255,7 @@ BEGIN
 END
 GO
 
--- Takes one customer (@Type 0) or warehouse (@Type 3) away, named by full name or type id; the
--- "all" row (type id 00000) takes the whole grant away.
+-- 取消一个客户（@Type 0）或仓库（@Type 3）的权限，按全名或 typeid 指定；"全部"一行（typeid 00000）取消全部授权
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Del')
 DROP PROCEDURE MB_UserRange_Del
 GO
@@ -287,8 +282,7 @@ BEGIN
 END
 GO
 
--- The customers (@Type 0) or warehouses (@Type 3) an operator may use: typeid, fullname, usercode;
--- one row with type id 00000 when all are granted.
+-- 操作员可用的客户（@Type 0）或仓库（@Type 3）：typeid、fullname、usercode；授予全部时只有 typeid 为 00000 的一行
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRange_Query')
 DROP PROCEDURE MB_UserRange_Query
 GO
@@ -314,7 +308,7 @@ BEGIN
 END
 GO
 
--- The type ids an operator may use, one row each (column typeid); 00000 = all.
+-- 操作员可用的 typeid，每个一行（列 typeid）；00000 为全部
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UserRangeTypeID_Query')
 DROP PROCEDURE MB_UserRangeTypeID_Query
 GO
@@ -338,8 +332,7 @@ BEGIN
 END
 GO
 
--- The type id of a record given by user code (or type id) of a base type (0/1 customer or supplier,
--- 2 employee, 3 warehouse, 4 product); '' when there is none.
+-- 按编号（或 typeid）取基本资料的 typeid（0/1 客户或供应商，2 职员，3 仓库，4 商品）；没有时返回 ''
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetTypeIds')
 DROP PROCEDURE MB_GetTypeIds
 GO
@@ -360,9 +353,8 @@ ELSE
 SET @TypeId = ISNULL(@TypeId, '')
 GO
 
--- One level of the customer (default) / warehouse ('S', 'KType', 'Stock') / product / employee tree for the
--- rights picker: @PreOrNext 0 or 2 = the children of @TypeId, 1 = the level @TypeId is on.
--- Columns typeid, usercode, fullname, parid, SonNum (number of children).
+-- 权限选择用的客户（默认）/ 仓库（'S'、'KType'、'Stock'）/ 商品 / 职员树的一层：
+-- @PreOrNext 0 或 2 为 @TypeId 的下级，1 为 @TypeId 所在的一层。列 typeid、usercode、fullname、parid、SonNum（下级个数）
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_SelBaseForUser')
 DROP PROCEDURE MB_SelBaseForUser
 GO
@@ -408,10 +400,8 @@ BEGIN
 END
 GO
 
--- Search of a base-information list by code or name, exact full name first. @typeName is a name of
--- MobileClassLibrary.BaseType (any of the names of a value, any case); @ETypeId and @PriceMode are
--- accepted and not used. Rows are the table's own columns; only records without children (employees: all
--- that are not deleted).
+-- 按编号或名称查基本资料，全名完全相同的排在前面。@typeName 为 MobileClassLibrary.BaseType 的名称
+-- （同一值的任一名称，不分大小写）；@ETypeId、@PriceMode 接受但不使用。返回表自己的列，只含无下级的记录（职员：所有未删除的）
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SelBaseInfo')
 DROP PROCEDURE Mb_SelBaseInfo
 GO
@@ -455,7 +445,7 @@ ELSE
 	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
 GO
 
--- As Mb_SelBaseInfo, classes (records with children) included.
+-- 同 Mb_SelBaseInfo，含有下级的类别
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SelBaseInfo_FArapCxList')
 DROP PROCEDURE Mb_SelBaseInfo_FArapCxList
 GO
@@ -493,8 +483,7 @@ ELSE
 	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
 GO
 
--- Product search of the HH bill pages by @NMODE: 0 = barcode, 1 = part of the code, 2 = part of the name;
--- the other parameters are accepted and not used. Columns of ptype, only products without children.
+-- 辉煌版单据页面的商品查询，按 @NMODE：0 条码，1 编号包含，2 名称包含；其他参数接受但不使用。返回 ptype 的列，只含无下级的商品
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
 DROP PROCEDURE MB_hh_GetBSGoodsList
 GO
@@ -515,8 +504,8 @@ WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
 ORDER BY t.pusercode
 GO
 
--- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
--- numbered after every number given out before and every number the bill tables hold.
+-- 按单据名称取下一个单据编号：M-SHD（销售订单）、M-XS（销售单）、M-PD（盘点单）、M-DJ（其他）加 -yyyyMMdd-NNNN，
+-- 序号排在此前发出的及单据表中已有的所有编号之后
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetBillCode')
 DROP PROCEDURE MB_GetBillCode
 GO
@@ -549,8 +538,7 @@ UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
 GO
 
--- Member card discount: no row when the card number is unknown; discount (percent, first column),
--- EndDate (card valid until).
+-- 会员卡折扣：卡号不存在时无记录；discount（百分数，第一列），EndDate（有效期至）
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetVippreference')
 DROP PROCEDURE MB_GetVippreference
 GO
@@ -564,8 +552,7 @@ FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
 WHERE c.cardno = @MVipCode
 GO
 
--- Trial period: stores the values the site sends (encoded) when the account set has none yet, and
--- returns the stored row (begindate, enddate, limitday, billcount, usercount, rounding).
+-- 试用期：账套还没有时保存网站传来的值（已编码），并返回保存的一行（begindate、enddate、limitday、billcount、usercount、rounding）
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertDate')
 DROP PROCEDURE MB_InsertDate
 GO
@@ -583,7 +570,7 @@ IF NOT EXISTS (SELECT * FROM Mb_StartEnddate)
 SELECT TOP 1 begindate, enddate, limitday, billcount, usercount, rounding FROM Mb_StartEnddate
 GO
 
--- Saves the column layout (@configstr) of a product version and bill type, and returns the saved row.
+-- 保存产品版本和单据类型的列布局（@configstr），并返回保存的一行
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_AddConfigInfo')
 DROP PROCEDURE MB_AddConfigInfo
 GO
