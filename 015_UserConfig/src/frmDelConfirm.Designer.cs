@@ -32,18 +32,12 @@ namespace UserConfig
             this.btnOK = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
             this.SuspendLayout();
-            // 
-            // lblMessage
-            // 
             this.lblMessage.AutoSize = true;
             this.lblMessage.Location = new System.Drawing.Point(24, 24);
             this.lblMessage.Name = "lblMessage";
             this.lblMessage.Size = new System.Drawing.Size(197, 12);
             this.lblMessage.TabIndex = 0;
             this.lblMessage.Text = "确定要删除选中的手机版账套信息吗？";
-            // 
-            // btnOK
-            // 
             this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(70, 60);
             this.btnOK.Name = "btnOK";
@@ -51,9 +45,6 @@ namespace UserConfig
             this.btnOK.TabIndex = 1;
             this.btnOK.Text = "确定";
             this.btnOK.UseVisualStyleBackColor = true;
-            // 
-            // btnCancel
-            // 
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(155, 60);
             this.btnCancel.Name = "btnCancel";
@@ -61,9 +52,6 @@ namespace UserConfig
             this.btnCancel.TabIndex = 2;
             this.btnCancel.Text = "取消";
             this.btnCancel.UseVisualStyleBackColor = true;
-            // 
-            // frmDelConfirm
-            // 
             this.AcceptButton = this.btnOK;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;

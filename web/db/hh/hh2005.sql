@@ -1,6 +1,6 @@
 -- 手机版在辉煌账套数据库中的对象（版本 hh2005），由配置工具和 Procedure.AddProductProcedure 以 osql -d <账套库> 执行；
--- 可重复执行：表保留原有数据，存储过程重建。读取产品自己的表 employee、stock、btype、ptype、DlyNdx、
--- DlyNdxOrder、vipcards、vipcardtypes
+-- 可重复执行：表保留原有数据，存储过程重建。
+-- 读取产品自己的表 employee、stock、btype、ptype、DlyNdx、DlyNdxOrder、vipcards、vipcardtypes
 
 -- 手机版操作员：可登录的职员及其密码、默认值
 -- MangerBTypeID '00001' 为全部客户，MangerKTypeID '00000' 为全部仓库，'' 为 MB_BType_L / MB_KType_L 中的记录
