@@ -347,7 +347,12 @@ public class CMAccount : Account
 
     public override string getProductDogNo()
     {
-        throw new Exception("The method or operation is not implemented.");
+        DataRow row = DbHelperSQL.ProductDbHelper().QueryDataRow("select * from t_gbl_sysdatacw where subname='Reg_Dog'");
+        if (row == null)
+        {
+            return "";
+        }
+        return row["SubValue"].ToString();
     }
 
     public override BaseReg GetRegBaseInfo()

@@ -39,6 +39,8 @@ public class Product
         ht.Add("hhⅡ_81", SoftVersion.hhII_81);
         ht.Add("v3_41", SoftVersion.V3_41);
         ht.Add("v3_60", SoftVersion.V3_60);
+        ht.Add("cm_v8.8", SoftVersion.cmsq);
+        ht.Add("cm_v9.5", SoftVersion.cmsq);
         return (SoftVersion)(ht[versionKey]);
     }
     //软件类型

@@ -81,7 +81,7 @@ namespace Site.Tests
         [Fact]
         public void WithNoAccountSetTheLoginAsksForOne()
         {
-            settings.Configure("CMSQ");
+            settings.Configure("QFBJ");
             var browser = new Browser();
             browser.Get("Default.aspx");
             browser.Post("CommandLogin", "ZTList", OptionValue(browser.Html, "请创建账套"), "TBUser", "admin", "TBPwd1", "123");

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The pages of the CM menu, run as a phone browser runs them on the CM sample account set (cmdemo), with what
+    /// they stored read back from the SQL Server stand-in.
+    /// </summary>
+    public class CMTests : IDisposable
+    {
+        const string AccountSet = "CM 示例账套";
+        readonly SiteSettings settings = new SiteSettings();
+
+        public CMTests()
+        {
+            settings.Configure("cmsq");
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
+        }
+
+        /// <summary>The rows of a query on the CM sample database, each value as text.</summary>
+        static List<string[]> Rows(string sql, params object[] nameValues)
+        {
+            var rows = new List<string[]>();
+            using (var c = new SqlConnection(string.Format("User ID={0};pwd={1};Data Source={2};Initial Catalog=cmdemo",
+                SiteSettings.User, SiteSettings.Password, SiteSettings.Server)))
+            {
+                c.Open();
+                SqlCommand cmd = c.CreateCommand();
+                cmd.CommandText = sql;
+                for (int i = 0; i < nameValues.Length; i += 2)
+                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                using (SqlDataReader r = cmd.ExecuteReader())
+                    while (r.Read())
+                    {
+                        var row = new string[r.FieldCount];
+                        for (int i = 0; i < r.FieldCount; i++)
+                            row[i] = r[i] is decimal ? ((decimal)r[i]).ToString("0.####") : r[i].ToString();
+                        rows.Add(row);
+                    }
+            }
+            return rows;
+        }
+
+        static string Field(Browser browser, string name)
+        {
+            Match m = Regex.Match(browser.Html, "name=\"" + name + "\" id=\"" + name + "\" value=\"([^\"]*)\"");
+            Assert.True(m.Success, "no field " + name);
+            return HttpUtility.HtmlDecode(m.Groups[1].Value);
+        }
+
+        /// <summary>The text of the cells of a list's rows, one string per row, cells separated by '|'.</summary>
+        static List<string> Lines(Browser browser)
+        {
+            var lines = new List<string>();
+            foreach (Match row in Regex.Matches(browser.Html, "<tr><td>(.*?)</tr>"))
+                lines.Add(Regex.Replace(Regex.Replace(row.Groups[1].Value, "<a [^>]*>.*?</a>", ""), "</td><td>|<td>|</td>", "|").Trim('|'));
+            return lines;
+        }
+
+        static Browser OpenMenuPage(string url)
+        {
+            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
+            browser.Get("Main.aspx");
+            Match link = Regex.Match(browser.Html, "<a href=\"(" + Regex.Escape(url) + "[^\"]*)\">");
+            Assert.True(link.Success, "no menu link " + url);
+            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.DoesNotContain("Exception", browser.Html);
+            return browser;
+        }
+
+        [Fact]
+        public void TheOperatorLogsInToTheCMSetAndEveryMenuLinkOpens()
+        {
+            Browser browser = LoginTests.LogIn(AccountSet, "zhangsan", "111");
+
+            Assert.Equal(new[] { LoginTests.Trial }, browser.Alerts());
+            Assert.Equal("Main.aspx", browser.RedirectTarget());
+            browser.Get("Main.aspx");
+            MatchCollection links = Regex.Matches(browser.Html, "<a href=\"([^\"]*)\">([^<]*)</a>");
+            Assert.Equal(6, links.Count);
+            Assert.Contains("Bill/SaleBillByCM.aspx", browser.Html);
+            foreach (Match link in links)
+            {
+                string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+                Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
+            }
+        }
+
+    }
+}
