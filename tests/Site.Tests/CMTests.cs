@@ -95,5 +95,36 @@ namespace Site.Tests
             }
         }
 
+        [Fact]
+        public void ASaleBillInTheSecondUnitIsSavedWithItsHeaderAndTaxedLineInBaseUnits()
+        {
+            Browser browser = OpenMenuPage("Bill/SaleBillByCM.aspx");
+            browser.Post("CommandE", "TBE", "张三");
+            browser.Post("CommandBtype", "TBBtype", "华联");
+            browser.Post("CommandK", "TBStock", "总仓");
+            Assert.Equal("华联超市", Field(browser, "TBBtype"));
+            string number = Field(browser, "TBCode");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "可乐");
+            // 华联超市 buys at its price level preprice1.
+            Assert.Equal("2.5", Field(browser, "TBPrice"));
+            browser.Post("cmdPriceForm");
+            Assert.Contains(">箱</option>", browser.Html);
+            browser.Post("CmdSetPrice", "SelectionListPrice", "1");
+            Assert.Equal("60", Field(browser, "TBPrice"));
+            browser.Post("CommandAdd", "TBQty", "2", "txtTax", "13");
+            Assert.Contains("<td>可乐</td><td>箱</td><td>60</td><td>2</td><td>1</td><td>120</td>", browser.Html);
+
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            Assert.Equal(new[] { new[] { "11", "0000100001", "00002", "00001", "1", "120" } },
+                Rows("SELECT VchType, btypeid, etypeid, ktypeid, draft, total FROM DlyNdx WHERE Number = @n", "@n", number));
+            // Two cases of 24 bottles at 60 a case are stored as 48 bottles at 2.5, taxed at 13%.
+            Assert.Equal(new[] { new[] { "0000100001", "48", "2.5", "2", "13", "2.825", "135.6", "120", "11" } },
+                Rows("SELECT b.ptypeid, b.qty, b.price, b.unit, b.tax, b.taxprice, b.taxtotal, b.total, b.vchtype FROM bakdly b"
+                    + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
+        }
+
     }
 }
