@@ -126,5 +126,29 @@ namespace Site.Tests
                     + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
         }
 
+        [Fact]
+        public void ASaleOrderTakesTheCustomersListPriceAndDiscountAndIsSavedWithItsLine()
+        {
+            Browser browser = OpenMenuPage("Sale/SaleOrderByCM.aspx");
+            browser.Post("CommandE", "TBE", "李四");
+            browser.Post("CommandBtype", "TBBtype", "新华");
+            browser.Post("CommandK", "TBStock", "门店");
+            string number = Field(browser, "TBCode");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6901000000011");
+            Assert.Equal("可乐", Field(browser, "TBPtype"));
+            Assert.Equal("0.95", Field(browser, "TBDiscount"));
+            browser.Post("CommandAdd", "TBQty", "3", "txtTax", "17");
+
+            browser.Post("CommandConfirm", "TBComment", "月底到货");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            Assert.Equal(new[] { new[] { "151", "月底到货", "0000100002", "00003", "00002", "7.98" } },
+                Rows("SELECT VchType, Summary, btypeid, etypeid, ktypeid, total FROM DlyNdx WHERE Number = @n", "@n", number));
+            Assert.Equal(new[] { new[] { "0000100001", "3", "2.8", "0.95", "2.66", "7.98", "3.1122", "9.3366", "1" } },
+                Rows("SELECT b.ptypeid, b.qty, b.price, b.discount, b.discountprice, b.total, b.taxprice, b.taxtotal, b.unit FROM bakdly b"
+                    + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
+        }
+
     }
 }
