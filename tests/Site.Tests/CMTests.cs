@@ -150,5 +150,29 @@ namespace Site.Tests
                     + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
         }
 
+        [Fact]
+        public void AStockCountSavesASurplusDraftAndALossDraft()
+        {
+            Browser browser = OpenMenuPage("Stock/StockCheckByCM.aspx");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "可乐");
+            Assert.Equal("120", Field(browser, "TBQty"));
+            browser.Post("CommandAdd", "PDQty", "118");
+            browser.Post("CommandEntryCode", "TBBar", "6901000000028");
+            browser.Post("CommandAdd", "PDQty", "43");
+            Assert.Contains("<td>雪碧</td><td>瓶</td><td>40</td><td>43</td><td>3</td>", browser.Html);
+            string last = Rows("SELECT ISNULL(MAX(Vchcode), 0) FROM DlyNdx")[0][0];
+
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            var drafts = Rows("SELECT d.VchType, d.Summary, d.ktypeid, d.draft, b.ptypeid, b.qty FROM DlyNdx d INNER JOIN bakdly b ON b.vchcode = d.Vchcode"
+                + " WHERE d.Vchcode > @last ORDER BY d.VchType", "@last", int.Parse(last));
+            Assert.Equal(new[] {
+                new[] { "9", "库存盘点生成的草稿", "00001", "1", "0000100001", "2" },
+                new[] { "14", "库存盘点生成的草稿", "00001", "1", "0000100002", "3" } }, drafts);
+        }
+
     }
 }
