@@ -174,5 +174,20 @@ namespace Site.Tests
                 new[] { "14", "库存盘点生成的草稿", "00001", "1", "0000100002", "3" } }, drafts);
         }
 
+        [Fact]
+        public void TheStockStatusListsTheGoodsInStockInTheChosenWarehouse()
+        {
+            Browser browser = OpenMenuPage("Stock/StockStateByCM.aspx");
+            browser.Post("CommandQurey", "TBPtype", "可乐");
+            Assert.Equal(new[] { "请选择仓库！" }, browser.Alerts());
+            browser.Post("CommandK", "TBStock", "");
+            browser.PostEvent("StockList", "0");
+            Assert.Equal("总仓", Field(browser, "TBStock"));
+
+            browser.Post("CommandQurey", "TBPtype", "", "TBCode", "69010");
+
+            Assert.Equal(new[] { "SP001|可乐|120|2|240", "SP002|雪碧|40|2.5|100" }, Lines(browser));
+        }
+
     }
 }
