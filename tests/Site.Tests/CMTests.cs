@@ -189,5 +189,21 @@ namespace Site.Tests
             Assert.Equal(new[] { "SP001|可乐|120|2|240", "SP002|雪碧|40|2.5|100" }, Lines(browser));
         }
 
+        [Theory]
+        [InlineData("ys", "华联超市", "KH001|华联超市|500.0000|480|300|680", "2011-01-05|XS-2011-01-05-0001|销售|480|0|980", "2011-01-20|SK-2011-01-20-0001|收货款|0|300|680")]
+        [InlineData("yf", "光明食品厂", "GYS001|光明食品厂|300.0000|1000|600|700", "2011-01-03|JH-2011-01-03-0001|进货|1000|0|1300", "2011-01-25|FK-2011-01-25-0001|付货款|0|600|700")]
+        public void ReceivablesAndPayablesShowTheBalanceAndTheBillsOfTheChosenParty(string type, string party, string balance, string first, string second)
+        {
+            Browser browser = OpenMenuPage("Account/FArapCxListByCM.aspx?type=" + type);
+            browser.Post("CmdSelBase", "txtbtypeName", party);
+            browser.Post("CmdSearch");
+            Assert.Equal(new[] { balance }, Lines(browser));
+
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK");
+
+            Assert.Empty(browser.Alerts());
+            Assert.Equal(new[] { first, second }, Lines(browser));
+        }
     }
 }
