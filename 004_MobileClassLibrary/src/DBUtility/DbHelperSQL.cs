@@ -193,7 +193,10 @@ namespace DBUtility
         /// </summary>
         public DataTable RunProdtable(string storedProcName, params SqlParameter[] parameters)
         {
-            return FirstTable(Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName));
+            DataTable table = FirstTable(Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName));
+            // 表不带名称，同一过程的多个结果可加入同一 DataSet
+            table.TableName = string.Empty;
+            return table;
         }
 
         public DataSet RunProcedure(string storedProcName, SqlParameter[] parameters, string tableName)

@@ -1,7 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the V3 product's own tables that the mobile
 -- site's login, menu, operator, rights, bill-number and trial code reads, and the tables and procedures
--- of its profit, cash-and-bank and bill-audit pages, with a few rows. Run into each sample V3 account
--- database before web/db/v3/<version>.sql; re-runnable.
+-- of its profit, cash-and-bank and bill-audit pages and its employee and warehouse pickers, with a few
+-- rows. Run into each sample V3 account database before web/db/v3/<version>.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, subname varchar(50) NOT NULL, subvalue varchar(100) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata1')
@@ -239,4 +239,71 @@ WHERE i.billdate >= @BeginDate AND i.billdate < DATEADD(day, 1, @EndDate)
 	AND (ISNULL(@KtypeID, '') = '' OR i.ktypeid = @KtypeID)
 	AND (ISNULL(@BillCode, '') = '' OR i.billcode = @BillCode)
 ORDER BY i.billdate, i.BillNumberID
+GO
+
+-- Employee (@chvDBName 'employee') or warehouse ('stock') pickers: the level below @chvParid ('' = the top,
+-- 00000), or with @chvMode set the records whose name or code contains @chvPOS; employees not deleted.
+-- Rows TypeId, UserCode, FullName, ParId, sonnum by type id, @intPageSize a page (page @intPageNo; '' = all);
+-- @chvPageMode '1' gives the number of rows instead. @intRowCount returns the number of rows. The other
+-- parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneEKDA')
+DROP PROCEDURE Web_SearchOneEKDA
+GO
+CREATE PROCEDURE Web_SearchOneEKDA
+	@chvDBName varchar(50) = 'stock',
+	@chvParid varchar(50) = '',
+	@chvKeyNo varchar(50) = '',
+	@chvPOS varchar(100) = '',
+	@chvMode varchar(50) = '',
+	@chvBillType varchar(50) = '',
+	@chvHasStock varchar(50) = '',
+	@chvStockName varchar(50) = '',
+	@chvBtypeId varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chvPageMode varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvPosQueryImg varchar(50) = '',
+	@chvReserve1 varchar(50) = '',
+	@chvReserve2 varchar(50) = '',
+	@intRowCount int = 0 OUTPUT
+AS
+DECLARE @ParId varchar(50), @Search varchar(100), @First int, @Last int
+SET @ParId = ISNULL(NULLIF(@chvParid, ''), '00000')
+SET @Search = CASE WHEN ISNULL(@chvMode, '') = '' THEN '' ELSE ISNULL(@chvPOS, '') END
+SET @First = 1
+SET @Last = 2147483647
+IF ISNULL(@intPageNo, '') <> '' AND ISNULL(@intPageSize, '') <> ''
+BEGIN
+	SET @First = (CAST(@intPageNo AS int) - 1) * CAST(@intPageSize AS int) + 1
+	SET @Last = CAST(@intPageNo AS int) * CAST(@intPageSize AS int)
+END
+IF @chvDBName = 'employee'
+BEGIN
+	SELECT @intRowCount = COUNT(*) FROM employee
+	WHERE deleted = 0 AND (@Search = '' AND parid = @ParId OR @Search <> '' AND (fullname LIKE '%' + @Search + '%' OR usercode LIKE '%' + @Search + '%'))
+	IF @chvPageMode = '1'
+		SELECT @intRowCount AS AllCount
+	ELSE
+		SELECT TypeId, UserCode, FullName, ParId, sonnum FROM (
+			SELECT ROW_NUMBER() OVER (ORDER BY typeid) AS RowNo, typeid AS TypeId, usercode AS UserCode, fullname AS FullName,
+				parid AS ParId, sonnum
+			FROM employee
+			WHERE deleted = 0 AND (@Search = '' AND parid = @ParId OR @Search <> '' AND (fullname LIKE '%' + @Search + '%' OR usercode LIKE '%' + @Search + '%'))
+		) t WHERE t.RowNo BETWEEN @First AND @Last ORDER BY t.RowNo
+END
+ELSE
+BEGIN
+	SELECT @intRowCount = COUNT(*) FROM stock
+	WHERE @Search = '' AND parid = @ParId OR @Search <> '' AND (fullname LIKE '%' + @Search + '%' OR usercode LIKE '%' + @Search + '%')
+	IF @chvPageMode = '1'
+		SELECT @intRowCount AS AllCount
+	ELSE
+		SELECT TypeId, UserCode, FullName, ParId, sonnum FROM (
+			SELECT ROW_NUMBER() OVER (ORDER BY typeid) AS RowNo, typeid AS TypeId, usercode AS UserCode, fullname AS FullName,
+				parid AS ParId, sonnum
+			FROM stock
+			WHERE @Search = '' AND parid = @ParId OR @Search <> '' AND (fullname LIKE '%' + @Search + '%' OR usercode LIKE '%' + @Search + '%')
+		) t WHERE t.RowNo BETWEEN @First AND @Last ORDER BY t.RowNo
+END
 GO

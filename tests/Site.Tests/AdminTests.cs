@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using DBUtility;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The administration pages through the running site, logged in as the administrator of a V3 and of an HH sample
+    /// set (the bill defaults as an operator): operators, their menus and list columns, their customer and warehouse
+    /// ranges, and the bill defaults. What a test changes in the sample data it puts back.
+    /// </summary>
+    public class AdminTests : IDisposable
+    {
+        const string V3 = "V3 4.1 示例账套", V3Db = "v3_41demo";
+        const string HH = "HH 366 8.1 示例账套", HHDb = "hh366_81demo";
+        readonly SiteSettings settings = new SiteSettings();
+
+        public void Dispose()
+        {
+            settings.Dispose();
+        }
+
+        static DbHelperSQL Db(string database)
+        {
+            return new DbHelperSQL(string.Format("User ID={0};pwd={1};Data Source={2};Initial Catalog={3}",
+                SiteSettings.User, SiteSettings.Password, SiteSettings.Server, database));
+        }
+
+        static string[] Column(string database, string sql)
+        {
+            return Db(database).QueryTable(sql).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+        }
+
+        FormBrowser LogIn(string softType, string set, string user = "admin", string password = "123")
+        {
+            settings.Configure(softType);
+            return FormBrowser.LogIn(set, user, password);
+        }
+
+        [Theory]
+        [InlineData("V3", V3, V3Db)]
+        [InlineData("HHuang", HH, HHDb)]
+        public void AddingAnOperatorIsAnsweredWithTheTrialMessage(string softType, string set, string db)
+        {
+            string[] operators = Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId");
+            FormBrowser admin = LogIn(softType, set);
+            admin.Get("Config/OperatorConfig.aspx");
+            Assert.Equal(operators.Length, admin.Rows().Count);
+            Assert.Equal("管理员", admin.Rows()[0][2]);
+
+            admin.Submit("CommandAdd", "添加");
+            Assert.Equal(new[] { "对不起，试用版不能添加用户，请注册正式版！" }, admin.Alerts());
+            Assert.Contains("name=\"CommandAdd\"", admin.Html);
+            Assert.Equal(operators, Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId"));
+        }
+
+        [Fact]
+        public void ADeletedOperatorLosesHisMenusAndRangesAndCannotLogIn()
+        {
+            // 王五 (00003 in the HH set) is made an operator with a menu and a warehouse for this test.
+            Db(HHDb).ExecuteSql("DELETE FROM MB_LoginUser WHERE ETypeId = '00003'; DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00003'; " +
+                "DELETE FROM MB_KType_L WHERE etypeid = '00003'; INSERT INTO MB_LoginUser (ETypeId, PassWord, MangerKTypeID) VALUES ('00003', '444', ''); " +
+                "INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00003', 1); INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00003', '00001')");
+            FormBrowser admin = LogIn("HHuang", HH);
+            admin.Get("Config/OperatorConfig.aspx");
+            admin.Event("OperatorList", admin.ItemIndex("OperatorList", "管理员"));
+            Assert.Equal(new[] { "管理员权限不能修改！" }, admin.Alerts());
+            admin.Event("OperatorList", "back");
+
+            admin.Event("OperatorList", admin.ItemIndex("OperatorList", "王五"));
+            admin.Submit("CommandDel", "删除");
+            Assert.Equal(new[] { "删除用户成功！" }, admin.Alerts());
+            Assert.DoesNotContain("王五", admin.Rows().Select(r => r[2]));
+            Assert.Contains("张三", admin.Rows().Select(r => r[2]));
+            Assert.Empty(Column(HHDb, "SELECT ETypeId FROM MB_LoginUser WHERE ETypeId = '00003' UNION ALL " +
+                "SELECT ETypeId FROM MB_UserMenuRelation WHERE ETypeId = '00003' UNION ALL SELECT etypeid FROM MB_KType_L WHERE etypeid = '00003'"));
+            Assert.Equal(new[] { "用户名或密码错误，请重新输入!" }, FormBrowser.LogIn(HH, "wangwu", "444").Alerts());
+        }
+
+        [Fact]
+        public void ThePasswordChangesOnlyWithTheOldOneAndTwoEqualNewOnes()
+        {
+            try
+            {
+                FormBrowser admin = LogIn("V3", V3);
+                admin.Get("Config/OperatorConfig.aspx");
+                admin.Submit("CommandModifyPwd", "修改密码");
+                admin.Submit("TBPwdOld", "123", "TBpwdnew", "456", "TBpwdnew1", "465", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "两次输入的密码不一致！" }, admin.Alerts());
+                admin.Submit("TBPwdOld", "124", "TBpwdnew", "456", "TBpwdnew1", "456", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "旧密码错误，请重新输入!" }, admin.Alerts());
+                Assert.Equal("Main.aspx", FormBrowser.LogIn(V3, "admin", "123").RedirectTarget());
+
+                admin.Submit("TBPwdOld", "123", "TBpwdnew", "456", "TBpwdnew1", "456", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "用户密码修改成功!" }, admin.Alerts());
+                Assert.Null(FormBrowser.LogIn(V3, "admin", "123").RedirectTarget());
+                Assert.Equal("Main.aspx", FormBrowser.LogIn(V3, "admin", "456").RedirectTarget());
+            }
+            finally
+            {
+                Db(V3Db).ExecuteSql("UPDATE MB_LoginUser SET PassWord = '123' WHERE ETypeId = '00001'");
+            }
+        }
+
+        [Fact]
+        public void TheMenusGrantedToAnOperatorAreHisMenuAtHisNextLogin()
+        {
+            string[] menus = Column(HHDb, "SELECT WebID FROM MB_UserMenuRelation WHERE ETypeId = '00001' ORDER BY WebID");
+            try
+            {
+                FormBrowser admin = LogIn("HHuang", HH);
+                admin.Get("Config/OperatorConfig.aspx");
+                admin.Event("OperatorList", admin.ItemIndex("OperatorList", "张三"));
+                Assert.Equal(new[] { "销售单", "销售订单", "进货单" }, admin.CheckedLabels("SaleConfigList").Take(3));
+                admin.Submit("SaleConfigList", admin.CheckBoxValue("SaleConfigList", "销售单"),
+                    "SaleConfigList", admin.CheckBoxValue("SaleConfigList", "库存状况"), "CommandYes", "确定");
+                Assert.Equal(new[] { "修改用户权限成功！" }, admin.Alerts());
+
+                FormBrowser zhangsan = FormBrowser.LogIn(HH, "zhangsan", "111");
+                zhangsan.Get("Main.aspx");
+                Assert.Equal(new[] { "销售单", "库存状况" }, Regex.Matches(zhangsan.Html, "<a href=\"[^\"]*\">([^<]*)</a>").Cast<Match>().Select(m => m.Groups[1].Value));
+            }
+            finally
+            {
+                Db(HHDb).ExecuteSql("DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00001'");
+                foreach (string menu in menus)
+                    Db(HHDb).ExecuteSql("INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00001', " + int.Parse(menu) + ")");
+            }
+        }
+
+        [Fact]
+        public void AnOperatorsColumnsOfAMenuAreTheChosenOnes()
+        {
+            string[] fields = Column(V3Db, "SELECT FieldID FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
+            try
+            {
+                FormBrowser admin = LogIn("V3", V3);
+                admin.Get("Config/OperatorConfig.aspx");
+                admin.Event("OperatorList", admin.ItemIndex("OperatorList", "张三"));
+                admin.Submit("CommandColumnsConfig", "字段配置");
+                admin.Event("btn1", "");
+                Assert.Equal(new[] { "序号", "商品", "单位", "单价", "数量", "折扣", "金额" }, admin.CheckedLabels("SelectionColumnsList"));
+                admin.Submit("SelectionColumnsList", admin.CheckBoxValue("SelectionColumnsList", "商品"),
+                    "SelectionColumnsList", admin.CheckBoxValue("SelectionColumnsList", "数量"), "CommandColConfig", "保存");
+                Assert.Equal(new[] { "修改用户类配置成功！" }, admin.Alerts());
+
+                Assert.Equal(new[] { "FullName", "Qty" }, Column(V3Db, "SELECT f.FieldData FROM MB_UserFieldRelation r INNER JOIN MB_Fields f " +
+                    "ON f.FieldID = r.FieldID WHERE r.EtypeID = '00002' AND r.WebID = 1 ORDER BY f.FieldID"));
+                admin.Event("btn2", "");
+                admin.Event("btn1", "");
+                Assert.Equal(new[] { "商品", "数量" }, admin.CheckedLabels("SelectionColumnsList"));
+            }
+            finally
+            {
+                Db(V3Db).ExecuteSql("DELETE FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
+                foreach (string field in fields)
+                    Db(V3Db).ExecuteSql("INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) VALUES ('00002', " + int.Parse(field) + ", 1)");
+            }
+        }
+    }
+
+    /// <summary>
+    /// A browser that posts a page's whole form as a desktop browser does: its hidden and text fields, checked boxes and
+    /// radio buttons and chosen options, names repeated where several boxes are checked; the administration pages need
+    /// check-box lists, and the desktop pages (LimArrange, MultiBaseSel) carry ASP.NET's own hidden fields.
+    /// </summary>
+    internal class FormBrowser
+    {
+        readonly CookieContainer cookies = new CookieContainer();
+        Uri url;
+        public string Html { get; private set; }
+
+        public static FormBrowser LogIn(string accountSet, string user, string password)
+        {
+            var browser = new FormBrowser();
+            browser.Get("Default.aspx");
+            browser.Submit("ZTList", LoginTests.OptionValue(browser.Html, accountSet), "TBUser", user, "TBPwd1", password, "CommandLogin", "登录");
+            return browser;
+        }
+
+        /// <summary>Opens a page by its path from the site root.</summary>
+        public string Get(string path)
+        {
+            url = new Uri(new Uri(Browser.Site), path);
+            return Send(null);
+        }
+
+        /// <summary>Opens the page the code's redirect script names, relative to the current page.</summary>
+        public string Follow()
+        {
+            url = new Uri(url, RedirectTarget());
+            return Send(null);
+        }
+
+        /// <summary>Posts the form with the given fields (a name given replaces the page's fields of that name; names may repeat).</summary>
+        public string Submit(params string[] nameValues)
+        {
+            var given = new HashSet<string>();
+            for (int i = 0; i < nameValues.Length; i += 2)
+                given.Add(nameValues[i]);
+            var fields = new List<KeyValuePair<string, string>>();
+            foreach (Match input in Regex.Matches(Html, "<input([^>]*)>"))
+            {
+                string type = Attribute(input.Value, "type") ?? "text", name = Attribute(input.Value, "name");
+                if (name == null || given.Contains(name) || type == "submit" || type == "button" || type == "image") continue;
+                if ((type == "checkbox" || type == "radio") && !input.Value.Contains("checked")) continue;
+                fields.Add(new KeyValuePair<string, string>(name, Attribute(input.Value, "value") ?? (type == "checkbox" ? "on" : "")));
+            }
+            foreach (Match select in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match option = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                if (!given.Contains(select.Groups[1].Value) && option.Success)
+                    fields.Add(new KeyValuePair<string, string>(select.Groups[1].Value, Attribute(option.Value, "value")));
+            }
+            for (int i = 0; i < nameValues.Length; i += 2)
+                fields.Add(new KeyValuePair<string, string>(nameValues[i], nameValues[i + 1]));
+            Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"");
+            url = new Uri(url, HttpUtility.HtmlDecode(action.Groups[1].Value));
+            return Send(Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)))));
+        }
+
+        /// <summary>Follows a post-back link (a list item, a grid's command, a link-style button).</summary>
+        public string Event(string target, string argument, params string[] nameValues)
+        {
+            return Submit(new[] { "__EVENTTARGET", target, "__EVENTARGUMENT", argument }.Concat(nameValues).ToArray());
+        }
+
+        static string Attribute(string tag, string name)
+        {
+            Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+            return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+        }
+
+        string Send(byte[] body)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.CookieContainer = cookies;
+            request.AllowAutoRedirect = false;
+            request.Proxy = null;
+            if (body != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (Stream s = request.GetRequestStream())
+                    s.Write(body, 0, body.Length);
+            }
+            HttpWebResponse response;
+            try { response = (HttpWebResponse)request.GetResponse(); }
+            catch (WebException e) when (e.Response != null) { response = (HttpWebResponse)e.Response; }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                Html = reader.ReadToEnd();
+            return Html;
+        }
+
+        public List<string> Alerts()
+        {
+            return Regex.Matches(Html, @"alert\('([^']*)'\)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+        }
+
+        public string RedirectTarget()
+        {
+            Match m = Regex.Match(Html, @"top\.location\.href='([^']*)'");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>The data rows (cell texts) of the page's first table, or of the table with the given id.</summary>
+        public List<string[]> Rows(string id = null)
+        {
+            Match table = Regex.Match(Html, id == null ? "<table.*?</table>" : "<table[^>]*id=\"" + id + "\".*?</table>", RegexOptions.Singleline);
+            return Regex.Matches(table.Value, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Where(r => !r.Value.Contains("<th"))
+                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(c => HttpUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]*>", "")).Trim()).ToArray())
+                .ToList();
+        }
+
+        /// <summary>The post-back argument of the item of a mobile list whose row shows the given text.</summary>
+        public string ItemIndex(string list, string text)
+        {
+            Match m = Regex.Match(Html, "__doPostBack\\('" + Regex.Escape(list) + "','(\\d+)'\\)[^\\n]*>" + Regex.Escape(text) + "<");
+            Assert.True(m.Success, text + " not in " + list);
+            return m.Groups[1].Value;
+        }
+
+        /// <summary>The value of the check box of a check-box list with the given label.</summary>
+        public string CheckBoxValue(string list, string label)
+        {
+            Match m = Regex.Match(Html, "name=\"" + Regex.Escape(list) + "\" value=\"(\\d+)\"[^>]*/>" + Regex.Escape(label) + "<");
+            Assert.True(m.Success, label + " not in " + list);
+            return m.Groups[1].Value;
+        }
+
+        public IEnumerable<string> CheckedLabels(string list)
+        {
+            return Regex.Matches(Html, "name=\"" + Regex.Escape(list) + "\" value=\"\\d+\" checked=\"checked\"/>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value);
+        }
+    }
+}
