@@ -165,6 +165,44 @@ namespace Site.Tests
                     Db(V3Db).ExecuteSql("INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) VALUES ('00002', " + int.Parse(field) + ", 1)");
             }
         }
+
+        /// <summary>李四 (00003) as the V3 sample sets have him: one customer (华东商场) and one warehouse (门店仓).</summary>
+        const string LisiRanges = "UPDATE MB_LoginUser SET MangerBTypeID = '', MangerKTypeID = '' WHERE ETypeId = '00003'; " +
+            "DELETE FROM MB_BType_L WHERE etypeid = '00003'; DELETE FROM MB_KType_L WHERE etypeid = '00003'; " +
+            "INSERT INTO MB_BType_L (etypeid, typeid) VALUES ('00003', '0000100001'); INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00003', '00002')";
+
+        [Fact]
+        public void AnOperatorsRangesAreListedDeletedAndGrantedWhole()
+        {
+            Db(V3Db).ExecuteSql(LisiRanges);
+            try
+            {
+                FormBrowser admin = LogIn("V3", V3);
+                admin.Get("Config/OperatorConfig.aspx");
+                admin.Event("OperatorList", admin.ItemIndex("OperatorList", "李四"));
+                admin.Submit("CommandRange", "权限范围");
+                admin.Follow();
+                Assert.Contains("【李四】 所拥有的权限范围", admin.Html);
+                Assert.Equal(new[] { "KH001 华东商场" }, admin.Rows("GVLimArrange").Select(r => r[1] + " " + r[2]));
+
+                admin.Event("GVLimArrange", "Delete$0");
+                Assert.Equal(new[] { "用户删除权限成功！" }, admin.Alerts());
+                Assert.Empty(admin.Rows("GVLimArrange"));
+                Assert.Empty(Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003'"));
+
+                admin.Event("RBList$1", "", "RBList", "S");
+                Assert.Equal(new[] { "K02 门店仓" }, admin.Rows("GVLimArrange").Select(r => r[1] + " " + r[2]));
+                admin.Submit("ButtonAddList", "拥有所有【仓库】权限范围");
+                Assert.Equal(new[] { "添加所有仓库权限成功！" }, admin.Alerts());
+                Assert.Equal(new[] { "全部仓库" }, admin.Rows("GVLimArrange").Select(r => r[2]));
+                Assert.Equal(new[] { "00000" }, Column(V3Db, "SELECT MangerKTypeID FROM MB_LoginUser WHERE ETypeId = '00003'"));
+                Assert.Empty(Column(V3Db, "SELECT typeid FROM MB_KType_L WHERE etypeid = '00003'"));
+            }
+            finally
+            {
+                Db(V3Db).ExecuteSql(LisiRanges);
+            }
+        }
     }
 
     /// <summary>
