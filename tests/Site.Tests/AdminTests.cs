@@ -203,6 +203,37 @@ namespace Site.Tests
                 Db(V3Db).ExecuteSql(LisiRanges);
             }
         }
+
+        [Fact]
+        public void CustomersPickedOnTwoLevelsOfThePickerAreGrantedTogether()
+        {
+            // A second level of customers for this test: 华北区 with 北方商贸 under 客户.
+            Db(V3Db).ExecuteSql(LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'; " +
+                "INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('0000100003', '00001', 'KH003', N'华北区', 1, 1); " +
+                "INSERT INTO btype (typeid, parid, usercode, fullname) VALUES ('000010000300001', '0000100003', 'KH00301', N'北方商贸')");
+            try
+            {
+                FormBrowser admin = LogIn("V3", V3);
+                admin.Get("BaseInfo/MultiBaseSel.aspx?ETypeId=00003&FullName=" + Uri.EscapeDataString("李四") + "&type=K");
+                Assert.Equal(new[] { "0 KH001 华东商场", "1 KH002 城西超市", "2... KH003 华北区" }, admin.Rows("GVBase").Select(r => r[0] + " " + r[2] + " " + r[3]));
+                Assert.Contains("checked", admin.RowOf("华东商场"));
+
+                admin.Submit(admin.CheckBoxOfRow("城西超市"), "on", "id", "3", "ButtonNext", "下一层");
+                Assert.Equal(new[] { "0 KH00301 北方商贸" }, admin.Rows("GVBase").Select(r => r[0] + " " + r[2] + " " + r[3]));
+                admin.Submit(admin.CheckBoxOfRow("北方商贸"), "on", "ButtonPre", "上一层");
+                Assert.Contains("checked", admin.RowOf("城西超市"));
+                Assert.DoesNotContain("checked", admin.RowOf("华北区"));
+
+                admin.Submit("Add", "确定");
+                Assert.Equal(new[] { "添加用户权限成功" }, admin.Alerts());
+                Assert.Equal(new[] { "0000100001", "0000100002", "000010000300001" },
+                    Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003' ORDER BY typeid"));
+            }
+            finally
+            {
+                Db(V3Db).ExecuteSql(LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'");
+            }
+        }
     }
 
     /// <summary>
@@ -319,6 +350,20 @@ namespace Site.Tests
                 .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
                     .Select(c => HttpUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]*>", "")).Trim()).ToArray())
                 .ToList();
+        }
+
+        /// <summary>The markup of the table row that shows the given text.</summary>
+        public string RowOf(string text)
+        {
+            Match row = Regex.Matches(Html, "<tr[^>]*>.*?</tr>", RegexOptions.Singleline).Cast<Match>().FirstOrDefault(r => r.Value.Contains(">" + text + "<"));
+            Assert.True(row != null, text + " in no row");
+            return row.Value;
+        }
+
+        /// <summary>The name of the check box in the grid row that shows the given text.</summary>
+        public string CheckBoxOfRow(string text)
+        {
+            return Regex.Match(RowOf(text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
         }
 
         /// <summary>The post-back argument of the item of a mobile list whose row shows the given text.</summary>
