@@ -234,6 +234,57 @@ namespace Site.Tests
                 Db(V3Db).ExecuteSql(LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'");
             }
         }
+
+        [Theory]
+        [InlineData("V3", "V3 6.0 示例账套", "v3_60demo", "00003", "Bill/SaleBill.aspx?billtype=XK&webid=1", "TBQty")]
+        [InlineData("HHuang", HH, HHDb, "00002", "Bill/SaleBillByhh8.aspx?billtype=XK&webid=1", "txtNum")]
+        public void TheBillDefaultsAnOperatorSavesAreOnTheNextBillHeOpens(string softType, string set, string db, string lisi, string bill, string quantity)
+        {
+            DataRow config = Db(db).QueryTable("SELECT TOP 1 * FROM Mb_SysConfig ORDER BY id DESC").Rows[0];
+            bool v3 = softType == "V3";
+            try
+            {
+                FormBrowser zhangsan = LogIn(softType, set, "zhangsan", "111");
+                zhangsan.Get("Config/BillConfig.aspx?webid=11");
+                zhangsan.Submit("TBStock", "", "CommandK", "选择仓库");
+                string list = v3 ? "StypeControl$StockList" : "StockList";
+                zhangsan.Event(list, zhangsan.ItemIndex(list, "门店仓"));
+                zhangsan.Submit("TBE", "", "CommandEtype", "选择经手人");
+                list = v3 ? "EtypeControl1$EList" : "EList";
+                zhangsan.Event(list, zhangsan.ItemIndex(list, "李四"));
+                // V3 6.0 offers the price levels; the other versions none.
+                zhangsan.Submit("txtDefXsQty", "3", "txtDefRkQty", "5", "PriceTypeList", v3 ? "2" : "", "CommandConfirm", "确定");
+                Assert.Equal(new[] { "设置成功！" }, zhangsan.Alerts());
+                Assert.Equal("../Main.aspx", zhangsan.RedirectTarget());
+                zhangsan.Get("Config/BillConfig.aspx?webid=11");
+                zhangsan.Submit("CmdSysConfig", "系统配置");
+                // V3 sets show no discount switch.
+                Assert.Equal(!v3, zhangsan.Html.Contains("销售折扣"));
+                zhangsan.Submit(v3 ? new[] { "sltunit", "0", "_CommandConfirm", "确定" } : new[] { "sltunit", "0", "sltdiscount", "0", "_CommandConfirm", "确定" });
+                Assert.Equal(new[] { "设置成功！" }, zhangsan.Alerts());
+
+                Assert.Equal(new[] { "00002", lisi, "1", "0", v3 ? "0" : "1", "3", "5" },
+                    Db(db).QueryTable("SELECT TOP 1 DefStockID, DefEtypeID, isUnit, isPriceTrack, isSalediscount, DefXsQty, DefRkQty FROM Mb_SysConfig ORDER BY id DESC").Rows[0].ItemArray.Select(o => o.ToString()));
+                zhangsan = FormBrowser.LogIn(set, "zhangsan", "111");
+                zhangsan.Get(bill);
+                Assert.Equal(new[] { "门店仓", "李四" }, new[] { zhangsan.Value("TBStock"), zhangsan.Value("TBE") });
+                zhangsan.Submit("Commandbody", "表体");
+                zhangsan.Submit("TBPtype", "", "CommandP", "查商品");
+                Assert.Equal("3", zhangsan.Value(quantity));
+
+                zhangsan.Get("Config/BillConfig.aspx?webid=11");
+                Assert.Equal(new[] { "3", "5" }, new[] { zhangsan.Value("txtDefXsQty"), zhangsan.Value("txtDefRkQty") });
+                Assert.Equal(v3 ? "预设售价2" : null, zhangsan.Selected("PriceTypeList"));
+            }
+            finally
+            {
+                Db(db).ExecuteSql("DELETE FROM Mb_SysConfig; UPDATE MB_LoginUser SET DefStock = '', DefEtype = '', isUnit = 0, isPriceTrack = 0, " +
+                    "isSalediscount = 0, DefXsQty = '1', DefRkQty = '1', DefXsPrice = ''");
+                Db(db).ExecuteSql("INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype) " +
+                    "VALUES (@s, @e, @u, @t, @x, @r, @d, @sn, @en)", new[] { "@s", "@e", "@u", "@t", "@x", "@r", "@d", "@sn", "@en" }.Select((n, i) =>
+                    new System.Data.SqlClient.SqlParameter(n, config[new[] { "DefStockID", "DefEtypeID", "isUnit", "isPriceTrack", "DefXsQty", "DefRkQty", "isSalediscount", "DefStock", "DefEtype" }[i]])).ToArray());
+            }
+        }
     }
 
     /// <summary>
@@ -364,6 +415,22 @@ namespace Site.Tests
         public string CheckBoxOfRow(string text)
         {
             return Regex.Match(RowOf(text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        /// <summary>The value of the page's input field with the given name.</summary>
+        public string Value(string name)
+        {
+            Match input = Regex.Match(Html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
+            Assert.True(input.Success, "no field " + name);
+            return Attribute(input.Value, "value");
+        }
+
+        /// <summary>The text of the chosen option of a drop-down list, or null.</summary>
+        public string Selected(string name)
+        {
+            Match m = Regex.Match(Html, "<select[^>]*name=\"" + Regex.Escape(name) + "\".*?</select>", RegexOptions.Singleline);
+            Match option = Regex.Match(m.Value, "<option[^>]*selected[^>]*>([^<]*)<");
+            return option.Success ? option.Groups[1].Value : null;
         }
 
         /// <summary>The post-back argument of the item of a mobile list whose row shows the given text.</summary>

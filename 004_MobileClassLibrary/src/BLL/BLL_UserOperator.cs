@@ -81,8 +81,9 @@ namespace BLL
                 new SqlParameter("@DefEtype", SqlDbType.VarChar, 50)
 			};
 
-            parameters[0].Value = Config.DefaultStockID;
-            parameters[1].Value = Config.DefaultEtypeID;
+            // 未选的仓库、职员以空串传入（参数值为 null 时不会传给服务器）
+            parameters[0].Value = (object)Config.DefaultStockID ?? string.Empty;
+            parameters[1].Value = (object)Config.DefaultEtypeID ?? string.Empty;
             parameters[2].Value = Config.HasTwoUnits;
             parameters[3].Value = Config.HasPriceTrack;
             parameters[4].Value = Config.DefaultSaleAmount;
@@ -176,8 +177,9 @@ namespace BLL
                  new SqlParameter("@DefXsPrice", SqlDbType.VarChar,50)
 			};
 
-            parameters[0].Value = config.DefaultStockID;
-            parameters[1].Value = config.DefaultEtypeID;
+            // 未选的仓库、职员、价格以空串传入（参数值为 null 时不会传给服务器）
+            parameters[0].Value = (object)config.DefaultStockID ?? string.Empty;
+            parameters[1].Value = (object)config.DefaultEtypeID ?? string.Empty;
             parameters[2].Value = etypeid;
             parameters[3].Value = 0;
             parameters[4].Value = config.HasTwoUnits;
@@ -185,7 +187,7 @@ namespace BLL
             parameters[6].Value = config.HasDiscount;
             parameters[7].Value = config.DefaultSaleAmount;
             parameters[8].Value = config.DefaultPurchaseAmount;
-            parameters[9].Value = config.DefaultSalePrice;
+            parameters[9].Value = (object)config.DefaultSalePrice ?? string.Empty;
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append("  UPDATE [Mb_LoginUser] ");
