@@ -1,6 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the HH2005 product's own tables that the mobile
 -- site's login, menu, operator, rights, bill-number and trial code reads, and the tables and procedures
--- of its profit, cash-and-bank and draft-audit pages, with a few rows. Run into the sample hh2005 account
+-- of its sale bill, profit, cash-and-bank and draft-audit pages, with a few rows. A bill saved from the
+-- phone is a draft: DlyNdx with draft = 1, its lines in BakDly. Run into the sample hh2005 account
 -- database before web/db/hh/hh2005.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, SubName varchar(50) NOT NULL, SubValue nvarchar(100) NOT NULL)
@@ -18,14 +19,24 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'ptype')
 CREATE TABLE ptype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
 	fullname nvarchar(50) NOT NULL, barcode varchar(50) NOT NULL DEFAULT '', Unit1 nvarchar(10) NOT NULL DEFAULT '',
 	Unit2 nvarchar(10) NOT NULL DEFAULT '', UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0,
-	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
+	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0, Namepy varchar(50) NOT NULL DEFAULT '',
+	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDly')
-CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL)
+CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL, Vchcode int NOT NULL DEFAULT 0,
+	vchtype int NOT NULL DEFAULT 0, ptypeid varchar(50) NOT NULL DEFAULT '', btypeid varchar(50) NOT NULL DEFAULT '',
+	etypeid varchar(50) NOT NULL DEFAULT '', ktypeid varchar(50) NOT NULL DEFAULT '', atypeid varchar(50) NOT NULL DEFAULT '',
+	qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0, discount decimal(18, 4) NOT NULL DEFAULT 1,
+	discountprice decimal(18, 4) NOT NULL DEFAULT 0, total decimal(18, 4) NOT NULL DEFAULT 0,
+	discounttotal decimal(18, 4) NOT NULL DEFAULT 0, unit int NOT NULL DEFAULT 1, costmode int NOT NULL DEFAULT 0,
+	GoodsOrder int NOT NULL DEFAULT 0, JobNumber varchar(20) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '',
+	costprice decimal(18, 4) NOT NULL DEFAULT 0, costtotal decimal(18, 4) NOT NULL DEFAULT 0, PStutas int NOT NULL DEFAULT 0,
+	comment nvarchar(200) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdx')
 CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL,
 	vchtype int NOT NULL DEFAULT 0, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
 	ktypeid varchar(50) NOT NULL DEFAULT '', dtypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0,
-	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0)
+	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0, inputno varchar(50) NOT NULL DEFAULT '',
+	vipcardid int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
 CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcardtypes')
@@ -33,7 +44,16 @@ CREATE TABLE vipcardtypes (cardtypeid int NOT NULL PRIMARY KEY, cardkind nvarcha
 	LimitCount int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcards')
 CREATE TABLE vipcards (cardid int NOT NULL PRIMARY KEY, cardno varchar(50) NOT NULL, btypeid varchar(50) NOT NULL,
-	cardtypeid int NOT NULL, ValidDate datetime NOT NULL, usedcount int NOT NULL DEFAULT 0, CardState int NOT NULL DEFAULT 1)
+	cardtypeid int NOT NULL, ValidDate datetime NOT NULL, usedcount int NOT NULL DEFAULT 0, CardState int NOT NULL DEFAULT 0)
+-- Stock of a product in a warehouse, one row a batch (GoodsOrder; JobNumber = batch number) for products
+-- kept by batch (ptype.costmode 3); the price each customer last paid (price tracking).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'GoodsStocks')
+CREATE TABLE GoodsStocks (GoodsOrder int IDENTITY(1, 1) NOT NULL PRIMARY KEY, ptypeid varchar(50) NOT NULL,
+	ktypeid varchar(50) NOT NULL, qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
+	total decimal(18, 4) NOT NULL DEFAULT 0, JobNumber varchar(20) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'price')
+CREATE TABLE price (BtypeID varchar(50) NOT NULL, PtypeID varchar(50) NOT NULL, saleprice decimal(18, 4) NOT NULL DEFAULT 0,
+	salediscount decimal(18, 4) NOT NULL DEFAULT 1, CostPrice decimal(18, 4) NOT NULL DEFAULT 0, buydiscount decimal(18, 4) NOT NULL DEFAULT 1)
 -- Accounts (5 characters a level; total00 = opening balance), departments, bill types (vchtype 0 = the
 -- class of all bills; comment '1' = audited on the phone), the account lines of posted bills and the
 -- audit steps of draft bills (one row a level with its auditor; Audited = 1 once passed).
@@ -87,18 +107,35 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM ptype)
 BEGIN
-	INSERT INTO ptype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 2, 2)
-	INSERT INTO ptype (typeid, parid, usercode, fullname, barcode, Unit1, Unit2, UnitRate1)
-		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', '6900000000011', N'瓶', N'箱', 24)
-	INSERT INTO ptype (typeid, parid, usercode, fullname, barcode, Unit1, Unit2, UnitRate1)
-		VALUES ('0000100002', '00001', 'SP002', N'绿茶', '6900000000028', N'瓶', N'箱', 12)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 3, 3)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, barcode, Unit1, Unit2, UnitRate1, Namepy, preprice1)
+		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', '6900000000011', N'瓶', N'箱', 24, 'KQS', 2)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, barcode, Unit1, Unit2, UnitRate1, Namepy, preprice1)
+		VALUES ('0000100002', '00001', 'SP002', N'绿茶', '6900000000028', N'瓶', N'箱', 12, 'LC', 3.5)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, barcode, Unit1, Unit2, UnitRate1, Namepy, preprice1, costmode)
+		VALUES ('0000100003', '00001', 'SP003', N'纯牛奶', '6900000000035', N'盒', N'件', 20, 'CNN', 5, 3)
 END
+IF NOT EXISTS (SELECT * FROM GoodsStocks)
+BEGIN
+	INSERT INTO GoodsStocks (ptypeid, ktypeid, qty, price, total) VALUES ('0000100001', '00001', 240, 1.2, 288)
+	INSERT INTO GoodsStocks (ptypeid, ktypeid, qty, price, total) VALUES ('0000100002', '00001', 60, 2, 120)
+	INSERT INTO GoodsStocks (ptypeid, ktypeid, qty, price, total) VALUES ('0000100001', '00002', 48, 1.2, 57.6)
+	INSERT INTO GoodsStocks (ptypeid, ktypeid, qty, price, total, JobNumber, OutFactoryDate)
+		VALUES ('0000100003', '00001', 40, 3, 120, 'B2011A', '2011-01-03')
+	INSERT INTO GoodsStocks (ptypeid, ktypeid, qty, price, total, JobNumber, OutFactoryDate)
+		VALUES ('0000100003', '00001', 20, 3.2, 64, 'B2011B', '2011-02-10')
+END
+IF NOT EXISTS (SELECT * FROM price)
+	INSERT INTO price (BtypeID, PtypeID, saleprice, salediscount) VALUES ('0000100001', '0000100001', 1.8, 0.95)
 IF NOT EXISTS (SELECT * FROM BakDly)
 	INSERT INTO BakDly (date) VALUES ('2011-01-01')
 IF NOT EXISTS (SELECT * FROM vipcardtypes)
 	INSERT INTO vipcardtypes (cardtypeid, cardkind, discount) VALUES (1, N'金卡', 90)
 IF NOT EXISTS (SELECT * FROM vipcards)
+BEGIN
 	INSERT INTO vipcards (cardid, cardno, btypeid, cardtypeid, ValidDate) VALUES (1, 'VIP001', '0000100001', 1, '2030-12-31')
+	INSERT INTO vipcards (cardid, cardno, btypeid, cardtypeid, ValidDate, CardState) VALUES (2, 'VIP002', '0000100002', 1, '2030-12-31', 1)
+END
 GO
 
 -- System values of the profit and cash pages, accounts, departments, bill types, three posted bills with
@@ -347,4 +384,72 @@ FROM DlyNdx n
 	LEFT JOIN dtype d ON d.typeid = n.dtypeid
 WHERE n.draft = 1
 ORDER BY n.date, n.Vchcode
+GO
+
+-- Price and discount a bill line starts with: the retail price preprice1 (when @nLoadPrice = 1) and no
+-- discount; with @nLoadType 1 or 3 the price customer @szBtypeId last paid, with 2 or 3 its discount,
+-- from price. @nDlyOrder: 1 when a traced row was used. The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetOneTrackPrice')
+DROP PROCEDURE p_hh_GetOneTrackPrice
+GO
+CREATE PROCEDURE p_hh_GetOneTrackPrice
+	@szPtypeId varchar(50),
+	@szKtypeid varchar(50) = '',
+	@szDate varchar(10) = '',
+	@szTime varchar(10) = '',
+	@nVchtype int = 11,
+	@nCardID int = 0,
+	@szBtypeId varchar(50) = '',
+	@nLoadType int = 0,
+	@nLoadPrice int = 1,
+	@dTracePrice float = 0 OUTPUT,
+	@dTraceDiscount decimal(18, 4) = 1 OUTPUT,
+	@nDlyOrder int = 0 OUTPUT
+AS
+SET @dTracePrice = 0
+SET @dTraceDiscount = 1
+SET @nDlyOrder = 0
+IF @nLoadPrice = 1
+	SELECT @dTracePrice = preprice1 FROM ptype WHERE typeid = @szPtypeId
+IF (@nLoadType = 1 OR @nLoadType = 3) AND EXISTS (SELECT * FROM price WHERE BtypeID = @szBtypeId AND PtypeID = @szPtypeId)
+BEGIN
+	SELECT @dTracePrice = saleprice FROM price WHERE BtypeID = @szBtypeId AND PtypeID = @szPtypeId
+	SET @nDlyOrder = 1
+END
+IF (@nLoadType = 2 OR @nLoadType = 3) AND EXISTS (SELECT * FROM price WHERE BtypeID = @szBtypeId AND PtypeID = @szPtypeId)
+BEGIN
+	SELECT @dTraceDiscount = salediscount FROM price WHERE BtypeID = @szBtypeId AND PtypeID = @szPtypeId
+	SET @nDlyOrder = 1
+END
+GO
+
+-- Batches of product @szPtypeid that have stock in warehouse @szKtypeid (or any of a comma list), oldest first.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'F_ROnePKGoodsStock')
+DROP PROCEDURE F_ROnePKGoodsStock
+GO
+CREATE PROCEDURE F_ROnePKGoodsStock
+	@cMode char(1) = 'R',
+	@szTable varchar(50) = 'GoodsStocks',
+	@szPtypeid varchar(50),
+	@szBtypeid varchar(50) = '',
+	@szKtypeid varchar(50),
+	@szJobNumber varchar(50) = ''
+AS
+SELECT GoodsOrder, JobNumber, OutFactoryDate, qty, price, total
+FROM GoodsStocks
+WHERE ptypeid = @szPtypeid AND CHARINDEX(',' + ktypeid + ',', ',' + @szKtypeid + ',') > 0 AND qty > 0
+ORDER BY OutFactoryDate, GoodsOrder
+GO
+
+-- Discount (percent) of the type of member card @VIPCardID.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetVIPDiscount')
+DROP PROCEDURE p_hh_GetVIPDiscount
+GO
+CREATE PROCEDURE p_hh_GetVIPDiscount
+	@VIPCardID int,
+	@VIPDisCount decimal(10, 0) = 0 OUTPUT
+AS
+SET @VIPDisCount = NULL
+SELECT @VIPDisCount = t.discount FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
+WHERE c.cardid = @VIPCardID
 GO

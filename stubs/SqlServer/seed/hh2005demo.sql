@@ -20,7 +20,7 @@ IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00002')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00002', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 4) ORDER BY WebID
 IF NOT EXISTS (SELECT * FROM Mb_SysConfig)
 	INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype)
-	VALUES ('00001', '00001', 0, 0, '1', '1', 0, N'总仓', N'张三')
+	VALUES ('00001', '00001', 1, 1, '1', '1', 1, N'总仓', N'张三')
 GO
 -- List columns of the bill pages (lines) and the stock count page, every one shown to every operator.
 IF NOT EXISTS (SELECT * FROM MB_Fields)

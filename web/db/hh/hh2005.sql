@@ -491,8 +491,8 @@ ELSE
 	SELECT t.typeid, t.usercode, t.fullname FROM employee t WHERE 1 = 0
 GO
 
--- Product search of the HH bill pages by @NMODE: 0 = barcode, 1 = part of the code, 2 = part of the name;
--- the other parameters are accepted and not used. Columns of ptype, only products without children.
+-- 单据页的商品查询，@NMODE：0 条码，1 编号包含，2 名称包含；只列没有下级的商品。
+-- Qty 为仓库 @SZKTYPEID 的库存，recPrice 为预设售价，COSTMODE 3 为按批次管理；其余参数不用。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
 DROP PROCEDURE MB_hh_GetBSGoodsList
 GO
@@ -505,7 +505,11 @@ CREATE PROCEDURE MB_hh_GetBSGoodsList
 	@VipCode varchar(50) = ''
 AS
 SET @CUSTOM1 = ISNULL(@CUSTOM1, '')
-SELECT t.* FROM ptype t
+SELECT t.typeid AS TypeId, t.usercode AS UserCode, t.fullname AS FullName, t.barcode AS EntryCode,
+	t.Unit1 AS unit1, t.Unit2 AS unit2, '' AS unit3, t.UnitRate1, CAST(0 AS decimal(18, 4)) AS UnitRate2,
+	t.preprice1, t.preprice1 AS recPrice, t.costmode AS COSTMODE,
+	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.typeid AND g.ktypeid = @SZKTYPEID), 0) AS Qty
+FROM ptype t
 WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)
 	AND ((@NMODE = 0 AND t.barcode = @CUSTOM1)
 		OR (@NMODE = 1 AND t.usercode LIKE '%' + @CUSTOM1 + '%')
@@ -545,6 +549,72 @@ IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
 SET @No = @No + 1
 UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
+GO
+
+-- 销售单表头（@Type 1 辉煌）：存为草稿（DlyNdx.draft = 1），单据类型取 vchtype 中与 @MBillName 同名者；
+-- 新单据号 Vchcode 由 @MBillNumberID 及 @@IDENTITY 返回。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBillIndex')
+DROP PROCEDURE MB_InsertBillIndex
+GO
+CREATE PROCEDURE MB_InsertBillIndex
+	@Type int,
+	@MBillDate varchar(10),
+	@MBillCode varchar(200),
+	@MBillName varchar(50),
+	@MExplain varchar(50) = '',
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MCheckE varchar(50) = '',
+	@MTotalMoney decimal(18, 4) = 0,
+	@MTotalQty decimal(18, 4) = 0,
+	@MVipCode int = 0,
+	@MVIPDisCount decimal(18, 4) = 0,
+	@MBillNumberID int = 0 OUTPUT
+AS
+DECLARE @Vchtype int
+SELECT @Vchtype = vchtype FROM vchtype WHERE name = @MBillName AND sonnum = 0
+INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, total, summary, draft, inputno, vipcardid)
+VALUES (@MBillCode, @MBillDate, ISNULL(@Vchtype, 11), @MBtypeId, @MEtypeId, @MKtypeId, ISNULL(@MTotalMoney, 0),
+	ISNULL(@MExplain, ''), 1, ISNULL(@MCheckE, ''), ISNULL(@MVipCode, 0))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售单的一行商品，写入草稿明细 BakDly；@unit 2 为第二单位（数量已换算为基本单位），
+-- @batchs 为批次（GoodsStocks.GoodsOrder），0 为不分批次。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertSaleBill')
+DROP PROCEDURE MB_InsertSaleBill
+GO
+CREATE PROCEDURE MB_InsertSaleBill
+	@Type int,
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@MBillName varchar(10),
+	@MDate varchar(10),
+	@MBillNumberId decimal(18, 0),
+	@MPtypeId varchar(50),
+	@MQty decimal(18, 4),
+	@MSalePrice decimal(18, 4),
+	@MTotal decimal(18, 4),
+	@MDiscount decimal(18, 4),
+	@MDiscountPrice decimal(18, 4),
+	@MnCostMode int = 0,
+	@Mdiscounttotal decimal(18, 4),
+	@MSaleTotal decimal(18, 4),
+	@unit int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(20) = '',
+	@MProdate varchar(20) = '',
+	@MCostPrice decimal(18, 4) = 0,
+	@MCostTotal decimal(18, 4) = 0
+AS
+INSERT INTO BakDly (Vchcode, date, vchtype, ptypeid, btypeid, etypeid, ktypeid, qty, price, discount, discountprice,
+	total, discounttotal, unit, costmode, GoodsOrder, JobNumber, OutFactoryDate, costprice, costtotal)
+SELECT n.Vchcode, @MDate, n.vchtype, @MPtypeId, @Mbtypeid, @Metypeid, @Mktypeid, @MQty, @MSalePrice, @MDiscount,
+	@MDiscountPrice, @MSaleTotal, @Mdiscounttotal, ISNULL(@unit, 1), ISNULL(@MnCostMode, 0), ISNULL(@batchs, 0),
+	ISNULL(@batchnumber, ''), ISNULL(@MProdate, ''), ISNULL(@MCostPrice, 0), ISNULL(@MCostTotal, 0)
+FROM DlyNdx n WHERE n.Vchcode = @MBillNumberId
 GO
 
 -- Member card discount: no row when the card number is unknown; discount (percent, first column),

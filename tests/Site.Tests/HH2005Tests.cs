@@ -1,0 +1,152 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The pages of the HH2005 menu, run as a phone browser runs them on the sample account set "HH2005 示例账套"
+    /// (database hh2005demo), with what they stored read back from the SQL Server stand-in.
+    /// </summary>
+    public class HH2005Tests : IDisposable
+    {
+        const string AccountSet = "HH2005 示例账套";
+        readonly SiteSettings settings = new SiteSettings();
+
+        public HH2005Tests()
+        {
+            settings.Configure("HHuang");
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
+        }
+
+        /// <summary>Runs a query on the sample account set's database.</summary>
+        static DataTable Query(string sql, params object[] nameValues)
+        {
+            string constr = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog=hh2005demo",
+                SiteSettings.Server, SiteSettings.User, SiteSettings.Password);
+            using (var connection = new SqlConnection(constr))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                for (int i = 0; i < nameValues.Length; i += 2)
+                    command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                var table = new DataTable();
+                new SqlDataAdapter(command).Fill(table);
+                return table;
+            }
+        }
+
+        /// <summary>Logs in and opens an entry of the main menu by its caption.</summary>
+        static Browser Open(string menu, string user = "zhangsan", string password = "111")
+        {
+            Browser browser = LoginTests.LogIn(AccountSet, user, password);
+            Assert.Equal("Main.aspx", browser.RedirectTarget());
+            browser.Get("Main.aspx");
+            Match link = Regex.Match(browser.Html, "<a href=\"([^\"]*)\">" + Regex.Escape(menu) + "</a>");
+            Assert.True(link.Success, "no menu entry " + menu);
+            browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            return browser;
+        }
+
+        static string Field(Browser browser, string name)
+        {
+            Match m = Regex.Match(browser.Html, "name=\"" + Regex.Escape(name) + "\"[^>]*value=\"([^\"]*)\"");
+            return m.Success ? System.Web.HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+        }
+
+        /// <summary>The bill number a saved bill got: the one shown, or the one the save put in its place.</summary>
+        static string SavedNumber(Browser browser, string shown)
+        {
+            foreach (string alert in browser.Alerts())
+            {
+                Match m = Regex.Match(alert, "系统自动修改为(.+)$");
+                if (m.Success) return m.Groups[1].Value;
+            }
+            return shown;
+        }
+
+        [Fact]
+        public void ASaleBillWithATracedPriceASecondUnitAndABatchIsStoredAsADraftWithItsLines()
+        {
+            Browser browser = Open("销售单");
+            string number = Regex.Match(browser.Html, "M-XS-\\d{8}-\\d{4}").Value;
+            Assert.Contains("value=\"张三\"", browser.Html);
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("Commandbody");
+
+            // By barcode: the price and discount the customer last got; then the second unit, a box of 24.
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal("1.8", Field(browser, "TBPrice"));
+            Assert.Equal("0.95", Field(browser, "TBDiscount"));
+            browser.Post("cmdPriceForm", "TBQty", "2");
+            browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
+            Assert.Equal("43.2", Field(browser, "TBPrice"));
+            browser.Post("CommandAdd");
+            // By name, a product kept in batches: the second batch.
+            browser.Post("CommandEntryCode", "TBBar", "6900000000035");
+            Assert.Contains("B2011B", browser.Html);
+            browser.PostEvent("HHBatchControl$BatchList", "1");
+            browser.Post("CommandAdd", "TBQty", "3", "TBDiscount", "0.9");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CommandAdd", "TBQty", "5");
+            Assert.Contains("<td>113.08</td>", browser.Html);
+            // The last line goes; the second is changed to 4.
+            browser.Post("CommandDel");
+            browser.PostEvent("PtypeLists", "1");
+            browser.Post("CommandAdd", "TBQty", "4");
+
+            browser.Post("CommandConfirm");
+            Assert.Contains("保存成功！", browser.Alerts());
+            DataTable bill = Query("select Vchcode, vchtype, btypeid, etypeid, ktypeid, total, draft from DlyNdx where number = @n",
+                "@n", SavedNumber(browser, number));
+            Assert.Equal(1, bill.Rows.Count);
+            Assert.Equal("11 0000100001 00001 00001 100.08 1", string.Join(" ", bill.Rows[0]["vchtype"], bill.Rows[0]["btypeid"],
+                bill.Rows[0]["etypeid"], bill.Rows[0]["ktypeid"], Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), bill.Rows[0]["draft"]));
+            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, GoodsOrder, JobNumber from BakDly where Vchcode = @v order by id",
+                "@v", bill.Rows[0]["Vchcode"]);
+            Assert.Equal(2, lines.Rows.Count);
+            Assert.Equal("0000100001 48 1.8 0.95 82.08 2 ", Line(lines.Rows[0]));
+            Assert.Equal("0000100003 4 5 0.9 18 1 B2011B", Line(lines.Rows[1]));
+        }
+
+        [Fact]
+        public void ASaleBillNeedsACustomerAndTakesTheDiscountOfAValidMemberCardOnly()
+        {
+            Browser browser = Open("销售单");
+            string number = Regex.Match(browser.Html, "M-XS-\\d{8}-\\d{4}").Value;
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000028");
+            Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+
+            browser.Post("Commandhead");
+            browser.Post("CommandVip", "TBVip", "VIP002");
+            Assert.Equal(new[] { "该卡已经过期停用或不存在，如果有疑问，请与VIP卡管理中心联系！" }, browser.Alerts());
+            browser.Post("CommandVip", "TBVip", "VIP001");
+            Assert.Equal(new[] { "会员卡操作成功。" }, browser.Alerts());
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000028");
+            Assert.Equal("3.5", Field(browser, "TBPrice"));
+            Assert.Equal("0.9", Field(browser, "TBDiscount"));
+            browser.Post("CommandAdd", "TBQty", "10");
+            browser.Post("CommandConfirm");
+
+            Assert.Contains("保存成功！", browser.Alerts());
+            DataTable bill = Query("select n.btypeid, n.vipcardid, n.total, d.discount from DlyNdx n inner join BakDly d on d.Vchcode = n.Vchcode where n.number = @n",
+                "@n", SavedNumber(browser, number));
+            Assert.Equal("0000100002 1 31.5 0.9", string.Join(" ", bill.Rows[0]["btypeid"], bill.Rows[0]["vipcardid"],
+                Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(bill.Rows[0]["discount"]).ToString("0.##")));
+        }
+
+        static string Line(DataRow row)
+        {
+            return string.Join(" ", row["ptypeid"], Convert.ToDecimal(row["qty"]).ToString("0.##"), Convert.ToDecimal(row["price"]).ToString("0.##"),
+                Convert.ToDecimal(row["discount"]).ToString("0.##"), Convert.ToDecimal(row["discounttotal"]).ToString("0.##"), row["unit"], row["JobNumber"]);
+        }
+    }
+}
