@@ -143,6 +143,58 @@ namespace Site.Tests
                 Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(bill.Rows[0]["discount"]).ToString("0.##")));
         }
 
+        [Fact]
+        public void ASaleOrderIsStoredWithItsArrivalDateAndLines()
+        {
+            Browser browser = Open("销售订单");
+            string number = Field(browser, "TBCode");
+            browser.Post("CommandArrive");
+            browser.PostEvent("Calendar2", "d20270115");
+            browser.Post("CommandBtype", "TBBtype", "华东", "TBComment", "月底送货");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            browser.Post("CmdSetPrice", "TBQty", "2");
+            browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
+            browser.Post("CommandAdd");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000035");
+            browser.PostEvent("HHBatchControl$BatchList", "0");
+            browser.Post("CommandAdd", "TBQty", "3");
+            browser.Post("CommandConfirm");
+
+            Assert.Contains("保存成功！", browser.Alerts());
+            DataTable order = Query("select Vchcode, vchtype, btypeid, total, qty, summary, reachdate from DlyNdxOrder where number = @n",
+                "@n", SavedNumber(browser, number));
+            Assert.Equal("151 0000100001 97.08 5 月底送货", string.Join(" ", order.Rows[0]["vchtype"], order.Rows[0]["btypeid"],
+                Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(order.Rows[0]["qty"]).ToString("0.##"), order.Rows[0]["summary"]));
+            Assert.Equal(new DateTime(2027, 1, 15), DateTime.Parse((string)order.Rows[0]["reachdate"], System.Globalization.CultureInfo.InvariantCulture));
+            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from DlyOrder where Vchcode = @v order by id",
+                "@v", order.Rows[0]["Vchcode"]);
+            Assert.Equal(2, lines.Rows.Count);
+            Assert.Equal("0000100001 48 1.8 0.95 82.08 2 ", Line(lines.Rows[0]));
+            Assert.Equal("0000100003 3 5 1 15 1 B2011A", Line(lines.Rows[1]));
+        }
+
+        [Fact]
+        public void ASaleOrderNeedsALineAndATakenNumberIsReplaced()
+        {
+            Browser browser = Open("销售订单");
+            browser.Post("CommandBtype", "TBBtype", "城西", "TBCode", "XD-20110108-0001");
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "请至少选择一种商品！" }, browser.Alerts());
+
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CommandAdd", "TBQty", "6");
+            browser.Post("CommandConfirm");
+            string[] alerts = browser.Alerts().ToArray();
+            Assert.Equal(2, alerts.Length);
+            Assert.StartsWith("单据编号XD-20110108-0001已存在，系统自动修改为M-SHD-", alerts[0]);
+            Assert.Equal("保存成功！", alerts[1]);
+            Assert.Equal(1, Query("select Vchcode from DlyNdxOrder where number = 'XD-20110108-0001'").Rows.Count);
+            DataTable order = Query("select btypeid, total from DlyNdxOrder where number = @n", "@n", SavedNumber(browser, null));
+            Assert.Equal("0000100002 21", order.Rows[0]["btypeid"] + " " + Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"));
+        }
+
         static string Line(DataRow row)
         {
             return string.Join(" ", row["ptypeid"], Convert.ToDecimal(row["qty"]).ToString("0.##"), Convert.ToDecimal(row["price"]).ToString("0.##"),

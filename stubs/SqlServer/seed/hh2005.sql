@@ -38,7 +38,19 @@ CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number var
 	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0, inputno varchar(50) NOT NULL DEFAULT '',
 	vipcardid int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
-CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL)
+CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL,
+	vchtype int NOT NULL DEFAULT 151, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0, qty decimal(18, 4) NOT NULL DEFAULT 0,
+	summary nvarchar(200) NOT NULL DEFAULT '', inputno varchar(50) NOT NULL DEFAULT '', reachdate varchar(20) NOT NULL DEFAULT '')
+-- Lines of the orders (DlyNdxOrder.Vchcode); unit 2 = entered in the second unit, qty in the first.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyOrder')
+CREATE TABLE DlyOrder (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,
+	ptypeid varchar(50) NOT NULL, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
+	discount decimal(18, 4) NOT NULL DEFAULT 1, discountprice decimal(18, 4) NOT NULL DEFAULT 0, total decimal(18, 4) NOT NULL DEFAULT 0,
+	discounttotal decimal(18, 4) NOT NULL DEFAULT 0, unit int NOT NULL DEFAULT 1, costmode int NOT NULL DEFAULT 0,
+	GoodsOrder int NOT NULL DEFAULT 0, JobNumber varchar(20) NOT NULL DEFAULT '', costprice decimal(18, 4) NOT NULL DEFAULT 0,
+	costtotal decimal(18, 4) NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcardtypes')
 CREATE TABLE vipcardtypes (cardtypeid int NOT NULL PRIMARY KEY, cardkind nvarchar(50) NOT NULL, discount decimal(18, 4) NOT NULL,
 	LimitCount int NOT NULL DEFAULT 0)
@@ -127,6 +139,13 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM price)
 	INSERT INTO price (BtypeID, PtypeID, saleprice, salediscount) VALUES ('0000100001', '0000100001', 1.8, 0.95)
+IF NOT EXISTS (SELECT * FROM DlyNdxOrder)
+BEGIN
+	INSERT INTO DlyNdxOrder (number, date, btypeid, etypeid, ktypeid, total, qty, reachdate)
+		VALUES ('XD-20110108-0001', '2011-01-08', '0000100001', '00001', '00001', 84, 24, '2011-01-10')
+	INSERT INTO DlyOrder (Vchcode, date, ptypeid, btypeid, etypeid, ktypeid, qty, price, discountprice, total, discounttotal)
+		SELECT Vchcode, date, '0000100002', btypeid, etypeid, ktypeid, 24, 3.5, 3.5, 84, 84 FROM DlyNdxOrder WHERE number = 'XD-20110108-0001'
+END
 IF NOT EXISTS (SELECT * FROM BakDly)
 	INSERT INTO BakDly (date) VALUES ('2011-01-01')
 IF NOT EXISTS (SELECT * FROM vipcardtypes)

@@ -617,6 +617,68 @@ SELECT n.Vchcode, @MDate, n.vchtype, @MPtypeId, @Mbtypeid, @Metypeid, @Mktypeid,
 FROM DlyNdx n WHERE n.Vchcode = @MBillNumberId
 GO
 
+-- 销售订单表头（@Type 1 辉煌）：写入订单 DlyNdxOrder，单据类型取 vchtype 中与 @MBillName 同名者；
+-- 新订单号 Vchcode 由 @MBillNumberID 及 @@IDENTITY 返回。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertOrderIndex')
+DROP PROCEDURE MB_InsertOrderIndex
+GO
+CREATE PROCEDURE MB_InsertOrderIndex
+	@Type int,
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MBillDate varchar(50),
+	@MBillCode varchar(50),
+	@MBillName varchar(50),
+	@MTotalMoney decimal(18, 4) = 0,
+	@MTotalQty decimal(18, 4) = 0,
+	@MComment varchar(200) = '',
+	@MChecke varchar(200) = '',
+	@MReachDate varchar(200) = '',
+	@MBillNumberID int = 0 OUTPUT
+AS
+DECLARE @Vchtype int
+SELECT @Vchtype = vchtype FROM vchtype WHERE name = @MBillName AND sonnum = 0
+INSERT INTO DlyNdxOrder (number, date, vchtype, btypeid, etypeid, ktypeid, total, qty, summary, inputno, reachdate)
+VALUES (@MBillCode, @MBillDate, ISNULL(@Vchtype, 151), @MBtypeId, @MEtypeId, @MKtypeId, ISNULL(@MTotalMoney, 0),
+	ISNULL(@MTotalQty, 0), ISNULL(@MComment, ''), ISNULL(@MChecke, ''), ISNULL(@MReachDate, ''))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售订单的一行商品，写入订单明细 DlyOrder；@intIsUnitTow 2 为第二单位（数量已换算为基本单位），
+-- @batchs 为批次（GoodsStocks.GoodsOrder），0 为不分批次。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UpdateOrderBill')
+DROP PROCEDURE MB_UpdateOrderBill
+GO
+CREATE PROCEDURE MB_UpdateOrderBill
+	@Type int,
+	@intBillNumberID decimal(18, 0),
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@chvPTypeID varchar(50),
+	@numQty decimal(18, 4),
+	@numPrice decimal(18, 4),
+	@numTotal decimal(18, 4),
+	@numDiscount decimal(18, 4),
+	@numDiscountPrice decimal(18, 4),
+	@Mdate varchar(10),
+	@discounttotal decimal(18, 4),
+	@intIsUnitTow int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(20) = '',
+	@MCostPrice decimal(18, 4) = 0,
+	@MCostTotal decimal(18, 4) = 0,
+	@MnCostMode int = 0
+AS
+INSERT INTO DlyOrder (Vchcode, date, ptypeid, btypeid, etypeid, ktypeid, qty, price, discount, discountprice, total,
+	discounttotal, unit, costmode, GoodsOrder, JobNumber, costprice, costtotal)
+SELECT n.Vchcode, @Mdate, @chvPTypeID, @Mbtypeid, @Metypeid, @Mktypeid, @numQty, @numPrice, @numDiscount, @numDiscountPrice,
+	@numTotal, @discounttotal, ISNULL(@intIsUnitTow, 1), ISNULL(@MnCostMode, 0), ISNULL(@batchs, 0), ISNULL(@batchnumber, ''),
+	ISNULL(@MCostPrice, 0), ISNULL(@MCostTotal, 0)
+FROM DlyNdxOrder n WHERE n.Vchcode = @intBillNumberID
+GO
+
 -- Member card discount: no row when the card number is unknown; discount (percent, first column),
 -- EndDate (card valid until).
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetVippreference')
