@@ -195,6 +195,47 @@ namespace Site.Tests
             Assert.Equal("0000100002 21", order.Rows[0]["btypeid"] + " " + Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"));
         }
 
+        [Fact]
+        public void AStockCountNeedsACountStartedInTheBackOfficeAndStoresTheCountedQuantities()
+        {
+            Browser browser = Open("库存盘点");
+            browser.Post("CommandK", "TBStock", "门店");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal(new[] { "只能处理总量盘点模式，新盘点前，请先到后台系统上做“新盘点”的处理 " }, browser.Alerts());
+
+            browser.Post("Commandhead");
+            browser.Post("CommandK", "TBStock", "总仓");
+            Assert.Equal("2011-01-31", Field(browser, "TBDate"));
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal("240.0000", Field(browser, "TBQty"));
+            browser.Post("CommandAdd", "PDQty", "238");
+            // A product kept in batches: its batches in the warehouse, the second one counted.
+            browser.Post("CommandP", "TBPtype", "纯牛奶");
+            Assert.Contains("B2011A", browser.Html);
+            browser.PostEvent("BlockList", "1");
+            Assert.Equal("20", Field(browser, "TBQty"));
+            browser.Post("CommandAdd", "PDQty", "19");
+            // One the back office's count has no row for.
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CommandAdd", "PDQty", "61");
+            Assert.Contains("<td>-2</td>", browser.Html);
+            browser.Post("CommandConfirm");
+
+            Assert.Contains("保存成功！", browser.Alerts());
+            DataTable counted = Query("select PtypeID, jobNumber, StockQty, CheckedNumber from CheckedCount " +
+                "where UpdateTag = 1 and KTypeID = '00001' and Date = '2011-01-31' order by id");
+            Assert.Equal(new[] { "0000100001  240 238", "0000100003 B2011A 40 0", "0000100003 B2011B 20 19", "0000100002  60 61" },
+                new[] { Counted(counted.Rows[0]), Counted(counted.Rows[1]), Counted(counted.Rows[2]), Counted(counted.Rows[3]) });
+        }
+
+        static string Counted(DataRow row)
+        {
+            return string.Join(" ", row["PtypeID"], row["jobNumber"], Convert.ToDecimal(row["StockQty"]).ToString("0.##"),
+                Convert.ToDecimal(row["CheckedNumber"]).ToString("0.##"));
+        }
+
         static string Line(DataRow row)
         {
             return string.Join(" ", row["ptypeid"], Convert.ToDecimal(row["qty"]).ToString("0.##"), Convert.ToDecimal(row["price"]).ToString("0.##"),

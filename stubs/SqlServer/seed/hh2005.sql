@@ -20,7 +20,7 @@ CREATE TABLE ptype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) N
 	fullname nvarchar(50) NOT NULL, barcode varchar(50) NOT NULL DEFAULT '', Unit1 nvarchar(10) NOT NULL DEFAULT '',
 	Unit2 nvarchar(10) NOT NULL DEFAULT '', UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0,
 	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0, Namepy varchar(50) NOT NULL DEFAULT '',
-	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0)
+	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0, LSSERIAL int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDly')
 CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL, Vchcode int NOT NULL DEFAULT 0,
 	vchtype int NOT NULL DEFAULT 0, ptypeid varchar(50) NOT NULL DEFAULT '', btypeid varchar(50) NOT NULL DEFAULT '',
@@ -63,6 +63,14 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'GoodsStocks')
 CREATE TABLE GoodsStocks (GoodsOrder int IDENTITY(1, 1) NOT NULL PRIMARY KEY, ptypeid varchar(50) NOT NULL,
 	ktypeid varchar(50) NOT NULL, qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
 	total decimal(18, 4) NOT NULL DEFAULT 0, JobNumber varchar(20) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '')
+-- Stock counts: the back office starts a count of a warehouse (UpdateTag, its date) with a row a product
+-- (and batch) holding the book quantity StockQty and amount Total; CheckedNumber is the counted quantity.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckedCount')
+CREATE TABLE CheckedCount (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, UpdateTag int NOT NULL, KTypeID varchar(50) NOT NULL,
+	Date datetime NOT NULL, PtypeID varchar(50) NOT NULL, jobNumber varchar(20) NOT NULL DEFAULT '',
+	OutFactoryDate varchar(20) NOT NULL DEFAULT '', GoodsNO int NOT NULL DEFAULT 0, CostMode int NOT NULL DEFAULT 0,
+	StockQty decimal(18, 4) NOT NULL DEFAULT 0, Total decimal(18, 4) NOT NULL DEFAULT 0,
+	CheckedNumber decimal(18, 4) NOT NULL DEFAULT 0, etypeid varchar(50) NOT NULL DEFAULT '', checkedmode int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'price')
 CREATE TABLE price (BtypeID varchar(50) NOT NULL, PtypeID varchar(50) NOT NULL, saleprice decimal(18, 4) NOT NULL DEFAULT 0,
 	salediscount decimal(18, 4) NOT NULL DEFAULT 1, CostPrice decimal(18, 4) NOT NULL DEFAULT 0, buydiscount decimal(18, 4) NOT NULL DEFAULT 1)
@@ -139,6 +147,15 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM price)
 	INSERT INTO price (BtypeID, PtypeID, saleprice, salediscount) VALUES ('0000100001', '0000100001', 1.8, 0.95)
+-- The count the back office started for 总仓 on 2011-01-31 (绿茶 came in after it).
+IF NOT EXISTS (SELECT * FROM CheckedCount)
+BEGIN
+	INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, StockQty, Total) VALUES (1, '00001', '2011-01-31', '0000100001', 240, 288)
+	INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, jobNumber, OutFactoryDate, CostMode, StockQty, Total)
+		VALUES (1, '00001', '2011-01-31', '0000100003', 'B2011A', '2011-01-03', 3, 40, 120)
+	INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, jobNumber, OutFactoryDate, CostMode, StockQty, Total)
+		VALUES (1, '00001', '2011-01-31', '0000100003', 'B2011B', '2011-02-10', 3, 20, 64)
+END
 IF NOT EXISTS (SELECT * FROM DlyNdxOrder)
 BEGIN
 	INSERT INTO DlyNdxOrder (number, date, btypeid, etypeid, ktypeid, total, qty, reachdate)
@@ -471,4 +488,103 @@ AS
 SET @VIPDisCount = NULL
 SELECT @VIPDisCount = t.discount FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
 WHERE c.cardid = @VIPCardID
+GO
+
+-- The count of warehouse @ktypeid the back office started last: @updatetag and @date (yyyy-MM-dd);
+-- both are left as they came when there is none. @mode 0: a count of quantities.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_AddOneCheckTag')
+DROP PROCEDURE p_hh_AddOneCheckTag
+GO
+CREATE PROCEDURE p_hh_AddOneCheckTag
+	@ktypeid varchar(50),
+	@date varchar(10) = NULL OUTPUT,
+	@updatetag int = NULL OUTPUT,
+	@etypeid varchar(50) = '',
+	@mode int = 0 OUTPUT
+AS
+DECLARE @Tag int
+SELECT @Tag = MAX(UpdateTag) FROM CheckedCount WHERE KTypeID = @ktypeid
+SET @mode = 0
+IF @Tag IS NOT NULL
+BEGIN
+	SET @updatetag = @Tag
+	SELECT TOP 1 @date = CONVERT(varchar(10), Date, 120) FROM CheckedCount WHERE KTypeID = @ktypeid AND UpdateTag = @Tag
+END
+GO
+
+-- Products of the count pages whose name, code or barcode is like @CUSTOM1, with their stock in warehouse
+-- @SZKTYPEID; LSSERIAL 1 = kept by serial number. The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetBSGoodsList')
+DROP PROCEDURE p_hh_GetBSGoodsList
+GO
+CREATE PROCEDURE p_hh_GetBSGoodsList
+	@NMODE int = 0,
+	@CUSTOM1 varchar(500) = '%',
+	@CUSTOM2 int = 0,
+	@SZKTYPEID varchar(50) = '',
+	@SZBTYPEID varchar(50) = '',
+	@OPERATORID varchar(50) = ''
+AS
+SELECT t.typeid AS TypeId, t.usercode AS UserCode, t.fullname AS FullName, t.barcode AS BarCode, t.Unit1, t.costmode,
+	t.LSSERIAL, ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.typeid AND g.ktypeid = @SZKTYPEID), 0) AS Qty
+FROM ptype t
+WHERE t.sonnum = 0 AND (t.fullname LIKE @CUSTOM1 OR t.usercode LIKE @CUSTOM1 OR t.barcode LIKE @CUSTOM1)
+ORDER BY t.usercode
+GO
+
+-- Stock of product @szPTypeID in warehouse @szKTypeID: @cMode 'JOB' one row a batch (JobNumber,
+-- OutFactoryDate, QTY, price, TOTAL); otherwise one row, of batch @JobNumber when given, with 库存量
+-- (quantity), 金额 (amount), 单价 (average price) and costmode.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_QueryOneGoodsStocks')
+DROP PROCEDURE P_HH_QueryOneGoodsStocks
+GO
+CREATE PROCEDURE P_HH_QueryOneGoodsStocks
+	@cMode varchar(10) = '',
+	@szKTypeID varchar(50),
+	@szPTypeID varchar(50),
+	@Price decimal(18, 4) = 0,
+	@JobNumber varchar(20) = '',
+	@OutFactoryDate varchar(20) = '',
+	@Date varchar(20) = '',
+	@Operator varchar(50) = ''
+AS
+IF @cMode = 'JOB'
+	SELECT g.GoodsOrder, g.JobNumber, g.OutFactoryDate, g.qty AS QTY, g.price, g.total AS TOTAL
+	FROM GoodsStocks g
+	WHERE g.ptypeid = @szPTypeID AND g.ktypeid = @szKTypeID AND g.qty > 0
+	ORDER BY g.OutFactoryDate, g.GoodsOrder
+ELSE
+	SELECT CAST(ISNULL(SUM(g.qty), 0) AS decimal(18, 4)) AS [库存量], CAST(ISNULL(SUM(g.total), 0) AS decimal(18, 4)) AS [金额],
+		CAST(CASE WHEN ISNULL(SUM(g.qty), 0) = 0 THEN 0 ELSE SUM(g.total) / SUM(g.qty) END AS decimal(18, 4)) AS [单价],
+		ISNULL((SELECT p.costmode FROM ptype p WHERE p.typeid = @szPTypeID), 0) AS costmode
+	FROM GoodsStocks g
+	WHERE g.ptypeid = @szPTypeID AND g.ktypeid = @szKTypeID AND (ISNULL(@JobNumber, '') = '' OR g.JobNumber = @JobNumber)
+GO
+
+-- A counted line the count @nUpdateTag of warehouse @szKTypeID has no row for: added with the counted
+-- quantity @dQty, the book quantity @StockQty and amount @Total; @CheckedID = its id.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_SaveCheckedCount')
+DROP PROCEDURE p_hh_SaveCheckedCount
+GO
+CREATE PROCEDURE p_hh_SaveCheckedCount
+	@szKTypeID varchar(50),
+	@szPTypeID varchar(50),
+	@dQty decimal(18, 4),
+	@lGoodsNO int = 0,
+	@lCostMode int = 0,
+	@Date varchar(10),
+	@StockQty decimal(18, 4) = 0,
+	@nUpdateTag int,
+	@JobNumber varchar(20) = '',
+	@OutFactoryDate varchar(20) = '',
+	@Total decimal(18, 4) = 0,
+	@etypeid varchar(50) = '',
+	@checkedmode int = 0,
+	@CheckedID int = 0 OUTPUT
+AS
+INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, jobNumber, OutFactoryDate, GoodsNO, CostMode, StockQty, Total,
+	CheckedNumber, etypeid, checkedmode)
+VALUES (@nUpdateTag, @szKTypeID, @Date, @szPTypeID, ISNULL(@JobNumber, ''), ISNULL(@OutFactoryDate, ''), ISNULL(@lGoodsNO, 0),
+	ISNULL(@lCostMode, 0), ISNULL(@StockQty, 0), ISNULL(@Total, 0), @dQty, ISNULL(@etypeid, ''), ISNULL(@checkedmode, 0))
+SET @CheckedID = @@IDENTITY
 GO
