@@ -230,6 +230,25 @@ namespace Site.Tests
                 new[] { Counted(counted.Rows[0]), Counted(counted.Rows[1]), Counted(counted.Rows[2]), Counted(counted.Rows[3]) });
         }
 
+        [Fact]
+        public void TheStockStatusListsTheChosenWarehousesShareOfEachFoundProduct()
+        {
+            Browser browser = Open("库存状况");
+            browser.Post("CommandQurey", "TBStock", "总仓");
+            Assert.Equal(new[] { "请输入商品条码或名称，否则数据过大影响你的查询！" }, browser.Alerts());
+            // The operator's default warehouse, every product whose code has SP.
+            browser.Post("CommandQurey", "TBCode", "SP");
+            Assert.Contains("<td>总仓</td><td>SP001</td><td>矿泉水</td><td>240</td><td>1.2</td><td>288</td>", browser.Html);
+            Assert.Contains("<td>总仓</td><td>SP003</td><td>纯牛奶</td><td>60</td><td>3.0667</td><td>184</td>", browser.Html);
+            Assert.Contains("<td>360</td><td></td><td>592</td>", browser.Html);
+
+            browser.Post("ChooseStock", "TBStock", "仓");
+            browser.PostEvent("HHStockList", "1");
+            browser.Post("CommandQurey", "TBCode", "", "TBPtype", "水");
+            Assert.Contains("<td>门店仓</td><td>SP001</td><td>矿泉水</td><td>48</td><td>1.2</td><td>57.6</td>", browser.Html);
+            Assert.DoesNotContain("绿茶", browser.Html);
+        }
+
         static string Counted(DataRow row)
         {
             return string.Join(" ", row["PtypeID"], row["jobNumber"], Convert.ToDecimal(row["StockQty"]).ToString("0.##"),

@@ -588,3 +588,43 @@ VALUES (@nUpdateTag, @szKTypeID, @Date, @szPTypeID, ISNULL(@JobNumber, ''), ISNU
 	ISNULL(@lCostMode, 0), ISNULL(@StockQty, 0), ISNULL(@Total, 0), @dQty, ISNULL(@etypeid, ''), ISNULL(@checkedmode, 0))
 SET @CheckedID = @@IDENTITY
 GO
+
+-- Distribution of product @szptypeid over the warehouses below @szparid: each warehouse (typeid,
+-- fullname, sonnum) with the product's quantity and amount there and in the warehouses below it.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_hh_GetOnePFenBu')
+DROP PROCEDURE P_hh_GetOnePFenBu
+GO
+CREATE PROCEDURE P_hh_GetOnePFenBu
+	@szptypeid varchar(50),
+	@szparid varchar(50) = '00000',
+	@szPeriod varchar(10) = '',
+	@OperatorID varchar(50) = ''
+AS
+SELECT s.typeid, s.fullname, s.sonnum,
+	CAST(ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = @szptypeid AND g.ktypeid LIKE s.typeid + '%'), 0) AS decimal(18, 4)) AS qty,
+	CAST(ISNULL((SELECT SUM(g.total) FROM GoodsStocks g WHERE g.ptypeid = @szptypeid AND g.ktypeid LIKE s.typeid + '%'), 0) AS decimal(18, 4)) AS total
+FROM stock s
+WHERE s.parid = @szparid
+ORDER BY s.typeid
+GO
+
+-- Stock in warehouse @szktypeid of the products below @szPtypeid: TypeID, fullname, qty, total and
+-- the average cost price. @lPriceMode and the other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_PkuCunList')
+DROP PROCEDURE p_hh_PkuCunList
+GO
+CREATE PROCEDURE p_hh_PkuCunList
+	@szPtypeid varchar(50) = '00000',
+	@szktypeid varchar(50),
+	@szPeriod varchar(10) = '',
+	@lPriceMode int = 1,
+	@Operator varchar(50) = ''
+AS
+SELECT p.typeid AS TypeID, p.fullname, x.qty, x.total,
+	CAST(CASE WHEN x.qty = 0 THEN 0 ELSE x.total / x.qty END AS decimal(18, 4)) AS costprice
+FROM ptype p
+	INNER JOIN (SELECT g.ptypeid, SUM(g.qty) AS qty, SUM(g.total) AS total FROM GoodsStocks g
+		WHERE g.ktypeid = @szktypeid GROUP BY g.ptypeid) x ON x.ptypeid = p.typeid
+WHERE p.parid = @szPtypeid
+ORDER BY p.typeid
+GO
