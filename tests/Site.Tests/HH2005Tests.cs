@@ -46,6 +46,11 @@ namespace Site.Tests
         {
             Browser browser = LoginTests.LogIn(AccountSet, user, password);
             Assert.Equal("Main.aspx", browser.RedirectTarget());
+            return Open(browser, menu);
+        }
+
+        static Browser Open(Browser browser, string menu)
+        {
             browser.Get("Main.aspx");
             Match link = Regex.Match(browser.Html, "<a href=\"([^\"]*)\">" + Regex.Escape(menu) + "</a>");
             Assert.True(link.Success, "no menu entry " + menu);
@@ -247,6 +252,37 @@ namespace Site.Tests
             browser.Post("CommandQurey", "TBCode", "", "TBPtype", "水");
             Assert.Contains("<td>门店仓</td><td>SP001</td><td>矿泉水</td><td>48</td><td>1.2</td><td>57.6</td>", browser.Html);
             Assert.DoesNotContain("绿茶", browser.Html);
+        }
+
+        [Fact]
+        public void ReceivablesAndPayablesShowTheBalanceAndTheBillsWithTheRunningBalance()
+        {
+            Browser browser = Open("应收款");
+            browser.Post("CmdSelBase", "txtbtypeName", "城西");
+            browser.Post("CmdSearch");
+            Assert.Equal(new[] { "数据库中没有符合要求的数据" }, browser.Alerts());
+
+            browser.Post("CmdSelBase", "txtbtypeName", "华东");
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>KH001</td><td>华东商场</td><td>400</td><td>0</td>", browser.Html);
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK");
+            Assert.Matches("XS-20110115-0001</td><td>600</td><td>0</td><td>600</td>.*SK-20110120-0001</td><td>0</td><td>200</td><td>400</td>",
+                browser.Html.Replace("\n", ""));
+            browser.Post("CmdStart");
+            browser.PostEvent("Calendar1", "d20110116");
+            browser.Post("CmdOK");
+            Assert.DoesNotContain("XS-20110115-0001", browser.Html);
+            Assert.Contains("SK-20110120-0001</td><td>0</td><td>200</td><td>400</td>", browser.Html);
+
+            Open(browser, "应付款");
+            browser.Post("CmdSelBase", "txtbtypeName", "明达");
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>GYS001</td><td>明达食品厂</td><td>0</td><td>150</td>", browser.Html);
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK");
+            Assert.Contains("<th>应付余额</th>", browser.Html);
+            Assert.Contains("JH-20110125-0001</td><td>150</td><td>0</td><td>150</td>", browser.Html);
         }
 
         static string Counted(DataRow row)

@@ -205,7 +205,7 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM vchtype)
 BEGIN
-	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, sonnum) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 8)
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, sonnum) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 10)
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100001', '00001', 11, N'销售单', N'销售单', '1')
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100002', '00001', 34, N'进货单', N'进货单', '1')
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100003', '00001', 45, N'销售退货单', N'销售退货单', '1')
@@ -214,6 +214,8 @@ BEGIN
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100006', '00001', 36, N'费用单', N'费用单', '1')
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100007', '00001', 93, N'其他收入单', N'其他收入单', '1')
 	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name, comment) VALUES ('0000100008', '00001', 125, N'库存盘点单', N'库存盘点单', '0')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name) VALUES ('0000100009', '00001', 4, N'收款单', N'收款单')
+	INSERT INTO vchtype (typeid, parid, vchtype, fullname, name) VALUES ('0000100010', '00001', 66, N'付款单', N'付款单')
 END
 IF NOT EXISTS (SELECT * FROM DlyNdx WHERE number = 'XS-20110105-0001')
 BEGIN
@@ -241,6 +243,22 @@ BEGIN
 		SELECT Vchcode, date, '0000400002', btypeid, etypeid, 50, summary FROM DlyNdx WHERE number = 'FY-20110110-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
 		SELECT Vchcode, date, '0000100001', btypeid, etypeid, -50, summary FROM DlyNdx WHERE number = 'FY-20110110-0001'
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110115-0001', '2011-01-15', 11, '0000100001', '00001', '00001', '00001', 600, N'华东商场赊销', 0)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, dtypeid, total, summary, draft)
+		VALUES ('SK-20110120-0001', '2011-01-20', 4, '0000100001', '00001', '00001', 200, N'华东商场回款', 0)
+	INSERT INTO DlyNdx (number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110125-0001', '2011-01-25', 34, '0000200001', '00001', '00001', '00002', 150, N'明达食品厂赊购', 0)
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000300001', btypeid, etypeid, 600 FROM DlyNdx WHERE number = 'XS-20110115-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000100005', btypeid, etypeid, 600 FROM DlyNdx WHERE number = 'XS-20110115-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '0000100005', btypeid, etypeid, -200, summary FROM DlyNdx WHERE number = 'SK-20110120-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
+		SELECT Vchcode, date, '000010000200001', btypeid, etypeid, 200, summary FROM DlyNdx WHERE number = 'SK-20110120-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000200001', btypeid, etypeid, 150 FROM DlyNdx WHERE number = 'JH-20110125-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00000', 0 FROM DlyNdx WHERE number = 'XS-20110112-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE number = 'JH-20110113-0001'
@@ -303,7 +321,8 @@ ORDER BY a.typeid
 GO
 
 -- Balance up to @szEndDate: 'ATYPE' of account @szAtypeid and its sub-accounts (opening balances and
--- lines), 'BTYPE' of customer or supplier @szBtypeid on that account (its lines). @dQty = @dTotal.
+-- lines), 'BTYPE' of customer or supplier @szBtypeid: what it owes (receivables 0000100005) less what
+-- it is owed (payables 0000200001). @dQty = @dTotal.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetCurrentTotal')
 DROP PROCEDURE P_HH_GetCurrentTotal
 GO
@@ -321,8 +340,8 @@ AS
 DECLARE @End datetime
 SET @End = DATEADD(day, 1, @szEndDate)
 IF @szSelect = 'BTYPE'
-	SELECT @dTotal = ISNULL(SUM(d.total), 0) FROM dlya d
-	WHERE d.atypeid LIKE @szAtypeid + '%' AND d.btypeid = @szBtypeid AND d.date < @End
+	SELECT @dTotal = ISNULL(SUM(CASE WHEN d.atypeid LIKE '0000200001%' THEN -d.total ELSE d.total END), 0) FROM dlya d
+	WHERE (d.atypeid LIKE '0000100005%' OR d.atypeid LIKE '0000200001%') AND d.btypeid = @szBtypeid AND d.date < @End
 ELSE
 	SELECT @dTotal = ISNULL((SELECT SUM(a.total00) FROM atype a WHERE a.typeid LIKE @szAtypeid + '%'), 0)
 		+ ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.atypeid LIKE @szAtypeid + '%' AND d.date < @End), 0)
@@ -627,4 +646,24 @@ FROM ptype p
 		WHERE g.ktypeid = @szktypeid GROUP BY g.ptypeid) x ON x.ptypeid = p.typeid
 WHERE p.parid = @szPtypeid
 ORDER BY p.typeid
+GO
+
+-- Balances of customer or supplier @szTypeId (all below @szParId when it is empty): typeid, UserCode,
+-- fullname, ArTotal (receivables 0000100005) and ApTotal (payables 0000200001). The other parameters
+-- are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetBTypeIni2')
+DROP PROCEDURE p_hh_GetBTypeIni2
+GO
+CREATE PROCEDURE p_hh_GetBTypeIni2
+	@cZTypeID varchar(50) = '00000',
+	@szParId varchar(50) = '00000',
+	@szTypeId varchar(50) = '',
+	@OperatorID varchar(50) = ''
+AS
+SELECT b.typeid, b.usercode AS UserCode, b.fullname,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.typeid AND d.atypeid LIKE '0000100005%'), 0) AS decimal(18, 2)) AS ArTotal,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.typeid AND d.atypeid LIKE '0000200001%'), 0) AS decimal(18, 2)) AS ApTotal
+FROM btype b
+WHERE b.sonnum = 0 AND (b.typeid = @szTypeId OR (ISNULL(@szTypeId, '') = '' AND b.ParId = @szParId))
+ORDER BY b.typeid
 GO
