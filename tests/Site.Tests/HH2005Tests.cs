@@ -285,6 +285,36 @@ namespace Site.Tests
             Assert.Contains("JH-20110125-0001</td><td>150</td><td>0</td><td>150</td>", browser.Html);
         }
 
+        [Fact]
+        public void TheProfitReportShowsTheBillsOfAnIncomeOrExpenseAccountBetweenTwoDates()
+        {
+            Browser browser = Open("经营利润");
+            Assert.Contains("<td>301</td><td>销售收入</td>", browser.Html);
+            browser.PostEvent("GainList", "0");
+            browser.Post("CommandOk");
+            Assert.Matches("XS-20110105-0001</td><td>销售单</td><td>480</td><td>0.0000</td><td>480</td>.*" +
+                "XS-20110115-0001</td><td>销售单</td><td>600</td><td>0.0000</td><td>1080</td>", browser.Html.Replace("\n", ""));
+
+            browser.Post("Command1");
+            Open(browser, "经营利润");
+            browser.PostEvent("GainList", "3");
+            browser.Post("CmdEDate");
+            browser.PostEvent("Calendar2", "d20110109");
+            browser.Post("CommandOk");
+            Assert.Equal(new[] { "无信息" }, browser.Alerts());
+            Assert.Contains("<td>402</td><td>办公费用</td>", browser.Html);
+        }
+
+        [Fact]
+        public void CashAndBankListsEachAccountsOpeningBalanceMovementsAndBalance()
+        {
+            Browser browser = Open("现金银行");
+            Assert.Contains("<td>101</td><td>现金</td><td>1000.00</td><td>430.00</td><td>1430.00</td>", browser.Html);
+            Assert.Contains("<td>10201</td><td>工商银行</td><td>5000.00</td><td>-100.00</td><td>4900.00</td>", browser.Html);
+            Assert.Contains("<td>10202</td><td>建设银行</td><td>2000.00</td><td>0.00</td><td>2000.00</td>", browser.Html);
+            Assert.DoesNotContain("应收账款", browser.Html);
+        }
+
         static string Counted(DataRow row)
         {
             return string.Join(" ", row["PtypeID"], row["jobNumber"], Convert.ToDecimal(row["StockQty"]).ToString("0.##"),
