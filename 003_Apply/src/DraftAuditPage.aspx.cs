@@ -689,7 +689,7 @@ public class DraftAuditPage : System.Web.UI.MobileControls.MobilePage, System.We
         string str1 = CombineResult();
 
         // The saved string is read back through GetConfigStr when the list is first built.
-        _MB_AddConfigInfo.UpdateAndInsert(App.softVertion.ToString(), str1, "2005");
+        _MB_AddConfigInfo.UpdateAndInsert(App.softVertion.ToString(), str1, "0");
     }
 
     private string CombineResult()

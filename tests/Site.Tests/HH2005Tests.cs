@@ -315,6 +315,72 @@ namespace Site.Tests
             Assert.DoesNotContain("应收账款", browser.Html);
         }
 
+        /// <summary>Opens the draft approval page with the drafts from 2011-01-01 on, in the columns it shows when none are chosen.</summary>
+        static Browser OpenDrafts(string user, string password)
+        {
+            Query("delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
+            Browser browser = Open("单据审核", user, password);
+            browser.Post("CommandBegindate");
+            browser.PostEvent("Calendar2", "d20110101");
+            return browser;
+        }
+
+        static string Audited(string number)
+        {
+            DataTable steps = Query("select a.Audited from VchAudit a inner join DlyNdx n on n.Vchcode = a.Vchcode where n.number = @n order by a.AuditLevel",
+                "@n", number);
+            return string.Join(" ", steps.Rows[0][0], steps.Rows[1][0]);
+        }
+
+        [Fact]
+        public void ADraftWaitingForTheOperatorShowsItsLinesAndApproversAndIsApprovedAndSentBack()
+        {
+            Browser browser = OpenDrafts("zhangsan", "111");
+            browser.Post("Command_Qurrey", "AuditSelect", "2");
+            Assert.Contains("JH-20110113-0001", browser.Html);
+            Assert.DoesNotContain("XS-20110112-0001", browser.Html);
+            browser.Post("Command_Qurrey", "AuditSelect", "0", "AuditState", "4");
+            Assert.Contains("<td>XS-20110112-0001</td><td>销售单</td><td>城西超市</td><td>张三</td><td>李四</td><td>销售部</td><td>240.0000</td><td>城西超市销售</td><td>待审核</td>", browser.Html);
+            Assert.DoesNotContain("JH-20110113-0001", browser.Html);
+
+            browser.PostEvent("draftList", "0");
+            Assert.Contains("SP001</a></td><td>矿泉水</td><td>120.0000</td><td>2.0000</td><td>1.0000</td><td>240.0000</td>", browser.Html);
+            Assert.Matches("一级审核人.*张三.*二级审核人.*管理员", browser.Html.Replace("\n", ""));
+            Assert.DoesNotContain("三级审核人", browser.Html);
+            browser.Post("command1", "AuditPass", "0");
+            Assert.Equal("1 0", Audited("XS-20110112-0001"));
+            Assert.DoesNotContain("XS-20110112-0001", browser.Html);
+
+            browser.Post("Command_Qurrey", "AuditState", "5");
+            Assert.Contains("<td>XS-20110112-0001</td><td>销售单</td><td>城西超市</td><td>张三</td><td>李四</td><td>销售部</td><td>240.0000</td><td>城西超市销售</td><td>审核中</td>", browser.Html);
+            browser.PostEvent("draftList", "0");
+            browser.Post("command1", "AuditPass", "1");
+            Assert.Equal("0 0", Audited("XS-20110112-0001"));
+        }
+
+        [Fact]
+        public void TheAdministratorCannotApproveADraftAndTheChosenColumnsAreKept()
+        {
+            Browser browser = OpenDrafts("admin", "123");
+            browser.Post("Command_Qurrey", "AuditState", "2");
+            browser.PostEvent("draftList", "0");
+            Assert.Equal(new[] { "辉煌版管理员不能审核单据" }, browser.Alerts());
+            Assert.Contains("SP002", browser.Html);
+            Assert.DoesNotContain("name=\"command1\"", browser.Html);
+
+            browser.Post("command5");
+            browser.Post("command2");
+            browser.Post("ShowComumn", "ShowConfig", "1");
+            browser.Post("Hide");
+            Open(browser, "单据审核");
+            browser.Post("CommandBegindate");
+            browser.PostEvent("Calendar2", "d20110101");
+            browser.Post("Command_Qurrey");
+            Assert.Contains("<tr><th>序号</th><th>单据编号</th></tr>", browser.Html);
+            Assert.Contains("<td>JH-20110113-0001</td></tr>", browser.Html);
+            Query("delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
+        }
+
         static string Counted(DataRow row)
         {
             return string.Join(" ", row["PtypeID"], row["jobNumber"], Convert.ToDecimal(row["StockQty"]).ToString("0.##"),

@@ -94,6 +94,17 @@ CREATE TABLE dlya (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT N
 	total decimal(18, 4) NOT NULL DEFAULT 0, comment nvarchar(200) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAudit')
 CREATE TABLE VchAudit (Vchcode int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL, Audited int NOT NULL DEFAULT 0)
+-- The audit steps each bill type goes through (its approvers by level), and which columns the bill
+-- line lists of each bill type show (Vch<type>_Dis = 1), in the order of [Order].
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAuditFlow')
+CREATE TABLE VchAuditFlow (Vchtype int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Vchcon')
+CREATE TABLE Vchcon ([Order] int NOT NULL PRIMARY KEY, DisName nvarchar(50) NOT NULL,
+	Vch11_Self int NOT NULL DEFAULT 1, Vch11_Fix int NOT NULL DEFAULT 0, Vch11_Dis int NOT NULL DEFAULT 1,
+	Vch34_Self int NOT NULL DEFAULT 1, Vch34_Fix int NOT NULL DEFAULT 0, Vch34_Dis int NOT NULL DEFAULT 1,
+	Vch45_Self int NOT NULL DEFAULT 1, Vch45_Fix int NOT NULL DEFAULT 0, Vch45_Dis int NOT NULL DEFAULT 1,
+	Vch6_Self int NOT NULL DEFAULT 1, Vch6_Fix int NOT NULL DEFAULT 0, Vch6_Dis int NOT NULL DEFAULT 1,
+	Vch151_Self int NOT NULL DEFAULT 1, Vch151_Fix int NOT NULL DEFAULT 0, Vch151_Dis int NOT NULL DEFAULT 1)
 GO
 
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'DOG_DOGNO')
@@ -176,7 +187,8 @@ GO
 
 -- System values of the profit and cash pages, accounts, departments, bill types, three posted bills with
 -- their account lines (cash and bank balances, income and expenses) and three drafts at different audit
--- steps: one waiting for 管理员, one passed by 张三 and waiting for 管理员, one passed by both.
+-- steps of sales and purchases (张三, then 管理员): one waiting for 张三, one passed by 张三 and waiting for
+-- 管理员, one passed by both.
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'startdate')
 	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (6, 'startdate', '2011-01-01')
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'Period')
@@ -259,11 +271,38 @@ BEGIN
 		SELECT Vchcode, date, '000010000200001', btypeid, etypeid, 200, summary FROM DlyNdx WHERE number = 'SK-20110120-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
 		SELECT Vchcode, date, '0000200001', btypeid, etypeid, 150 FROM DlyNdx WHERE number = 'JH-20110125-0001'
-	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00000', 0 FROM DlyNdx WHERE number = 'XS-20110112-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 0 FROM DlyNdx WHERE number = 'XS-20110112-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE number = 'XS-20110112-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE number = 'XS-20110114-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 1 FROM DlyNdx WHERE number = 'XS-20110114-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, ptypeid, btypeid, etypeid, ktypeid, qty, price, discountprice, total, discounttotal)
+		SELECT Vchcode, date, vchtype, '0000100001', btypeid, etypeid, ktypeid, 120, 2, 2, 240, 240 FROM DlyNdx WHERE number = 'XS-20110112-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, ptypeid, btypeid, etypeid, ktypeid, qty, price, discountprice, total, discounttotal)
+		SELECT Vchcode, date, vchtype, '0000100002', btypeid, etypeid, ktypeid, 60, 2, 2, 120, 120 FROM DlyNdx WHERE number = 'JH-20110113-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, ptypeid, btypeid, etypeid, ktypeid, qty, price, discountprice, total, discounttotal, PStutas)
+		SELECT Vchcode, date, vchtype, '0000100001', btypeid, etypeid, ktypeid, 48, 2, 2, 96, 96, 0 FROM DlyNdx WHERE number = 'XS-20110114-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, ptypeid, btypeid, etypeid, ktypeid, qty, PStutas)
+		SELECT Vchcode, date, vchtype, '0000100002', btypeid, etypeid, ktypeid, 12, 1 FROM DlyNdx WHERE number = 'XS-20110114-0001'
+END
+IF NOT EXISTS (SELECT * FROM VchAuditFlow)
+BEGIN
+	INSERT INTO VchAuditFlow (Vchtype, AuditLevel, etypeid) VALUES (11, 1, '00001')
+	INSERT INTO VchAuditFlow (Vchtype, AuditLevel, etypeid) VALUES (11, 2, '00000')
+	INSERT INTO VchAuditFlow (Vchtype, AuditLevel, etypeid) VALUES (34, 1, '00001')
+	INSERT INTO VchAuditFlow (Vchtype, AuditLevel, etypeid) VALUES (34, 2, '00000')
+END
+IF NOT EXISTS (SELECT * FROM Vchcon)
+BEGIN
+	INSERT INTO Vchcon ([Order], DisName) VALUES (1, N'商品编号')
+	INSERT INTO Vchcon ([Order], DisName) VALUES (2, N'商品全名')
+	INSERT INTO Vchcon ([Order], DisName) VALUES (3, N'数量')
+	INSERT INTO Vchcon ([Order], DisName) VALUES (4, N'单价')
+	INSERT INTO Vchcon ([Order], DisName, Vch34_Dis, Vch6_Dis) VALUES (5, N'折扣', 0, 0)
+	INSERT INTO Vchcon ([Order], DisName) VALUES (6, N'金额')
+	INSERT INTO Vchcon ([Order], DisName, Vch34_Dis, Vch6_Dis, Vch151_Dis) VALUES (7, N'状态', 0, 0, 0)
+	INSERT INTO Vchcon ([Order], DisName, Vch11_Dis, Vch34_Dis, Vch45_Dis, Vch6_Dis, Vch151_Dis) VALUES (8, N'备注', 0, 0, 0, 0, 0)
 END
 GO
 
@@ -666,4 +705,51 @@ SELECT b.typeid, b.usercode AS UserCode, b.fullname,
 FROM btype b
 WHERE b.sonnum = 0 AND (b.typeid = @szTypeId OR (ISNULL(@szTypeId, '') = '' AND b.ParId = @szParId))
 ORDER BY b.typeid
+GO
+
+-- Lines of draft @Vchcode (@dbname: the table of draft lines, BakDly): product lines with the product's
+-- code, name and unit; account lines (atypeid) with pfullname '' and the account's code and name.
+-- PStutas 1 = a gift.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_LoadDly')
+DROP PROCEDURE p_hh_LoadDly
+GO
+CREATE PROCEDURE p_hh_LoadDly
+	@dbname varchar(50) = 'bakdly',
+	@Vchcode float
+AS
+SELECT d.Vchcode, d.vchtype AS Vchtype, d.date, ISNULL(p.usercode, '') AS pusercode, ISNULL(p.fullname, '') AS pfullname,
+	CASE WHEN d.unit = 2 THEN ISNULL(p.Unit2, '') ELSE ISNULL(p.Unit1, '') END AS unit1, ISNULL(p.UnitRate1, 1) AS unitrate1,
+	d.qty AS Qty, d.price, d.discount, d.discountprice AS DiscountPrice, d.total, d.discounttotal, d.PStutas, d.JobNumber AS Blockno,
+	d.OutFactoryDate AS ProDate, ISNULL(a.usercode, '') AS ausercode, ISNULL(a.fullname, '') AS afullname, d.comment
+FROM BakDly d LEFT JOIN ptype p ON p.typeid = d.ptypeid LEFT JOIN atype a ON a.typeid = d.atypeid
+WHERE d.Vchcode = @Vchcode
+ORDER BY d.id
+GO
+
+-- Which columns the line lists of the bill types show (all of Vchcon); @nVchtype is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetVchcon')
+DROP PROCEDURE p_hh_GetVchcon
+GO
+CREATE PROCEDURE p_hh_GetVchcon
+	@nVchtype varchar(10) = ''
+AS
+SELECT * FROM Vchcon ORDER BY [Order]
+GO
+
+-- Number of audit steps (InputN) of bill type @nVchtype. The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetBusinessFlow')
+DROP PROCEDURE P_HH_GetBusinessFlow
+GO
+CREATE PROCEDURE P_HH_GetBusinessFlow
+	@nVchtype varchar(10),
+	@nVchcode varchar(10) = '0',
+	@szBtypeid varchar(50) = '',
+	@szEtypeid varchar(50) = '',
+	@szKtypeid varchar(50) = '',
+	@szDtypeid varchar(50) = '',
+	@szBeginDate varchar(20) = '',
+	@szEndDate varchar(20) = '',
+	@szMode varchar(10) = 'VS'
+AS
+SELECT COUNT(*) AS InputN FROM VchAuditFlow WHERE Vchtype = @nVchtype
 GO
