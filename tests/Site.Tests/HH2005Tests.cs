@@ -92,7 +92,7 @@ namespace Site.Tests
             browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
             Assert.Equal("43.2", Field(browser, "TBPrice"));
             browser.Post("CommandAdd");
-            // By name, a product kept in batches: the second batch.
+            // A product kept in batches, by barcode: the second batch; then one by name.
             browser.Post("CommandEntryCode", "TBBar", "6900000000035");
             Assert.Contains("B2011B", browser.Html);
             browser.PostEvent("HHBatchControl$BatchList", "1");
@@ -112,7 +112,7 @@ namespace Site.Tests
             Assert.Equal(1, bill.Rows.Count);
             Assert.Equal("11 0000100001 00001 00001 100.08 1", string.Join(" ", bill.Rows[0]["vchtype"], bill.Rows[0]["btypeid"],
                 bill.Rows[0]["etypeid"], bill.Rows[0]["ktypeid"], Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), bill.Rows[0]["draft"]));
-            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, GoodsOrder, JobNumber from BakDly where Vchcode = @v order by id",
+            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from BakDly where Vchcode = @v order by id",
                 "@v", bill.Rows[0]["Vchcode"]);
             Assert.Equal(2, lines.Rows.Count);
             Assert.Equal("0000100001 48 1.8 0.95 82.08 2 ", Line(lines.Rows[0]));
@@ -120,7 +120,7 @@ namespace Site.Tests
         }
 
         [Fact]
-        public void ASaleBillNeedsACustomerAndTakesTheDiscountOfAValidMemberCardOnly()
+        public void ASaleBillNeedsACustomerAndKeepsItsDateSummaryAndTheDiscountOfAValidMemberCardOnly()
         {
             Browser browser = Open("销售单");
             string number = Regex.Match(browser.Html, "M-XS-\\d{8}-\\d{4}").Value;
@@ -133,7 +133,10 @@ namespace Site.Tests
             Assert.Equal(new[] { "该卡已经过期停用或不存在，如果有疑问，请与VIP卡管理中心联系！" }, browser.Alerts());
             browser.Post("CommandVip", "TBVip", "VIP001");
             Assert.Equal(new[] { "会员卡操作成功。" }, browser.Alerts());
-            browser.Post("CommandBtype", "TBBtype", "城西");
+            DateTime first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            browser.Post("CommandDate");
+            browser.PostEvent("Calendar1", "d" + first.ToString("yyyyMMdd"));
+            browser.Post("CommandBtype", "TBBtype", "城西", "TBComment", "会员购物");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000028");
             Assert.Equal("3.5", Field(browser, "TBPrice"));
@@ -142,9 +145,10 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Contains("保存成功！", browser.Alerts());
-            DataTable bill = Query("select n.btypeid, n.vipcardid, n.total, d.discount from DlyNdx n inner join BakDly d on d.Vchcode = n.Vchcode where n.number = @n",
-                "@n", SavedNumber(browser, number));
-            Assert.Equal("0000100002 1 31.5 0.9", string.Join(" ", bill.Rows[0]["btypeid"], bill.Rows[0]["vipcardid"],
+            DataTable bill = Query("select n.date, n.summary, n.btypeid, n.vipcardid, n.total, d.discount from DlyNdx n " +
+                "inner join BakDly d on d.Vchcode = n.Vchcode where n.number = @n", "@n", SavedNumber(browser, number));
+            Assert.Equal(first, Convert.ToDateTime(bill.Rows[0]["date"]));
+            Assert.Equal("会员购物 0000100002 1 31.5 0.9", string.Join(" ", bill.Rows[0]["summary"], bill.Rows[0]["btypeid"], bill.Rows[0]["vipcardid"],
                 Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(bill.Rows[0]["discount"]).ToString("0.##")));
         }
 

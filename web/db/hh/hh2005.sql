@@ -2,6 +2,7 @@
 -- Procedure.AddProductProcedure with osql -d <account database>; re-runnable: tables keep their rows,
 -- procedures are rebuilt. Reads the product's own tables employee, stock, btype, ptype, DlyNdx,
 -- DlyNdxOrder, vipcards and vipcardtypes.
+-- 手机录入的销售单存为草稿（DlyNdx、BakDly），销售订单存入 DlyNdxOrder、DlyOrder；商品库存取自 GoodsStocks。
 
 -- Operators of the mobile site: employees allowed to log in, with their password and defaults.
 -- MangerBTypeID '00001' = all customers, MangerKTypeID '00000' = all warehouses, '' = the rows of
