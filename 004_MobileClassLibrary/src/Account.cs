@@ -305,7 +305,8 @@ public class QFAccount : Account
 
     public override string getProductDogNo()
     {
-        throw new Exception("The method or operation is not implemented.");
+        string error = "";
+        return MobileClassLibrary.Reg.GetDogNum(AccountTtype.QFBJ, App.GetConStr(), ref error);
     }
     public override BaseReg GetRegBaseInfo()
     {
@@ -317,7 +318,8 @@ public class QFAccount : Account
         DataTable dt = new DataTable();
         if (MBFlag)
         {
-            // Only the account list is available for this account type; every other member throws.
+            // Only the account list and the dog number are available for this account type; every
+            // other member throws.
             string sql = "select * from MB_SolmevelZt where zttype like 'qf%'";
             dt = DbHelperSQL.MasterDbHelper().QueryTable(sql);
         }

@@ -39,6 +39,7 @@ public class Product
         ht.Add("hhⅡ_81", SoftVersion.hhII_81);
         ht.Add("v3_41", SoftVersion.V3_41);
         ht.Add("v3_60", SoftVersion.V3_60);
+        ht.Add("qfbj", SoftVersion.qfbj);
         return (SoftVersion)(ht[versionKey]);
     }
     //软件类型

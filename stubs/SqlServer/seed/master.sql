@@ -20,4 +20,6 @@ IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'hh366_81demo')
 	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('hh366_81demo', N'HH 366 8.1 示例账套', 'hh366_81')
 IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'hh2_81demo')
 	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('hh2_81demo', N'HH II 8.1 示例账套', N'hhⅡ_81')
+IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'qfdemo')
+	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('qfdemo', N'QF 示例账套', 'qfbj')
 GO
