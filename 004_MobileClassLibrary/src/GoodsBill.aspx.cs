@@ -497,6 +497,10 @@ public partial class GoodsBill : System.Web.UI.MobileControls.MobilePage
             {
                 ((MobileControls.TextControl)this.FindControl("TBCode")).Text = PageCommon.BillCodeHelper.HH_CreateSale_BillCode();
             }
+            else if (App.LoginAccountTtype == AccountTtype.QFBJ)
+            {
+                ((MobileControls.TextControl)this.FindControl("TBCode")).Text = BLLByQF.CteateBillCode(11);
+            }
             HiddenVariables.Add("billtype", "11");
         }
     }

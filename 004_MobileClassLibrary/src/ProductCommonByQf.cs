@@ -322,7 +322,9 @@ public class ProductCommonByQf
         string priceType = GetPriceType();
 
         // Runs a database query on every call, and it needs both btype and ptype in session.
-        string trackprice = NumberUtils.toRoundTrz(GetTrackSalePrice(), 2);
+        string trackprice = GetTrackSalePrice();
+        // 有跟踪价才保留两位，无跟踪价仍为空
+        if (Common.HasValue(trackprice)) trackprice = NumberUtils.toRoundTrz(trackprice, 2);
 
         if (obj is ObjectListSelectEventArgs)
         {

@@ -37,18 +37,26 @@ namespace Site.Tests
             return browser;
         }
 
-        /// <summary>The first value of a query on the QF sample account database.</summary>
-        static object Scalar(string sql, params SqlParameter[] parameters)
+        /// <summary>The first row of a query on the QF sample account database, or null.</summary>
+        static DataRow Row(string sql, params SqlParameter[] parameters)
         {
             string connection = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=qfdemo",
                 SiteSettings.User, SiteSettings.Password, SiteSettings.Server);
-            using (var con = new SqlConnection(connection))
-            using (var com = new SqlCommand(sql, con))
+            var table = new DataTable();
+            using (var adapter = new SqlDataAdapter(sql, connection))
             {
-                com.Parameters.AddRange(parameters);
-                con.Open();
-                return com.ExecuteScalar();
+                adapter.SelectCommand.Parameters.AddRange(parameters);
+                adapter.Fill(table);
             }
+            return table.Rows.Count == 0 ? null : table.Rows[0];
+        }
+
+        /// <summary>The text of a text box on the current page.</summary>
+        static string Value(Browser browser, string name)
+        {
+            Match m = Regex.Match(browser.Html, "<input[^>]* name=\"" + name + "\"[^>]* value=\"([^\"]*)\"");
+            Assert.True(m.Success, "no text box " + name);
+            return HttpUtility.HtmlDecode(m.Groups[1].Value);
         }
 
         [Fact]
@@ -66,6 +74,69 @@ namespace Site.Tests
                 string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
                 Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
             }
+        }
+
+        [Fact]
+        public void ASaleBillIsSavedWithItsNumberBatchStorageLocationAndTax()
+        {
+            Browser browser = Open("销售单");
+            string code = Value(browser, "TBCode");
+            Assert.StartsWith("M-XS-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
+
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            Assert.Equal("张三", Value(browser, "TBE"));
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal("2", Value(browser, "TBPrice"));
+            Assert.Equal("13", Value(browser, "txtTax"));
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "0");
+            Assert.Equal("B2011A", Value(browser, "txtBH"));
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "1");
+            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
+            browser.Post("CommandAdd", "TBQty", "10");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select i.BillType, i.btypeid, i.etypeid, i.ktypeid, i.TotalMoney, i.Draft, s.Qty, s.SalePrice, s.Tax, s.TaxTotal, " +
+                "s.JobNumber, s.GTypeID, s.StockUniqueID from BillIndex i join SaleBill s on s.BillNumberId = i.BillNumberId where i.BillCode = @code",
+                new SqlParameter("@code", code));
+            Assert.NotNull(line);
+            Assert.Equal(11, Convert.ToInt32(line["BillType"]));
+            Assert.Equal("0000100001", line["btypeid"]);
+            Assert.Equal("00001", line["etypeid"]);
+            Assert.Equal("00001", line["ktypeid"]);
+            Assert.Equal(1, Convert.ToInt32(line["Draft"]));
+            Assert.Equal(10m, Convert.ToDecimal(line["Qty"]));
+            Assert.Equal(2m, Convert.ToDecimal(line["SalePrice"]));
+            Assert.Equal(13m, Convert.ToDecimal(line["Tax"]));
+            Assert.Equal(22.6m, Convert.ToDecimal(line["TaxTotal"]));
+            Assert.Equal(22.6m, Convert.ToDecimal(line["TotalMoney"]));
+            Assert.Equal("B2011A", line["JobNumber"]);
+            Assert.Equal("00002", line["GTypeID"]);
+            Assert.Equal("6B1E2C10-0000-4000-8000-000000000001", line["StockUniqueID"]);
+        }
+
+        [Fact]
+        public void ASaleLineTakesTheCustomersTrackedPriceAndNeedsABatch()
+        {
+            Browser browser = Open("销售单");
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal("1.9", Value(browser, "TBPrice"));
+
+            browser.Post("CommandAdd", "TBQty", "10");
+            Assert.Equal(new[] { "批号不能为空，请选择！" }, browser.Alerts());
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "请至少选择一种商品！" }, browser.Alerts());
         }
     }
 }

@@ -23,7 +23,8 @@ CREATE TABLE Klocation (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(5
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'btype')
 CREATE TABLE btype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
 	fullname nvarchar(50) NOT NULL, PinYinCode varchar(50) NOT NULL DEFAULT '', sonnum int NOT NULL DEFAULT 0,
-	soncount int NOT NULL DEFAULT 0, artotal00 decimal(18, 4) NOT NULL DEFAULT 0, aptotal00 decimal(18, 4) NOT NULL DEFAULT 0)
+	price varchar(10) NOT NULL DEFAULT '0', soncount int NOT NULL DEFAULT 0, artotal00 decimal(18, 4) NOT NULL DEFAULT 0,
+	aptotal00 decimal(18, 4) NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'ptype')
 CREATE TABLE ptype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
 	fullname nvarchar(50) NOT NULL, PinYinCode varchar(50) NOT NULL DEFAULT '', BarCode varchar(50) NOT NULL DEFAULT '',
