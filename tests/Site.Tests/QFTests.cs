@@ -138,5 +138,45 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
             Assert.Equal(new[] { "请至少选择一种商品！" }, browser.Alerts());
         }
+
+        [Fact]
+        public void APurchaseReturnAboveTheBatchStockIsRefusedAndOneWithinItIsSaved()
+        {
+            Browser browser = Open("采购退货单");
+            string code = Value(browser, "TBCode");
+            Assert.StartsWith("M-JT-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            browser.Post("CommandBtype", "TBBtype", "明达");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "1");
+            Assert.Equal("B2011B", Value(browser, "txtBH"));
+            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
+            Assert.Equal("1.6", Value(browser, "TBPrice"));
+
+            browser.Post("CommandAdd", "TBQty", "50", "TBDiscount", "1");
+            Assert.Equal(new[] { "矿泉水,数量50大于可销售量40!!!" }, browser.Alerts());
+            browser.Post("CommandAdd", "TBQty", "5", "TBDiscount", "1");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select i.BillType, i.btypeid, i.ktypeid, i.TotalMoney, l.Qty, l.Price, l.TaxTotal, l.JobNumber, l.GTypeID, " +
+                "l.ProviderId from BillIndex i join BuyBackBill l on l.BillNumberId = i.BillNumberId where i.BillCode = @code",
+                new SqlParameter("@code", code));
+            Assert.NotNull(line);
+            Assert.Equal(6, Convert.ToInt32(line["BillType"]));
+            Assert.Equal("0000200001", line["btypeid"]);
+            Assert.Equal("00001", line["ktypeid"]);
+            Assert.Equal(5m, Convert.ToDecimal(line["Qty"]));
+            Assert.Equal(1.6m, Convert.ToDecimal(line["Price"]));
+            Assert.Equal(9.04m, Convert.ToDecimal(line["TaxTotal"]));
+            Assert.Equal(9.04m, Convert.ToDecimal(line["TotalMoney"]));
+            Assert.Equal("B2011B", line["JobNumber"]);
+            Assert.Equal("00002", line["GTypeID"]);
+            Assert.Equal("0000200001", line["ProviderId"]);
+        }
     }
 }
