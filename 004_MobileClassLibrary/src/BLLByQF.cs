@@ -1247,9 +1247,7 @@ public class BLLByQF
             sb.Append(" PTypeID='" + EscapeSqlText(ptypeid) + "' and M.KTypeID='" + EscapeSqlText(ktypeid) + "' ");
             DBHelper helper = new DBHelper(App.GetConStr());
 
-            // This uses DBHelper's static connection string. The helper created just above is not
-            // used.
-            DataTable dt = DBHelper.Query(sb.ToString()).Tables[0];
+            DataTable dt = helper.RunSqlDt(sb.ToString());
             return MobileTable.GetDataTableNo(dt);
         }
         /// <summary>
@@ -1268,7 +1266,7 @@ public class BLLByQF
             sb.Append(" and GTypeID='" + EscapeSqlText(GTypeID) + "'");
             DBHelper helper = new DBHelper(App.GetConStr());
 
-            DataTable dt = DBHelper.Query(sb.ToString()).Tables[0];
+            DataTable dt = helper.RunSqlDt(sb.ToString());
             return MobileTable.GetDataTableNo(dt);
         }
         #endregion 盘点购进

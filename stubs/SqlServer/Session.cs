@@ -57,6 +57,7 @@ namespace SqlServerStandIn
         readonly Dictionary<string, SqliteConnection> conns = new Dictionary<string, SqliteConnection>();
         readonly Dictionary<SqliteConnection, HashSet<string>> attached = new Dictionary<SqliteConnection, HashSet<string>>();
         SqliteConnection tranConn;
+        bool tranPending;
         long tranId;
         static long nextTran;
         Frame frame;
@@ -88,6 +89,12 @@ namespace SqlServerStandIn
                 conns[key] = c;
                 attached[c] = new HashSet<string>();
             }
+            // As on SQL Server, a transaction locks nothing until its first statement runs.
+            if (c == tranConn && tranPending)
+            {
+                tranPending = false;
+                Catalog.Exec(c, "BEGIN IMMEDIATE");
+            }
             return c;
         }
 
@@ -97,6 +104,7 @@ namespace SqlServerStandIn
             conns.Clear();
             attached.Clear();
             TranCount = 0;
+            tranPending = false;
         }
 
         /// <summary>Back to the state of a fresh login (a pooled connection being reused).</summary>
@@ -124,7 +132,7 @@ namespace SqlServerStandIn
             if (TranCount == 0)
             {
                 tranConn = Conn;
-                Catalog.Exec(tranConn, "BEGIN IMMEDIATE");
+                tranPending = true;
                 tranId = System.Threading.Interlocked.Increment(ref nextTran);
                 Sink.Transaction(8, tranId, 0);
             }
@@ -135,7 +143,8 @@ namespace SqlServerStandIn
         {
             if (TranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
             if (--TranCount > 0) return;
-            Catalog.Exec(tranConn, "COMMIT");
+            if (tranPending) tranPending = false;
+            else Catalog.Exec(tranConn, "COMMIT");
             Sink.Transaction(9, 0, tranId);
         }
 
@@ -143,7 +152,8 @@ namespace SqlServerStandIn
         {
             if (TranCount == 0) throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
             TranCount = 0;
-            Catalog.Exec(tranConn, "ROLLBACK");
+            if (tranPending) tranPending = false;
+            else Catalog.Exec(tranConn, "ROLLBACK");
             Sink.Transaction(10, 0, tranId);
         }
 

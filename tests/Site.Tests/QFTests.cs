@@ -178,5 +178,74 @@ namespace Site.Tests
             Assert.Equal("00002", line["GTypeID"]);
             Assert.Equal("0000200001", line["ProviderId"]);
         }
+
+        [Fact]
+        public void AStockCountByStorageLocationIsSavedWithTheBatchItsDatesAndTheLocationsBookStock()
+        {
+            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckLocationM")[0]);
+            Browser browser = Open("库存盘点");
+            browser.Post("CommandE", "TBE", "张");
+            browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "0");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "0");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "0");
+            Assert.Equal("L2011A", Value(browser, "txtBH"));
+            Assert.Equal("2011-01-01", Value(browser, "txtOutFactoryDate"));
+            browser.Post("CmdValidityPeriod");
+            browser.PostEvent("CalValidityPeriod", "d20110630");
+            browser.Post("CommandAdd", "TBQty", "58");
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "0");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select m.CheckCode, m.KTypeID, m.LocationID, m.CheckE, m.Rows, d.PTypeID, d.JobNumber, d.OutFactoryDate, " +
+                "d.ValidityPeriod, d.CheckQty, d.BookQty, d.CostPrice from CheckLocationM m join CheckLocationD d on d.CheckID = m.CheckID " +
+                "where m.CheckID > @before", new SqlParameter("@before", before));
+            Assert.NotNull(line);
+            Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["CheckCode"]);
+            Assert.Equal("00001", line["KTypeID"]);
+            Assert.Equal("00001", line["LocationID"]);
+            Assert.Equal("00001", line["CheckE"]);
+            Assert.Equal(1, Convert.ToInt32(line["Rows"]));
+            Assert.Equal("0000100002", line["PTypeID"]);
+            Assert.Equal("L2011A", line["JobNumber"]);
+            Assert.Equal("2011-01-01", line["OutFactoryDate"]);
+            Assert.Equal(new DateTime(2011, 6, 30), DateTime.Parse((string)line["ValidityPeriod"], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(58m, Convert.ToDecimal(line["CheckQty"]));
+            Assert.Equal(60m, Convert.ToDecimal(line["BookQty"]));
+            Assert.Equal(2.5m, Convert.ToDecimal(line["CostPrice"]));
+        }
+
+        [Fact]
+        public void AStockCountWithoutStorageLocationsTakesItsNumberWhileItsTransactionIsOpenAndIsSaved()
+        {
+            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckStockM")[0]);
+            Browser browser = Open("库存盘点");
+            browser.Post("CommandE", "TBE", "张");
+            browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "1");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "1");
+            browser.Post("CommandAdd", "TBQty", "39");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select m.BillCode, m.KTypeID, d.PTypeID, d.JobNumber, d.OutFactoryDate, d.ValidityPeriod, d.CheckQty, d.CostPrice " +
+                "from CheckStockM m join CheckStockD d on d.CheckID = m.CheckID where m.CheckID > @before", new SqlParameter("@before", before));
+            Assert.NotNull(line);
+            Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["BillCode"]);
+            Assert.Equal("00001", line["KTypeID"]);
+            Assert.Equal("0000100001", line["PTypeID"]);
+            Assert.Equal("B2011B", line["JobNumber"]);
+            Assert.Equal("2011-01-25", line["OutFactoryDate"]);
+            Assert.Equal("2012-01-25", line["ValidityPeriod"]);
+            Assert.Equal(39m, Convert.ToDecimal(line["CheckQty"]));
+            Assert.Equal(1.6m, Convert.ToDecimal(line["CostPrice"]));
+        }
     }
 }
