@@ -247,5 +247,25 @@ namespace Site.Tests
             Assert.Equal(39m, Convert.ToDecimal(line["CheckQty"]));
             Assert.Equal(1.6m, Convert.ToDecimal(line["CostPrice"]));
         }
+
+        [Fact]
+        public void TheStockStatusShowsTheStockInBothUnitsItsBatchesAndTheMovementsOfADateRange()
+        {
+            Browser browser = Open("库存状况");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("CommandQurey", "TBPtype", "矿泉水");
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>120</td><td>5箱0瓶</td>", browser.Html);
+
+            browser.PostEvent("StockStatusLineByQf", "0");
+            Assert.Equal(2, Regex.Matches(browser.Html, "__doPostBack\\('PtypeListsPC'").Count);
+            browser.PostEvent("PtypeListsPC", "0");
+            Assert.Equal("6901234500011", Value(browser, "TBCode"));
+            browser.Post("Command4", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-01-31");
+
+            Assert.Empty(browser.Alerts());
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>100.0000</td><td>0.0000</td><td>100.0000</td><td>150.0000</td>", browser.Html);
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>0.0000</td><td>20.0000</td><td>80.0000</td><td>120.0000</td>", browser.Html);
+            Assert.DoesNotContain("<td>40.0000</td>", browser.Html);
+        }
     }
 }
