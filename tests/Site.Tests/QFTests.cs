@@ -74,6 +74,7 @@ namespace Site.Tests
                 string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
                 Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
             }
+            Assert.Contains("name=\"CommandQuery\"", Open("操作员设置").Html);
         }
 
         [Fact]
@@ -266,6 +267,30 @@ namespace Site.Tests
             Assert.Contains("<td>SP001</td><td>矿泉水</td><td>100.0000</td><td>0.0000</td><td>100.0000</td><td>150.0000</td>", browser.Html);
             Assert.Contains("<td>SP001</td><td>矿泉水</td><td>0.0000</td><td>20.0000</td><td>80.0000</td><td>120.0000</td>", browser.Html);
             Assert.DoesNotContain("<td>40.0000</td>", browser.Html);
+        }
+
+        [Theory]
+        [InlineData("应收款", "华东", "KH001", "210", "<td>2011-01-10</td><td>XS-20110110-0001</td><td>销售单</td><td>40</td><td>0</td><td>240</td>",
+            "<td>2011-01-15</td><td>SK-20110115-0001</td><td>收款单</td><td>0</td><td>30</td><td>210</td>")]
+        [InlineData("应付款", "明达", "GYS001", "614", "<td>2011-01-20</td><td>FK-20110120-0001</td><td>付款单</td><td>0</td><td>100</td><td>550</td>",
+            "<td>2011-02-01</td><td>JH-20110201-0001</td><td>进货单</td><td>64</td><td>0</td><td>614</td>")]
+        public void ReceivablesAndPayablesShowThePartysBalanceAndItsBillsFromTheBalanceBeforeTheRange(string menuEntry, string party,
+            string userCode, string balance, string firstBill, string secondBill)
+        {
+            Browser browser = Open(menuEntry);
+            browser.Post("CmdSelBase", "txtbtypeName", party);
+            Assert.Equal(userCode, Value(browser, "txtUserCode"));
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>" + userCode + "</td><td>", browser.Html);
+            Assert.Contains("</td><td>" + balance + "</td></tr>", browser.Html);
+
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK", "txtStartDate", "2011-01-05", "txtEndDate", "2011-12-31");
+
+            Assert.Empty(browser.Alerts());
+            Assert.Contains(firstBill, browser.Html);
+            Assert.Contains(secondBill, browser.Html);
+            Assert.Equal(2, Regex.Matches(browser.Html, "__doPostBack\\('DetailList'").Count);
         }
     }
 }
