@@ -305,7 +305,8 @@ public class QFAccount : Account
 
     public override string getProductDogNo()
     {
-        throw new Exception("The method or operation is not implemented.");
+        string error = "";
+        return MobileClassLibrary.Reg.GetDogNum(AccountTtype.QFBJ, App.GetConStr(), ref error);
     }
     public override BaseReg GetRegBaseInfo()
     {
@@ -317,7 +318,7 @@ public class QFAccount : Account
         DataTable dt = new DataTable();
         if (MBFlag)
         {
-            // Only the account list is available for this account type; every other member throws.
+            // 此类账套只提供账套列表和加密狗号，其他成员均抛出异常
             string sql = "select * from MB_SolmevelZt where zttype like 'qf%'";
             dt = DbHelperSQL.MasterDbHelper().QueryTable(sql);
         }

@@ -41,6 +41,7 @@ public class Product
         ht.Add("v3_60", SoftVersion.V3_60);
         ht.Add("cm_v8.8", SoftVersion.cmsq);
         ht.Add("cm_v9.5", SoftVersion.cmsq);
+        ht.Add("qfbj", SoftVersion.qfbj);
         return (SoftVersion)(ht[versionKey]);
     }
     //软件类型

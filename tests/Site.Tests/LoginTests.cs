@@ -81,12 +81,32 @@ namespace Site.Tests
         [Fact]
         public void WithNoAccountSetTheLoginAsksForOne()
         {
-            settings.Configure("QFBJ");
-            var browser = new Browser();
-            browser.Get("Default.aspx");
-            browser.Post("CommandLogin", "ZTList", OptionValue(browser.Html, "请创建账套"), "TBUser", "admin", "TBPwd1", "123");
+            // A server with no CM account set: the sample set is taken off master's list for the test.
+            settings.Configure("CMSQ");
+            ExecuteOnMaster("UPDATE MB_GraspcwZt SET zttype = 'off-' + zttype WHERE zttype LIKE 'cm%'");
+            try
+            {
+                var browser = new Browser();
+                browser.Get("Default.aspx");
+                browser.Post("CommandLogin", "ZTList", OptionValue(browser.Html, "请创建账套"), "TBUser", "admin", "TBPwd1", "123");
 
-            Assert.Equal(new[] { "请先创建一个账套!" }, browser.Alerts());
+                Assert.Equal(new[] { "请先创建一个账套!" }, browser.Alerts());
+            }
+            finally
+            {
+                ExecuteOnMaster("UPDATE MB_GraspcwZt SET zttype = SUBSTRING(zttype, 5, 50) WHERE zttype LIKE 'off-%'");
+            }
+        }
+
+        static void ExecuteOnMaster(string sql)
+        {
+            string constr = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog=master", SiteSettings.Server, SiteSettings.User, SiteSettings.Password);
+            using (var connection = new System.Data.SqlClient.SqlConnection(constr))
+            using (var command = new System.Data.SqlClient.SqlCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         [Fact]

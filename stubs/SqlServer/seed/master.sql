@@ -22,4 +22,6 @@ IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'hh2_81demo')
 	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('hh2_81demo', N'HH II 8.1 示例账套', N'hhⅡ_81')
 IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'cmdemo')
 	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('cmdemo', N'CM 示例账套', 'cm_v9.5')
+IF NOT EXISTS (SELECT * FROM MB_GraspcwZt WHERE dbname = 'qfdemo')
+	INSERT INTO MB_GraspcwZt (dbname, fullname, zttype) VALUES ('qfdemo', N'QF 示例账套', 'qfbj')
 GO

@@ -1,0 +1,296 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The pages of the QF menu, run as a phone browser runs them on the QF sample account set (qfdemo), each job
+    /// checked by what it stored in the account database or what the page showed.
+    /// </summary>
+    public class QFTests : IDisposable
+    {
+        const string AccountSet = "QF 示例账套";
+        readonly SiteSettings settings = new SiteSettings();
+
+        public QFTests()
+        {
+            settings.Configure("qfbj");
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
+        }
+
+        /// <summary>Logs the administrator in and opens the page of the main menu's entry with this name.</summary>
+        static Browser Open(string menuEntry)
+        {
+            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
+            browser.Get("Main.aspx");
+            Match link = Regex.Match(browser.Html, "<a href=\"([^\"]*)\">" + Regex.Escape(menuEntry) + "</a>");
+            Assert.True(link.Success, "no menu entry " + menuEntry);
+            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            return browser;
+        }
+
+        /// <summary>The first row of a query on the QF sample account database, or null.</summary>
+        static DataRow Row(string sql, params SqlParameter[] parameters)
+        {
+            string connection = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=qfdemo",
+                SiteSettings.User, SiteSettings.Password, SiteSettings.Server);
+            var table = new DataTable();
+            using (var adapter = new SqlDataAdapter(sql, connection))
+            {
+                adapter.SelectCommand.Parameters.AddRange(parameters);
+                adapter.Fill(table);
+            }
+            return table.Rows.Count == 0 ? null : table.Rows[0];
+        }
+
+        /// <summary>The text of a text box on the current page.</summary>
+        static string Value(Browser browser, string name)
+        {
+            Match m = Regex.Match(browser.Html, "<input[^>]* name=\"" + name + "\"[^>]* value=\"([^\"]*)\"");
+            Assert.True(m.Success, "no text box " + name);
+            return HttpUtility.HtmlDecode(m.Groups[1].Value);
+        }
+
+        [Fact]
+        public void TheOperatorLogsInWithTheTrialMessageAndEveryMenuPageOpens()
+        {
+            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
+
+            Assert.Equal(new[] { LoginTests.Trial }, browser.Alerts());
+            Assert.Equal("Main.aspx", browser.RedirectTarget());
+            browser.Get("Main.aspx");
+            MatchCollection links = Regex.Matches(browser.Html, "<a href=\"([^\"]*)\">([^<]*)</a>");
+            Assert.True(links.Count >= 8);
+            foreach (Match link in links)
+            {
+                string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+                Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
+            }
+            Assert.Contains("name=\"CommandQuery\"", Open("操作员设置").Html);
+        }
+
+        [Fact]
+        public void ASaleBillIsSavedWithItsNumberBatchStorageLocationAndTax()
+        {
+            Browser browser = Open("销售单");
+            string code = Value(browser, "TBCode");
+            Assert.StartsWith("M-XS-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
+
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            Assert.Equal("张三", Value(browser, "TBE"));
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal("2", Value(browser, "TBPrice"));
+            Assert.Equal("13", Value(browser, "txtTax"));
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "0");
+            Assert.Equal("B2011A", Value(browser, "txtBH"));
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "1");
+            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
+            browser.Post("CommandAdd", "TBQty", "10");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select i.BillType, i.btypeid, i.etypeid, i.ktypeid, i.TotalMoney, i.Draft, s.Qty, s.SalePrice, s.Tax, s.TaxTotal, " +
+                "s.JobNumber, s.GTypeID, s.StockUniqueID from BillIndex i join SaleBill s on s.BillNumberId = i.BillNumberId where i.BillCode = @code",
+                new SqlParameter("@code", code));
+            Assert.NotNull(line);
+            Assert.Equal(11, Convert.ToInt32(line["BillType"]));
+            Assert.Equal("0000100001", line["btypeid"]);
+            Assert.Equal("00001", line["etypeid"]);
+            Assert.Equal("00001", line["ktypeid"]);
+            Assert.Equal(1, Convert.ToInt32(line["Draft"]));
+            Assert.Equal(10m, Convert.ToDecimal(line["Qty"]));
+            Assert.Equal(2m, Convert.ToDecimal(line["SalePrice"]));
+            Assert.Equal(13m, Convert.ToDecimal(line["Tax"]));
+            Assert.Equal(22.6m, Convert.ToDecimal(line["TaxTotal"]));
+            Assert.Equal(22.6m, Convert.ToDecimal(line["TotalMoney"]));
+            Assert.Equal("B2011A", line["JobNumber"]);
+            Assert.Equal("00002", line["GTypeID"]);
+            Assert.Equal("6B1E2C10-0000-4000-8000-000000000001", line["StockUniqueID"]);
+        }
+
+        [Fact]
+        public void ASaleLineTakesTheCustomersTrackedPriceAndNeedsABatch()
+        {
+            Browser browser = Open("销售单");
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            Assert.Equal("1.9", Value(browser, "TBPrice"));
+
+            browser.Post("CommandAdd", "TBQty", "10");
+            Assert.Equal(new[] { "批号不能为空，请选择！" }, browser.Alerts());
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "请至少选择一种商品！" }, browser.Alerts());
+        }
+
+        [Fact]
+        public void APurchaseReturnAboveTheBatchStockIsRefusedAndOneWithinItIsSaved()
+        {
+            Browser browser = Open("采购退货单");
+            string code = Value(browser, "TBCode");
+            Assert.StartsWith("M-JT-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
+            browser.Post("CommandE");
+            browser.PostEvent("EList", "1");
+            browser.Post("CommandBtype", "TBBtype", "明达");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "1");
+            Assert.Equal("B2011B", Value(browser, "txtBH"));
+            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
+            Assert.Equal("1.6", Value(browser, "TBPrice"));
+
+            browser.Post("CommandAdd", "TBQty", "50", "TBDiscount", "1");
+            Assert.Equal(new[] { "矿泉水,数量50大于可销售量40!!!" }, browser.Alerts());
+            browser.Post("CommandAdd", "TBQty", "5", "TBDiscount", "1");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select i.BillType, i.btypeid, i.ktypeid, i.TotalMoney, l.Qty, l.Price, l.TaxTotal, l.JobNumber, l.GTypeID, " +
+                "l.ProviderId from BillIndex i join BuyBackBill l on l.BillNumberId = i.BillNumberId where i.BillCode = @code",
+                new SqlParameter("@code", code));
+            Assert.NotNull(line);
+            Assert.Equal(6, Convert.ToInt32(line["BillType"]));
+            Assert.Equal("0000200001", line["btypeid"]);
+            Assert.Equal("00001", line["ktypeid"]);
+            Assert.Equal(5m, Convert.ToDecimal(line["Qty"]));
+            Assert.Equal(1.6m, Convert.ToDecimal(line["Price"]));
+            Assert.Equal(9.04m, Convert.ToDecimal(line["TaxTotal"]));
+            Assert.Equal(9.04m, Convert.ToDecimal(line["TotalMoney"]));
+            Assert.Equal("B2011B", line["JobNumber"]);
+            Assert.Equal("00002", line["GTypeID"]);
+            Assert.Equal("0000200001", line["ProviderId"]);
+        }
+
+        [Fact]
+        public void AStockCountByStorageLocationIsSavedWithTheBatchItsDatesAndTheLocationsBookStock()
+        {
+            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckLocationM")[0]);
+            Browser browser = Open("库存盘点");
+            browser.Post("CommandE", "TBE", "张");
+            browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "0");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "0");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "0");
+            Assert.Equal("L2011A", Value(browser, "txtBH"));
+            Assert.Equal("2011-01-01", Value(browser, "txtOutFactoryDate"));
+            browser.Post("CmdValidityPeriod");
+            browser.PostEvent("CalValidityPeriod", "d20110630");
+            browser.Post("CommandAdd", "TBQty", "58");
+            browser.Post("CmdSHHW");
+            browser.PostEvent("SHHWList", "0");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select m.CheckCode, m.KTypeID, m.LocationID, m.CheckE, m.Rows, d.PTypeID, d.JobNumber, d.OutFactoryDate, " +
+                "d.ValidityPeriod, d.CheckQty, d.BookQty, d.CostPrice from CheckLocationM m join CheckLocationD d on d.CheckID = m.CheckID " +
+                "where m.CheckID > @before", new SqlParameter("@before", before));
+            Assert.NotNull(line);
+            Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["CheckCode"]);
+            Assert.Equal("00001", line["KTypeID"]);
+            Assert.Equal("00001", line["LocationID"]);
+            Assert.Equal("00001", line["CheckE"]);
+            Assert.Equal(1, Convert.ToInt32(line["Rows"]));
+            Assert.Equal("0000100002", line["PTypeID"]);
+            Assert.Equal("L2011A", line["JobNumber"]);
+            Assert.Equal("2011-01-01", line["OutFactoryDate"]);
+            Assert.Equal(new DateTime(2011, 6, 30), DateTime.Parse((string)line["ValidityPeriod"], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(58m, Convert.ToDecimal(line["CheckQty"]));
+            Assert.Equal(60m, Convert.ToDecimal(line["BookQty"]));
+            Assert.Equal(2.5m, Convert.ToDecimal(line["CostPrice"]));
+        }
+
+        [Fact]
+        public void AStockCountWithoutStorageLocationsTakesItsNumberWhileItsTransactionIsOpenAndIsSaved()
+        {
+            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckStockM")[0]);
+            Browser browser = Open("库存盘点");
+            browser.Post("CommandE", "TBE", "张");
+            browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "1");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.Post("CmdBH");
+            browser.PostEvent("BatchOrderList", "1");
+            browser.Post("CommandAdd", "TBQty", "39");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = Row("select m.BillCode, m.KTypeID, d.PTypeID, d.JobNumber, d.OutFactoryDate, d.ValidityPeriod, d.CheckQty, d.CostPrice " +
+                "from CheckStockM m join CheckStockD d on d.CheckID = m.CheckID where m.CheckID > @before", new SqlParameter("@before", before));
+            Assert.NotNull(line);
+            Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["BillCode"]);
+            Assert.Equal("00001", line["KTypeID"]);
+            Assert.Equal("0000100001", line["PTypeID"]);
+            Assert.Equal("B2011B", line["JobNumber"]);
+            Assert.Equal("2011-01-25", line["OutFactoryDate"]);
+            Assert.Equal("2012-01-25", line["ValidityPeriod"]);
+            Assert.Equal(39m, Convert.ToDecimal(line["CheckQty"]));
+            Assert.Equal(1.6m, Convert.ToDecimal(line["CostPrice"]));
+        }
+
+        [Fact]
+        public void TheStockStatusShowsTheStockInBothUnitsItsBatchesAndTheMovementsOfADateRange()
+        {
+            Browser browser = Open("库存状况");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.Post("CommandQurey", "TBPtype", "矿泉水");
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>120</td><td>5箱0瓶</td>", browser.Html);
+
+            browser.PostEvent("StockStatusLineByQf", "0");
+            Assert.Equal(2, Regex.Matches(browser.Html, "__doPostBack\\('PtypeListsPC'").Count);
+            browser.PostEvent("PtypeListsPC", "0");
+            Assert.Equal("6901234500011", Value(browser, "TBCode"));
+            browser.Post("Command4", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-01-31");
+
+            Assert.Empty(browser.Alerts());
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>100.0000</td><td>0.0000</td><td>100.0000</td><td>150.0000</td>", browser.Html);
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>0.0000</td><td>20.0000</td><td>80.0000</td><td>120.0000</td>", browser.Html);
+            Assert.DoesNotContain("<td>40.0000</td>", browser.Html);
+        }
+
+        [Theory]
+        [InlineData("应收款", "华东", "KH001", "210", "<td>2011-01-10</td><td>XS-20110110-0001</td><td>销售单</td><td>40</td><td>0</td><td>240</td>",
+            "<td>2011-01-15</td><td>SK-20110115-0001</td><td>收款单</td><td>0</td><td>30</td><td>210</td>")]
+        [InlineData("应付款", "明达", "GYS001", "614", "<td>2011-01-20</td><td>FK-20110120-0001</td><td>付款单</td><td>0</td><td>100</td><td>550</td>",
+            "<td>2011-02-01</td><td>JH-20110201-0001</td><td>进货单</td><td>64</td><td>0</td><td>614</td>")]
+        public void ReceivablesAndPayablesShowThePartysBalanceAndItsBillsFromTheBalanceBeforeTheRange(string menuEntry, string party,
+            string userCode, string balance, string firstBill, string secondBill)
+        {
+            Browser browser = Open(menuEntry);
+            browser.Post("CmdSelBase", "txtbtypeName", party);
+            Assert.Equal(userCode, Value(browser, "txtUserCode"));
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>" + userCode + "</td><td>", browser.Html);
+            Assert.Contains("</td><td>" + balance + "</td></tr>", browser.Html);
+
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK", "txtStartDate", "2011-01-05", "txtEndDate", "2011-12-31");
+
+            Assert.Empty(browser.Alerts());
+            Assert.Contains(firstBill, browser.Html);
+            Assert.Contains(secondBill, browser.Html);
+            Assert.Equal(2, Regex.Matches(browser.Html, "__doPostBack\\('DetailList'").Count);
+        }
+    }
+}
