@@ -1,4 +1,7 @@
 using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Site.Tests
@@ -8,6 +11,8 @@ namespace Site.Tests
     /// </summary>
     public class V3Tests : IDisposable
     {
+        const string V41 = "V3 4.1 示例账套", V60 = "V3 6.0 示例账套";
+        const string Db41 = "v3_41demo", Db60 = "v3_60demo";
         readonly SiteSettings settings = new SiteSettings();
 
         public V3Tests()
@@ -18,6 +23,55 @@ namespace Site.Tests
         public void Dispose()
         {
             settings.Dispose();
+        }
+
+        /// <summary>The first row of a query on an account database of the SQL Server stand-in.</summary>
+        static DataRow Row(string db, string sql, params object[] nameValues)
+        {
+            string connection = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}", SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db);
+            using (var adapter = new SqlDataAdapter(sql, connection))
+            {
+                for (int i = 0; i < nameValues.Length; i += 2)
+                    adapter.SelectCommand.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                var table = new DataTable();
+                adapter.Fill(table);
+                return table.Rows.Count == 0 ? null : table.Rows[0];
+            }
+        }
+
+        static int Count(string db, string sql, params object[] nameValues)
+        {
+            return Convert.ToInt32(Row(db, sql, nameValues)[0]);
+        }
+
+        static void Execute(string db, string sql, params object[] nameValues)
+        {
+            string connection = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}", SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db);
+            using (var conn = new SqlConnection(connection))
+            using (var command = new SqlCommand(sql, conn))
+            {
+                for (int i = 0; i < nameValues.Length; i += 2)
+                    command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                conn.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Runs a job that saves bills on an account set and gives it the set's trial bill count before; the count
+        /// is put back afterwards, so that runs on the same databases never reach the trial's limit of 50 bills.
+        /// </summary>
+        static void WithTrialCount(string db, Action<int> job)
+        {
+            string rounding = (string)Row(db, "select top 1 rounding from Mb_StartEnddate")[0];
+            try { job(TrialBills(db)); }
+            finally { Execute(db, "update Mb_StartEnddate set rounding = @r", "@r", rounding); }
+        }
+
+        /// <summary>The bills saved in the trial, as the site's trial check reads them.</summary>
+        static int TrialBills(string db)
+        {
+            return int.Parse(DBUtility.Encrypt.Decode((string)Row(db, "select top 1 rounding from Mb_StartEnddate")[0]));
         }
 
         [Fact]
@@ -33,6 +87,77 @@ namespace Site.Tests
             Assert.Contains("XS-20110105-0001", browser.Html);
             browser.Post("CmdNextPage");
             Assert.Contains("XS-20110105-0001", browser.Html);
+        }
+
+        [Theory]
+        [InlineData(V41, Db41)]
+        [InlineData(V60, Db60)]
+        public void ASaleBillIsSavedWithItsHeaderAndEditedLinesInOneGo(string accountSet, string db)
+        {
+            Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
+            WithTrialCount(db, trialBills =>
+            {
+                browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
+                string code = Regex.Match(browser.Html, @"M-XK-\d{8}-\d{4}").Value;
+                DateTime day = DateTime.Today.AddDays(-1);
+                browser.Post("CommandDate");
+                browser.PostEvent("Calendar1", "d" + day.ToString("yyyyMMdd"));
+                browser.Post("CommandEtype", "TBE", "张三");
+                browser.PostEvent("EtypeControl1$EList", "0");
+                browser.Post("CommandBtype", "TBBtype", "华东");
+                browser.PostEvent("BtypeControl$BtypeList", "0");
+                browser.Post("CommandK", "TBStock", "门店");
+                browser.PostEvent("StypeControl$StockList", "0");
+                browser.Post("CommandVip", "TBVip", "VIP001", "TBComment", "手机开单");
+                Assert.Equal(new[] { "VIP卡号插入成功！" }, browser.Alerts());
+
+                browser.Post("Commandbody");
+                browser.Post("CommandEntryCode", "TBBar", "6901234500011");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                Assert.Contains("value=\"0.9\"", browser.Html);
+                browser.Post("CommandAdd", "TBQty", "10");
+                browser.Post("CommandP", "TBPtype", "绿茶");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                browser.Post("CommandAdd", "TBQty", "5");
+                Assert.Contains(">绿茶</td>", browser.Html);
+                browser.PostEvent("PtypeLists", "0");
+                browser.Post("CommandAdd", "TBQty", "12");
+                browser.Post("CommandDel");
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                Assert.Equal("../Main.aspx", browser.RedirectTarget());
+                DataRow bill = Row(db, "select * from billindex where billcode = @code", "@code", code);
+                Assert.Equal(new object[] { 11, "0000100001", "00002", "00002", 21.6m, 12m, "手机开单", "VIP001", day },
+                    new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["totalqty"], bill["Comment"], bill["vipcode"], bill["billdate"] });
+                Assert.Equal(1, Count(db, "select count(*) from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]));
+                DataRow line = Row(db, "select * from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+                Assert.Equal(new object[] { "0000100001", 12m, 2m, 0.9m, 21.6m },
+                    new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Discount"], line["Total"] });
+                Assert.Equal(trialBills + 1, TrialBills(db));
+            });
+        }
+
+        [Fact]
+        public void ASaleBillWithoutCustomerIsRefusedAndNothingIsStored()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            WithTrialCount(Db41, trialBills =>
+            {
+                int bills = Count(Db41, "select count(*) from billindex");
+                browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
+                browser.Post("CommandEtype", "TBE", "张三");
+                browser.PostEvent("EtypeControl1$EList", "0");
+                browser.Post("Commandbody");
+                browser.Post("CommandEntryCode", "TBBar", "6901234500011");
+                Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+                Assert.Null(browser.RedirectTarget());
+                Assert.Equal(bills, Count(Db41, "select count(*) from billindex"));
+                Assert.Equal(trialBills, TrialBills(Db41));
+            });
         }
     }
 }

@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="WebUserControl2" %>
-<mobile:ObjectList id="PtypeList" runat="server" TableFields="No;UserCode;FullName;Unit1;" OnItemSelect="PtypeList_ItemSelect">
+<mobile:ObjectList id="PtypeList" runat="server" TableFields="No;UserCode;FullName;Unit1;" AutoGenerateFields="true" OnItemSelect="PtypeList_ItemSelect">
     <Field Name="No" DataField="No" Title="序号" />
     <Field Name="UserCode" DataField="UserCode" Title="编号" />
     <Field Name="FullName" DataField="FullName" Title="名称" />

@@ -193,7 +193,10 @@ namespace DBUtility
         /// </summary>
         public DataTable RunProdtable(string storedProcName, params SqlParameter[] parameters)
         {
-            return FirstTable(Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName));
+            // 表不带名称，同一过程的几次结果可放进同一个 DataSet
+            DataTable table = FirstTable(Fill(CommandType.StoredProcedure, storedProcName, parameters, storedProcName));
+            table.TableName = string.Empty;
+            return table;
         }
 
         public DataSet RunProcedure(string storedProcName, SqlParameter[] parameters, string tableName)

@@ -16,13 +16,15 @@ CREATE TABLE stock (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) N
 	fullname nvarchar(50) NOT NULL, sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'btype')
 CREATE TABLE btype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
-	fullname nvarchar(50) NOT NULL, price varchar(10) NOT NULL DEFAULT '0', sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
+	fullname nvarchar(50) NOT NULL, price varchar(10) NOT NULL DEFAULT '0', sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0,
+	kind int NOT NULL DEFAULT 0, arTotal00 decimal(18, 4) NOT NULL DEFAULT 0, apTotal00 decimal(18, 4) NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'ptype')
 CREATE TABLE ptype (typeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, usercode varchar(50) NOT NULL,
 	fullname nvarchar(50) NOT NULL, Unit1 nvarchar(10) NOT NULL DEFAULT '', Unit2 nvarchar(10) NOT NULL DEFAULT '',
 	UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0, preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice2 decimal(18, 4) NOT NULL DEFAULT 0,
 	preprice3 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0, preprice5 decimal(18, 4) NOT NULL DEFAULT 0,
-	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
+	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0, barcode varchar(50) NOT NULL DEFAULT '',
+	pycode varchar(50) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'loginuser')
 CREATE TABLE loginuser (etypeid varchar(50) NOT NULL PRIMARY KEY)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'monthproc')
@@ -31,14 +33,58 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'billindex')
 CREATE TABLE billindex (BillNumberID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, billcode varchar(50) NOT NULL, billdate datetime NULL,
 	etypeid varchar(50) NULL, Comment nvarchar(200) NULL, ID int NULL, billtype int NOT NULL DEFAULT 0,
 	btypeid varchar(50) NOT NULL DEFAULT '', ktypeid varchar(50) NOT NULL DEFAULT '', totalmoney decimal(18, 4) NOT NULL DEFAULT 0,
-	ifaudit int NOT NULL DEFAULT 0, auditingtype int NOT NULL DEFAULT 1)
+	ifaudit int NOT NULL DEFAULT 0, auditingtype int NOT NULL DEFAULT 1, totalqty decimal(18, 4) NOT NULL DEFAULT 0,
+	checke varchar(50) NOT NULL DEFAULT '', vipcode varchar(50) NOT NULL DEFAULT '', vipdiscount decimal(18, 4) NOT NULL DEFAULT 1,
+	auditexplain nvarchar(200) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'orderindex')
-CREATE TABLE orderindex (BillNumberID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, billcode varchar(50) NOT NULL, billdate datetime NULL)
+CREATE TABLE orderindex (BillNumberID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, billcode varchar(50) NOT NULL, billdate datetime NULL,
+	billtype int NOT NULL DEFAULT 151, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', totalmoney decimal(18, 4) NOT NULL DEFAULT 0, totalqty decimal(18, 4) NOT NULL DEFAULT 0,
+	Comment nvarchar(200) NOT NULL DEFAULT '', checke varchar(50) NOT NULL DEFAULT '', reachdate datetime NULL)
+-- Lines of the bills (salebill: sales, buybill: purchases) and of the sale orders (orderbill).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'salebill')
+CREATE TABLE salebill (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNumberID int NOT NULL, PtypeId varchar(50) NOT NULL,
+	Qty decimal(18, 4) NOT NULL, SalePrice decimal(18, 4) NOT NULL, Discount decimal(18, 4) NOT NULL DEFAULT 1,
+	DiscountPrice decimal(18, 4) NOT NULL, Total decimal(18, 4) NOT NULL, SaleTotal decimal(18, 4) NOT NULL,
+	DiscountTotal decimal(18, 4) NOT NULL, IsUnitTwo int NOT NULL DEFAULT 0, Date datetime NULL)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'buybill')
+CREATE TABLE buybill (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNumberID int NOT NULL, PtypeId varchar(50) NOT NULL,
+	Qty decimal(18, 4) NOT NULL, SalePrice decimal(18, 4) NOT NULL, Discount decimal(18, 4) NOT NULL DEFAULT 1,
+	DiscountPrice decimal(18, 4) NOT NULL, Total decimal(18, 4) NOT NULL, SaleTotal decimal(18, 4) NOT NULL,
+	DiscountTotal decimal(18, 4) NOT NULL, IsUnitTwo int NOT NULL DEFAULT 0, Date datetime NULL)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'orderbill')
+CREATE TABLE orderbill (OrderID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNumberID int NOT NULL, PtypeId varchar(50) NOT NULL,
+	Qty decimal(18, 4) NOT NULL, Price decimal(18, 4) NOT NULL, Discount decimal(18, 4) NOT NULL DEFAULT 1,
+	DiscountPrice decimal(18, 4) NOT NULL, Total decimal(18, 4) NOT NULL, DiscountTotal decimal(18, 4) NOT NULL,
+	TaxPrice decimal(18, 4) NOT NULL DEFAULT 0, TaxTotal decimal(18, 4) NOT NULL DEFAULT 0, ReachQty decimal(18, 4) NOT NULL DEFAULT 0,
+	IsUnitTwo int NOT NULL DEFAULT 0, Comment nvarchar(200) NOT NULL DEFAULT '')
+-- Stock per warehouse and product (qty in the first unit, price = average cost).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'goodsstocks')
+CREATE TABLE goodsstocks (ktypeid varchar(50) NOT NULL, ptypeid varchar(50) NOT NULL, qty decimal(18, 4) NOT NULL,
+	price decimal(18, 4) NOT NULL, total decimal(18, 4) NOT NULL, PRIMARY KEY (ktypeid, ptypeid))
+-- Stock counts: one index row per count, one line per counted product.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'StockCheckIndex')
+CREATE TABLE StockCheckIndex (StockCheckID int NOT NULL PRIMARY KEY, BillDate datetime NULL, BillCode varchar(50) NOT NULL,
+	ETypeID varchar(50) NOT NULL, KTypeID varchar(50) NOT NULL, Comment nvarchar(200) NOT NULL, ifWX int NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'StockCheck')
+CREATE TABLE StockCheck (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, StockCheckID bigint NOT NULL, PTypeID varchar(50) NOT NULL,
+	Qty decimal(18, 4) NOT NULL, GoodsNumber varchar(50) NULL, ProduceDate varchar(20) NULL, ValidDate varchar(20) NULL,
+	GoodsCostPrice decimal(18, 4) NULL)
+-- Last prices per customer / supplier and product; settings of the product (pricetrack, btypeall).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'PriceTrack')
+CREATE TABLE PriceTrack (BtypeID varchar(50) NOT NULL, PtypeID varchar(50) NOT NULL, SalePrice decimal(18, 4) NOT NULL DEFAULT 0,
+	SaleOrderPrice decimal(18, 4) NOT NULL DEFAULT 0, CostPrice decimal(18, 4) NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'userconfig')
+CREATE TABLE userconfig (configname varchar(50) NOT NULL PRIMARY KEY, value varchar(50) NOT NULL)
+-- Bill columns an operator hides in the product's audit view.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'loginusercol')
+CREATE TABLE loginusercol (etypeid varchar(50) NOT NULL, billtype int NOT NULL, coldatafield varchar(50) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcardtypes')
-CREATE TABLE vipcardtypes (cardtypeid int NOT NULL PRIMARY KEY, cardkind nvarchar(50) NOT NULL, discount decimal(18, 4) NOT NULL)
+CREATE TABLE vipcardtypes (cardtypeid int NOT NULL PRIMARY KEY, cardkind nvarchar(50) NOT NULL, discount decimal(18, 4) NOT NULL,
+	discounttype int NOT NULL DEFAULT 1)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'vipcards')
 CREATE TABLE vipcards (cardid int NOT NULL PRIMARY KEY, cardno varchar(50) NOT NULL, btypeid varchar(50) NOT NULL,
-	cardtypeid int NOT NULL, ValidDate datetime NOT NULL)
+	cardtypeid int NOT NULL, ValidDate datetime NOT NULL, deleted int NOT NULL DEFAULT 0)
 -- Bill types by number and name; accounts (5 characters a level; Total00 = opening balance); the account
 -- lines of the bills (audited = 1 once posted).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'billname')
@@ -76,28 +122,53 @@ BEGIN
 	INSERT INTO stock (typeid, parid, usercode, fullname) VALUES ('00001', '00000', 'K01', N'总仓')
 	INSERT INTO stock (typeid, parid, usercode, fullname) VALUES ('00002', '00000', 'K02', N'门店仓')
 END
+-- Customers (kind 1) under 00001 and suppliers (kind 2) under 00002; price = the customer's price level
+-- (preprice1..4 of ptype); arTotal00 / apTotal00 = opening receivable / payable.
 IF NOT EXISTS (SELECT * FROM btype)
 BEGIN
-	INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', 'KH', N'客户', 2, 2)
-	INSERT INTO btype (typeid, parid, usercode, fullname, price) VALUES ('0000100001', '00001', 'KH001', N'华东商场', '1')
-	INSERT INTO btype (typeid, parid, usercode, fullname, price) VALUES ('0000100002', '00001', 'KH002', N'城西超市', '2')
-	INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00002', '00000', 'GYS', N'供应商', 1, 1)
-	INSERT INTO btype (typeid, parid, usercode, fullname) VALUES ('0000200001', '00002', 'GYS001', N'明达食品厂')
+	INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount, kind) VALUES ('00001', '00000', 'KH', N'客户', 2, 2, 1)
+	INSERT INTO btype (typeid, parid, usercode, fullname, price, kind, arTotal00) VALUES ('0000100001', '00001', 'KH001', N'华东商场', '1', 1, 1000)
+	INSERT INTO btype (typeid, parid, usercode, fullname, price, kind, arTotal00) VALUES ('0000100002', '00001', 'KH002', N'城西超市', '2', 1, 200)
+	INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount, kind) VALUES ('00002', '00000', 'GYS', N'供应商', 2, 2, 2)
+	INSERT INTO btype (typeid, parid, usercode, fullname, kind, apTotal00) VALUES ('0000200001', '00002', 'GYS001', N'明达食品厂', 2, 500)
+	INSERT INTO btype (typeid, parid, usercode, fullname, kind) VALUES ('0000200002', '00002', 'GYS002', N'清源饮料公司', 2)
 END
+-- Goods in two classes; Unit2 / UnitRate1 = the second unit and how many first units it holds; preprice1..4 =
+-- sale price levels, preprice5 = purchase price; barcode and pycode (initials of the name) for the searches.
 IF NOT EXISTS (SELECT * FROM ptype)
 BEGIN
 	INSERT INTO ptype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 2, 2)
-	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4, preprice5)
-		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', N'瓶', N'箱', 24, 2, 1.8, 1.6, 1.5, 1.2)
-	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4, preprice5)
-		VALUES ('0000100002', '00001', 'SP002', N'绿茶', N'瓶', N'箱', 12, 3.5, 3.2, 3, 2.8, 2.2)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4, preprice5, barcode, pycode)
+		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', N'瓶', N'箱', 24, 2, 1.8, 1.6, 1.5, 1.2, '6901234500011', 'KQS')
+	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4, preprice5, barcode, pycode)
+		VALUES ('0000100002', '00001', 'SP002', N'绿茶', N'瓶', N'箱', 12, 3.5, 3.2, 3, 2.8, 2.2, '6901234500028', 'LC')
+	INSERT INTO ptype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00002', '00000', 'LS', N'零食', 2, 2)
+	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, preprice1, preprice2, preprice3, preprice4, preprice5, barcode, pycode)
+		VALUES ('0000200001', '00002', 'LS001', N'薯片', N'袋', 5, 4.8, 4.5, 4.2, 3, '6901234500035', 'SP')
+	INSERT INTO ptype (typeid, parid, usercode, fullname, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4, preprice5, barcode, pycode)
+		VALUES ('0000200002', '00002', 'LS002', N'饼干', N'盒', N'箱', 20, 8, 7.5, 7, 6.5, 5, '6901234500042', 'BG')
+END
+IF NOT EXISTS (SELECT * FROM goodsstocks)
+BEGIN
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100001', 240, 1.2, 288)
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100002', 120, 2.2, 264)
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000200001', 50, 3, 150)
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00002', '0000100001', 48, 1.2, 57.6)
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00002', '0000200002', 30, 5, 150)
+END
+IF NOT EXISTS (SELECT * FROM PriceTrack)
+	INSERT INTO PriceTrack (BtypeID, PtypeID, SalePrice, SaleOrderPrice, CostPrice) VALUES ('0000100001', '0000100001', 1.9, 1.9, 1.2)
+IF NOT EXISTS (SELECT * FROM userconfig)
+BEGIN
+	INSERT INTO userconfig (configname, value) VALUES ('pricetrack', '0')
+	INSERT INTO userconfig (configname, value) VALUES ('btypeall', '0')
 END
 IF NOT EXISTS (SELECT * FROM loginuser)
 	INSERT INTO loginuser (etypeid) VALUES ('00001')
 IF NOT EXISTS (SELECT * FROM monthproc)
 	INSERT INTO monthproc (monthno, startDate) VALUES (N'本期', '2011-01-01')
 IF NOT EXISTS (SELECT * FROM vipcardtypes)
-	INSERT INTO vipcardtypes (cardtypeid, cardkind, discount) VALUES (1, N'金卡', 0.9)
+	INSERT INTO vipcardtypes (cardtypeid, cardkind, discount, discounttype) VALUES (1, N'金卡', 0.9, 1)
 IF NOT EXISTS (SELECT * FROM vipcards)
 	INSERT INTO vipcards (cardid, cardno, btypeid, cardtypeid, ValidDate) VALUES (1, 'VIP001', '0000100001', 1, '2030-12-31')
 GO
@@ -107,10 +178,12 @@ GO
 -- 1 in order, 2 any, 3 all auditors).
 IF NOT EXISTS (SELECT * FROM billname)
 BEGIN
+	INSERT INTO billname (billtype, billname) VALUES (4, N'收款单')
 	INSERT INTO billname (billtype, billname) VALUES (6, N'采购退货单')
 	INSERT INTO billname (billtype, billname) VALUES (11, N'销售单')
 	INSERT INTO billname (billtype, billname) VALUES (34, N'采购入库单')
 	INSERT INTO billname (billtype, billname) VALUES (45, N'销售退货单')
+	INSERT INTO billname (billtype, billname) VALUES (66, N'付款单')
 	INSERT INTO billname (billtype, billname) VALUES (115, N'费用单')
 	INSERT INTO billname (billtype, billname) VALUES (151, N'销售订单')
 	INSERT INTO billname (billtype, billname) VALUES (306, N'库存盘点单')
@@ -141,8 +214,24 @@ BEGIN
 		VALUES ('XS-20110112-0001', '2011-01-12', '00003', N'城西超市', 11, '0000100002', '00002', 240, 0, 1)
 	INSERT INTO billindex (billcode, billdate, etypeid, Comment, billtype, btypeid, ktypeid, totalmoney, ifaudit, auditingtype)
 		VALUES ('CG-20110113-0001', '2011-01-13', '00002', N'明达食品厂', 34, '0000200001', '00001', 120, 0, 2)
+	INSERT INTO billindex (billcode, billdate, etypeid, Comment, billtype, btypeid, ktypeid, totalmoney, ifaudit, auditingtype)
+		VALUES ('SK-20110120-0001', '2011-01-20', '00002', N'华东商场货款', 4, '0000100001', '', 300, 1, 1)
 	UPDATE billindex SET ID = BillNumberID WHERE ID IS NULL AND billcode IN ('XS-20110105-0001', 'CG-20110106-0001',
-		'FY-20110110-0001', 'XS-20110112-0001', 'CG-20110113-0001')
+		'FY-20110110-0001', 'XS-20110112-0001', 'CG-20110113-0001', 'SK-20110120-0001')
+	UPDATE billindex SET totalqty = 240 WHERE billcode = 'XS-20110105-0001'
+	UPDATE billindex SET totalqty = 250 WHERE billcode = 'CG-20110106-0001'
+	UPDATE billindex SET totalqty = 75 WHERE billcode = 'XS-20110112-0001'
+	UPDATE billindex SET totalqty = 40 WHERE billcode = 'CG-20110113-0001'
+	INSERT INTO salebill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, Date)
+		SELECT BillNumberID, '0000100001', 240, 2, 1, 2, 480, 480, 480, billdate FROM billindex WHERE billcode = 'XS-20110105-0001'
+	INSERT INTO salebill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, Date)
+		SELECT BillNumberID, '0000100002', 75, 3.2, 1, 3.2, 240, 240, 240, billdate FROM billindex WHERE billcode = 'XS-20110112-0001'
+	INSERT INTO buybill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, Date)
+		SELECT BillNumberID, '0000100001', 250, 1.2, 1, 1.2, 300, 300, 300, billdate FROM billindex WHERE billcode = 'CG-20110106-0001'
+	INSERT INTO buybill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, Date)
+		SELECT BillNumberID, '0000200001', 40, 3, 1, 3, 120, 120, 120, billdate FROM billindex WHERE billcode = 'CG-20110113-0001'
+	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
+		SELECT BillNumberID, '0000100001', '00001', 300, 1 FROM billindex WHERE billcode = 'SK-20110120-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
 		SELECT BillNumberID, '0000300001', '00001', 480, 1 FROM billindex WHERE billcode = 'XS-20110105-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
@@ -239,4 +328,413 @@ WHERE i.billdate >= @BeginDate AND i.billdate < DATEADD(day, 1, @EndDate)
 	AND (ISNULL(@KtypeID, '') = '' OR i.ktypeid = @KtypeID)
 	AND (ISNULL(@BillCode, '') = '' OR i.billcode = @BillCode)
 ORDER BY i.billdate, i.BillNumberID
+GO
+
+-- Employees (@chvDBName 'employee') or warehouses ('stock') for the pickers: with @chvPOS empty the level
+-- below @chvParid ('' = the top level, 00000), else the records whose user code or name contains @chvPOS
+-- (warehouses: only those without sub-warehouses). Page @intPageNo of @intPageSize rows (no size: all);
+-- @chvPageMode '1' returns the number of rows instead; @intRowCount = the number of rows. @Limit 1 keeps
+-- the warehouses operator @chvOperatorID may use (MB_LoginUser / MB_KType_L of the mobile add-on).
+-- The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneEKDA')
+DROP PROCEDURE Web_SearchOneEKDA
+GO
+CREATE PROCEDURE Web_SearchOneEKDA
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvKeyNo varchar(50) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@intBillType varchar(10) = '',
+	@chvHasQty varchar(10) = '',
+	@chvDefKType varchar(50) = '',
+	@chvDefEType varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chvPageMode varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvImage varchar(10) = '',
+	@chvOther1 varchar(50) = '',
+	@chvOther2 varchar(50) = '',
+	@intRowCount int = 0 OUTPUT,
+	@Limit int = 0
+AS
+DECLARE @Parid varchar(50), @Page int, @Size int, @All int
+SET @Parid = CASE WHEN ISNULL(@chvParid, '') = '' THEN '00000' ELSE @chvParid END
+SET @chvPOS = ISNULL(@chvPOS, '')
+SET @Page = CASE WHEN ISNUMERIC(@intPageNo) = 1 THEN CONVERT(int, @intPageNo) ELSE 1 END
+SET @Size = CASE WHEN ISNUMERIC(@intPageSize) = 1 THEN CONVERT(int, @intPageSize) ELSE 0 END
+SET @All = CASE WHEN @Limit = 0 OR EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @chvOperatorID AND MangerKTypeID = '00000')
+	THEN 1 ELSE 0 END
+IF @chvDBName = 'employee'
+BEGIN
+	SELECT @intRowCount = COUNT(*) FROM employee t
+	WHERE t.deleted = 0 AND ((@chvPOS = '' AND t.parid = @Parid)
+		OR (@chvPOS <> '' AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))
+	IF @chvPageMode = '1'
+		SELECT @intRowCount AS RowsCount
+	ELSE
+		SELECT x.TypeId, x.ParId, x.UserCode, x.FullName, x.sonnum FROM (
+			SELECT ROW_NUMBER() OVER (ORDER BY t.usercode) AS RowNo, t.typeid AS TypeId, t.parid AS ParId,
+				t.usercode AS UserCode, t.fullname AS FullName,
+				(SELECT COUNT(*) FROM employee c WHERE c.parid = t.typeid AND c.deleted = 0) AS sonnum
+			FROM employee t
+			WHERE t.deleted = 0 AND ((@chvPOS = '' AND t.parid = @Parid)
+				OR (@chvPOS <> '' AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))) x
+		WHERE @Size <= 0 OR (x.RowNo > (@Page - 1) * @Size AND x.RowNo <= @Page * @Size)
+		ORDER BY x.RowNo
+END
+ELSE
+BEGIN
+	SELECT @intRowCount = COUNT(*) FROM stock t
+	WHERE ((@chvPOS = '' AND t.parid = @Parid)
+		OR (@chvPOS <> '' AND NOT EXISTS (SELECT * FROM stock c WHERE c.parid = t.typeid)
+			AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))
+		AND (@All = 1 OR EXISTS (SELECT * FROM MB_KType_L k WHERE k.etypeid = @chvOperatorID AND k.typeid LIKE t.typeid + '%'))
+	IF @chvPageMode = '1'
+		SELECT @intRowCount AS RowsCount
+	ELSE
+		SELECT x.TypeId, x.ParId, x.UserCode, x.FullName, x.sonnum FROM (
+			SELECT ROW_NUMBER() OVER (ORDER BY t.usercode) AS RowNo, t.typeid AS TypeId, t.parid AS ParId,
+				t.usercode AS UserCode, t.fullname AS FullName, (SELECT COUNT(*) FROM stock c WHERE c.parid = t.typeid) AS sonnum
+			FROM stock t
+			WHERE ((@chvPOS = '' AND t.parid = @Parid)
+				OR (@chvPOS <> '' AND NOT EXISTS (SELECT * FROM stock c WHERE c.parid = t.typeid)
+					AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))
+				AND (@All = 1 OR EXISTS (SELECT * FROM MB_KType_L k WHERE k.etypeid = @chvOperatorID AND k.typeid LIKE t.typeid + '%'))) x
+		WHERE @Size <= 0 OR (x.RowNo > (@Page - 1) * @Size AND x.RowNo <= @Page * @Size)
+		ORDER BY x.RowNo
+END
+GO
+-- As Web_SearchOneEKDA, warehouses limited to those the operator may use.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneEKDA_Limit')
+DROP PROCEDURE Web_SearchOneEKDA_Limit
+GO
+CREATE PROCEDURE Web_SearchOneEKDA_Limit
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvKeyNo varchar(50) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@intBillType varchar(10) = '',
+	@chvHasQty varchar(10) = '',
+	@chvDefKType varchar(50) = '',
+	@chvDefEType varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chvPageMode varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvImage varchar(10) = '',
+	@chvOther1 varchar(50) = '',
+	@chvOther2 varchar(50) = '',
+	@intRowCount int = 0 OUTPUT
+AS
+EXEC Web_SearchOneEKDA @chvDBName, @chvParid, @chvKeyNo, @chvPOS, @chvMode, @intBillType, @chvHasQty, @chvDefKType, @chvDefEType,
+	@intPageNo, @intPageSize, @chvPageMode, @chvOperatorID, @chvImage, @chvOther1, @chvOther2, @intRowCount OUTPUT, 1
+GO
+
+-- Customers / suppliers for the picker: @chvBType '1' customers, '2' suppliers, other values both (btype.kind
+-- 1 / 2, classes of both kinds 0). Levels, search, paging and the count as Web_SearchOneEKDA; PriceType = the
+-- customer's price level. @Limit 1 keeps the partners operator @chvOperatorID may use (MB_BType_L).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneB')
+DROP PROCEDURE Web_SearchOneB
+GO
+CREATE PROCEDURE Web_SearchOneB
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvBType varchar(10) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@chvOther1 varchar(50) = '',
+	@chvOther2 varchar(50) = '',
+	@chvOther3 varchar(50) = '',
+	@chvOther4 varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chvPageMode varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvOther5 varchar(50) = '',
+	@chvOther6 varchar(50) = '',
+	@chvOther7 varchar(50) = '',
+	@intRowCount int = 0 OUTPUT,
+	@Limit int = 0
+AS
+DECLARE @Parid varchar(50), @Page int, @Size int, @Kind int, @All int
+SET @Parid = CASE WHEN ISNULL(@chvParid, '') = '' THEN '00000' ELSE @chvParid END
+SET @chvPOS = ISNULL(@chvPOS, '')
+SET @Kind = CASE WHEN @chvBType IN ('1', '2') THEN CONVERT(int, @chvBType) ELSE 0 END
+SET @Page = CASE WHEN ISNUMERIC(@intPageNo) = 1 THEN CONVERT(int, @intPageNo) ELSE 1 END
+SET @Size = CASE WHEN ISNUMERIC(@intPageSize) = 1 THEN CONVERT(int, @intPageSize) ELSE 0 END
+SET @All = CASE WHEN @Limit = 0 OR EXISTS (SELECT * FROM MB_LoginUser WHERE ETypeId = @chvOperatorID AND MangerBTypeID = '00001')
+	THEN 1 ELSE 0 END
+SELECT @intRowCount = COUNT(*) FROM btype t
+WHERE ((@chvPOS = '' AND t.parid = @Parid)
+	OR (@chvPOS <> '' AND NOT EXISTS (SELECT * FROM btype c WHERE c.parid = t.typeid)
+		AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))
+	AND (@Kind = 0 OR t.kind = 0 OR t.kind = @Kind)
+	AND (@All = 1 OR EXISTS (SELECT * FROM MB_BType_L k WHERE k.etypeid = @chvOperatorID AND k.typeid LIKE t.typeid + '%'))
+IF @chvPageMode = '1'
+	SELECT @intRowCount AS RowsCount
+ELSE
+	SELECT x.TypeId, x.ParId, x.UserCode, x.FullName, x.sonnum, x.PriceType FROM (
+		SELECT ROW_NUMBER() OVER (ORDER BY t.usercode) AS RowNo, t.typeid AS TypeId, t.parid AS ParId,
+			t.usercode AS UserCode, t.fullname AS FullName, (SELECT COUNT(*) FROM btype c WHERE c.parid = t.typeid) AS sonnum,
+			t.price AS PriceType
+		FROM btype t
+		WHERE ((@chvPOS = '' AND t.parid = @Parid)
+			OR (@chvPOS <> '' AND NOT EXISTS (SELECT * FROM btype c WHERE c.parid = t.typeid)
+				AND (t.usercode LIKE '%' + @chvPOS + '%' OR t.fullname LIKE '%' + @chvPOS + '%')))
+			AND (@Kind = 0 OR t.kind = 0 OR t.kind = @Kind)
+			AND (@All = 1 OR EXISTS (SELECT * FROM MB_BType_L k WHERE k.etypeid = @chvOperatorID AND k.typeid LIKE t.typeid + '%'))) x
+	WHERE @Size <= 0 OR (x.RowNo > (@Page - 1) * @Size AND x.RowNo <= @Page * @Size)
+	ORDER BY x.RowNo
+GO
+-- As Web_SearchOneB, limited to the partners the operator may use.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneB_Limit')
+DROP PROCEDURE Web_SearchOneB_Limit
+GO
+CREATE PROCEDURE Web_SearchOneB_Limit
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvBType varchar(10) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@chvOther1 varchar(50) = '',
+	@chvOther2 varchar(50) = '',
+	@chvOther3 varchar(50) = '',
+	@chvOther4 varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chvPageMode varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvOther5 varchar(50) = '',
+	@chvOther6 varchar(50) = '',
+	@chvOther7 varchar(50) = '',
+	@intRowCount int = 0 OUTPUT
+AS
+EXEC Web_SearchOneB @chvDBName, @chvParid, @chvBType, @chvPOS, @chvMode, @chvOther1, @chvOther2, @chvOther3, @chvOther4,
+	@intPageNo, @intPageSize, @chvPageMode, @chvOperatorID, @chvOther5, @chvOther6, @chvOther7, @intRowCount OUTPUT, 1
+GO
+
+-- Goods for the product pickers, the body every product search below runs: with @POS empty the level below
+-- @Parid ('' = every product without sub-products), else the products whose code or barcode (@Mode
+-- 'UserCode' / 'entrycode') or name, initials or code (other modes) match @POS. Qty = the stock in warehouse
+-- @KTypeName (all warehouses when empty); VipDiscount / VipPrice = the discount of member card @VipCardCode
+-- (-1 = none). Paging and @RowsReturn '1' (the count) as Web_SearchOneEKDA; @WithIds 0 leaves out TypeId and
+-- sonnum, which the 4.1 keyword search's caller adds itself.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchPtypeRows')
+DROP PROCEDURE Web_SearchPtypeRows
+GO
+CREATE PROCEDURE Web_SearchPtypeRows
+	@Parid varchar(50),
+	@POS varchar(50),
+	@Mode varchar(50),
+	@KTypeName varchar(50),
+	@VipCardCode varchar(50),
+	@intPageNo varchar(10),
+	@intPageSize varchar(10),
+	@RowsReturn varchar(10),
+	@WithIds int,
+	@intRowCount int OUTPUT
+AS
+DECLARE @Page int, @Size int, @Code int, @VipDiscount decimal(18, 4)
+SET @Parid = ISNULL(@Parid, '')
+SET @POS = ISNULL(@POS, '')
+SET @KTypeName = ISNULL(@KTypeName, '')
+SET @Code = CASE WHEN @Mode IN ('UserCode', 'entrycode') THEN 1 ELSE 0 END
+SET @Page = CASE WHEN ISNUMERIC(@intPageNo) = 1 THEN CONVERT(int, @intPageNo) ELSE 1 END
+SET @Size = CASE WHEN ISNUMERIC(@intPageSize) = 1 THEN CONVERT(int, @intPageSize) ELSE 0 END
+SET @VipDiscount = -1
+SELECT @VipDiscount = t.discount FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
+WHERE c.cardno = @VipCardCode AND c.deleted = 0
+SELECT @intRowCount = COUNT(*) FROM ptype t
+WHERE (@POS = '' AND ((@Parid = '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)) OR t.parid = @Parid))
+	OR (@POS <> '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)
+		AND ((@Code = 1 AND (t.usercode LIKE @POS + '%' OR t.barcode = @POS))
+		OR (@Code = 0 AND (t.fullname LIKE '%' + @POS + '%' OR t.pycode LIKE '%' + @POS + '%' OR t.usercode LIKE '%' + @POS + '%'))))
+IF @RowsReturn = '1'
+	SELECT @intRowCount AS RowsCount
+ELSE IF @WithIds = 1
+	SELECT x.TypeId, x.ParId, x.UserCode, x.FullName, x.Unit1, x.Unit2, x.UnitRate1, x.EntryCode, x.PyCode, x.sonnum, x.Qty,
+		x.WxQty, x.preprice1, x.VipDiscount, x.VipPrice FROM (
+		SELECT ROW_NUMBER() OVER (ORDER BY t.usercode) AS RowNo, t.typeid AS TypeId, t.parid AS ParId, t.usercode AS UserCode,
+			t.fullname AS FullName, t.Unit1, t.Unit2, t.UnitRate1, t.barcode AS EntryCode, t.pycode AS PyCode,
+			(SELECT COUNT(*) FROM ptype c WHERE c.parid = t.typeid) AS sonnum,
+			(SELECT ISNULL(SUM(g.qty), 0) FROM goodsstocks g INNER JOIN stock k ON k.typeid = g.ktypeid
+				WHERE g.ptypeid = t.typeid AND (@KTypeName = '' OR k.fullname = @KTypeName)) AS Qty,
+			0 AS WxQty, t.preprice1, @VipDiscount AS VipDiscount, -1 AS VipPrice
+		FROM ptype t
+		WHERE (@POS = '' AND ((@Parid = '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)) OR t.parid = @Parid))
+			OR (@POS <> '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)
+				AND ((@Code = 1 AND (t.usercode LIKE @POS + '%' OR t.barcode = @POS))
+				OR (@Code = 0 AND (t.fullname LIKE '%' + @POS + '%' OR t.pycode LIKE '%' + @POS + '%' OR t.usercode LIKE '%' + @POS + '%'))))) x
+	WHERE @Size <= 0 OR (x.RowNo > (@Page - 1) * @Size AND x.RowNo <= @Page * @Size)
+	ORDER BY x.RowNo
+ELSE
+	SELECT x.UserCode, x.FullName, x.Unit1, x.Unit2, x.UnitRate1, x.EntryCode, x.PyCode, x.Qty, x.preprice1, x.VipDiscount,
+		x.VipPrice FROM (
+		SELECT ROW_NUMBER() OVER (ORDER BY t.usercode) AS RowNo, t.usercode AS UserCode,
+			t.fullname AS FullName, t.Unit1, t.Unit2, t.UnitRate1, t.barcode AS EntryCode, t.pycode AS PyCode,
+			(SELECT ISNULL(SUM(g.qty), 0) FROM goodsstocks g INNER JOIN stock k ON k.typeid = g.ktypeid
+				WHERE g.ptypeid = t.typeid AND (@KTypeName = '' OR k.fullname = @KTypeName)) AS Qty,
+			t.preprice1, @VipDiscount AS VipDiscount, -1 AS VipPrice
+		FROM ptype t
+		WHERE @POS <> '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)
+			AND ((@Code = 1 AND (t.usercode LIKE @POS + '%' OR t.barcode = @POS))
+			OR (@Code = 0 AND (t.fullname LIKE '%' + @POS + '%' OR t.pycode LIKE '%' + @POS + '%' OR t.usercode LIKE '%' + @POS + '%')))) x
+	WHERE @Size <= 0 OR (x.RowNo > (@Page - 1) * @Size AND x.RowNo <= @Page * @Size)
+	ORDER BY x.RowNo
+GO
+-- Product browse of the 4.1 pickers (positional and named callers). The other parameters are accepted and
+-- not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneP_41')
+DROP PROCEDURE Web_SearchOneP_41
+GO
+CREATE PROCEDURE Web_SearchOneP_41
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@chrBTypeLx varchar(10) = '',
+	@intBillType varchar(10) = '',
+	@chrStyle varchar(10) = '',
+	@chvKTypeName varchar(50) = '',
+	@chvBTypeName varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chrRowsReturn varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvBillDate varchar(50) = '',
+	@chvETypeName varchar(50) = '',
+	@chvDtypeName varchar(50) = '',
+	@chvVipCardCode varchar(50) = ''
+AS
+DECLARE @Count int
+EXEC Web_SearchPtypeRows @chvParid, @chvPOS, @chvMode, @chvKTypeName, @chvVipCardCode, @intPageNo, @intPageSize, @chrRowsReturn, 1,
+	@Count OUTPUT
+GO
+-- Product search by code or name of the 4.1 pickers.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchMore_41')
+DROP PROCEDURE Web_SearchMore_41
+GO
+CREATE PROCEDURE Web_SearchMore_41
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@chvKTypeName varchar(50) = '',
+	@chvBTypeName varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chrRowsReturn varchar(10) = '',
+	@intBillType varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvBillDate varchar(50) = '',
+	@chvETypeName varchar(50) = '',
+	@chvDtypeName varchar(50) = '',
+	@chvVipCardCode varchar(50) = ''
+AS
+DECLARE @Count int
+EXEC Web_SearchPtypeRows '', @chvPOS, @chvMode, @chvKTypeName, @chvVipCardCode, @intPageNo, @intPageSize, @chrRowsReturn, 0,
+	@Count OUTPUT
+GO
+-- Product browse of the 6.0 pickers; the last parameter returns the number of rows.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOneP')
+DROP PROCEDURE Web_SearchOneP
+GO
+CREATE PROCEDURE Web_SearchOneP
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvTypeId varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@intBillType varchar(10) = '',
+	@chvKTypeName varchar(50) = '',
+	@chvBTypeName varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chrRowsReturn varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvBillDate varchar(50) = '',
+	@chvETypeName varchar(50) = '',
+	@chvDtypeName varchar(50) = '',
+	@chvVipCardCode varchar(50) = '',
+	@SearchNumFlag varchar(10) = '0',
+	@intRowCount int = 0 OUTPUT
+AS
+EXEC Web_SearchPtypeRows @chvParid, '', @chvMode, @chvKTypeName, @chvVipCardCode, @intPageNo, @intPageSize, @chrRowsReturn, 1,
+	@intRowCount OUTPUT
+GO
+-- Product search by code or name of the 6.0 pickers.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchMore')
+DROP PROCEDURE Web_SearchMore
+GO
+CREATE PROCEDURE Web_SearchMore
+	@chvDBName varchar(20),
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@chvKTypeName varchar(50) = '',
+	@chvBTypeName varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chrRowsReturn varchar(10) = '',
+	@intBillType varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvBillDate varchar(50) = '',
+	@chvETypeName varchar(50) = '',
+	@chvDtypeName varchar(50) = '',
+	@chvVipCardCode varchar(50) = '',
+	@intInOrOut varchar(10) = '',
+	@WxProperty varchar(10) = '',
+	@intRowCount int = 0 OUTPUT
+AS
+EXEC Web_SearchPtypeRows '', @chvPOS, @chvMode, @chvKTypeName, @chvVipCardCode, @intPageNo, @intPageSize, @chrRowsReturn, 1,
+	@intRowCount OUTPUT
+GO
+-- Goods list of the 6.0 stock count (every product, with the stock in warehouse @chvKTypeName).
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_SearchOnePv50')
+DROP PROCEDURE Web_SearchOnePv50
+GO
+CREATE PROCEDURE Web_SearchOnePv50
+	@chvDBName varchar(20),
+	@chvParid varchar(50) = '',
+	@chvPOS varchar(50) = '',
+	@chvMode varchar(50) = '',
+	@intBillType varchar(10) = '',
+	@chvKTypeName varchar(50) = '',
+	@chvBTypeName varchar(50) = '',
+	@intPageNo varchar(10) = '',
+	@intPageSize varchar(10) = '',
+	@chrRowsReturn varchar(10) = '',
+	@chvOperatorID varchar(50) = '',
+	@chvBillDate varchar(50) = '',
+	@chvETypeName varchar(50) = '',
+	@chvDtypeName varchar(50) = '',
+	@chvVipCardCode varchar(50) = '',
+	@intRowCount varchar(10) = '0'
+AS
+DECLARE @Count int
+EXEC Web_SearchPtypeRows @chvParid, @chvPOS, @chvMode, @chvKTypeName, @chvVipCardCode, @intPageNo, @intPageSize, @chrRowsReturn, 1,
+	@Count OUTPUT
+GO
+
+-- Member card for the sale bill: no row when the card number is unknown; EndDate, deleted (0 in use),
+-- discounttype (1..4 discount, 5 price) and the card type's discount.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_nVipcardExtend')
+DROP PROCEDURE Web_nVipcardExtend
+GO
+CREATE PROCEDURE Web_nVipcardExtend
+	@OperatorID varchar(50),
+	@VipCardCode varchar(50),
+	@szOther1 varchar(50) = '',
+	@szOther2 varchar(50) = '',
+	@szOther3 varchar(50) = '',
+	@szOther4 varchar(50) = '',
+	@szOther5 varchar(50) = '',
+	@szOther6 varchar(50) = '',
+	@szOther7 varchar(50) = '',
+	@szOther8 varchar(50) = ''
+AS
+SELECT c.cardno AS VipCardCode, c.btypeid, c.ValidDate AS EndDate, c.deleted, t.discounttype, t.discount, t.cardkind
+FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
+WHERE c.cardno = @VipCardCode
 GO

@@ -1,7 +1,7 @@
 -- Objects of the mobile add-on in a V3 account database (version v3_60). Run by the config tool and
 -- Procedure.AddProductProcedure with osql -d <account database>; re-runnable: tables keep their rows,
--- procedures are rebuilt. Reads the product's own tables employee, stock, btype, ptype, billindex,
--- orderindex, vipcards and vipcardtypes.
+-- procedures are rebuilt. Uses the product's own tables employee, stock, btype, ptype, billname, billindex,
+-- salebill, buybill, orderindex, vipcards and vipcardtypes.
 
 -- Operators of the mobile site: employees allowed to log in, with their password and defaults.
 -- MangerBTypeID '00001' = all customers, MangerKTypeID '00000' = all warehouses, '' = the rows of
@@ -546,6 +546,87 @@ IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
 SET @No = @No + 1
 UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
+GO
+
+-- 单据表头（销售单、进货单）：按单据名称找单据类型，存入 billindex（待审核），@MBillNumberID 返回新单据的编号。
+-- @Type（账套类型）、@MVipCode、@MVIPDisCount 照存。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBillIndex')
+DROP PROCEDURE MB_InsertBillIndex
+GO
+CREATE PROCEDURE MB_InsertBillIndex
+	@Type int,
+	@MBillDate varchar(10),
+	@MBillCode varchar(200),
+	@MBillName varchar(50),
+	@MExplain varchar(50),
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MCheckE varchar(50),
+	@MTotalMoney decimal(18, 4),
+	@MTotalQty decimal(18, 4),
+	@MVipCode varchar(50),
+	@MVIPDisCount decimal(18, 4),
+	@MBillNumberID int OUTPUT
+AS
+DECLARE @BillType int
+SELECT @BillType = billtype FROM billname WHERE billname = @MBillName
+IF @BillType IS NULL
+	SELECT TOP 1 @BillType = billtype FROM billname WHERE billname LIKE '%' + @MBillName ORDER BY billtype
+INSERT INTO billindex (billcode, billdate, etypeid, Comment, billtype, btypeid, ktypeid, totalmoney, totalqty, checke,
+	vipcode, vipdiscount, ifaudit, auditingtype)
+VALUES (@MBillCode, @MBillDate, @MEtypeId, ISNULL(@MExplain, ''), ISNULL(@BillType, 0), @MBtypeId, @MKtypeId, @MTotalMoney,
+	@MTotalQty, ISNULL(@MCheckE, ''), ISNULL(@MVipCode, ''), ISNULL(@MVIPDisCount, 1), 0, 1)
+SET @MBillNumberID = @@IDENTITY
+UPDATE billindex SET ID = @MBillNumberID WHERE BillNumberID = @MBillNumberID
+GO
+
+-- 销售单的一行商品，存入 salebill；日期取表头的单据日期（@MDate 不用）。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertSaleBill')
+DROP PROCEDURE MB_InsertSaleBill
+GO
+CREATE PROCEDURE MB_InsertSaleBill
+	@Type int,
+	@MBillNumberId decimal(18, 0),
+	@MPtypeId varchar(50),
+	@MQty decimal(18, 4),
+	@MSalePrice decimal(18, 4),
+	@MDiscount decimal(18, 4),
+	@MDiscountPrice decimal(18, 4),
+	@MTotal decimal(18, 4),
+	@MSaleTotal decimal(18, 4),
+	@Mdiscounttotal decimal(18, 4),
+	@MisUnitTow int = 0,
+	@MDate varchar(20) = ''
+AS
+INSERT INTO salebill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, IsUnitTwo, Date)
+SELECT @MBillNumberId, @MPtypeId, @MQty, @MSalePrice, @MDiscount, @MDiscountPrice, @MTotal, @MSaleTotal, @Mdiscounttotal,
+	ISNULL(@MisUnitTow, 0), i.billdate
+FROM billindex i WHERE i.BillNumberID = @MBillNumberId
+GO
+
+-- 进货单的一行商品，存入 buybill；其余同 MB_InsertSaleBill。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBuyBill')
+DROP PROCEDURE MB_InsertBuyBill
+GO
+CREATE PROCEDURE MB_InsertBuyBill
+	@Type int,
+	@MBillNumberId decimal(18, 0),
+	@MPtypeId varchar(50),
+	@MQty decimal(18, 4),
+	@MSalePrice decimal(18, 4),
+	@MDiscount decimal(18, 4),
+	@MDiscountPrice decimal(18, 4),
+	@MTotal decimal(18, 4),
+	@MSaleTotal decimal(18, 4),
+	@Mdiscounttotal decimal(18, 4),
+	@MisUnitTow int = 0,
+	@MDate varchar(20) = ''
+AS
+INSERT INTO buybill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, IsUnitTwo, Date)
+SELECT @MBillNumberId, @MPtypeId, @MQty, @MSalePrice, @MDiscount, @MDiscountPrice, @MTotal, @MSaleTotal, @Mdiscounttotal,
+	ISNULL(@MisUnitTow, 0), i.billdate
+FROM billindex i WHERE i.BillNumberID = @MBillNumberId
 GO
 
 -- Member card discount: no row when the card number is unknown; VipDiscount (first column), VipPrice
