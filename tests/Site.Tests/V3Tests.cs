@@ -159,5 +159,48 @@ namespace Site.Tests
                 Assert.Equal(trialBills, TrialBills(Db41));
             });
         }
+
+        /// <summary>4.1 saves the order through the add-on's procedures, 6.0 through the product's (which fill the tax price).</summary>
+        [Theory]
+        [InlineData(V41, Db41, 0)]
+        [InlineData(V60, Db60, 7.125)]
+        public void ASaleOrderIsSavedWithItsDeliveryDateWhichMayNotBeBeforeTheBillDate(string accountSet, string db, decimal taxPrice)
+        {
+            Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
+            WithTrialCount(db, trialBills =>
+            {
+                browser.Get("Sale/SaleOrder.aspx?billtype=XD&webid=2");
+                string code = Regex.Match(browser.Html, @"M-XD-\d{8}-\d{4}").Value;
+                browser.Post("CommandBtype", "TBBtype", "城西");
+                browser.PostEvent("BtypeControl$BtypeList", "0");
+                browser.Post("CommandEtype", "TBE", "李四");
+                browser.PostEvent("EtypeControl1$EList", "0");
+                browser.Post("CommandK", "TBStock", "总仓");
+                browser.PostEvent("StypeControl$StockList", "0");
+                browser.Post("CommandArrive");
+                browser.PostEvent("Calendar2", "d" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd"));
+                browser.Post("Commandbody");
+                Assert.Equal(new[] { "发货日期不能小于录单日期" }, browser.Alerts());
+
+                DateTime delivery = DateTime.Today.AddDays(7);
+                browser.Post("CommandArrive");
+                browser.PostEvent("Calendar2", "d" + delivery.ToString("yyyyMMdd"));
+                browser.Post("Commandbody", "TBComment", "周五送货");
+                Assert.Empty(browser.Alerts());
+                browser.Post("CmdBar", "TBBar", "LS00");
+                browser.PostEvent("PtypeControl$PtypeList", "1");
+                browser.Post("CommandAdd", "TBQty", "3", "TBDiscount", "0.95");
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                DataRow order = Row(db, "select * from orderindex where billcode = @code", "@code", code);
+                Assert.Equal(new object[] { "0000100002", "00003", "00001", 21.38m, 3m, "周五送货", delivery },
+                    new[] { order["btypeid"], order["etypeid"], order["ktypeid"], order["totalmoney"], order["totalqty"], order["Comment"], order["reachdate"] });
+                DataRow line = Row(db, "select * from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
+                Assert.Equal(new object[] { "0000200002", 3m, 7.5m, 0.95m, 21.38m, taxPrice },
+                    new[] { line["PtypeId"], line["Qty"], line["Price"], line["Discount"], line["Total"], line["TaxPrice"] });
+                Assert.Equal(trialBills + 1, TrialBills(db));
+            });
+        }
     }
 }

@@ -738,3 +738,78 @@ SELECT c.cardno AS VipCardCode, c.btypeid, c.ValidDate AS EndDate, c.deleted, t.
 FROM vipcards c INNER JOIN vipcardtypes t ON t.cardtypeid = c.cardtypeid
 WHERE c.cardno = @VipCardCode
 GO
+
+-- Sale order header of the 6.0 sale order page (positional parameters): stores the order in orderindex
+-- and returns its number as the RETURN value. The period, number, source, link and finance parameters are
+-- accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Gp_InsertOrderIndex')
+DROP PROCEDURE Gp_InsertOrderIndex
+GO
+CREATE PROCEDURE Gp_InsertOrderIndex
+	@BtypeID varchar(50),
+	@EtypeID varchar(50),
+	@KtypeID varchar(50),
+	@BillDate varchar(20),
+	@BillCode varchar(50),
+	@BillType int,
+	@TotalMoney decimal(18, 4),
+	@TotalQty decimal(18, 4),
+	@Period int = 1,
+	@BillNo int = 0,
+	@SourceVchCode int = 0,
+	@Other varchar(50) = '',
+	@ReachDate varchar(20) = '',
+	@Explain varchar(200) = '',
+	@CheckE varchar(50) = '',
+	@LinkMode varchar(10) = '0',
+	@Supply varchar(10) = '0',
+	@Negative varchar(10) = '',
+	@RedVchCode varchar(50) = '',
+	@SourceVchCode2 varchar(50) = '',
+	@ExchangeRate varchar(50) = '',
+	@ExchangeRateDivide varchar(50) = '',
+	@VchData varchar(50) = '',
+	@ExplainCW varchar(200) = '',
+	@Memo varchar(200) = ''
+AS
+DECLARE @Id int
+INSERT INTO orderindex (billcode, billdate, billtype, btypeid, etypeid, ktypeid, totalmoney, totalqty, Comment, checke, reachdate)
+VALUES (@BillCode, @BillDate, @BillType, @BtypeID, @EtypeID, @KtypeID, @TotalMoney, @TotalQty, ISNULL(@Explain, ''), ISNULL(@CheckE, ''),
+	CASE WHEN ISNULL(@ReachDate, '') = '' THEN NULL ELSE CONVERT(datetime, @ReachDate) END)
+SET @Id = @@IDENTITY
+RETURN @Id
+GO
+-- A line of a 6.0 sale order: @intOrderID -1 adds it to order @intBillNumberID, another value changes that
+-- line. @numTax and @intFlag are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Gp_UpdateOrderBill')
+DROP PROCEDURE Gp_UpdateOrderBill
+GO
+CREATE PROCEDURE Gp_UpdateOrderBill
+	@numTax bigint = 0,
+	@intBillNumberID decimal(18, 0),
+	@chvPTypeID varchar(50),
+	@numQty decimal(18, 4),
+	@numPrice decimal(18, 4),
+	@numTotal decimal(18, 4),
+	@numDiscountPrice decimal(18, 4),
+	@numDiscount decimal(18, 4),
+	@numTaxTotal decimal(18, 4),
+	@chvComment varchar(200) = '',
+	@intFlag bigint = 0,
+	@intOrderID decimal(18, 0) = -1,
+	@intIsUnitTow decimal(18, 0) = 0,
+	@numReachQty decimal(18, 4) = 0,
+	@numTaxPrice decimal(18, 4) = 0,
+	@numSaleTotal decimal(18, 4) = 0
+AS
+IF @intOrderID = -1
+	INSERT INTO orderbill (BillNumberID, PtypeId, Qty, Price, Discount, DiscountPrice, Total, DiscountTotal, TaxPrice, TaxTotal,
+		ReachQty, IsUnitTwo, Comment)
+	VALUES (@intBillNumberID, @chvPTypeID, @numQty, @numPrice, @numDiscount, @numDiscountPrice, @numTotal, @numTaxTotal, @numTaxPrice,
+		@numTaxTotal, @numReachQty, @intIsUnitTow, ISNULL(@chvComment, ''))
+ELSE
+	UPDATE orderbill SET PtypeId = @chvPTypeID, Qty = @numQty, Price = @numPrice, Discount = @numDiscount,
+		DiscountPrice = @numDiscountPrice, Total = @numTotal, DiscountTotal = @numTaxTotal, TaxPrice = @numTaxPrice, TaxTotal = @numTaxTotal,
+		ReachQty = @numReachQty, IsUnitTwo = @intIsUnitTow, Comment = ISNULL(@chvComment, '')
+	WHERE OrderID = @intOrderID AND BillNumberID = @intBillNumberID
+GO

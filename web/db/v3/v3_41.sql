@@ -629,6 +629,52 @@ SELECT @MBillNumberId, @MPtypeId, @MQty, @MSalePrice, @MDiscount, @MDiscountPric
 FROM billindex i WHERE i.BillNumberID = @MBillNumberId
 GO
 
+-- 销售订单表头：存入 orderindex（类型 151 销售订单），@MBillNumberID 返回新订单的编号。@MBillName 不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertOrderIndex')
+DROP PROCEDURE MB_InsertOrderIndex
+GO
+CREATE PROCEDURE MB_InsertOrderIndex
+	@Type int,
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MBillDate varchar(50),
+	@MBillCode varchar(50),
+	@MBillName varchar(50),
+	@MTotalMoney decimal(18, 4),
+	@MTotalQty decimal(18, 4),
+	@MComment varchar(200),
+	@MChecke varchar(200),
+	@MReachDate varchar(200),
+	@MBillNumberID int OUTPUT
+AS
+INSERT INTO orderindex (billcode, billdate, billtype, btypeid, etypeid, ktypeid, totalmoney, totalqty, Comment, checke, reachdate)
+VALUES (@MBillCode, @MBillDate, 151, @MBtypeId, @MEtypeId, @MKtypeId, @MTotalMoney, @MTotalQty, ISNULL(@MComment, ''),
+	ISNULL(@MChecke, ''), CONVERT(datetime, @MReachDate))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售订单的一行商品，存入 orderbill。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UpdateOrderBill')
+DROP PROCEDURE MB_UpdateOrderBill
+GO
+CREATE PROCEDURE MB_UpdateOrderBill
+	@Type int,
+	@intBillNumberID decimal(18, 0),
+	@chvPTypeID varchar(50),
+	@numQty decimal(18, 4),
+	@numPrice decimal(18, 4),
+	@numTotal decimal(18, 4),
+	@numDiscountPrice decimal(18, 4),
+	@numDiscount decimal(18, 4),
+	@discounttotal decimal(18, 4),
+	@intIsUnitTow int = 0
+AS
+INSERT INTO orderbill (BillNumberID, PtypeId, Qty, Price, Discount, DiscountPrice, Total, DiscountTotal, IsUnitTwo)
+VALUES (@intBillNumberID, @chvPTypeID, @numQty, @numPrice, @numDiscount, @numDiscountPrice, @numTotal, @discounttotal,
+	ISNULL(@intIsUnitTow, 0))
+GO
+
 -- Member card discount: no row when the card number is unknown; VipDiscount (first column), VipPrice
 -- (-1 = none), Flag (0 = discount), EndDate (card valid until).
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetVippreference')
