@@ -202,5 +202,44 @@ namespace Site.Tests
                 Assert.Equal(trialBills + 1, TrialBills(db));
             });
         }
+
+        [Fact]
+        public void APurchaseBillTakesTheSupplierFromTheTreeAndThePurchasePriceInTheChosenUnit()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            WithTrialCount(Db41, trialBills =>
+            {
+                browser.Get("Buy/BuyBill.aspx?billtype=CG&webid=3");
+                string code = Regex.Match(browser.Html, @"M-JK-\d{8}-\d{4}").Value;
+                browser.Post("CommandBtype", "TBBtype", "");
+                Assert.Contains(">供应商</td>", browser.Html);
+                Assert.DoesNotContain("客户", browser.Html);
+                browser.PostEvent("BtypeControl$BtypeList", "0");
+                browser.PostEvent("BtypeControl$BtypeList", "back");
+                Assert.Contains(">明达食品厂</td>", browser.Html);
+                browser.PostEvent("BtypeControl$BtypeList", "1");
+                browser.Post("CommandEtype", "TBE", "王五");
+                browser.PostEvent("EtypeControl1$EList", "0");
+                browser.Post("CommandK", "TBStock", "");
+                browser.PostEvent("StypeControl$StockList", "1");
+                browser.Post("Commandbody");
+                browser.Post("CommandP", "TBPtype", "饼干");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                Assert.Contains("name=\"TBPrice\" id=\"TBPrice\" value=\"5\"", browser.Html);
+                browser.Post("cmdPriceForm");
+                browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
+                Assert.Contains("name=\"TBPrice\" id=\"TBPrice\" value=\"100\"", browser.Html);
+                browser.Post("CommandAdd", "TBQty", "2");
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                DataRow bill = Row(Db41, "select * from billindex where billcode = @code", "@code", code);
+                Assert.Equal(new object[] { 34, "0000200002", "00004", "00002", 200m, 0 },
+                    new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["ifaudit"] });
+                DataRow line = Row(Db41, "select * from buybill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+                Assert.Equal(new object[] { "0000200002", 2m, 100m, 200m }, new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Total"] });
+                Assert.Equal(trialBills + 1, TrialBills(Db41));
+            });
+        }
     }
 }
