@@ -241,5 +241,68 @@ namespace Site.Tests
                 Assert.Equal(trialBills + 1, TrialBills(Db41));
             });
         }
+
+        /// <summary>Opens a stock count of the 总仓 warehouse by 王五 and goes to its lines; gives the count's number.</summary>
+        static string StartStockCount(Browser browser)
+        {
+            browser.Get("Stock/StockCheck.aspx?billtype=pd&webid=4");
+            string code = Regex.Match(browser.Html, @"M-PD-\d{8}-\d{4}").Value;
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.PostEvent("StypeControl$StockList", "0");
+            browser.Post("CommandEtype", "TBE", "王五");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("Commandbody");
+            return code;
+        }
+
+        [Fact]
+        public void AStockCountShowsTheBookQuantityAndTheSurplusOrLossAndIsSaved()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            WithTrialCount(Db41, trialBills =>
+            {
+                string code = StartStockCount(browser);
+                browser.Post("CommandP", "TBPtype", "矿泉水");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                Assert.Contains("name=\"TBQty\" id=\"TBQty\" value=\"240\"", browser.Html);
+                browser.Post("CommandAdd", "PDQty", "236");
+                browser.Post("CommandP", "TBPtype", "薯片");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                browser.Post("CommandAdd", "PDQty", "52");
+                Assert.Contains("<td>瓶</td><td>240</td><td>236</td><td>-4</td>", browser.Html);
+                Assert.Contains("<td>袋</td><td>50</td><td>52</td><td>2</td>", browser.Html);
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                DataRow count = Row(Db41, "select * from StockCheckIndex where BillCode = @code", "@code", code);
+                Assert.Equal(new object[] { "00004", "00001", 0 }, new[] { count["ETypeID"], count["KTypeID"], count["ifWX"] });
+                DataRow line = Row(Db41, "select sum(Qty), count(*) from StockCheck where StockCheckID = @id", "@id", count["StockCheckID"]);
+                Assert.Equal(new object[] { 288m, 2 }, new[] { line[0], Convert.ToInt32(line[1]) });
+                Assert.Equal(trialBills + 1, TrialBills(Db41));
+            });
+        }
+
+        /// <summary>The 6.0 sample set costs by purchase batch: each counted product is counted for a batch picked from its batches.</summary>
+        [Fact]
+        public void WithBatchCostingAStockCountLineIsForTheBatchPicked()
+        {
+            Browser browser = LoginTests.LogIn(V60, "admin", "123");
+            WithTrialCount(Db60, trialBills =>
+            {
+                string code = StartStockCount(browser);
+                browser.Post("CommandP", "TBPtype", "矿泉水");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                Assert.Contains(">P20101201</td><td>140.0000</td><td>1.1000</td>", browser.Html);
+                browser.PostEvent("BuySequenceControl1$BuySequenceList", "1");
+                browser.Post("CommandAdd", "PDQty", "98");
+                Assert.Contains("<td>100.0000</td><td>98</td><td>-2.0000</td>", browser.Html);
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                DataRow line = Row(Db60, "select l.* from StockCheck l inner join StockCheckIndex i on i.StockCheckID = l.StockCheckID where i.BillCode = @code", "@code", code);
+                Assert.Equal(new object[] { "0000100001", 98m, "P20110106", "2011-01-06", 1.34m },
+                    new[] { line["PTypeID"], line["Qty"], line["GoodsNumber"], line["ProduceDate"], line["GoodsCostPrice"] });
+            });
+        }
     }
 }

@@ -14,7 +14,7 @@
     <mobile:Command id="CommandEtype" runat="server" OnClick="CommandEtype_Click">选择经手人</mobile:Command>
     <mobile:TextBox id="TBStock" runat="server" />
     <mobile:Command id="CommandK" runat="server" OnClick="CommandK_Click">选择仓库</mobile:Command>
-    <mobile:SelectionList id="ifwx" runat="server" SelectType="DropDown" Visible="false" OnSelectedIndexChanged="ifwx_SelectedIndexChanged">
+    <mobile:SelectionList id="ifwx" runat="server" SelectType="DropDown" OnSelectedIndexChanged="ifwx_SelectedIndexChanged">
         <Item Text="盘点维修库存" Value="1" />
         <Item Text="盘点正常库存" Value="0" Selected="true" />
     </mobile:SelectionList>

@@ -58,10 +58,15 @@ CREATE TABLE orderbill (OrderID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNum
 	DiscountPrice decimal(18, 4) NOT NULL, Total decimal(18, 4) NOT NULL, DiscountTotal decimal(18, 4) NOT NULL,
 	TaxPrice decimal(18, 4) NOT NULL DEFAULT 0, TaxTotal decimal(18, 4) NOT NULL DEFAULT 0, ReachQty decimal(18, 4) NOT NULL DEFAULT 0,
 	IsUnitTwo int NOT NULL DEFAULT 0, Comment nvarchar(200) NOT NULL DEFAULT '')
--- Stock per warehouse and product (qty in the first unit, price = average cost).
+-- Stock per warehouse and product (qty in the first unit, price = average cost, wxqty = goods in for repair),
+-- and per purchase batch (for the batch costing method, sysdata costing 3).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'goodsstocks')
 CREATE TABLE goodsstocks (ktypeid varchar(50) NOT NULL, ptypeid varchar(50) NOT NULL, qty decimal(18, 4) NOT NULL,
-	price decimal(18, 4) NOT NULL, total decimal(18, 4) NOT NULL, PRIMARY KEY (ktypeid, ptypeid))
+	price decimal(18, 4) NOT NULL, total decimal(18, 4) NOT NULL, wxqty decimal(18, 4) NOT NULL DEFAULT 0, PRIMARY KEY (ktypeid, ptypeid))
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'goodsbatch')
+CREATE TABLE goodsbatch (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, ktypeid varchar(50) NOT NULL, ptypeid varchar(50) NOT NULL,
+	GoodsNumber varchar(50) NOT NULL, qty decimal(18, 4) NOT NULL, price decimal(18, 4) NOT NULL, producedate datetime NULL,
+	validdate datetime NULL)
 -- Stock counts: one index row per count, one line per counted product.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'StockCheckIndex')
 CREATE TABLE StockCheckIndex (StockCheckID int NOT NULL PRIMARY KEY, BillDate datetime NULL, BillCode varchar(50) NOT NULL,
@@ -150,11 +155,18 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM goodsstocks)
 BEGIN
-	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100001', 240, 1.2, 288)
+	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total, wxqty) VALUES ('00001', '0000100001', 240, 1.2, 288, 6)
 	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100002', 120, 2.2, 264)
 	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000200001', 50, 3, 150)
 	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00002', '0000100001', 48, 1.2, 57.6)
 	INSERT INTO goodsstocks (ktypeid, ptypeid, qty, price, total) VALUES ('00002', '0000200002', 30, 5, 150)
+END
+IF NOT EXISTS (SELECT * FROM goodsbatch)
+BEGIN
+	INSERT INTO goodsbatch (ktypeid, ptypeid, GoodsNumber, qty, price, producedate, validdate)
+		VALUES ('00001', '0000100001', 'P20101201', 140, 1.1, '2010-12-01', '2011-12-01')
+	INSERT INTO goodsbatch (ktypeid, ptypeid, GoodsNumber, qty, price, producedate, validdate)
+		VALUES ('00001', '0000100001', 'P20110106', 100, 1.34, '2011-01-06', '2012-01-06')
 END
 IF NOT EXISTS (SELECT * FROM PriceTrack)
 	INSERT INTO PriceTrack (BtypeID, PtypeID, SalePrice, SaleOrderPrice, CostPrice) VALUES ('0000100001', '0000100001', 1.9, 1.9, 1.2)
@@ -562,7 +574,9 @@ ELSE IF @WithIds = 1
 			(SELECT COUNT(*) FROM ptype c WHERE c.parid = t.typeid) AS sonnum,
 			(SELECT ISNULL(SUM(g.qty), 0) FROM goodsstocks g INNER JOIN stock k ON k.typeid = g.ktypeid
 				WHERE g.ptypeid = t.typeid AND (@KTypeName = '' OR k.fullname = @KTypeName)) AS Qty,
-			0 AS WxQty, t.preprice1, @VipDiscount AS VipDiscount, -1 AS VipPrice
+			(SELECT ISNULL(SUM(g.wxqty), 0) FROM goodsstocks g INNER JOIN stock k ON k.typeid = g.ktypeid
+				WHERE g.ptypeid = t.typeid AND (@KTypeName = '' OR k.fullname = @KTypeName)) AS WxQty,
+			t.preprice1, @VipDiscount AS VipDiscount, -1 AS VipPrice
 		FROM ptype t
 		WHERE (@POS = '' AND ((@Parid = '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)) OR t.parid = @Parid))
 			OR (@POS <> '' AND NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.typeid)
@@ -812,4 +826,21 @@ ELSE
 		DiscountPrice = @numDiscountPrice, Total = @numTotal, DiscountTotal = @numTaxTotal, TaxPrice = @numTaxPrice, TaxTotal = @numTaxTotal,
 		ReachQty = @numReachQty, IsUnitTwo = @intIsUnitTow, Comment = ISNULL(@chvComment, '')
 	WHERE OrderID = @intOrderID AND BillNumberID = @intBillNumberID
+GO
+
+-- Purchase batches of a product in a warehouse for the batch picker of the stock count: batch number, quantity,
+-- cost price, production and expiry date, oldest first. @OperatorID is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_StockGoodsNumber')
+DROP PROCEDURE Web_StockGoodsNumber
+GO
+CREATE PROCEDURE Web_StockGoodsNumber
+	@OperatorID varchar(50),
+	@KtypeID varchar(50),
+	@PtypeID varchar(50)
+AS
+SELECT b.GoodsNumber, b.qty AS Qty, b.price AS Price, CONVERT(varchar(10), b.producedate, 120) AS producedate,
+	CONVERT(varchar(10), b.validdate, 120) AS validdate
+FROM goodsbatch b
+WHERE b.ktypeid = @KtypeID AND b.ptypeid = @PtypeID AND b.qty > 0
+ORDER BY b.producedate, b.id
 GO
