@@ -304,5 +304,24 @@ namespace Site.Tests
                     new[] { line["PTypeID"], line["Qty"], line["GoodsNumber"], line["ProduceDate"], line["GoodsCostPrice"] });
             });
         }
+
+        [Fact]
+        public void TheStockStatusListsTheStockOfTheChosenWarehouseForTheGoodsAskedFor()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            browser.Get("Stock/StockStateV3.aspx?webid=5");
+            browser.Post("CommandQurey");
+            Assert.Equal(new[] { "请输入商品条码或名称，否则数据过大影响你的查询！" }, browser.Alerts());
+            browser.Post("CommandQurey", "TBPtype", "水");
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>240</td><td>2</td><td>480</td>", browser.Html);
+
+            browser.Post("CommandK", "TBStock", "");
+            browser.PostEvent("StypeControl$StockList", "1");
+            browser.Post("CommandQurey", "TBPtype", "", "TBCode", "SP");
+            Assert.Contains("<td>SP001</td><td>矿泉水</td><td>48</td><td>2</td><td>96</td>", browser.Html);
+            Assert.DoesNotContain("绿茶", browser.Html);
+            browser.Post("CommandQurey", "TBPtype", "绿茶", "TBCode", "");
+            Assert.Equal(new[] { "库存中无此数据！" }, browser.Alerts());
+        }
     }
 }

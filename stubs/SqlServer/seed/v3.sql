@@ -844,3 +844,41 @@ FROM goodsbatch b
 WHERE b.ktypeid = @KtypeID AND b.ptypeid = @PtypeID AND b.qty > 0
 ORDER BY b.producedate, b.id
 GO
+
+-- Stock status (positional parameters): the products with stock in warehouse @KtypeID (all warehouses when
+-- empty) whose name contains @FullName and whose code or barcode starts with @PEntryCode; qty, price (the
+-- retail price, preprice1) and total = qty x price, ordered by code. The other parameters are accepted and
+-- not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Gp_qrStockAll_Line')
+DROP PROCEDURE Gp_qrStockAll_Line
+GO
+CREATE PROCEDURE Gp_qrStockAll_Line
+	@OperatorID varchar(50),
+	@Period varchar(10) = '',
+	@ParID varchar(50) = '00000',
+	@KtypeID varchar(50) = '',
+	@BtypeID varchar(50) = '',
+	@UserCode varchar(50) = '',
+	@FullName varchar(50) = '',
+	@Standard varchar(50) = '',
+	@OrderBy varchar(50) = 'usercode',
+	@ShowAll varchar(10) = '1',
+	@ShowZero varchar(10) = '0',
+	@PEntryCode varchar(50) = '',
+	@Other1 varchar(50) = '',
+	@Other2 varchar(50) = '',
+	@Other3 varchar(50) = '',
+	@Flag varchar(10) = '0'
+AS
+SET @KtypeID = ISNULL(@KtypeID, '')
+SET @FullName = ISNULL(@FullName, '')
+SET @PEntryCode = ISNULL(@PEntryCode, '')
+SELECT t.typeid AS TypeId, t.usercode, t.fullname, 0 AS sonnum, SUM(g.qty) AS qty, t.preprice1 AS price,
+	SUM(g.qty) * t.preprice1 AS total
+FROM ptype t INNER JOIN goodsstocks g ON g.ptypeid = t.typeid
+WHERE (@KtypeID = '' OR g.ktypeid = @KtypeID)
+	AND t.fullname LIKE '%' + @FullName + '%'
+	AND (@PEntryCode = '' OR t.usercode LIKE @PEntryCode + '%' OR t.barcode = @PEntryCode)
+GROUP BY t.typeid, t.usercode, t.fullname, t.preprice1
+ORDER BY t.usercode
+GO
