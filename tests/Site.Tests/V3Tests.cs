@@ -323,5 +323,35 @@ namespace Site.Tests
             browser.Post("CommandQurey", "TBPtype", "绿茶", "TBCode", "");
             Assert.Equal(new[] { "库存中无此数据！" }, browser.Alerts());
         }
+
+        /// <summary>
+        /// A partner's balance, then its bills from the start date with the running balance, which begins at the balance
+        /// before that date; payables show as positive amounts owed.
+        /// </summary>
+        [Theory]
+        [InlineData("ys", "华东", "KH001</td><td>华东商场</td><td>1180</td>", "20110110", "<td>SK-20110120-0001</td><td>收款单</td><td>0</td><td>300</td><td>1180</td>")]
+        [InlineData("yf", "明达", "GYS001</td><td>明达食品厂</td><td>800</td>", "20110105", "<td>CG-20110106-0001</td><td>采购入库单</td><td>300</td><td>0</td><td>800</td>")]
+        public void APartnersBalanceAndItsBillsSinceADateAreShownAndTheDatesMustBeInOrder(string type, string partner, string balance, string start, string bill)
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            browser.Get("Account/FArapCxList.aspx?type=" + type + "&webid=6");
+            browser.Post("CommandU", "txtbtypeName", partner);
+            browser.PostEvent("BtypeControl$BtypeList", "0");
+            browser.Post("CmdSearch");
+            Assert.Contains(balance, browser.Html);
+
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdStart");
+            browser.PostEvent("Calendar1", "d" + start);
+            browser.Post("CmdOK");
+            Assert.Empty(browser.Alerts());
+            Assert.Contains(bill, browser.Html);
+            Assert.Equal(1, Regex.Matches(browser.Html, "__doPostBack\\('DetailList'").Count);
+
+            browser.Post("CmdEnd");
+            browser.PostEvent("Calendar2", "d20101231");
+            browser.Post("CmdOK");
+            Assert.Equal(new[] { "开始日期不能大于结束日期" }, browser.Alerts());
+        }
     }
 }

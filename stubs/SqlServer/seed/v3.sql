@@ -882,3 +882,93 @@ WHERE (@KtypeID = '' OR g.ktypeid = @KtypeID)
 GROUP BY t.typeid, t.usercode, t.fullname, t.preprice1
 ORDER BY t.usercode
 GO
+
+-- Receivables and payables: the posted bills (billindex.ifaudit 1) of a customer or supplier change its
+-- receivable (sale 11 +, sale return 45 -, receipt 4 -) or its payable (purchase 34 +, purchase return 6 -,
+-- payment 66 -), on top of the opening balances btype.arTotal00 / apTotal00.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'vWeb_ArApLines')
+DROP VIEW vWeb_ArApLines
+GO
+CREATE VIEW vWeb_ArApLines AS
+SELECT i.btypeid, i.billdate, i.billcode, i.billtype,
+	CASE WHEN i.billtype = 11 THEN i.totalmoney ELSE 0 END AS aradd,
+	CASE WHEN i.billtype IN (45, 4) THEN i.totalmoney ELSE 0 END AS arreduce,
+	CASE WHEN i.billtype = 34 THEN i.totalmoney ELSE 0 END AS apadd,
+	CASE WHEN i.billtype IN (6, 66) THEN i.totalmoney ELSE 0 END AS apreduce
+FROM billindex i
+WHERE i.ifaudit = 1 AND i.billtype IN (11, 45, 4, 34, 6, 66)
+GO
+-- Balances of partner @ParId (itself, or the partners of class @ParId): araptotal = receivable - payable up to
+-- @szEndDatePoint (all posted bills when empty). @OperatorID, @szEtypeIDS and @nType are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Gp_qrWl30625')
+DROP PROCEDURE Gp_qrWl30625
+GO
+CREATE PROCEDURE Gp_qrWl30625
+	@OperatorID varchar(50),
+	@ParId varchar(50),
+	@szEndDatePoint varchar(20) = '',
+	@szEtypeIDS varchar(200) = '',
+	@nType int = 1
+AS
+DECLARE @End datetime
+SET @End = CASE WHEN ISNULL(@szEndDatePoint, '') = '' THEN '9999-12-31' ELSE CONVERT(datetime, @szEndDatePoint) END
+SELECT b.typeid AS TypeId, b.usercode AS UserCode, b.fullname AS FullName,
+	CAST(b.arTotal00 - b.apTotal00 + ISNULL((SELECT SUM(l.aradd - l.arreduce - l.apadd + l.apreduce) FROM vWeb_ArApLines l
+		WHERE l.btypeid = b.typeid AND l.billdate <= @End), 0) AS decimal(18, 2)) AS araptotal
+FROM btype b
+WHERE (b.typeid = @ParId AND NOT EXISTS (SELECT * FROM btype c WHERE c.parid = b.typeid)) OR b.parid = @ParId
+ORDER BY b.usercode
+GO
+-- The posted bills of partner @BtypeID dated @StartDate to @EndDate that change its receivable (@nType 1:
+-- aradd / arreduce) or its payable (2: apadd / apreduce), by date, type and number; djlx = the bill type.
+-- @OperatorID, @szEtypeIDS, @Orderby and @showRedWord are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'GP_WLDZ323')
+DROP PROCEDURE GP_WLDZ323
+GO
+CREATE PROCEDURE GP_WLDZ323
+	@OperatorID varchar(50),
+	@BtypeID varchar(50),
+	@szEtypeIDS varchar(200) = '',
+	@nType int = 1,
+	@Orderby varchar(100) = '',
+	@showRedWord int = 0,
+	@StartDate datetime,
+	@EndDate datetime
+AS
+IF @nType = 2
+	SELECT l.billdate AS BillDate, l.billcode AS BillCode, l.billtype AS djlx, CAST(l.apadd AS decimal(18, 2)) AS apadd,
+		CAST(l.apreduce AS decimal(18, 2)) AS apreduce
+	FROM vWeb_ArApLines l
+	WHERE l.btypeid = @BtypeID AND l.billdate >= @StartDate AND l.billdate <= @EndDate AND (l.apadd <> 0 OR l.apreduce <> 0)
+	ORDER BY l.billdate, l.billtype, l.billcode
+ELSE
+	SELECT l.billdate AS BillDate, l.billcode AS BillCode, l.billtype AS djlx, CAST(l.aradd AS decimal(18, 2)) AS aradd,
+		CAST(l.arreduce AS decimal(18, 2)) AS arreduce
+	FROM vWeb_ArApLines l
+	WHERE l.btypeid = @BtypeID AND l.billdate >= @StartDate AND l.billdate <= @EndDate AND (l.aradd <> 0 OR l.arreduce <> 0)
+	ORDER BY l.billdate, l.billtype, l.billcode
+GO
+-- Receivable (@nType 1) or payable (2) of partner @BtypeID before @StartDate, in @PreTotal. @OperatorID,
+-- @ETypeId and @showZero are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'GP_GetBeforeDateAROrAPBalance23')
+DROP PROCEDURE GP_GetBeforeDateAROrAPBalance23
+GO
+CREATE PROCEDURE GP_GetBeforeDateAROrAPBalance23
+	@OperatorID varchar(50),
+	@nType int,
+	@StartDate datetime,
+	@BtypeID varchar(50),
+	@ETypeId varchar(50) = '',
+	@showZero int = 0,
+	@PreTotal decimal(18, 2) OUTPUT
+AS
+IF @nType = 2
+	SELECT @PreTotal = b.apTotal00 + ISNULL((SELECT SUM(l.apadd - l.apreduce) FROM vWeb_ArApLines l
+		WHERE l.btypeid = b.typeid AND l.billdate < @StartDate), 0)
+	FROM btype b WHERE b.typeid = @BtypeID
+ELSE
+	SELECT @PreTotal = b.arTotal00 + ISNULL((SELECT SUM(l.aradd - l.arreduce) FROM vWeb_ArApLines l
+		WHERE l.btypeid = b.typeid AND l.billdate < @StartDate), 0)
+	FROM btype b WHERE b.typeid = @BtypeID
+SET @PreTotal = ISNULL(@PreTotal, 0)
+GO
