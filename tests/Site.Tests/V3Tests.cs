@@ -353,5 +353,25 @@ namespace Site.Tests
             browser.Post("CmdOK");
             Assert.Equal(new[] { "开始日期不能大于结束日期" }, browser.Alerts());
         }
+
+        [Fact]
+        public void CashAndBankShowTheAccountBalancesALayerDownAndBackUp()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            browser.Get("Bank/CashBank.aspx?webid=9");
+            Assert.Contains("...</a></td><td>102</td><td>银行存款</td><td>6700.00</td>", browser.Html);
+            Assert.Contains("<td>101</td><td>现金</td><td>1730.00</td>", browser.Html);
+
+            browser.Post("CmdNextLayer");
+            Assert.Contains("<td>10201</td><td>工商银行</td><td>4700.00</td>", browser.Html);
+            Assert.Contains("<td>10202</td><td>建设银行</td><td>2000.00</td>", browser.Html);
+            Assert.DoesNotContain("现金", browser.Html);
+            browser.Post("CmdPreviousLayer");
+            Assert.Contains("<td>101</td><td>现金</td><td>1730.00</td>", browser.Html);
+
+            browser.PostEvent("MoneyList", "0");
+            browser.PostEvent("MoneyList", "back");
+            Assert.Contains("<td>10201</td><td>工商银行</td><td>4700.00</td>", browser.Html);
+        }
     }
 }

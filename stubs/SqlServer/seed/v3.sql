@@ -203,10 +203,10 @@ END
 IF NOT EXISTS (SELECT * FROM atype)
 BEGIN
 	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00001', '00000', '1', N'资产类', 2, 2)
-	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('0000100001', '00001', '101', N'现金', 1000)
-	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('0000100002', '00001', '102', N'银行存款', 2, 2)
-	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('000010000200001', '0000100002', '10201', N'工商银行', 5000)
-	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('000010000200002', '0000100002', '10202', N'建设银行', 2000)
+	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('0000100002', '00001', '101', N'现金', 1000)
+	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('0000100001', '00001', '102', N'银行存款', 2, 2)
+	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('000010000100001', '0000100001', '10201', N'工商银行', 5000)
+	INSERT INTO atype (typeid, parid, usercode, fullname, Total00) VALUES ('000010000100002', '0000100001', '10202', N'建设银行', 2000)
 	INSERT INTO atype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('00003', '00000', '3', N'收入类', 2, 2)
 	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000300001', '00003', '301', N'销售收入')
 	INSERT INTO atype (typeid, parid, usercode, fullname) VALUES ('0000300002', '00003', '302', N'其他收入')
@@ -243,25 +243,25 @@ BEGIN
 	INSERT INTO buybill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, Date)
 		SELECT BillNumberID, '0000200001', 40, 3, 1, 3, 120, 120, 120, billdate FROM billindex WHERE billcode = 'CG-20110113-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '0000100001', '00001', 300, 1 FROM billindex WHERE billcode = 'SK-20110120-0001'
+		SELECT BillNumberID, '0000100002', '00001', 300, 1 FROM billindex WHERE billcode = 'SK-20110120-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
 		SELECT BillNumberID, '0000300001', '00001', 480, 1 FROM billindex WHERE billcode = 'XS-20110105-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '0000100001', '00001', 480, 1 FROM billindex WHERE billcode = 'XS-20110105-0001'
+		SELECT BillNumberID, '0000100002', '00001', 480, 1 FROM billindex WHERE billcode = 'XS-20110105-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
 		SELECT BillNumberID, '0000400001', '00001', 300, 1 FROM billindex WHERE billcode = 'XS-20110105-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '000010000200001', '00001', -300, 1 FROM billindex WHERE billcode = 'CG-20110106-0001'
+		SELECT BillNumberID, '000010000100001', '00001', -300, 1 FROM billindex WHERE billcode = 'CG-20110106-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
 		SELECT BillNumberID, '0000400002', '00001', 50, 1 FROM billindex WHERE billcode = 'FY-20110110-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '0000100001', '00001', -50, 1 FROM billindex WHERE billcode = 'FY-20110110-0001'
+		SELECT BillNumberID, '0000100002', '00001', -50, 1 FROM billindex WHERE billcode = 'FY-20110110-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
 		SELECT BillNumberID, '0000300001', '00001', 240, 0 FROM billindex WHERE billcode = 'XS-20110112-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '0000100001', '00001', 240, 0 FROM billindex WHERE billcode = 'XS-20110112-0001'
+		SELECT BillNumberID, '0000100002', '00001', 240, 0 FROM billindex WHERE billcode = 'XS-20110112-0001'
 	INSERT INTO listtable (BillNumberID, atypeid, EtypeId, total, audited)
-		SELECT BillNumberID, '000010000200002', '00001', -120, 0 FROM billindex WHERE billcode = 'CG-20110113-0001'
+		SELECT BillNumberID, '000010000100002', '00001', -120, 0 FROM billindex WHERE billcode = 'CG-20110113-0001'
 END
 GO
 
