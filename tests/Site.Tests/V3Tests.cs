@@ -373,5 +373,63 @@ namespace Site.Tests
             browser.PostEvent("MoneyList", "back");
             Assert.Contains("<td>10201</td><td>工商银行</td><td>4700.00</td>", browser.Html);
         }
+
+        /// <summary>
+        /// The sample sale of 2011-01-12 (城西超市, 李四, waiting) is listed by state, type and dates, opened with its lines,
+        /// passed, taken back, refused, and cannot be passed once refused. 4.1 lists the partner and handler by code, 6.0 by name.
+        /// </summary>
+        [Theory]
+        [InlineData(V41, Db41, "<td>销售单</td><td>0000100002</td><td>00003</td>")]
+        [InlineData(V60, Db60, "<td>销售单</td><td>城西超市</td><td>李四</td>")]
+        public void ABillIsListedOpenedPassedTakenBackAndRefusedInTheApprovalPage(string accountSet, string db, string listed)
+        {
+            const string sale = "XS-20110112-0001";
+            Execute(db, "update billindex set ifaudit = 0 where billcode = @code", "@code", sale);
+            try
+            {
+                Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
+                browser.Get("Apply/CheckV3.aspx?webid=10");
+                browser.Post("CommandEnddate");
+                browser.PostEvent("Calendar2", "d20110131");
+                browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "3");
+                Assert.Contains("2011-01-12</td>" + listed + "<td>待审核</td>", browser.Html);
+                Assert.DoesNotContain("2011-01-13", browser.Html);
+
+                browser.PostEvent("draftList", "0");
+                Assert.Contains(">SP002</a></td><td>绿茶</td><td>瓶</td><td>75</td><td>3.2</td><td>1</td><td>240</td>", browser.Html);
+                browser.Post("command1", "TbCheckAbout", "同意发货", "checkSelect", "0");
+                Assert.Equal(new[] { "审核完成" }, browser.Alerts());
+                Assert.Equal(new object[] { 1, "同意发货" }, Audit(db, sale));
+
+                browser.Post("Command_Qurrey", "AuditState", "1", "AuditSelect", "3");
+                Assert.Contains("2011-01-12</td>" + listed + "<td>审核通过</td>", browser.Html);
+                browser.PostEvent("draftList", "1");
+                browser.Post("command1", "TbCheckAbout", "", "checkSelect", "2");
+                Assert.Equal(new[] { "反审核完成" }, browser.Alerts());
+                Assert.Equal(0, Audit(db, sale)[0]);
+
+                browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "3");
+                browser.PostEvent("draftList", "0");
+                browser.Post("command1", "TbCheckAbout", "价格不对", "checkSelect", "1");
+                Assert.Equal(new[] { "审核完成" }, browser.Alerts());
+                Assert.Equal(new object[] { -1, "价格不对" }, Audit(db, sale));
+
+                browser.Post("Command_Qurrey", "AuditState", "2", "AuditSelect", "3");
+                browser.PostEvent("draftList", "0");
+                browser.Post("command1", "TbCheckAbout", "", "checkSelect", "0");
+                Assert.Equal(new[] { "此单据状态已经为审核不通过 ,不能进行审核操作" }, browser.Alerts());
+                Assert.Equal(-1, Audit(db, sale)[0]);
+            }
+            finally
+            {
+                Execute(db, "update billindex set ifaudit = 0, auditexplain = '' where billcode = @code", "@code", sale);
+            }
+        }
+
+        static object[] Audit(string db, string billCode)
+        {
+            DataRow bill = Row(db, "select ifaudit, auditexplain from billindex where billcode = @code", "@code", billCode);
+            return new[] { bill[0], bill[1] };
+        }
     }
 }

@@ -972,3 +972,66 @@ ELSE
 	FROM btype b WHERE b.typeid = @BtypeID
 SET @PreTotal = ISNULL(@PreTotal, 0)
 GO
+
+-- Lines of bill @BillNumberID for the audit view, from the lines table @TableName ('SaleBill' or 'BuyBill';
+-- the other bill kinds have no lines here): the product's code, name and unit with quantity, price, discount
+-- and amount. @Mode is accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Web_StatDraftQuery')
+DROP PROCEDURE Web_StatDraftQuery
+GO
+CREATE PROCEDURE Web_StatDraftQuery
+	@BillNumberID int,
+	@TableName varchar(50),
+	@Mode int = 1
+AS
+IF @TableName = 'BuyBill'
+	SELECT p.usercode, p.fullname, p.Unit1 AS unit, l.Qty, l.SalePrice, l.Discount, l.DiscountPrice, l.Total, l.PtypeId
+	FROM buybill l INNER JOIN ptype p ON p.typeid = l.PtypeId WHERE l.BillNumberID = @BillNumberID ORDER BY l.id
+ELSE
+	SELECT p.usercode, p.fullname, p.Unit1 AS unit, l.Qty, l.SalePrice, l.Discount, l.DiscountPrice, l.Total, l.PtypeId
+	FROM salebill l INNER JOIN ptype p ON p.typeid = l.PtypeId WHERE l.BillNumberID = @BillNumberID AND @TableName = 'SaleBill'
+	ORDER BY l.id
+GO
+-- The index row of bill @BillNumberID.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'GP_SelectBillIndex')
+DROP PROCEDURE GP_SelectBillIndex
+GO
+CREATE PROCEDURE GP_SelectBillIndex
+	@BillNumberID int
+AS
+SELECT * FROM billindex WHERE BillNumberID = @BillNumberID
+GO
+-- Audits bill @AChildBillId: @AudStat 1 passes it (ifaudit 1), another value refuses it (-1), with the
+-- reply @AudExplain. Only a bill waiting for audit can be audited: RETURN 1 when done, -1 otherwise.
+-- @OperatorID and @BillIndexType are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'GP_BillAuditingDeal')
+DROP PROCEDURE GP_BillAuditingDeal
+GO
+CREATE PROCEDURE GP_BillAuditingDeal
+	@OperatorID varchar(50),
+	@AChildBillId varchar(255),
+	@AudStat bigint,
+	@AudExplain varchar(1000) = '',
+	@BillIndexType bigint = 0
+AS
+IF NOT EXISTS (SELECT * FROM billindex WHERE BillNumberID = @AChildBillId AND ifaudit = 0)
+	RETURN -1
+UPDATE billindex SET ifaudit = CASE WHEN @AudStat = 1 THEN 1 ELSE -1 END, auditexplain = ISNULL(@AudExplain, '')
+WHERE BillNumberID = @AChildBillId
+RETURN 1
+GO
+-- Takes the audit of bill @BillId back: a passed or refused bill waits for audit again (RETURN 1); a
+-- bill already waiting gives -1. @OperatorID and @BillType are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Gp_UnCheckBill')
+DROP PROCEDURE Gp_UnCheckBill
+GO
+CREATE PROCEDURE Gp_UnCheckBill
+	@OperatorID varchar(50),
+	@BillId varchar(50),
+	@BillType varchar(10) = ''
+AS
+IF NOT EXISTS (SELECT * FROM billindex WHERE BillNumberID = @BillId AND ifaudit <> 0)
+	RETURN -1
+UPDATE billindex SET ifaudit = 0, auditexplain = '' WHERE BillNumberID = @BillId
+RETURN 1
+GO

@@ -68,6 +68,14 @@ CREATE TABLE MB_UserFieldRelation (
 	WebID int NOT NULL
 )
 GO
+-- 单据审核时显示的明细列：efield 为明细的列名（小写），cfield 为显示的标题。
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_billfieled')
+CREATE TABLE mb_billfieled (
+	billtype int NOT NULL,
+	efield varchar(50) NOT NULL,
+	cfield nvarchar(50) NOT NULL
+)
+GO
 -- Bill defaults of the whole account set (the newest row counts).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SysConfig')
 CREATE TABLE Mb_SysConfig (
@@ -121,6 +129,18 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
+GO
+-- 销售单（11）、采购入库单（34）审核时的明细列
+IF NOT EXISTS (SELECT * FROM mb_billfieled)
+BEGIN
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'usercode', N'商品编号' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'fullname', N'商品名称' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'unit', N'单位' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'qty', N'数量' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'saleprice', N'单价' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'discount', N'折扣' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'total', N'金额' FROM billname WHERE billtype IN (11, 34)
+END
 GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu ORDER BY WebID
