@@ -431,5 +431,21 @@ namespace Site.Tests
             DataRow bill = Row(db, "select ifaudit, auditexplain from billindex where billcode = @code", "@code", billCode);
             return new[] { bill[0], bill[1] };
         }
+
+        [Fact]
+        public void TheTestPagesProductPickerFindsGoodsByNameAndByCode()
+        {
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
+            browser.Get("test.aspx");
+            browser.Post("Command1", "txtPtypeName", "茶");
+            Assert.Contains(">SP002</td><td>绿茶</td>", browser.Html);
+            Assert.DoesNotContain("矿泉水", browser.Html);
+            browser.PostEvent("PtypeControl1$PtypeList", "0");
+            Assert.Contains("name=\"txtPtypeCode\" id=\"txtPtypeCode\" value=\"6901234500028\"", browser.Html);
+
+            browser.Post("Command1", "txtPtypeName", "", "txtPtypeCode", "6901234500042");
+            browser.PostEvent("PtypeControl1$PtypeList", "0");
+            Assert.Contains("name=\"txtPtypeName\" id=\"txtPtypeName\" value=\"饼干\"", browser.Html);
+        }
     }
 }
