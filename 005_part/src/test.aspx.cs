@@ -26,12 +26,16 @@ public partial class Test : System.Web.UI.MobileControls.MobilePage
     #region 往来单位
     protected void Command1_Click(object sender, EventArgs e)
     {
-        // 填了编号按编号（条码）查商品，否则按名称查
+        // 填了编号按编号（条码）查商品，填了名称按名称查
         bool byCode = txtPtypeCode.Text.Trim() != "";
-        Model.SearchPtype search = new Model.SearchPtype("11", "", "ptype", "", DateTime.Now.ToString("yyyy-MM-dd"), "", "",
-            byCode ? txtPtypeCode.Text.Trim() : txtPtypeName.Text.Trim(), App.LoginUser.TypeId);
-        search.SearchMode = byCode ? "UserCode" : "fullname";
-        this.PtypeControl1.ExecuteSearch(search);
+        string value = byCode ? txtPtypeCode.Text.Trim() : txtPtypeName.Text.Trim();
+        if (value != "")
+        {
+            Model.SearchPtype search = new Model.SearchPtype("11", "", "ptype", "", DateTime.Now.ToString("yyyy-MM-dd"), "", "",
+                value, App.LoginUser.TypeId);
+            search.SearchMode = byCode ? "UserCode" : "fullname";
+            this.PtypeControl1.ExecuteSearch(search);
+        }
         this.ActiveForm = this.Form2;
     }
     protected void Command2_Click(object sender, EventArgs e)
