@@ -305,6 +305,29 @@ namespace Site.Tests
             });
         }
 
+        /// <summary>6.0 can count the goods in for repair instead: their book quantity, no batch, and the count marked so.</summary>
+        [Fact]
+        public void ACountOfTheGoodsInForRepairUsesTheirQuantityAndIsMarked()
+        {
+            Browser browser = LoginTests.LogIn(V60, "admin", "123");
+            WithTrialCount(Db60, trialBills =>
+            {
+                browser.Get("Stock/StockCheck.aspx?billtype=pd&webid=4");
+                string code = Regex.Match(browser.Html, @"M-PD-\d{8}-\d{4}").Value;
+                browser.Post("CommandEtype", "TBE", "王五");
+                browser.PostEvent("EtypeControl1$EList", "0");
+                browser.Post("Commandbody", "ifwx", "0");
+                browser.Post("CommandP", "TBPtype", "矿泉水");
+                browser.PostEvent("PtypeControl$PtypeList", "0");
+                browser.Post("CommandAdd", "PDQty", "5");
+                Assert.Contains("<td>瓶</td><td>6</td><td>5</td><td>-1</td>", browser.Html);
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+                Assert.Equal(1, Count(Db60, "select ifWX from StockCheckIndex where BillCode = @code", "@code", code));
+            });
+        }
+
         [Fact]
         public void TheStockStatusListsTheStockOfTheChosenWarehouseForTheGoodsAskedFor()
         {

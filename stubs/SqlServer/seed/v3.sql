@@ -1,7 +1,9 @@
 -- Sample data for the SQL Server stand-in (not main code): the V3 product's own tables that the mobile
 -- site's login, menu, operator, rights, bill-number and trial code reads, and the tables and procedures
--- of its profit, cash-and-bank and bill-audit pages, with a few rows. Run into each sample V3 account
--- database before web/db/v3/<version>.sql; re-runnable.
+-- of its pickers, bill, order, purchase, stock count, stock status, receivables, profit, cash-and-bank and
+-- bill-audit pages, with a few rows (goods with units, barcodes and price levels, customers, suppliers,
+-- employees, warehouses with stock, earlier bills). Run into each sample V3 account database before
+-- web/db/v3/<version>.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, subname varchar(50) NOT NULL, subvalue varchar(100) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata1')
