@@ -1,6 +1,6 @@
 -- 手机版在V3账套数据库中的对象（版本 v3_60），由配置工具和 Procedure.AddProductProcedure 以 osql -d <账套库> 执行；
 -- 可重复执行：表保留原有数据，存储过程重建。
--- 读取产品自己的表 employee、stock、btype、ptype、billindex、orderindex、vipcards、vipcardtypes
+-- 读取产品自己的表 employee、stock、btype、ptype、billname、billindex、salebill、buybill、orderindex、vipcards、vipcardtypes
 
 -- 手机版操作员：可登录的职员及其密码、默认值
 -- MangerBTypeID '00001' 为全部客户，MangerKTypeID '00000' 为全部仓库，'' 为 MB_BType_L / MB_KType_L 中的记录
@@ -66,6 +66,14 @@ CREATE TABLE MB_UserFieldRelation (
 	WebID int NOT NULL
 )
 GO
+-- 单据审核时显示的明细列：efield 为明细的列名（小写），cfield 为显示的标题。
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_billfieled')
+CREATE TABLE mb_billfieled (
+	billtype int NOT NULL,
+	efield varchar(50) NOT NULL,
+	cfield nvarchar(50) NOT NULL
+)
+GO
 -- 整个账套的单据默认值（以最新一行为准）
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_SysConfig')
 CREATE TABLE Mb_SysConfig (
@@ -119,6 +127,18 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
+GO
+-- 销售单（11）、采购入库单（34）审核时的明细列
+IF NOT EXISTS (SELECT * FROM mb_billfieled)
+BEGIN
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'usercode', N'商品编号' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'fullname', N'商品名称' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'unit', N'单位' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'qty', N'数量' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'saleprice', N'单价' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'discount', N'折扣' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'total', N'金额' FROM billname WHERE billtype IN (11, 34)
+END
 GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu ORDER BY WebID
@@ -536,6 +556,133 @@ IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
 SET @No = @No + 1
 UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
+GO
+
+-- 单据表头（销售单、进货单）：按单据名称找单据类型，存入 billindex（待审核），@MBillNumberID 返回新单据的编号。
+-- @Type（账套类型）、@MVipCode、@MVIPDisCount 照存。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBillIndex')
+DROP PROCEDURE MB_InsertBillIndex
+GO
+CREATE PROCEDURE MB_InsertBillIndex
+	@Type int,
+	@MBillDate varchar(10),
+	@MBillCode varchar(200),
+	@MBillName varchar(50),
+	@MExplain varchar(50),
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MCheckE varchar(50),
+	@MTotalMoney decimal(18, 4),
+	@MTotalQty decimal(18, 4),
+	@MVipCode varchar(50),
+	@MVIPDisCount decimal(18, 4),
+	@MBillNumberID int OUTPUT
+AS
+DECLARE @BillType int
+SELECT @BillType = billtype FROM billname WHERE billname = @MBillName
+IF @BillType IS NULL
+	SELECT TOP 1 @BillType = billtype FROM billname WHERE billname LIKE '%' + @MBillName ORDER BY billtype
+INSERT INTO billindex (billcode, billdate, etypeid, Comment, billtype, btypeid, ktypeid, totalmoney, totalqty, checke,
+	vipcode, vipdiscount, ifaudit, auditingtype)
+VALUES (@MBillCode, @MBillDate, @MEtypeId, ISNULL(@MExplain, ''), ISNULL(@BillType, 0), @MBtypeId, @MKtypeId, @MTotalMoney,
+	@MTotalQty, ISNULL(@MCheckE, ''), ISNULL(@MVipCode, ''), ISNULL(@MVIPDisCount, 1), 0, 1)
+SET @MBillNumberID = @@IDENTITY
+UPDATE billindex SET ID = @MBillNumberID WHERE BillNumberID = @MBillNumberID
+GO
+
+-- 销售单的一行商品，存入 salebill；日期取表头的单据日期（@MDate 不用）。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertSaleBill')
+DROP PROCEDURE MB_InsertSaleBill
+GO
+CREATE PROCEDURE MB_InsertSaleBill
+	@Type int,
+	@MBillNumberId decimal(18, 0),
+	@MPtypeId varchar(50),
+	@MQty decimal(18, 4),
+	@MSalePrice decimal(18, 4),
+	@MDiscount decimal(18, 4),
+	@MDiscountPrice decimal(18, 4),
+	@MTotal decimal(18, 4),
+	@MSaleTotal decimal(18, 4),
+	@Mdiscounttotal decimal(18, 4),
+	@MisUnitTow int = 0,
+	@MDate varchar(20) = ''
+AS
+INSERT INTO salebill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, IsUnitTwo, Date)
+SELECT @MBillNumberId, @MPtypeId, @MQty, @MSalePrice, @MDiscount, @MDiscountPrice, @MTotal, @MSaleTotal, @Mdiscounttotal,
+	ISNULL(@MisUnitTow, 0), i.billdate
+FROM billindex i WHERE i.BillNumberID = @MBillNumberId
+GO
+
+-- 进货单的一行商品，存入 buybill；其余同 MB_InsertSaleBill。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBuyBill')
+DROP PROCEDURE MB_InsertBuyBill
+GO
+CREATE PROCEDURE MB_InsertBuyBill
+	@Type int,
+	@MBillNumberId decimal(18, 0),
+	@MPtypeId varchar(50),
+	@MQty decimal(18, 4),
+	@MSalePrice decimal(18, 4),
+	@MDiscount decimal(18, 4),
+	@MDiscountPrice decimal(18, 4),
+	@MTotal decimal(18, 4),
+	@MSaleTotal decimal(18, 4),
+	@Mdiscounttotal decimal(18, 4),
+	@MisUnitTow int = 0,
+	@MDate varchar(20) = ''
+AS
+INSERT INTO buybill (BillNumberID, PtypeId, Qty, SalePrice, Discount, DiscountPrice, Total, SaleTotal, DiscountTotal, IsUnitTwo, Date)
+SELECT @MBillNumberId, @MPtypeId, @MQty, @MSalePrice, @MDiscount, @MDiscountPrice, @MTotal, @MSaleTotal, @Mdiscounttotal,
+	ISNULL(@MisUnitTow, 0), i.billdate
+FROM billindex i WHERE i.BillNumberID = @MBillNumberId
+GO
+
+-- 销售订单表头：存入 orderindex（类型 151 销售订单），@MBillNumberID 返回新订单的编号。@MBillName 不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertOrderIndex')
+DROP PROCEDURE MB_InsertOrderIndex
+GO
+CREATE PROCEDURE MB_InsertOrderIndex
+	@Type int,
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MBillDate varchar(50),
+	@MBillCode varchar(50),
+	@MBillName varchar(50),
+	@MTotalMoney decimal(18, 4),
+	@MTotalQty decimal(18, 4),
+	@MComment varchar(200),
+	@MChecke varchar(200),
+	@MReachDate varchar(200),
+	@MBillNumberID int OUTPUT
+AS
+INSERT INTO orderindex (billcode, billdate, billtype, btypeid, etypeid, ktypeid, totalmoney, totalqty, Comment, checke, reachdate)
+VALUES (@MBillCode, @MBillDate, 151, @MBtypeId, @MEtypeId, @MKtypeId, @MTotalMoney, @MTotalQty, ISNULL(@MComment, ''),
+	ISNULL(@MChecke, ''), CONVERT(datetime, @MReachDate))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售订单的一行商品，存入 orderbill。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UpdateOrderBill')
+DROP PROCEDURE MB_UpdateOrderBill
+GO
+CREATE PROCEDURE MB_UpdateOrderBill
+	@Type int,
+	@intBillNumberID decimal(18, 0),
+	@chvPTypeID varchar(50),
+	@numQty decimal(18, 4),
+	@numPrice decimal(18, 4),
+	@numTotal decimal(18, 4),
+	@numDiscountPrice decimal(18, 4),
+	@numDiscount decimal(18, 4),
+	@discounttotal decimal(18, 4),
+	@intIsUnitTow int = 0
+AS
+INSERT INTO orderbill (BillNumberID, PtypeId, Qty, Price, Discount, DiscountPrice, Total, DiscountTotal, IsUnitTwo)
+VALUES (@intBillNumberID, @chvPTypeID, @numQty, @numPrice, @numDiscount, @numDiscountPrice, @numTotal, @discounttotal,
+	ISNULL(@intIsUnitTow, 0))
 GO
 
 -- 会员卡折扣：卡号不存在时无记录；VipDiscount（第一列），VipPrice（-1 为无），Flag（0 为折扣），EndDate（有效期至）
