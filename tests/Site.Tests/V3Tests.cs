@@ -57,15 +57,10 @@ namespace Site.Tests
             }
         }
 
-        /// <summary>
-        /// Runs a job that saves bills on an account set and gives it the set's trial bill count before; the count
-        /// is put back afterwards, so that runs on the same databases never reach the trial's limit of 50 bills.
-        /// </summary>
+        /// <summary>Runs a job that saves bills on an account set and gives it the set's trial bill count before.</summary>
         static void WithTrialCount(string db, Action<int> job)
         {
-            string rounding = (string)Row(db, "select top 1 rounding from Mb_StartEnddate")[0];
-            try { job(TrialBills(db)); }
-            finally { Execute(db, "update Mb_StartEnddate set rounding = @r", "@r", rounding); }
+            job(TrialBills(db));
         }
 
         /// <summary>The bills saved in the trial, as the site's trial check reads them.</summary>
