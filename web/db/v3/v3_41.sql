@@ -131,13 +131,13 @@ GO
 -- 销售单（11）、采购入库单（34）审核时的明细列
 IF NOT EXISTS (SELECT * FROM mb_billfieled)
 BEGIN
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'usercode', N'商品编号' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'fullname', N'商品名称' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'unit', N'单位' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'qty', N'数量' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'saleprice', N'单价' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'discount', N'折扣' FROM billname WHERE billtype IN (11, 34)
-	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'total', N'金额' FROM billname WHERE billtype IN (11, 34)
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'usercode', N'商品编号' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'fullname', N'商品名称' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'unit', N'单位' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'qty', N'数量' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'saleprice', N'单价' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'discount', N'折扣' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
+	INSERT INTO mb_billfieled (billtype, efield, cfield) SELECT billtype, 'total', N'金额' FROM (SELECT 11 AS billtype UNION ALL SELECT 34) b
 END
 GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
