@@ -134,7 +134,7 @@ CREATE VIEW IF NOT EXISTS systypes AS SELECT column1 AS name, column2 AS xtype, 
 
         // ---------------------------------------------------------------- procedures
 
-        public static void SaveProcedure(SqliteConnection c, string schema, Procedure p, bool alter)
+        public static void SaveProcedure(SqliteConnection c, string schema, Procedure p, bool alter, string xtype = "P")
         {
             string s = Token.Quote(schema) + ".";
             object id = Scalar(c, "SELECT id FROM " + s + "__objects WHERE name = @a0", p.Name);
@@ -142,7 +142,7 @@ CREATE VIEW IF NOT EXISTS systypes AS SELECT column1 AS name, column2 AS xtype, 
             if (id == null && alter) throw new SqlError(208, "Invalid object name '" + p.Name + "'.");
             if (id == null)
             {
-                Scalar(c, "INSERT INTO " + s + "__objects (name, xtype, definition) VALUES (@a0, 'P', @a1)", p.Name, p.Text);
+                Scalar(c, "INSERT INTO " + s + "__objects (name, xtype, definition) VALUES (@a0, @a2, @a1)", p.Name, p.Text, xtype);
                 id = Scalar(c, "SELECT id FROM " + s + "__objects WHERE name = @a0", p.Name);
             }
             else Scalar(c, "UPDATE " + s + "__objects SET definition = @a1 WHERE id = @a0", id, p.Text);
@@ -153,10 +153,10 @@ CREATE VIEW IF NOT EXISTS systypes AS SELECT column1 AS name, column2 AS xtype, 
                     id, (long)order++, prm.DeclaredName, (long)prm.Type.XType, prm.Type.ToString(), (long)prm.Type.Precision, (long)prm.Type.Scale, (long)prm.Type.ByteLength, prm.Output ? 1L : 0L);
         }
 
-        public static void DropProcedure(SqliteConnection c, string schema, string name)
+        public static void DropProcedure(SqliteConnection c, string schema, string name, string xtype = "P")
         {
             string s = Token.Quote(schema) + ".";
-            object id = Scalar(c, "SELECT id FROM " + s + "__objects WHERE name = @a0 AND xtype = 'P'", name);
+            object id = Scalar(c, "SELECT id FROM " + s + "__objects WHERE name = @a0 AND xtype = @a1", name, xtype);
             if (id == null) throw new SqlError(3701, "Cannot drop the procedure '" + name + "', because it does not exist or you do not have permission.");
             Scalar(c, "DELETE FROM " + s + "__params WHERE objid = @a0", id);
             Scalar(c, "DELETE FROM " + s + "__objects WHERE id = @a0", id);
@@ -165,9 +165,9 @@ CREATE VIEW IF NOT EXISTS systypes AS SELECT column1 AS name, column2 AS xtype, 
         static readonly Dictionary<string, Procedure> Parsed = new Dictionary<string, Procedure>();
 
         /// <summary>The stored procedure of that name in the schema, parsed, or null.</summary>
-        public static Procedure LoadProcedure(SqliteConnection c, string schema, string name)
+        public static Procedure LoadProcedure(SqliteConnection c, string schema, string name, string xtype = "P")
         {
-            object text = Scalar(c, "SELECT definition FROM " + Token.Quote(schema) + ".__objects WHERE name = @a0 AND xtype = 'P'", name);
+            object text = Scalar(c, "SELECT definition FROM " + Token.Quote(schema) + ".__objects WHERE name = @a0 AND xtype = @a1", name, xtype);
             if (text == null) return null;
             lock (Parsed)
             {

@@ -39,7 +39,7 @@ namespace SqlServerStandIn
     sealed class TranStmt : Stmt { public string Kind; }
     sealed class PrintStmt : Stmt { public List<Token> Expr; }
     sealed class RaiseStmt : Stmt { public List<List<Token>> Args; }
-    sealed class CreateProcStmt : Stmt { public Procedure Proc; public bool Alter; }
+    sealed class CreateProcStmt : Stmt { public Procedure Proc; public bool Alter, Function; }
     sealed class ExecStmt : Stmt { public string ResultVar; public List<Token> Proc; public List<Arg> Args = new List<Arg>(); public List<Token> Dynamic; }
 
     sealed class Arg
@@ -283,14 +283,16 @@ namespace SqlServerStandIn
                 case "CREATE":
                 case "ALTER":
                     {
-                        if (PeekIs("PROC", 1) || PeekIs("PROCEDURE", 1))
+                        if (PeekIs("PROC", 1) || PeekIs("PROCEDURE", 1) || PeekIs("FUNCTION", 1))
                         {
+                            // a scalar function is kept as a procedure whose body RETURNs one expression (Translator inlines it)
                             int start = pos;
+                            bool function = PeekIs("FUNCTION", 1);
                             Procedure p = ProcedureHeader(false);
                             p.Text = "CREATE" + source.Substring(toks[start].Start + toks[start].Text.Length);
-                            return new CreateProcStmt { Proc = p, Alter = kw == "ALTER" };
+                            return new CreateProcStmt { Proc = p, Alter = kw == "ALTER", Function = function };
                         }
-                        if (PeekIs("VIEW", 1) || PeekIs("FUNCTION", 1) || PeekIs("TRIGGER", 1))
+                        if (PeekIs("VIEW", 1) || PeekIs("TRIGGER", 1))
                         {
                             var rest = toks.Skip(pos).ToList();
                             pos = toks.Count;

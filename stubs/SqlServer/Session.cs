@@ -70,6 +70,11 @@ namespace SqlServerStandIn
 
         public string CurrentDb { get { return Database; } }
 
+        public Procedure Function(string name)
+        {
+            return Catalog.LoadProcedure(Conn, "main", name, "FN");
+        }
+
         public SqlType VariableType(string name)
         {
             Variable v;
@@ -264,7 +269,7 @@ namespace SqlServerStandIn
             if (cp != null)
             {
                 Procedure parsed = Parser.ParseProcedure(cp.Proc.Text);
-                Catalog.SaveProcedure(Conn, "main", parsed, cp.Alter);
+                Catalog.SaveProcedure(Conn, "main", parsed, cp.Alter, cp.Function ? "FN" : "P");
                 return Flow.Next;
             }
             var es = s as ExecStmt;
@@ -531,6 +536,9 @@ namespace SqlServerStandIn
                         Catalog.DropProcedure(Conn, "main", name[name.Count - 1].Text);
                     return;
                 case "DROP FUNCTION":
+                    foreach (List<Token> name in Parser.SplitCommas(t.Skip(2).ToList()))
+                        Catalog.DropProcedure(Conn, "main", name[name.Count - 1].Text, "FN");
+                    return;
                 case "DROP TRIGGER":
                     return;
             }

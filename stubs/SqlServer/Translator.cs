@@ -2,7 +2,8 @@
 // callers and their scripts use: [names], N'..', db..table / db.dbo.table / dbo.x, TOP n, ISNULL,
 // GETDATE, LEN, SUBSTRING, LEFT/RIGHT, CHARINDEX, CAST/CONVERT, DATEADD/DATEDIFF/DATEPART,
 // string + (run-time: concatenation or addition by the operands' kinds), "alias = expr",
-// 'string' aliases, ORDER BY 'alias', table hints, SELECT INTO, UPDATE/DELETE with FROM and joins.
+// 'string' aliases, ORDER BY 'alias', table hints, SELECT INTO, UPDATE/DELETE with FROM and joins, and
+// calls dbo.f(...) of scalar functions whose body is one RETURN (inlined).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +16,7 @@ namespace SqlServerStandIn
     {
         string CurrentDb { get; }
         SqlType VariableType(string name);
+        Procedure Function(string name);  // a scalar function (CREATE FUNCTION), or null
     }
 
     /// <summary>Name and type a result column gets when SQLite does not know them.</summary>
@@ -84,7 +86,7 @@ namespace SqlServerStandIn
         public static Translation Translate(List<Token> tokens, ITranslateContext ctx, bool typeColumns = true)
         {
             var t = new Translator(ctx);
-            List<Token> toks = t.Names(tokens);
+            List<Token> toks = t.Names(t.Inline(tokens));
             toks = t.Restructure(toks);
             t.typeColumns = typeColumns && toks.Count > 0 && toks[0].IsAny("SELECT", "WITH");
             int i = 0;
@@ -192,6 +194,57 @@ namespace SqlServerStandIn
                 o.Add(t);
             }
             return o;
+        }
+
+        /// <summary>Replaces each call dbo.f(args) of a scalar function by its RETURN expression, the arguments in place
+        /// of the parameters (functions of one RETURN only).</summary>
+        List<Token> Inline(List<Token> src)
+        {
+            var o = new List<Token>();
+            for (int i = 0; i < src.Count; i++)
+            {
+                Procedure fn = null;
+                if (i >= 2 && src[i].IsName && src[i - 1].IsSymbol(".") && src[i - 2].Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)
+                    && i + 1 < src.Count && src[i + 1].IsSymbol("(")) fn = ctx.Function(src[i].Text);
+                List<Token> body = fn == null ? null : ReturnExpr(fn.Body);
+                if (body == null) { o.Add(src[i]); continue; }
+                o.RemoveRange(o.Count - 2, 2);
+                var args = new List<List<Token>> { new List<Token>() };
+                int depth = 0, j = i + 2;
+                for (; j < src.Count; j++)
+                {
+                    if (src[j].IsSymbol(")") && depth == 0) break;
+                    if (src[j].IsSymbol("(")) depth++;
+                    if (src[j].IsSymbol(")")) depth--;
+                    if (src[j].IsSymbol(",") && depth == 0) args.Add(new List<Token>());
+                    else args[args.Count - 1].Add(src[j]);
+                }
+                o.Add(Token.Sym("("));
+                foreach (Token b in body)
+                {
+                    int k = b.Kind == TokenKind.Variable ? fn.Params.FindIndex(p => p.Name == b.Text.ToLowerInvariant()) : -1;
+                    if (k < 0) { o.Add(b); continue; }
+                    o.Add(Token.Sym("("));
+                    o.AddRange(k < args.Count ? Inline(args[k]) : new List<Token> { Token.Word("NULL") });
+                    o.Add(Token.Sym(")"));
+                }
+                o.Add(Token.Sym(")"));
+                i = j;
+            }
+            return o;
+        }
+
+        static List<Token> ReturnExpr(List<Stmt> body)
+        {
+            foreach (Stmt s in body ?? new List<Stmt>())
+            {
+                var r = s as ReturnStmt;
+                if (r != null) return r.Expr;
+                var b = s as Block;
+                List<Token> e = b == null ? null : ReturnExpr(b.Body);
+                if (e != null) return e;
+            }
+            return null;
         }
 
         Token Var(string name)

@@ -18,9 +18,10 @@ IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 11) ORDER BY WebID
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00002')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00002', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 5) ORDER BY WebID
+-- Bills of this set take quantities in several units, the customer's own prices and discounts.
 IF NOT EXISTS (SELECT * FROM Mb_SysConfig)
 	INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype)
-	VALUES ('00001', '00001', 0, 0, '1', '1', 0, N'总仓', N'张三')
+	VALUES ('00001', '00001', 1, 1, '1', '1', 1, N'总仓', N'张三')
 GO
 -- List columns of the bill pages (lines) and the stock count page, every one shown to every operator.
 IF NOT EXISTS (SELECT * FROM MB_Fields)

@@ -1,7 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the HH 8.1 products' own tables (hh366_81 and
 -- hhⅡ_81: prefixed column names) that the mobile site's login, menu, operator, rights, bill-number and
--- trial code reads, and the tables and procedures of its stock-count, account, profit, cash-and-bank and
--- bill-audit pages, with a few rows. Run into each sample HH 8.1 account database before
+-- trial code reads, and the tables, procedures and function of its bill, order, stock-count, stock, account,
+-- profit, cash-and-bank and bill-audit pages, with a few rows. Run into each sample HH 8.1 account database before
 -- web/db/hh/<version>.sql; re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'sysdata')
 CREATE TABLE sysdata (subno int NOT NULL, SubName varchar(50) NOT NULL, SubValue nvarchar(100) NOT NULL)
@@ -19,25 +19,62 @@ CREATE TABLE btype (btypeid varchar(50) NOT NULL PRIMARY KEY, ParId varchar(50) 
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'ptype')
 CREATE TABLE ptype (ptypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, pusercode varchar(50) NOT NULL,
 	pfullname nvarchar(50) NOT NULL, pnamepy varchar(50) NOT NULL DEFAULT '', BarCode varchar(50) NOT NULL DEFAULT '',
-	Unit1 nvarchar(10) NOT NULL DEFAULT '', Unit2 nvarchar(10) NOT NULL DEFAULT '', UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0,
-	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0,
+	Unit1 nvarchar(10) NOT NULL DEFAULT '', Unit2 nvarchar(10) NOT NULL DEFAULT '', Unit3 nvarchar(10) NOT NULL DEFAULT '',
+	UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0, UnitRate2 decimal(18, 4) NOT NULL DEFAULT 0,
+	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0,
 	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
+-- Units of a product beyond its first (UCode 2 = Unit2, 3 = Unit3; URate = first units in one), customer /
+-- supplier prices by unit (price) and the stock of each warehouse by batch (GoodsOrder 0 = no batch).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'UnitPrice')
+CREATE TABLE UnitPrice (ptypeID varchar(50) NOT NULL, UCode int NOT NULL, UName nvarchar(10) NOT NULL, URate decimal(18, 4) NOT NULL,
+	BarCode varchar(50) NOT NULL DEFAULT '', preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'price')
+CREATE TABLE price (BtypeID varchar(50) NOT NULL, PtypeID varchar(50) NOT NULL, UCode int NOT NULL DEFAULT 1,
+	saleprice decimal(18, 4) NOT NULL DEFAULT 0, salediscount decimal(18, 4) NOT NULL DEFAULT 1,
+	costPrice decimal(18, 4) NOT NULL DEFAULT 0, buydiscount decimal(18, 4) NOT NULL DEFAULT 1)
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'GoodsStocks')
+CREATE TABLE GoodsStocks (ktypeid varchar(50) NOT NULL, ptypeid varchar(50) NOT NULL, GoodsOrder int NOT NULL DEFAULT 0,
+	JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate varchar(10) NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0,
+	price decimal(18, 4) NOT NULL DEFAULT 0, total decimal(18, 4) NOT NULL DEFAULT 0)
+-- Lines of draft bills (Vchcode of DlyNdx; unit = UCode; goodsorder / jobnumber / outfactorydate = the batch).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDly')
-CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, date datetime NOT NULL)
+CREATE TABLE BakDly (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL DEFAULT 0, date datetime NOT NULL,
+	vchtype int NOT NULL DEFAULT 0, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', ptypeid varchar(50) NOT NULL DEFAULT '', unit int NOT NULL DEFAULT 1,
+	qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0, total decimal(18, 4) NOT NULL DEFAULT 0,
+	discount decimal(18, 4) NOT NULL DEFAULT 1, discountprice decimal(18, 4) NOT NULL DEFAULT 0,
+	discounttotal decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0, costprice decimal(18, 4) NOT NULL DEFAULT 0,
+	costtotal decimal(18, 4) NOT NULL DEFAULT 0, goodsorder int NOT NULL DEFAULT 0, jobnumber varchar(50) NOT NULL DEFAULT '',
+	outfactorydate varchar(10) NOT NULL DEFAULT '')
+-- Bills (draft = 1: not posted yet; checke = who entered it; VipCardID / SaveCardID = member and stored-value card).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdx')
 CREATE TABLE DlyNdx (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL,
 	vchtype int NOT NULL DEFAULT 0, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
 	ktypeid varchar(50) NOT NULL DEFAULT '', dtypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0,
-	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0)
+	summary nvarchar(200) NOT NULL DEFAULT '', draft int NOT NULL DEFAULT 0, checke varchar(50) NOT NULL DEFAULT '',
+	VipCardID int NOT NULL DEFAULT 0, VipDiscount decimal(18, 4) NOT NULL DEFAULT 0, SaveCardID int NOT NULL DEFAULT 0)
+-- Sale orders and their lines.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
-CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL)
+CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL,
+	vchtype int NOT NULL DEFAULT 151, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
+	ktypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0, qty decimal(18, 4) NOT NULL DEFAULT 0,
+	summary nvarchar(200) NOT NULL DEFAULT '', checke varchar(50) NOT NULL DEFAULT '', ReachDate varchar(20) NOT NULL DEFAULT '')
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDlyOrder')
+CREATE TABLE BakDlyOrder (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,
+	btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '', ktypeid varchar(50) NOT NULL DEFAULT '',
+	ptypeid varchar(50) NOT NULL, unit int NOT NULL DEFAULT 1, qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
+	total decimal(18, 4) NOT NULL DEFAULT 0, discount decimal(18, 4) NOT NULL DEFAULT 1, discountprice decimal(18, 4) NOT NULL DEFAULT 0,
+	discounttotal decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0, costprice decimal(18, 4) NOT NULL DEFAULT 0,
+	goodsorder int NOT NULL DEFAULT 0, jobnumber varchar(50) NOT NULL DEFAULT '', outfactorydate varchar(10) NOT NULL DEFAULT '')
+-- Member cards: cardstate 0 in use, 1 stopped, 2 lost; a card type with lsSave = 1 is a stored-value card
+-- (SavePass its password); discount in percent; LimitCount = uses allowed (0 = no limit).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VIPCardTypes')
 CREATE TABLE VIPCardTypes (CardTypeID int NOT NULL PRIMARY KEY, cardkind nvarchar(50) NOT NULL, discount decimal(18, 4) NOT NULL,
 	lsSave int NOT NULL DEFAULT 0, LimitCount int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VIPCards')
 CREATE TABLE VIPCards (cardid int NOT NULL PRIMARY KEY, cardno varchar(50) NOT NULL, btypeid varchar(50) NOT NULL,
 	CardTypeID int NOT NULL, ValidDate datetime NOT NULL, SavePass varchar(20) NOT NULL DEFAULT '', usedcount int NOT NULL DEFAULT 0,
-	cardstate int NOT NULL DEFAULT 1)
+	cardstate int NOT NULL DEFAULT 0)
 -- Accounts (5 characters a level; total00 = opening balance), departments, bill types (VCHTYPE 0 = the
 -- class of all bills; comment '1' = audited on the phone), the account lines of posted bills, the audit
 -- steps of draft bills (one row a level with its auditor; Audited = 1 once passed) and the stock counts
@@ -95,18 +132,41 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM ptype)
 BEGIN
-	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 2, 2)
+	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 3, 3)
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
 		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', 'KQS', '6900000000011', N'瓶', N'箱', 24, 2, 1.5)
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
 		VALUES ('0000100002', '00001', 'SP002', N'绿茶', 'LC', '6900000000028', N'瓶', N'箱', 12, 3.5, 2.8)
+	-- Kept by batch (costmode 3), in cups, trays of 4 and cases of 24.
+	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, Unit3, UnitRate1, UnitRate2, preprice1, preprice4, costmode)
+		VALUES ('0000100003', '00001', 'SP003', N'酸奶', 'SN', '6900000000035', N'杯', N'板', N'箱', 4, 24, 5, 3.6, 3)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100001', 2, N'箱', 24, '6900000000110', 45, 33)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100002', 2, N'箱', 12, '6900000000127', 40, 32)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 2, N'板', 4, '6900000000134', 19, 14)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 3, N'箱', 24, '6900000000141', 110, 84)
+	-- 华东商场's own prices of 矿泉水 by bottle and by case; 明达食品厂's purchase price.
+	INSERT INTO price (BtypeID, PtypeID, UCode, saleprice, salediscount, costPrice, buydiscount) VALUES ('0000100001', '0000100001', 1, 1.8, 0.95, 0, 1)
+	INSERT INTO price (BtypeID, PtypeID, UCode, saleprice, salediscount, costPrice, buydiscount) VALUES ('0000100001', '0000100001', 2, 42, 0.9, 0, 1)
+	INSERT INTO price (BtypeID, PtypeID, UCode, saleprice, salediscount, costPrice, buydiscount) VALUES ('0000200001', '0000100001', 1, 0, 1, 1.2, 0.98)
+	INSERT INTO GoodsStocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100001', 240, 1.5, 360)
+	INSERT INTO GoodsStocks (ktypeid, ptypeid, qty, price, total) VALUES ('00001', '0000100002', 60, 2.8, 168)
+	INSERT INTO GoodsStocks (ktypeid, ptypeid, qty, price, total) VALUES ('00002', '0000100001', 48, 1.5, 72)
+	INSERT INTO GoodsStocks (ktypeid, ptypeid, GoodsOrder, JobNumber, OutFactoryDate, qty, price, total)
+		VALUES ('00001', '0000100003', 1, 'B20110101', '2011-01-01', 48, 3.5, 168)
+	INSERT INTO GoodsStocks (ktypeid, ptypeid, GoodsOrder, JobNumber, OutFactoryDate, qty, price, total)
+		VALUES ('00001', '0000100003', 2, 'B20110110', '2011-01-10', 24, 3.75, 90)
 END
-IF NOT EXISTS (SELECT * FROM BakDly)
-	INSERT INTO BakDly (date) VALUES ('2011-01-01')
 IF NOT EXISTS (SELECT * FROM VIPCardTypes)
+BEGIN
 	INSERT INTO VIPCardTypes (CardTypeID, cardkind, discount) VALUES (1, N'金卡', 90)
+	INSERT INTO VIPCardTypes (CardTypeID, cardkind, discount, lsSave) VALUES (2, N'储值卡', 85, 1)
+END
 IF NOT EXISTS (SELECT * FROM VIPCards)
+BEGIN
 	INSERT INTO VIPCards (cardid, cardno, btypeid, CardTypeID, ValidDate) VALUES (1, 'VIP001', '0000100001', 1, '2030-12-31')
+	INSERT INTO VIPCards (cardid, cardno, btypeid, CardTypeID, ValidDate, SavePass) VALUES (2, 'VIP002', '0000100002', 2, '2030-12-31', '666')
+	INSERT INTO VIPCards (cardid, cardno, btypeid, CardTypeID, ValidDate, cardstate) VALUES (3, 'VIP003', '0000100001', 1, '2030-12-31', 1)
+END
 GO
 
 -- System values of the profit, cash and account pages, accounts, departments, bill types, an open stock
@@ -190,6 +250,13 @@ BEGIN
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 1 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
+	-- The lines of the drafts.
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100002', 60, 4, 240, 4, 240 FROM DlyNdx WHERE Number = 'XS-20110112-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 80, 1.5, 120, 1.5, 120 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 48, 2, 96, 2, 96 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
 END
 GO
 
@@ -424,4 +491,74 @@ FROM DlyNdx n
 	LEFT JOIN dtype d ON d.dtypeid = n.dtypeid
 WHERE n.draft = 1
 ORDER BY n.date, n.Vchcode
+GO
+
+-- A quantity of @dQty in unit @nUCode of product @szPtypeID told in whole larger units, largest first:
+-- @nMode 6 = cases of Unit3, 5 = units of Unit2 left over, 4 = first units left over.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'f_UnitPricefuzhu')
+DROP FUNCTION f_UnitPricefuzhu
+GO
+CREATE FUNCTION f_UnitPricefuzhu (@szPtypeID varchar(50), @nUCode int, @dQty numeric(18, 4), @nMode int)
+RETURNS numeric(18, 4)
+AS
+BEGIN
+	RETURN (SELECT CASE @nMode WHEN 6 THEN c.q3 WHEN 5 THEN c.q2 ELSE c.b - c.q3 * ISNULL(c.r3, 0) - c.q2 * ISNULL(c.r2, 0) END
+		FROM (SELECT b.b, b.r2, b.r3, ISNULL(FLOOR(b.b / b.r3), 0) AS q3,
+				ISNULL(FLOOR((b.b - ISNULL(FLOOR(b.b / b.r3) * b.r3, 0)) / b.r2), 0) AS q2
+			FROM (SELECT @dQty * ISNULL((SELECT u.URate FROM UnitPrice u WHERE u.ptypeID = @szPtypeID AND u.UCode = @nUCode), 1) AS b,
+				(SELECT u.URate FROM UnitPrice u WHERE u.ptypeID = @szPtypeID AND u.UCode = 2) AS r2,
+				(SELECT u.URate FROM UnitPrice u WHERE u.ptypeID = @szPtypeID AND u.UCode = 3) AS r3) b) c)
+END
+GO
+
+-- The member card of number @szCardNo (CardID, its customer and type). @szBtypeID and @szOperatorID are
+-- accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetVipSelect')
+DROP PROCEDURE p_hh_GetVipSelect
+GO
+CREATE PROCEDURE p_hh_GetVipSelect
+	@szCardNo varchar(50),
+	@szBtypeID varchar(50) = '',
+	@szOperatorID varchar(50) = ''
+AS
+SELECT c.cardid AS CardID, c.cardno, c.btypeid, c.CardTypeID, t.cardkind, c.ValidDate
+FROM VIPCards c INNER JOIN VIPCardTypes t ON t.CardTypeID = c.CardTypeID
+WHERE c.cardno = @szCardNo
+GO
+
+-- The discount (percent) card @VIPCardID gives on a bill of type @nVchType; @iAutoDiscount 0.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetVIPDiscount')
+DROP PROCEDURE p_hh_GetVIPDiscount
+GO
+CREATE PROCEDURE p_hh_GetVIPDiscount
+	@nVchType int,
+	@VIPCardID varchar(50),
+	@VIPDisCount numeric(18, 4) = 0 OUTPUT,
+	@iAutoDiscount numeric(18, 4) = 0 OUTPUT
+AS
+SET @VIPDisCount = NULL
+SELECT @VIPDisCount = t.discount FROM VIPCards c INNER JOIN VIPCardTypes t ON t.CardTypeID = c.CardTypeID
+WHERE CONVERT(varchar(20), c.cardid) = @VIPCardID
+SET @VIPDisCount = ISNULL(@VIPDisCount, 100)
+SET @iAutoDiscount = 0
+GO
+
+-- The batches of product @szPtypeID in warehouse @szKtypeID with stock (@cMode 'R', @szTable 'GoodsStocks'):
+-- GoodsOrder, JobNumber, OutFactoryDate, qty, price, total. The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_ROnePKGoodsStock')
+DROP PROCEDURE p_hh_ROnePKGoodsStock
+GO
+CREATE PROCEDURE p_hh_ROnePKGoodsStock
+	@cMode char(1),
+	@szTable varchar(50),
+	@szPtypeID varchar(50),
+	@szBtypeID varchar(50) = '',
+	@szKtypeID varchar(50),
+	@szJobNumber varchar(50) = '',
+	@OperatorID varchar(50) = ''
+AS
+SELECT g.GoodsOrder, g.JobNumber, g.OutFactoryDate, g.qty, g.price, g.total
+FROM GoodsStocks g
+WHERE g.ptypeid = @szPtypeID AND g.ktypeid = @szKtypeID AND g.GoodsOrder > 0 AND g.qty <> 0
+ORDER BY g.GoodsOrder
 GO

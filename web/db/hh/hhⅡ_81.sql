@@ -515,6 +515,60 @@ WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
 ORDER BY t.pusercode
 GO
 
+-- 单据录入的商品列表：@szparid 下的末级商品（'00000' 为全部），附多单位、单价、成本方式（3 为批次）及仓库 @szktypeid 的库存数量；
+-- @bhaveqty、@operatorid、@displaystop 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_p_hh_GetBSGoodsTree')
+DROP PROCEDURE mb_p_hh_GetBSGoodsTree
+GO
+CREATE PROCEDURE mb_p_hh_GetBSGoodsTree
+	@szparid varchar(50) = '00000',
+	@szktypeid varchar(50) = '',
+	@bhaveqty varchar(10) = '1',
+	@operatorid varchar(50) = '',
+	@displaystop int = 0
+AS
+SELECT t.ptypeid, t.pusercode, t.pfullname, t.pnamepy, t.BarCode AS barcode, t.Unit1 AS unit1, t.Unit2 AS unit2, t.Unit3 AS unit3,
+	t.UnitRate1, t.UnitRate2, t.costmode, t.preprice1 AS recPrice, t.preprice4,
+	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid), 0) AS qty
+FROM ptype t
+WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+	AND (ISNULL(@szparid, '') IN ('', '00000') OR t.ptypeid LIKE @szparid + '%')
+ORDER BY t.pusercode
+GO
+
+-- 跟踪单价与折扣：@istraceprice = 1 时先取往来单位 @szBtypeId 该商品该单位（@nUCode）的价格（进货类 34、6 取进价与进货折扣，
+-- 其余取售价与销售折扣）；没有时取商品该单位的预设价（销售 preprice1，进货 preprice4），折扣 1。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_GetTracePrice')
+DROP PROCEDURE MB_p_hh_GetTracePrice
+GO
+CREATE PROCEDURE MB_p_hh_GetTracePrice
+	@szPtypeId varchar(50),
+	@nVchtype int,
+	@szBtypeId varchar(50),
+	@nUCode int = 1,
+	@istraceprice int = 0,
+	@dTracePrice numeric(18, 4) = 0 OUTPUT,
+	@dTraceDiscount numeric(18, 4) = 1 OUTPUT
+AS
+DECLARE @Buy int
+SET @Buy = CASE WHEN @nVchtype IN (34, 6) THEN 1 ELSE 0 END
+SET @dTracePrice = NULL
+SET @dTraceDiscount = NULL
+IF @istraceprice = 1
+	SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN p.costPrice ELSE p.saleprice END,
+		@dTraceDiscount = CASE WHEN @Buy = 1 THEN p.buydiscount ELSE p.salediscount END
+	FROM price p WHERE p.BtypeID = @szBtypeId AND p.PtypeID = @szPtypeId AND p.UCode = @nUCode
+IF ISNULL(@dTracePrice, 0) = 0
+BEGIN
+	IF ISNULL(@nUCode, 1) = 1
+		SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN t.preprice4 ELSE t.preprice1 END FROM ptype t WHERE t.ptypeid = @szPtypeId
+	ELSE
+		SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN u.preprice4 ELSE u.preprice1 END FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode
+END
+SET @dTracePrice = ISNULL(@dTracePrice, 0)
+SET @dTraceDiscount = ISNULL(@dTraceDiscount, 1)
+GO
+
 -- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
 -- numbered after every number given out before and every number the bill tables hold.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetBillCode')
@@ -547,6 +601,133 @@ IF ISNUMERIC(RIGHT(ISNULL(@Max, ''), 4)) = 1
 SET @No = @No + 1
 UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
+GO
+
+-- 手机单据存为草稿（DlyNdx.draft = 1）：单据名称定单据类型（销售单 11，入库单、进货单 34）；
+-- @MVipCode 为会员卡号或卡 ID，@MBillNumberID 返回新单据的 Vchcode。@Type 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBillIndex')
+DROP PROCEDURE MB_InsertBillIndex
+GO
+CREATE PROCEDURE MB_InsertBillIndex
+	@Type int = 1,
+	@MBillDate varchar(10),
+	@MBillCode varchar(200),
+	@MBillName varchar(50),
+	@MExplain varchar(50) = '',
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MCheckE varchar(50) = '',
+	@MTotalMoney numeric(18, 4) = 0,
+	@MTotalQty numeric(18, 4) = 0,
+	@MVipCode varchar(50) = '',
+	@MVIPDisCount numeric(18, 4) = 0,
+	@MBillNumberID int = 0 OUTPUT,
+	@MSaveCardID int = 0
+AS
+INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, total, summary, draft, checke, VipCardID, VipDiscount, SaveCardID)
+VALUES (@MBillCode, @MBillDate,
+	CASE WHEN @MBillName = N'销售单' THEN 11 WHEN @MBillName IN (N'入库单', N'进货单') THEN 34 ELSE 0 END,
+	ISNULL(@MBtypeId, ''), ISNULL(@MEtypeId, ''), ISNULL(@MKtypeId, ''), ISNULL(@MTotalMoney, 0), ISNULL(@MExplain, ''), 1,
+	ISNULL(@MCheckE, ''), CASE WHEN ISNUMERIC(@MVipCode) = 1 THEN CONVERT(int, @MVipCode) ELSE 0 END,
+	ISNULL(@MVIPDisCount, 0), ISNULL(@MSaveCardID, 0))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 草稿单据的一行商品（BakDly）：金额 total 为折前金额 @MSaleTotal，折后为 @Mdiscounttotal；@unit 为单位序号，
+-- @batchs、@batchnumber、@MProdate 为批次。@Type、@MTotal 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertSaleBill')
+DROP PROCEDURE MB_InsertSaleBill
+GO
+CREATE PROCEDURE MB_InsertSaleBill
+	@Type int = 1,
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@MBillName varchar(10),
+	@MDate varchar(10),
+	@MBillNumberId numeric(18, 0),
+	@MPtypeId varchar(50),
+	@MQty numeric(18, 4),
+	@MSalePrice numeric(18, 4),
+	@MTotal numeric(18, 4) = 0,
+	@MDiscount numeric(18, 4) = 1,
+	@MDiscountPrice numeric(18, 4) = 0,
+	@MnCostMode int = 0,
+	@Mdiscounttotal numeric(18, 4) = 0,
+	@MSaleTotal numeric(18, 4) = 0,
+	@unit int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(50) = '',
+	@MCostPrice numeric(18, 4) = 0,
+	@MCostTotal numeric(18, 4) = 0,
+	@MProdate varchar(10) = ''
+AS
+INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, unit, qty, price, total, discount, discountprice,
+	discounttotal, costmode, costprice, costtotal, goodsorder, jobnumber, outfactorydate)
+VALUES (@MBillNumberId, @MDate, CASE WHEN @MBillName = N'销售单' THEN 11 WHEN @MBillName IN (N'入库单', N'进货单') THEN 34 ELSE 0 END,
+	ISNULL(@Mbtypeid, ''), ISNULL(@Metypeid, ''), ISNULL(@Mktypeid, ''), @MPtypeId, ISNULL(@unit, 1), @MQty, @MSalePrice,
+	ISNULL(@MSaleTotal, 0), ISNULL(@MDiscount, 1), ISNULL(@MDiscountPrice, 0), ISNULL(@Mdiscounttotal, 0), ISNULL(@MnCostMode, 0),
+	ISNULL(@MCostPrice, 0), ISNULL(@MCostTotal, 0), ISNULL(@batchs, 0), ISNULL(@batchnumber, ''), ISNULL(@MProdate, ''))
+GO
+
+-- 销售订单（DlyNdxOrder，类型 151）：@MBillNumberID 返回新订单的 Vchcode。@Type、@MBillName 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertOrderIndex')
+DROP PROCEDURE MB_InsertOrderIndex
+GO
+CREATE PROCEDURE MB_InsertOrderIndex
+	@Type int = 1,
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MBillDate varchar(50),
+	@MBillCode varchar(50),
+	@MBillName varchar(50) = '',
+	@MTotalMoney numeric(18, 4) = 0,
+	@MTotalQty numeric(18, 4) = 0,
+	@MComment varchar(200) = '',
+	@MChecke varchar(200) = '',
+	@MReachDate varchar(200) = '',
+	@MBillNumberID int = 0 OUTPUT
+AS
+INSERT INTO DlyNdxOrder (Number, date, vchtype, btypeid, etypeid, ktypeid, total, qty, summary, checke, ReachDate)
+VALUES (@MBillCode, @MBillDate, 151, ISNULL(@MBtypeId, ''), ISNULL(@MEtypeId, ''), ISNULL(@MKtypeId, ''), ISNULL(@MTotalMoney, 0),
+	ISNULL(@MTotalQty, 0), ISNULL(@MComment, ''), ISNULL(@MChecke, ''), ISNULL(@MReachDate, ''))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售订单的一行商品（BakDlyOrder）：@numTotal 为折前金额，@discounttotal 为折后金额，@intIsUnitTow 为单位序号。
+-- @Type 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UpdateOrderBill')
+DROP PROCEDURE MB_UpdateOrderBill
+GO
+CREATE PROCEDURE MB_UpdateOrderBill
+	@Type int = 1,
+	@intBillNumberID numeric(18, 0),
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@chvPTypeID varchar(50),
+	@numQty numeric(18, 4),
+	@numPrice numeric(18, 4),
+	@numTotal numeric(18, 4) = 0,
+	@numDiscount numeric(18, 4) = 1,
+	@numDiscountPrice numeric(18, 4) = 0,
+	@Mdate varchar(10),
+	@discounttotal numeric(18, 4) = 0,
+	@intIsUnitTow int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(50) = '',
+	@MnCostMode int = 0,
+	@MCostPrice numeric(18, 4) = 0,
+	@MProdate varchar(10) = ''
+AS
+INSERT INTO BakDlyOrder (Vchcode, date, btypeid, etypeid, ktypeid, ptypeid, unit, qty, price, total, discount, discountprice,
+	discounttotal, costmode, costprice, goodsorder, jobnumber, outfactorydate)
+VALUES (@intBillNumberID, @Mdate, ISNULL(@Mbtypeid, ''), ISNULL(@Metypeid, ''), ISNULL(@Mktypeid, ''), @chvPTypeID,
+	ISNULL(@intIsUnitTow, 1), @numQty, @numPrice, ISNULL(@numTotal, 0), ISNULL(@numDiscount, 1), ISNULL(@numDiscountPrice, 0),
+	ISNULL(@discounttotal, 0), ISNULL(@MnCostMode, 0), ISNULL(@MCostPrice, 0), ISNULL(@batchs, 0), ISNULL(@batchnumber, ''),
+	ISNULL(@MProdate, ''))
 GO
 
 -- Member card discount: no row when the card number is unknown; discount (percent, first column),

@@ -1,0 +1,163 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Site.Tests
+{
+    /// <summary>
+    /// The pages of the HH 8.1 menus (versions hh366_81 and hhⅡ_81), run as a phone browser runs them on the sample
+    /// account sets; what a page stored is read back from the SQL Server stand-in. The HH II set takes quantities in
+    /// several units and the customer's own prices (its Mb_SysConfig), the HH 366 set does not.
+    /// </summary>
+    public class HH8Tests : IDisposable
+    {
+        const string HH366 = "HH 366 8.1 示例账套", HH366Db = "hh366_81demo";
+        const string HH2 = "HH II 8.1 示例账套", HH2Db = "hh2_81demo";
+        readonly SiteSettings settings = new SiteSettings();
+
+        public HH8Tests()
+        {
+            settings.Configure("HHuang");
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
+        }
+
+        /// <summary>Logs in and follows the menu link of the page.</summary>
+        static Browser Open(string accountSet, string page, string user = "admin", string password = "123")
+        {
+            Browser browser = LoginTests.LogIn(accountSet, user, password);
+            browser.Get("Main.aspx");
+            Match link = Regex.Match(browser.Html, "<a href=\"(" + Regex.Escape(page) + "[^\"]*)\">");
+            Assert.True(link.Success, page + " is not on the menu of " + user);
+            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.DoesNotContain("Exception", browser.Html);
+            return browser;
+        }
+
+        /// <summary>The value of a text box of the current page.</summary>
+        static string Value(Browser browser, string name)
+        {
+            Match m = Regex.Match(browser.Html, "<input type=\"text\" name=\"" + Regex.Escape(name) + "\"[^>]* value=\"([^\"]*)\"");
+            Assert.True(m.Success, "no text box " + name);
+            return HttpUtility.HtmlDecode(m.Groups[1].Value);
+        }
+
+        /// <summary>The number a bill was saved under: the one shown, or the one the page says it took instead.</summary>
+        static string SavedNumber(Browser browser, string shown)
+        {
+            Assert.Contains("保存成功！", browser.Alerts());
+            foreach (string alert in browser.Alerts())
+            {
+                Match m = Regex.Match(alert, "系统自动修改为(.+)$");
+                if (m.Success) return m.Groups[1].Value;
+            }
+            return shown;
+        }
+
+        /// <summary>Rows of a query on an account database of the stand-in (@p0, @p1, ... are the arguments).</summary>
+        static DataTable Query(string db, string sql, params object[] args)
+        {
+            using (var connection = new SqlConnection(string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}",
+                SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db)))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                for (int i = 0; i < args.Length; i++) command.Parameters.AddWithValue("@p" + i, args[i]);
+                var table = new DataTable();
+                new SqlDataAdapter(command).Fill(table);
+                return table;
+            }
+        }
+
+        [Fact]
+        public void ASaleBillIsSavedAsADraftWithItsLinesBatchAndStoredValueCard()
+        {
+            Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandVip", "TBVip", "VIP002");
+            browser.Post("cmdVipOK", "txtVipPwd", "000");
+            Assert.Equal(new[] { "密码错误,请重新输入！" }, browser.Alerts());
+            browser.Post("cmdVipOK", "txtVipPwd", "666");
+            Assert.Equal(new[] { "会员卡操作成功。" }, browser.Alerts());
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            Assert.Equal("华东商场", Value(browser, "TBBtype"));
+            browser.Post("Commandbody");
+
+            browser.Post("CommandP", "TBPtype", "酸奶");
+            Assert.Contains("B20110110", browser.Html);
+            browser.PostEvent("HHBatchControl$BatchList", "1");
+            browser.Post("CommandAdd", "TBQty", "5");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal("矿泉水", Value(browser, "TBPtype"));
+            Assert.Equal("0.85", Value(browser, "TBDiscount"));
+            browser.Post("CommandAdd", "TBQty", "3");
+            browser.PostEvent("PtypeLists", "0");
+            browser.Post("CommandAdd", "TBQty", "6");
+            browser.PostEvent("PtypeLists", "1");
+            browser.Post("CommandDel");
+            browser.Post("CommandConfirm");
+            number = SavedNumber(browser, number);
+
+            DataTable bill = Query(HH366Db, "select Vchcode, vchtype, btypeid, total, draft, SaveCardID from DlyNdx where Number = @p0", number);
+            Assert.Equal(1, bill.Rows.Count);
+            Assert.Equal(new object[] { 11, "0000100001", 25.5m, 1, 2 },
+                new object[] { Convert.ToInt32(bill.Rows[0]["vchtype"]), bill.Rows[0]["btypeid"], Convert.ToDecimal(bill.Rows[0]["total"]),
+                    Convert.ToInt32(bill.Rows[0]["draft"]), Convert.ToInt32(bill.Rows[0]["SaveCardID"]) });
+            DataTable lines = Query(HH366Db, "select ptypeid, qty, price, discount, discounttotal, goodsorder, jobnumber from BakDly where Vchcode = @p0",
+                bill.Rows[0]["Vchcode"]);
+            Assert.Equal(1, lines.Rows.Count);
+            Assert.Equal(new object[] { "0000100003", 6m, 5m, 0.85m, 25.5m, 2, "B20110110" },
+                new object[] { lines.Rows[0]["ptypeid"], Convert.ToDecimal(lines.Rows[0]["qty"]), Convert.ToDecimal(lines.Rows[0]["price"]),
+                    Convert.ToDecimal(lines.Rows[0]["discount"]), Convert.ToDecimal(lines.Rows[0]["discounttotal"]),
+                    Convert.ToInt32(lines.Rows[0]["goodsorder"]), lines.Rows[0]["jobnumber"] });
+        }
+
+        [Fact]
+        public void ASaleBillLineTakesTheCustomersPriceOfAnotherUnitAndAQuantityInSeveralUnits()
+        {
+            Browser browser = Open(HH2, "Bill/SaleBillByhh8.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "1.8", "0.95" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+
+            browser.Post("cmdPriceForm");
+            browser.Post("MultiUnitsControl1$CmdSetPrice", "MultiUnitsControl1$SelectionListPrice", "1");
+            Assert.Equal(new[] { "42", "0.9" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            browser.Post("CmdNum", "txtNum", "1");
+            Assert.Equal(new[] { "0", "1" }, new[] { Value(browser, "HelpWriteUnitControl1$txtUnit1"), Value(browser, "HelpWriteUnitControl1$txtUnit2") });
+            browser.Post("HelpWriteUnitControl1$Cmdsubmit", "HelpWriteUnitControl1$txtUnit1", "6", "HelpWriteUnitControl1$txtUnit2", "1");
+            Assert.Equal("1.25", Value(browser, "txtNum"));
+            browser.Post("CommandAdd");
+            browser.Post("CommandConfirm");
+            number = SavedNumber(browser, number);
+
+            DataTable lines = Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from BakDly l inner join DlyNdx n on n.Vchcode = l.Vchcode"
+                + " where n.Number = @p0", number);
+            Assert.Equal(1, lines.Rows.Count);
+            Assert.Equal(new object[] { 2, 1.25m, 42m, 0.9m, 47.25m },
+                new object[] { Convert.ToInt32(lines.Rows[0]["unit"]), Convert.ToDecimal(lines.Rows[0]["qty"]), Convert.ToDecimal(lines.Rows[0]["price"]),
+                    Convert.ToDecimal(lines.Rows[0]["discount"]), Convert.ToDecimal(lines.Rows[0]["discounttotal"]) });
+        }
+
+        [Fact]
+        public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
+        {
+            Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");
+            browser.Post("CommandVip", "TBVip", "VIP009");
+            Assert.Equal(new[] { "没有找到符合条件的会员卡。" }, browser.Alerts());
+            browser.Post("CommandVip", "TBVip", "VIP003");
+            Assert.Equal(new[] { "该卡无效。" }, browser.Alerts());
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+            Assert.Equal("", Value(browser, "TBPtype"));
+        }
+    }
+}
