@@ -147,6 +147,27 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void APurchaseBillIsSavedAsADraftAtTheSuppliersPrice()
+        {
+            Browser browser = Open(HH2, "Buy/BuyBillByhh8.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandBtype", "TBBtype", "明达");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "1.2", "0.98" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            browser.Post("CommandAdd", "txtNum", "24");
+            browser.Post("CommandConfirm");
+            number = SavedNumber(browser, number);
+
+            DataTable bill = Query(HH2Db, "select n.vchtype, n.btypeid, n.total, l.ptypeid, l.qty, l.discounttotal from DlyNdx n"
+                + " inner join BakDly l on l.Vchcode = n.Vchcode where n.Number = @p0", number);
+            Assert.Equal(1, bill.Rows.Count);
+            Assert.Equal(new object[] { 34, "0000200001", 28.22m, "0000100001", 24m, 28.22m },
+                new object[] { Convert.ToInt32(bill.Rows[0]["vchtype"]), bill.Rows[0]["btypeid"], Convert.ToDecimal(bill.Rows[0]["total"]),
+                    bill.Rows[0]["ptypeid"], Convert.ToDecimal(bill.Rows[0]["qty"]), Convert.ToDecimal(bill.Rows[0]["discounttotal"]) });
+        }
+
+        [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");

@@ -22,10 +22,11 @@ IF NOT EXISTS (SELECT * FROM Mb_SysConfig)
 	INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype)
 	VALUES ('00001', '00001', 0, 0, '1', '1', 0, N'总仓', N'张三')
 GO
--- List columns of the bill pages (lines) and the stock count page, every one shown to every operator.
+-- List columns of the bill pages (lines) and the stock count page, every one shown to every operator (the
+-- 8.1 bill pages and stock count number their lines themselves).
 IF NOT EXISTS (SELECT * FROM MB_Fields)
 BEGIN
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (13, 14, 15)
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
