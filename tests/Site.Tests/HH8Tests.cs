@@ -168,6 +168,29 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void ASaleOrderIsSavedWithItsArrivalDateAndLines()
+        {
+            Browser browser = Open(HH366, "Sale/SaleOrderByhh8.aspx");
+            string number = Regex.Match(browser.Html, "M-SHD-\\d{8}-\\d{4}").Value;
+            string arrival = DateTime.Today.AddDays(7).ToString("yyyy-MM-dd");
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.Post("CommandArrive");
+            browser.PostEvent("Calendar2", "d" + arrival.Replace("-", ""));
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.Post("CommandAdd", "TBQty", "12");
+            browser.Post("CommandConfirm");
+            number = SavedNumber(browser, number);
+
+            DataTable order = Query(HH366Db, "select n.btypeid, n.total, n.ReachDate, l.ptypeid, l.qty, l.price from DlyNdxOrder n"
+                + " inner join BakDlyOrder l on l.Vchcode = n.Vchcode where n.Number = @p0", number);
+            Assert.Equal(1, order.Rows.Count);
+            Assert.Equal(new object[] { "0000100002", 42m, arrival, "0000100002", 12m, 3.5m },
+                new object[] { order.Rows[0]["btypeid"], Convert.ToDecimal(order.Rows[0]["total"]), order.Rows[0]["ReachDate"],
+                    order.Rows[0]["ptypeid"], Convert.ToDecimal(order.Rows[0]["qty"]), Convert.ToDecimal(order.Rows[0]["price"]) });
+        }
+
+        [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");
