@@ -922,9 +922,9 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         sp[0].Value = "%" + fullname + "%";
         StringBuilder strSql = new StringBuilder();
 
-        if (App.softVertion == SoftVersion.hhII)
+        if (App.softVertion == SoftVersion.hhII_81)
         {
-            // Version hhII names the stock columns with a k prefix, so they are aliased to the
+            // Version hhII_81 names the stock columns with a k prefix, so they are aliased to the
             // names the other branch returns.
             strSql.Append(" select *,ktypeid as TypeId,kfullname as fullname,kusercode as usercode from stock ");
             strSql.Append(" where ");
@@ -971,7 +971,7 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         DataTable dt = new DataTable();
         // The procedure name depends on the software version, and so do the result columns. That
         // is why the barcode filter below checks which barcode column exists.
-        if (App.softVertion == SoftVersion.hhII)
+        if (App.softVertion == SoftVersion.hhII_81)
         {
             dt = db.RunProceduerDt("Mb_p_hh_GetBSGoodsTree", sp);
         }

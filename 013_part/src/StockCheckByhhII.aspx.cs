@@ -451,7 +451,7 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
         }
 
         //formBody是否有商品
-        if (ptypeDt.Rows.Count < 2)
+        if (StockCheck.Rows.Count < 2)
         {
             MobileClassLibrary.Common.MessageBox("请至少选择一种商品！");
             return;
@@ -476,18 +476,18 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
         bill.KtypeId = ((BaseObject)this.Session.Contents["ktype"]).TypeId;
         bill.BillCode = lblTag.Text;
 
-        // The last row of ptypeDt is the total row added by MobileTable.AddTotalInfo, so the body
+        // The last row of StockCheck is the total row added by MobileTable.AddTotalInfo, so the body
         // array has one slot fewer than the table and the loop stops before that row.
-        BillBody[] bodyArr = new BillBody[ptypeDt.Rows.Count - 1];//不要取最后一行
-        for (int i = 0; i < ptypeDt.Rows.Count - 1; i++)
+        BillBody[] bodyArr = new BillBody[StockCheck.Rows.Count - 1];//不要取最后一行
+        for (int i = 0; i < StockCheck.Rows.Count - 1; i++)
         {
             bodyArr[i] = new BillBody();
-            bodyArr[i].ChvPTypeID = ptypeDt.Rows[i]["PTypeId"].ToString();
+            bodyArr[i].ChvPTypeID = StockCheck.Rows[i]["PTypeId"].ToString();
             // Qty is the book quantity and PDQty is the counted quantity; both were stored as
             // rounded text when the line was added.
-            bodyArr[i].StockQty = Decimal.Parse(ptypeDt.Rows[i]["Qty"].ToString());
-            bodyArr[i].Qty = Decimal.Parse(ptypeDt.Rows[i]["PDQty"].ToString());
-            bodyArr[i].Total = Decimal.Parse(ptypeDt.Rows[i]["Total"].ToString());
+            bodyArr[i].StockQty = Decimal.Parse(StockCheck.Rows[i]["Qty"].ToString());
+            bodyArr[i].Qty = Decimal.Parse(StockCheck.Rows[i]["PDQty"].ToString());
+            bodyArr[i].Total = Decimal.Parse(StockCheck.Rows[i]["Total"].ToString());
         }
 
 

@@ -190,6 +190,68 @@ namespace Site.Tests
                     order.Rows[0]["ptypeid"], Convert.ToDecimal(order.Rows[0]["qty"]), Convert.ToDecimal(order.Rows[0]["price"]) });
         }
 
+        /// <summary>The counted quantity of a product (and batch) in the open count 1 of 总仓, 0 when not counted yet.</summary>
+        static decimal Counted(string db, string ptypeid, string jobNumber = "")
+        {
+            DataTable rows = Query(db, "select CheckedNumber from CheckedCount where UpdateTag = 1 and KTypeID = '00001' and PtypeID = @p0 and jobNumber = @p1",
+                ptypeid, jobNumber);
+            return rows.Rows.Count == 0 ? 0 : Convert.ToDecimal(rows.Rows[0][0]);
+        }
+
+        [Fact]
+        public void AStockCountStoresTheCountedQuantitiesOfGoodsAndBatchesInTheOpenCount()
+        {
+            decimal water = 200 + DateTime.Now.Second, yoghurt = 40 + DateTime.Now.Minute % 10;
+            Browser browser = Open(HH366, "Stock/StockCheckByhh8.aspx");
+            Assert.Equal(new[] { "总仓", "2011-01-31" }, new[] { Value(browser, "TBStock"), Value(browser, "TBDate") });
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(240m, decimal.Parse(Value(browser, "TBQty")));
+            browser.Post("CommandAdd", "PDQty", water.ToString());
+            browser.Post("CommandP", "TBPtype", "酸奶");
+            Assert.Contains("B20110110", browser.Html);
+            browser.PostEvent("BlockList", "0");
+            Assert.Equal(48m, decimal.Parse(Value(browser, "TBQty")));
+            browser.Post("CommandAdd", "PDQty", yoghurt.ToString());
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+
+            Assert.Equal(new[] { water, yoghurt }, new[] { Counted(HH366Db, "0000100001"), Counted(HH366Db, "0000100003", "B20110101") });
+        }
+
+        [Fact]
+        public void TheHHIIStockCountAddsTheCountedQuantityToTheOpenCount()
+        {
+            decimal before = Counted(HH2Db, "0000100001");
+            Browser browser = Open(HH2, "Stock/StockCheckByhhII.aspx");
+            browser.Post("CommandK", "TBStock", "总仓");
+            Assert.Equal("2011-01-31", Value(browser, "TBDate"));
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal("240", Value(browser, "TBQty"));
+            browser.Post("CommandAdd", "PDQty", "230");
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+
+            Assert.Equal(before + 230, Counted(HH2Db, "0000100001"));
+        }
+
+        [Fact]
+        public void TheStockCountRefusesADateBeforeTheYearStartAndAWarehouseWithoutAnOpenCount()
+        {
+            Browser browser = Open(HH366, "Stock/StockCheckByhh8.aspx");
+            browser.Post("CommandDate");
+            browser.PostEvent("Calendar1", "d20110105");
+            Assert.Equal(new[] { "盘点截止日期不能小于本年开始时间，请重新选择截止日期！" }, browser.Alerts());
+            browser.PostEvent("Calendar1", "d20110131");
+            Assert.Empty(browser.Alerts());
+            browser.Post("CommandK", "TBStock", "门店");
+            Assert.Equal("", Value(browser, "TBDate"));
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "只能处理总量盘点模式，新盘点前，请先到后台系统上做“新盘点”的处理 " }, browser.Alerts());
+        }
+
         [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {

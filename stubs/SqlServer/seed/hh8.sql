@@ -99,6 +99,13 @@ CREATE TABLE VchAudit (Vchcode int NOT NULL, AuditLevel int NOT NULL, etypeid va
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckTag')
 CREATE TABLE CheckTag (ktypeid varchar(50) NOT NULL, date datetime NOT NULL, updatetag int NOT NULL, etypeid varchar(50) NOT NULL DEFAULT '',
 	closed int NOT NULL DEFAULT 0)
+-- The counted quantities of an open stock count (UpdateTag of CheckTag), by product and batch, with the book
+-- quantity and amount when counted.
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckedCount')
+CREATE TABLE CheckedCount (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, UpdateTag int NOT NULL, KTypeID varchar(50) NOT NULL,
+	Date datetime NOT NULL, PtypeID varchar(50) NOT NULL, GoodsNo int NOT NULL DEFAULT 0, jobNumber varchar(50) NOT NULL DEFAULT '',
+	OutFactoryDate varchar(10) NOT NULL DEFAULT '', CheckedNumber decimal(18, 4) NOT NULL DEFAULT 0, StockQty decimal(18, 4) NOT NULL DEFAULT 0,
+	checkSideQty decimal(18, 4) NOT NULL DEFAULT 0, Total decimal(18, 4) NOT NULL DEFAULT 0, etypeid varchar(50) NOT NULL DEFAULT '')
 GO
 
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'DOG_DOGNO')
@@ -561,4 +568,64 @@ SELECT g.GoodsOrder, g.JobNumber, g.OutFactoryDate, g.qty, g.price, g.total
 FROM GoodsStocks g
 WHERE g.ptypeid = @szPtypeID AND g.ktypeid = @szKtypeID AND g.GoodsOrder > 0 AND g.qty <> 0
 ORDER BY g.GoodsOrder
+GO
+
+-- Stock of product @szPTypeID in warehouse @szKTypeID: @cMode 'JOB' one row a batch (Batchs = GoodsOrder,
+-- JobNumber, OutFactoryDate, QTY, price, TOTAL); otherwise one row over the batches of @JobNumber (all when
+-- empty): StockQty, total, PrePrice4 and PreTotal (the stock at the product's purchase price). The other
+-- parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_QueryOneGoodsStocks')
+DROP PROCEDURE P_HH_QueryOneGoodsStocks
+GO
+CREATE PROCEDURE P_HH_QueryOneGoodsStocks
+	@cMode varchar(10) = '',
+	@szKTypeID varchar(50),
+	@szPTypeID varchar(50),
+	@Price numeric(18, 4) = 0,
+	@JobNumber varchar(50) = '',
+	@OutFactoryDate varchar(10) = '',
+	@GoodsOrder varchar(10) = '0',
+	@qty numeric(18, 4) = 0,
+	@Date varchar(20) = '',
+	@Operator varchar(50) = ''
+AS
+IF @cMode = 'JOB'
+	SELECT g.GoodsOrder AS Batchs, g.JobNumber, g.OutFactoryDate, g.qty AS QTY, g.price, g.total AS TOTAL
+	FROM GoodsStocks g
+	WHERE g.ktypeid = @szKTypeID AND g.ptypeid = @szPTypeID AND g.GoodsOrder > 0 AND g.qty <> 0
+	ORDER BY g.GoodsOrder
+ELSE
+	SELECT CAST(ISNULL(SUM(g.qty), 0) AS decimal(18, 4)) AS StockQty, CAST(ISNULL(SUM(g.total), 0) AS decimal(18, 4)) AS total,
+		MAX(p.preprice4) AS PrePrice4, CAST(ISNULL(SUM(g.qty), 0) * MAX(p.preprice4) AS decimal(18, 4)) AS PreTotal
+	FROM ptype p LEFT JOIN GoodsStocks g ON g.ptypeid = p.ptypeid AND g.ktypeid = @szKTypeID
+		AND (ISNULL(@JobNumber, '') = '' OR g.JobNumber = @JobNumber)
+	WHERE p.ptypeid = @szPTypeID
+GO
+
+-- Adds a counted quantity @dQty of product @szPTypeID (batch @lGoodsNO, @JobNumber, @OutFactoryDate) to the
+-- open stock count @nUpdateTag of warehouse @szKTypeID, with the book quantity @StockQty and amount @Total.
+-- @lCostMode, @checkedmode and @CheckedID are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_SaveCheckedCount')
+DROP PROCEDURE p_hh_SaveCheckedCount
+GO
+CREATE PROCEDURE p_hh_SaveCheckedCount
+	@szKTypeID varchar(50),
+	@szPTypeID varchar(50),
+	@dQty numeric(18, 4),
+	@lGoodsNO int = 0,
+	@lCostMode int = 0,
+	@Date varchar(20),
+	@StockQty numeric(18, 4) = 0,
+	@checkSideQty numeric(18, 4) = 0,
+	@nUpdateTag varchar(20),
+	@JobNumber varchar(50) = '',
+	@OutFactoryDate varchar(10) = '',
+	@Total numeric(18, 4) = 0,
+	@etypeid varchar(50) = '',
+	@checkedmode int = 0,
+	@CheckedID int = 0
+AS
+INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, GoodsNo, jobNumber, OutFactoryDate, CheckedNumber, StockQty, checkSideQty, Total, etypeid)
+VALUES (CONVERT(int, @nUpdateTag), @szKTypeID, @Date, @szPTypeID, ISNULL(@lGoodsNO, 0), ISNULL(@JobNumber, ''), ISNULL(@OutFactoryDate, ''),
+	@dQty, ISNULL(@StockQty, 0), ISNULL(@checkSideQty, 0), ISNULL(@Total, 0), ISNULL(@etypeid, ''))
 GO

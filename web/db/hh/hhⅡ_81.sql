@@ -515,8 +515,8 @@ WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
 ORDER BY t.pusercode
 GO
 
--- 单据录入的商品列表：@szparid 下的末级商品（'00000' 为全部），附多单位、单价、成本方式（3 为批次）及仓库 @szktypeid 的库存数量；
--- @bhaveqty、@operatorid、@displaystop 接收而不用。
+-- 单据录入及盘点的商品列表：@szparid 下的末级商品（'00000' 为全部），附多单位、单价、成本方式（3 为批次）及仓库 @szktypeid 的库存数量；
+-- 盘点页另读 TypeId、UserCode、FullName、Namepy。@bhaveqty、@operatorid、@displaystop 接收而不用。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_p_hh_GetBSGoodsTree')
 DROP PROCEDURE mb_p_hh_GetBSGoodsTree
 GO
@@ -527,7 +527,8 @@ CREATE PROCEDURE mb_p_hh_GetBSGoodsTree
 	@operatorid varchar(50) = '',
 	@displaystop int = 0
 AS
-SELECT t.ptypeid, t.pusercode, t.pfullname, t.pnamepy, t.BarCode AS barcode, t.Unit1 AS unit1, t.Unit2 AS unit2, t.Unit3 AS unit3,
+SELECT t.ptypeid, t.pusercode, t.pfullname, t.pnamepy, t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName,
+	t.pnamepy AS Namepy, t.BarCode AS barcode, t.Unit1 AS unit1, t.Unit2 AS unit2, t.Unit3 AS unit3,
 	t.UnitRate1, t.UnitRate2, t.costmode, t.preprice1 AS recPrice, t.preprice4,
 	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid), 0) AS qty
 FROM ptype t
