@@ -253,6 +253,22 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void TheStockStatusShowsAProductsStockOfAWarehouseByNameOrBarcode()
+        {
+            Browser browser = Open(HH2, "Stock/StockStateBy8.aspx");
+            Assert.Equal("总仓", Value(browser, "TBStock"));
+            browser.Post("CommandQurey");
+            Assert.Equal(new[] { "请输入商品条码或名称，否则数据过大影响你的查询！" }, browser.Alerts());
+            browser.Post("CommandQurey", "TBPtype", "酸奶");
+            Assert.Contains("<td>总仓</td><td>SP003</td><td>酸奶</td><td>72</td>", browser.Html);
+            Assert.Contains("<td>258</td><td>5</td><td>6</td>", browser.Html);
+            browser.Post("CommandK", "TBStock", "门店");
+            browser.Post("CommandQurey", "TBPtype", "", "TBCode", "6900000000011");
+            Assert.Contains("<td>门店仓</td><td>SP001</td><td>矿泉水</td><td>48</td><td>1.5</td><td>72</td>", browser.Html);
+            Assert.DoesNotContain("总仓", browser.Html);
+        }
+
+        [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");

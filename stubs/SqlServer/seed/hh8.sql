@@ -23,8 +23,9 @@ CREATE TABLE ptype (ptypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) 
 	UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0, UnitRate2 decimal(18, 4) NOT NULL DEFAULT 0,
 	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0,
 	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
--- Units of a product beyond its first (UCode 2 = Unit2, 3 = Unit3; URate = first units in one), customer /
--- supplier prices by unit (price) and the stock of each warehouse by batch (GoodsOrder 0 = no batch).
+-- Products: preprice1 = wholesale price, preprice4 = retail price. Units of a product beyond its first (UCode
+-- 2 = Unit2, 3 = Unit3; URate = first units in one), customer / supplier prices by unit (price) and the stock
+-- of each warehouse by batch (GoodsOrder 0 = no batch).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'UnitPrice')
 CREATE TABLE UnitPrice (ptypeID varchar(50) NOT NULL, UCode int NOT NULL, UName nvarchar(10) NOT NULL, URate decimal(18, 4) NOT NULL,
 	BarCode varchar(50) NOT NULL DEFAULT '', preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0)
@@ -141,16 +142,16 @@ IF NOT EXISTS (SELECT * FROM ptype)
 BEGIN
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 3, 3)
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
-		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', 'KQS', '6900000000011', N'瓶', N'箱', 24, 2, 1.5)
+		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', 'KQS', '6900000000011', N'瓶', N'箱', 24, 2, 2.5)
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
-		VALUES ('0000100002', '00001', 'SP002', N'绿茶', 'LC', '6900000000028', N'瓶', N'箱', 12, 3.5, 2.8)
+		VALUES ('0000100002', '00001', 'SP002', N'绿茶', 'LC', '6900000000028', N'瓶', N'箱', 12, 3.5, 4.5)
 	-- Kept by batch (costmode 3), in cups, trays of 4 and cases of 24.
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, Unit3, UnitRate1, UnitRate2, preprice1, preprice4, costmode)
-		VALUES ('0000100003', '00001', 'SP003', N'酸奶', 'SN', '6900000000035', N'杯', N'板', N'箱', 4, 24, 5, 3.6, 3)
-	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100001', 2, N'箱', 24, '6900000000110', 45, 33)
-	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100002', 2, N'箱', 12, '6900000000127', 40, 32)
-	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 2, N'板', 4, '6900000000134', 19, 14)
-	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 3, N'箱', 24, '6900000000141', 110, 84)
+		VALUES ('0000100003', '00001', 'SP003', N'酸奶', 'SN', '6900000000035', N'杯', N'板', N'箱', 4, 24, 5, 6, 3)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100001', 2, N'箱', 24, '6900000000110', 45, 55)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100002', 2, N'箱', 12, '6900000000127', 40, 50)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 2, N'板', 4, '6900000000134', 19, 23)
+	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 3, N'箱', 24, '6900000000141', 110, 135)
 	-- 华东商场's own prices of 矿泉水 by bottle and by case; 明达食品厂's purchase price.
 	INSERT INTO price (BtypeID, PtypeID, UCode, saleprice, salediscount, costPrice, buydiscount) VALUES ('0000100001', '0000100001', 1, 1.8, 0.95, 0, 1)
 	INSERT INTO price (BtypeID, PtypeID, UCode, saleprice, salediscount, costPrice, buydiscount) VALUES ('0000100001', '0000100001', 2, 42, 0.9, 0, 1)
@@ -572,7 +573,7 @@ GO
 
 -- Stock of product @szPTypeID in warehouse @szKTypeID: @cMode 'JOB' one row a batch (Batchs = GoodsOrder,
 -- JobNumber, OutFactoryDate, QTY, price, TOTAL); otherwise one row over the batches of @JobNumber (all when
--- empty): StockQty, total, PrePrice4 and PreTotal (the stock at the product's purchase price). The other
+-- empty): StockQty, total, PrePrice4 and PreTotal (the stock at the product's retail price). The other
 -- parameters are accepted and not used.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_QueryOneGoodsStocks')
 DROP PROCEDURE P_HH_QueryOneGoodsStocks

@@ -538,7 +538,7 @@ ORDER BY t.pusercode
 GO
 
 -- 跟踪单价与折扣：@istraceprice = 1 时先取往来单位 @szBtypeId 该商品该单位（@nUCode）的价格（进货类 34、6 取进价与进货折扣，
--- 其余取售价与销售折扣）；没有时取商品该单位的预设价（销售 preprice1，进货 preprice4），折扣 1。
+-- 其余取售价与销售折扣）；没有时销售取该单位的批发价 preprice1，进货取库存成本均价乘单位换算率，折扣 1。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_GetTracePrice')
 DROP PROCEDURE MB_p_hh_GetTracePrice
 GO
@@ -559,15 +559,44 @@ IF @istraceprice = 1
 	SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN p.costPrice ELSE p.saleprice END,
 		@dTraceDiscount = CASE WHEN @Buy = 1 THEN p.buydiscount ELSE p.salediscount END
 	FROM price p WHERE p.BtypeID = @szBtypeId AND p.PtypeID = @szPtypeId AND p.UCode = @nUCode
-IF ISNULL(@dTracePrice, 0) = 0
+IF ISNULL(@dTracePrice, 0) = 0 AND @Buy = 1
+	SELECT @dTracePrice = CASE WHEN SUM(g.qty) = 0 THEN 0 ELSE SUM(g.total) / SUM(g.qty) END
+		* ISNULL((SELECT u.URate FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode), 1)
+	FROM GoodsStocks g WHERE g.ptypeid = @szPtypeId
+ELSE IF ISNULL(@dTracePrice, 0) = 0
 BEGIN
 	IF ISNULL(@nUCode, 1) = 1
-		SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN t.preprice4 ELSE t.preprice1 END FROM ptype t WHERE t.ptypeid = @szPtypeId
+		SELECT @dTracePrice = t.preprice1 FROM ptype t WHERE t.ptypeid = @szPtypeId
 	ELSE
-		SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN u.preprice4 ELSE u.preprice1 END FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode
+		SELECT @dTracePrice = u.preprice1 FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode
 END
 SET @dTracePrice = ISNULL(@dTracePrice, 0)
 SET @dTraceDiscount = ISNULL(@dTraceDiscount, 1)
+GO
+
+-- 仓库 @szktypeid 有库存的末级商品（@szPtypeid 下，'00000' 为全部）：数量、金额、预设售价 price、预设进价 preprice4；
+-- @szPeriod、@lPriceMode、@Ucode、@Operator 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_PkuCunList')
+DROP PROCEDURE MB_p_hh_PkuCunList
+GO
+CREATE PROCEDURE MB_p_hh_PkuCunList
+	@szPtypeid varchar(50) = '00000',
+	@szktypeid varchar(50),
+	@szPeriod char(1) = '',
+	@lPriceMode int = 1,
+	@Ucode int = 0,
+	@Operator varchar(50) = ''
+AS
+SELECT t.ptypeid, t.pusercode AS usercode, t.pfullname AS fullname, t.pnamepy AS namepy, t.BarCode AS barcode,
+	CAST((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid) AS decimal(18, 4)) AS qty,
+	t.preprice1 AS price,
+	CAST((SELECT SUM(g.total) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid) AS decimal(18, 4)) AS total,
+	t.preprice4
+FROM ptype t
+WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+	AND (ISNULL(@szPtypeid, '') IN ('', '00000') OR t.ptypeid LIKE @szPtypeid + '%')
+	AND EXISTS (SELECT * FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid)
+ORDER BY t.pusercode
 GO
 
 -- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
