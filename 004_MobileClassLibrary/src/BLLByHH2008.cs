@@ -339,7 +339,8 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
     /// <returns></returns>
     public static DataTable GetDlyMemo(string szBtypeid, string szBeginDate, string szEndDate, int ntype)
     {
-        string aTypeId = "0000200001";
+        // 期初与明细用同一科目：应付 0000200001，应收 0000100005
+        string aTypeId = ntype == 2 ? "0000200001" : "0000100005";
         SqlParameter[] parameter = new SqlParameter[]{
                 new SqlParameter("@szSelect", "BTYPE"),
                 new SqlParameter("@szAtypeid", aTypeId) ,
@@ -386,8 +387,6 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         }
         else
         {
-            // Type 1 fetches the detail lines against this account rather than the one used for
-            // the opening total above.
             aTypeId = "0000100005";
         }
 

@@ -269,6 +269,33 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void TheReceivablesOfACustomerShowItsBalanceAndTheMovementsOfAPeriod()
+        {
+            Browser browser = Open(HH2, "Account/FArapCxListByhhII.aspx?type=ys");
+            browser.Post("CommandU", "txtbtypeName", "华东");
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>KH001</td><td>华东商场</td><td>30</td><td>0</td>", browser.Html);
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK", "txtStartDate", "2011-01-01", "txtEndDate", "2011-12-31");
+            Assert.Contains("<td>XS-20110105-0001</td><td>80</td><td>0</td><td>80</td>", browser.Html);
+            Assert.Contains("<td>XS-20110105-0001</td><td>0</td><td>50</td><td>30</td>", browser.Html);
+        }
+
+        [Fact]
+        public void ThePayablesOfASupplierShowItsBalanceAndTheMovementsOfAPeriod()
+        {
+            Browser browser = Open(HH366, "Account/FArapCxListByhh8.aspx?type=yf");
+            browser.Post("CmdSelBase", "txtbtypeName", "明达");
+            browser.Post("CmdSearch");
+            Assert.Contains("<td>GYS001</td><td>明达食品厂</td><td>0</td><td>200</td>", browser.Html);
+            browser.PostEvent("FArapCx", "0");
+            browser.Post("CmdOK", "txtStartDate", "2011-01-01", "txtEndDate", "2011-12-31");
+            Assert.Contains("<td>JH-20110108-0001</td><td>200</td><td>0</td><td>200</td>", browser.Html);
+            browser.Post("CmdOK", "txtStartDate", "2011-02-01", "txtEndDate", "2011-12-31");
+            Assert.Equal(new[] { "该单位在该时段还没有明细！" }, browser.Alerts());
+        }
+
+        [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");

@@ -178,9 +178,9 @@ END
 GO
 
 -- System values of the profit, cash and account pages, accounts, departments, bill types, an open stock
--- count of 总仓, three posted bills with their account lines (cash and bank balances, income and expenses,
--- a customer's receivable and advance) and three drafts at different audit steps: one waiting for 管理员,
--- one passed by 张三 and waiting for 管理员, one passed by both.
+-- count of 总仓, five posted bills with their account lines (cash and bank balances, income and expenses,
+-- a customer's receivable and advance, a supplier's payable) and three drafts at different audit steps: one
+-- waiting for 管理员, one passed by 张三 and waiting for 管理员, one passed by both.
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'startdate')
 	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (6, 'startdate', '2011-01-01')
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'Period')
@@ -210,7 +210,7 @@ BEGIN
 END
 IF NOT EXISTS (SELECT * FROM vchtype)
 BEGIN
-	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, vSONNUM) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 8)
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, vSONNUM) VALUES ('00001', '00000', 0, N'所有单据', N'所有单据', 9)
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100001', '00001', 11, N'销售单', N'销售单', '1')
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100002', '00001', 34, N'进货单', N'进货单', '1')
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100003', '00001', 45, N'销售退货单', N'销售退货单', '1')
@@ -219,15 +219,20 @@ BEGIN
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100006', '00001', 36, N'费用单', N'费用单', '1')
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100007', '00001', 93, N'其他收入单', N'其他收入单', '1')
 	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100008', '00001', 125, N'库存盘点单', N'库存盘点单', '0')
+	INSERT INTO vchtype (vTYPEID, parid, VCHTYPE, vFULLNAME, vName, comment) VALUES ('0000100009', '00001', 4, N'收款单', N'收款单', '0')
 END
 IF NOT EXISTS (SELECT * FROM CheckTag)
 	INSERT INTO CheckTag (ktypeid, date, updatetag, etypeid) VALUES ('00001', '2011-01-31', 1, '00000')
 IF NOT EXISTS (SELECT * FROM DlyNdx WHERE Number = 'XS-20110105-0001')
 BEGIN
 	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('SK-20110103-0001', '2011-01-03', 4, '0000100001', '00001', '', '00001', 100, N'华东商场预收款', 0)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
 		VALUES ('XS-20110105-0001', '2011-01-05', 11, '0000100001', '00001', '00001', '00001', 480, N'华东商场销售', 0)
 	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
 		VALUES ('JH-20110106-0001', '2011-01-06', 34, '0000200001', '00001', '00001', '00002', 300, N'明达食品厂进货', 0)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110108-0001', '2011-01-08', 34, '0000200001', '00001', '00001', '00002', 200, N'明达食品厂赊购', 0)
 	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
 		VALUES ('FY-20110110-0001', '2011-01-10', 36, '', '00002', '', '00001', 50, N'办公用品', 0)
 	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
@@ -236,19 +241,29 @@ BEGIN
 		VALUES ('JH-20110113-0001', '2011-01-13', 34, '0000200001', '00001', '00001', '00002', 120, N'明达食品厂进货', 1)
 	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
 		VALUES ('XS-20110114-0001', '2011-01-14', 11, '0000100001', '00001', '00001', '00001', 96, N'华东商场销售', 1)
-	-- The sale of 480: 400 in cash, 80 on account, of which 50 from the customer's advance.
+	-- Account lines: debit positive, credit negative. 华东商场 pays an advance of 100 in cash; the sale of 480
+	-- (cost 300): 400 in cash, 80 on account, of which 50 is then taken from the advance.
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
-		SELECT Vchcode, date, '0000300001', btypeid, etypeid, 480 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+		SELECT Vchcode, date, '0000100001', btypeid, etypeid, 100 FROM DlyNdx WHERE Number = 'SK-20110103-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000200002', btypeid, etypeid, -100 FROM DlyNdx WHERE Number = 'SK-20110103-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000300001', btypeid, etypeid, -480 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
 		SELECT Vchcode, date, '0000100001', btypeid, etypeid, 400 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
 		SELECT Vchcode, date, '0000100005', btypeid, etypeid, 80 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
-		SELECT Vchcode, date, '0000200002', btypeid, etypeid, -50 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+		SELECT Vchcode, date, '0000200002', btypeid, etypeid, 50 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000100005', btypeid, etypeid, -50 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
 		SELECT Vchcode, date, '0000400001', btypeid, etypeid, 300 FROM DlyNdx WHERE Number = 'XS-20110105-0001'
+	-- Purchases from 明达食品厂: 300 paid from the bank, 200 on account.
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
 		SELECT Vchcode, date, '000010000200001', btypeid, etypeid, -300 FROM DlyNdx WHERE Number = 'JH-20110106-0001'
+	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total)
+		SELECT Vchcode, date, '0000200001', btypeid, etypeid, -200 FROM DlyNdx WHERE Number = 'JH-20110108-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
 		SELECT Vchcode, date, '0000400002', btypeid, etypeid, 50, summary FROM DlyNdx WHERE Number = 'FY-20110110-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
@@ -350,9 +365,10 @@ WHERE a.sonnum = 0 AND (@cMode <> 'C' OR a.atypeid LIKE '0000100001%' OR a.atype
 ORDER BY a.atypeid
 GO
 
--- Balance up to @szEndDate: 'ATYPE' of account @szAtypeid and its sub-accounts (opening balances and
--- lines), 'BTYPE' of customer or supplier @szBtypeid on that account (its lines); @dQty = @dTotal;
--- @YSdTotal = the customer's balance on the advance account 0000200002. @OPERATORID is accepted and not used.
+-- Balance up to @szEndDate (debit positive, credit negative): 'ATYPE' of account @szAtypeid and its
+-- sub-accounts (opening balances and lines), 'BTYPE' of customer or supplier @szBtypeid on that account (its
+-- lines); @dQty = @dTotal; @YSdTotal = the customer's balance on the advance account 0000200002. @OPERATORID
+-- is accepted and not used.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetCurrentTotal')
 DROP PROCEDURE P_HH_GetCurrentTotal
 GO
@@ -384,8 +400,9 @@ GO
 
 -- Account lines of posted bills dated @szBeginDate to @szEndDate on account @szAtypeId and its
 -- sub-accounts, of customer @szBtypeId, employee @szEtypeId and bill type @Vchtype when given ('0' = all),
--- by date: Increase / Reduce = the amount the line adds to / takes from the account; Total3 / Total4 = what
--- the same bill adds to / takes from the customer's advance (account 0000200002); aname = the employee.
+-- by date: Increase / Reduce = the amount the line adds to / takes from the account's balance (debits of
+-- assets and expenses, credits of liabilities (00002) and income (00003)); Total3 / Total4 = what the same
+-- bill adds to / takes from the customer's advance (account 0000200002, a liability); aname = the employee.
 -- The other filters are accepted and not used.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetDlyMemo')
 DROP PROCEDURE P_HH_GetDlyMemo
@@ -407,12 +424,14 @@ CREATE PROCEDURE P_HH_GetDlyMemo
 	@OPERATORID varchar(50) = ''
 AS
 SELECT n.Vchcode, n.date, n.Number AS number, n.vchtype, d.atypeid, d.btypeid, d.etypeid, e.efullname AS aname, d.comment,
-	CAST(CASE WHEN d.total > 0 THEN d.total ELSE 0 END AS decimal(18, 4)) AS Increase,
-	CAST(CASE WHEN d.total < 0 THEN -d.total ELSE 0 END AS decimal(18, 4)) AS Reduce,
-	CAST(ISNULL((SELECT SUM(y.total) FROM dlya y WHERE y.Vchcode = d.Vchcode AND y.btypeid = d.btypeid
-		AND y.atypeid = '0000200002' AND y.total > 0), 0) AS decimal(18, 4)) AS Total3,
+	CAST(CASE WHEN d.total * (CASE WHEN d.atypeid LIKE '00002%' OR d.atypeid LIKE '00003%' THEN -1 ELSE 1 END) > 0
+		THEN ABS(d.total) ELSE 0 END AS decimal(18, 4)) AS Increase,
+	CAST(CASE WHEN d.total * (CASE WHEN d.atypeid LIKE '00002%' OR d.atypeid LIKE '00003%' THEN -1 ELSE 1 END) < 0
+		THEN ABS(d.total) ELSE 0 END AS decimal(18, 4)) AS Reduce,
 	CAST(ISNULL((SELECT -SUM(y.total) FROM dlya y WHERE y.Vchcode = d.Vchcode AND y.btypeid = d.btypeid
-		AND y.atypeid = '0000200002' AND y.total < 0), 0) AS decimal(18, 4)) AS Total4
+		AND y.atypeid = '0000200002' AND y.total < 0), 0) AS decimal(18, 4)) AS Total3,
+	CAST(ISNULL((SELECT SUM(y.total) FROM dlya y WHERE y.Vchcode = d.Vchcode AND y.btypeid = d.btypeid
+		AND y.atypeid = '0000200002' AND y.total > 0), 0) AS decimal(18, 4)) AS Total4
 FROM dlya d INNER JOIN DlyNdx n ON n.Vchcode = d.Vchcode LEFT JOIN employee e ON e.etypeid = d.etypeid
 WHERE d.atypeid LIKE ISNULL(@szAtypeId, '') + '%'
 	AND (ISNULL(@szBtypeId, '') = '' OR d.btypeid = @szBtypeId)
@@ -629,4 +648,24 @@ AS
 INSERT INTO CheckedCount (UpdateTag, KTypeID, Date, PtypeID, GoodsNo, jobNumber, OutFactoryDate, CheckedNumber, StockQty, checkSideQty, Total, etypeid)
 VALUES (CONVERT(int, @nUpdateTag), @szKTypeID, @Date, @szPTypeID, ISNULL(@lGoodsNO, 0), ISNULL(@JobNumber, ''), ISNULL(@OutFactoryDate, ''),
 	@dQty, ISNULL(@StockQty, 0), ISNULL(@checkSideQty, 0), ISNULL(@Total, 0), ISNULL(@etypeid, ''))
+GO
+
+-- Receivable (ArTotal: account 0000100005) and payable (ApTotal: account 0000200001, credit shown positive)
+-- balances of customer or supplier @szTypeId, or of those below it when it is a class. @cZTypeID, @szParId
+-- and @OperatorID are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'p_hh_GetBTypeIni2')
+DROP PROCEDURE p_hh_GetBTypeIni2
+GO
+CREATE PROCEDURE p_hh_GetBTypeIni2
+	@cZTypeID varchar(50) = '00000',
+	@szParId varchar(50) = '00000',
+	@szTypeId varchar(50),
+	@OperatorID varchar(50) = ''
+AS
+SELECT b.btypeid,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.btypeid AND d.atypeid = '0000100005'), 0) AS decimal(18, 4)) AS ArTotal,
+	CAST(-ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.btypeid AND d.atypeid = '0000200001'), 0) AS decimal(18, 4)) AS ApTotal
+FROM btype b
+WHERE (b.btypeid = @szTypeId OR b.btypeid LIKE @szTypeId + '_%') AND NOT EXISTS (SELECT * FROM btype c WHERE c.ParId = b.btypeid)
+ORDER BY b.btypeid
 GO

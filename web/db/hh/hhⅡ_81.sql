@@ -493,6 +493,39 @@ ELSE
 	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
 GO
 
+-- 往来单位查询：编号与名称都匹配（@usercode、@fullname 为 LIKE 模式）的往来单位，btypeid、UserCode、FullName、Parid。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_btype')
+DROP PROCEDURE MB_btype
+GO
+CREATE PROCEDURE MB_btype
+	@usercode varchar(50) = '%',
+	@fullname varchar(50) = '%'
+AS
+SELECT b.btypeid, b.busercode AS UserCode, b.bfullname AS FullName, b.ParId AS Parid
+FROM btype b
+WHERE b.busercode LIKE ISNULL(@usercode, '%') AND b.bfullname LIKE ISNULL(@fullname, '%')
+ORDER BY b.busercode
+GO
+
+-- 往来单位 @szTypeId（为类时取其下各单位）的应收余额 ArTotal（科目 0000100005）与应付余额 ApTotal（科目 0000200001，贷方为正），
+-- 附 UserCode、FullName。@cZTypeID、@szParId、@OperatorID 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_GetBTypeIni2')
+DROP PROCEDURE MB_p_hh_GetBTypeIni2
+GO
+CREATE PROCEDURE MB_p_hh_GetBTypeIni2
+	@cZTypeID varchar(50) = '00000',
+	@szParId varchar(50) = '00000',
+	@szTypeId varchar(50),
+	@OperatorID varchar(50) = ''
+AS
+SELECT b.btypeid, b.busercode AS UserCode, b.bfullname AS FullName,
+	CAST(ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.btypeid AND d.atypeid = '0000100005'), 0) AS decimal(18, 4)) AS ArTotal,
+	CAST(-ISNULL((SELECT SUM(d.total) FROM dlya d WHERE d.btypeid = b.btypeid AND d.atypeid = '0000200001'), 0) AS decimal(18, 4)) AS ApTotal
+FROM btype b
+WHERE (b.btypeid = @szTypeId OR b.btypeid LIKE @szTypeId + '_%') AND NOT EXISTS (SELECT * FROM btype c WHERE c.ParId = b.btypeid)
+ORDER BY b.btypeid
+GO
+
 -- Product search of the HH bill pages by @NMODE: 0 = barcode, 1 = part of the code, 2 = part of the name;
 -- the other parameters are accepted and not used. Columns of ptype, only products without children.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
