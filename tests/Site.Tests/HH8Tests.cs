@@ -31,10 +31,15 @@ namespace Site.Tests
         /// <summary>Logs in and follows the menu link of the page.</summary>
         static Browser Open(string accountSet, string page, string user = "admin", string password = "123")
         {
-            Browser browser = LoginTests.LogIn(accountSet, user, password);
+            return Follow(LoginTests.LogIn(accountSet, user, password), page);
+        }
+
+        /// <summary>Goes back to the menu and follows the link of the page.</summary>
+        static Browser Follow(Browser browser, string page)
+        {
             browser.Get("Main.aspx");
             Match link = Regex.Match(browser.Html, "<a href=\"(" + Regex.Escape(page) + "[^\"]*)\">");
-            Assert.True(link.Success, page + " is not on the menu of " + user);
+            Assert.True(link.Success, page + " is not on the menu");
             browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
             Assert.DoesNotContain("Exception", browser.Html);
             return browser;
@@ -293,6 +298,30 @@ namespace Site.Tests
             Assert.Contains("<td>JH-20110108-0001</td><td>200</td><td>0</td><td>200</td>", browser.Html);
             browser.Post("CmdOK", "txtStartDate", "2011-02-01", "txtEndDate", "2011-12-31");
             Assert.Equal(new[] { "该单位在该时段还没有明细！" }, browser.Alerts());
+        }
+
+        [Fact]
+        public void TheProfitReportListsTheIncomeAndExpenseAccountsAndTheDetailsOfOneForADateRange()
+        {
+            Browser browser = Open(HH366, "Account/GainReportByhh8.aspx");
+            Assert.Contains("<td>301</td><td>销售收入</td>", browser.Html);
+            Assert.Contains("<td>402</td><td>办公费用</td>", browser.Html);
+            browser.PostEvent("GainList", "0");
+            browser.Post("CommandOk", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-12-31");
+            Assert.Contains("<td>XS-20110105-0001</td><td>销售单</td><td>张三</td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
+            Follow(browser, "Account/GainReportByhh8.aspx");
+            browser.PostEvent("GainList", "0");
+            browser.Post("CommandOk", "txtBeginDate", "2011-02-01", "txtEndDate", "2011-12-31");
+            Assert.DoesNotContain("XS-20110105-0001", browser.Html);
+        }
+
+        [Fact]
+        public void TheCashAndBankBalancesAreTheOpeningBalancesWithTheMovementsOfThePeriod()
+        {
+            Browser browser = Open(HH2, "Bank/CashBankByhh8.aspx");
+            Assert.Contains("<td>101</td><td>现金</td><td>1000.00</td><td>450.00</td><td>1450.00</td>", browser.Html);
+            Assert.Contains("<td>10201</td><td>工商银行</td><td>5000.00</td><td>-300.00</td><td>4700.00</td>", browser.Html);
+            Assert.Contains("<td>10202</td><td>建设银行</td><td>2000.00</td><td>0.00</td><td>2000.00</td>", browser.Html);
         }
 
         [Fact]
