@@ -324,6 +324,98 @@ namespace Site.Tests
             Assert.Contains("<td>10202</td><td>建设银行</td><td>2000.00</td><td>0.00</td><td>2000.00</td>", browser.Html);
         }
 
+        /// <summary>The draft approval page of 张三 (the first auditor of sales and purchases) listing January 2011.</summary>
+        static Browser OpenDrafts(string accountSet)
+        {
+            Browser browser = Open(accountSet, "Check/CHkBillHH81.aspx", "zhangsan", "111");
+            browser.Post("CommandBegindate");
+            browser.PostEvent("Calendar2", "d20110101");
+            browser.Post("CommandEnddate");
+            browser.PostEvent("Calendar2", "d20110131");
+            return browser;
+        }
+
+        /// <summary>The bill numbers the draft list shows.</summary>
+        static string[] Numbers(Browser browser)
+        {
+            var numbers = new System.Collections.Generic.List<string>();
+            foreach (Match m in Regex.Matches(browser.Html, "<td>((?:XS|JH)-\\d{8}-\\d{4})</td>")) numbers.Add(m.Groups[1].Value);
+            return numbers.ToArray();
+        }
+
+        [Fact]
+        public void TheDraftsAreListedByStateTypeAndDatesFivePerPage()
+        {
+            Browser browser = OpenDrafts(HH366);
+            browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "0");
+            Assert.Equal(new[] { "XS-20110112-0001", "JH-20110113-0001", "XS-20110114-0001", "XS-20110115-0001", "XS-20110116-0001" }, Numbers(browser));
+            Assert.Contains("<td>XS-20110112-0001</td><td>销售单</td><td>销售部</td><td>城西超市</td><td>张三</td><td>李四</td><td>240.0000</td><td>待审核</td>",
+                browser.Html);
+            browser.Post("CmdNextPage");
+            Assert.Equal(new[] { "JH-20110117-0001" }, Numbers(browser));
+            browser.Post("Command_Qurrey", "AuditState", "4", "AuditSelect", "0");
+            Assert.Equal(new[] { "XS-20110112-0001" }, Numbers(browser));
+            browser.Post("Command_Qurrey", "AuditState", "5", "AuditSelect", "0");
+            Assert.Equal(new[] { "JH-20110113-0001", "XS-20110114-0001" }, Numbers(browser));
+            browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "2");
+            Assert.Equal(new[] { "JH-20110113-0001", "JH-20110117-0001" }, Numbers(browser));
+        }
+
+        [Fact]
+        public void ADraftShowsItsLinesAndAuditorsAndIsApprovedThenSentBack()
+        {
+            const string steps = "select v.AuditLevel, v.Audited from VchAudit v inner join DlyNdx n on n.Vchcode = v.Vchcode"
+                + " where n.Number = 'XS-20110112-0001' order by v.AuditLevel";
+            Browser browser = OpenDrafts(HH2);
+            browser.Post("Command_Qurrey", "AuditState", "4", "AuditSelect", "1");
+            Assert.Equal(new[] { "XS-20110112-0001" }, Numbers(browser));
+            browser.PostEvent("draftList", "0");
+            Assert.Contains("一级审核人<br/>\n\n    张三", browser.Html.Replace("\r", ""));
+            Assert.Contains("二级审核人<br/>\n\n    管理员", browser.Html.Replace("\r", ""));
+            Assert.DoesNotContain("三级审核人", browser.Html);
+            browser.Post("AuditSave", "Audit", "0");
+            Assert.Equal(new[] { 1, 0 }, Array.ConvertAll(Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
+            Assert.Empty(Numbers(browser));
+
+            browser.Post("Command_Qurrey", "AuditState", "2", "AuditSelect", "1");
+            Assert.Contains("<td>XS-20110112-0001</td>", browser.Html);
+            Assert.Contains("<td>审核中</td>", browser.Html);
+            browser.PostEvent("draftList", "0");
+            browser.Post("AuditSave", "Audit", "1");
+            Assert.Equal(new[] { 0, 0 }, Array.ConvertAll(Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
+        }
+
+        [Fact]
+        public void TheDraftListAndDetailShowTheColumnsChosenAndTheAdministratorCannotApprove()
+        {
+            try
+            {
+                Browser browser = OpenDrafts(HH366);
+                browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "1");
+                browser.Post("CmdConfig");
+                browser.Post("ShowColumn", "ShowConfig", "1");
+                Assert.Contains("<tr><th>序号</th><th>单据编号</th></tr>", browser.Html);
+                browser.PostEvent("draftList", "0");
+                browser.Post("CmdDetailConfig");
+                browser.Post("ShowDetailColumn", "DetailConfig", "1");
+                Assert.Contains("<td>绿茶</td></tr>", browser.Html);
+
+                browser = Open(HH366, "Check/CHkBillHH81.aspx");
+                Assert.Contains("<tr><th>序号</th><th>单据编号</th></tr>", browser.Html);
+                browser.Post("CommandBegindate");
+                browser.PostEvent("Calendar2", "d20110101");
+                browser.Post("Command_Qurrey", "AuditState", "0", "AuditSelect", "1");
+                browser.PostEvent("draftList", "0");
+                Assert.Equal(new[] { "对不起，辉煌版管理员不能审核单据！" }, browser.Alerts());
+                Assert.Contains("<td>绿茶</td></tr>", browser.Html);
+                Assert.DoesNotContain("name=\"AuditSave\"", browser.Html);
+            }
+            finally
+            {
+                Query(HH366Db, "delete from Mb_SaveConfigInfo where producttype = 'hh366_81'");
+            }
+        }
+
         [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {

@@ -15,7 +15,7 @@ BEGIN
 	INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00002', '00002')
 END
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
-	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 11) ORDER BY WebID
+	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11) ORDER BY WebID
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00002')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00002', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 5) ORDER BY WebID
 -- Bills of this set take quantities in several units, the customer's own prices and discounts.

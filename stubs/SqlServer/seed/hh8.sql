@@ -97,6 +97,9 @@ CREATE TABLE dlya (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT N
 	total decimal(18, 4) NOT NULL DEFAULT 0, comment nvarchar(200) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAudit')
 CREATE TABLE VchAudit (Vchcode int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL, Audited int NOT NULL DEFAULT 0)
+-- The audit steps each bill type goes through (one row a level with its auditor).
+IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'VchAuditFlow')
+CREATE TABLE VchAuditFlow (vchtype int NOT NULL, AuditLevel int NOT NULL, etypeid varchar(50) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckTag')
 CREATE TABLE CheckTag (ktypeid varchar(50) NOT NULL, date datetime NOT NULL, updatetag int NOT NULL, etypeid varchar(50) NOT NULL DEFAULT '',
 	closed int NOT NULL DEFAULT 0)
@@ -179,8 +182,9 @@ GO
 
 -- System values of the profit, cash and account pages, accounts, departments, bill types, an open stock
 -- count of 总仓, five posted bills with their account lines (cash and bank balances, income and expenses,
--- a customer's receivable and advance, a supplier's payable) and three drafts at different audit steps: one
--- waiting for 管理员, one passed by 张三 and waiting for 管理员, one passed by both.
+-- a customer's receivable and advance, a supplier's payable), the audit steps of sales and purchases (张三,
+-- then 管理员) and six drafts: one waiting for 张三, one passed by 张三 and waiting for 管理员, one passed by
+-- both, three not entered into the audit.
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'startdate')
 	INSERT INTO sysdata (subno, SubName, SubValue) VALUES (6, 'startdate', '2011-01-01')
 IF NOT EXISTS (SELECT * FROM sysdata WHERE SubName = 'Period')
@@ -268,7 +272,18 @@ BEGIN
 		SELECT Vchcode, date, '0000400002', btypeid, etypeid, 50, summary FROM DlyNdx WHERE Number = 'FY-20110110-0001'
 	INSERT INTO dlya (Vchcode, date, atypeid, btypeid, etypeid, total, comment)
 		SELECT Vchcode, date, '0000100001', btypeid, etypeid, -50, summary FROM DlyNdx WHERE Number = 'FY-20110110-0001'
-	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00000', 0 FROM DlyNdx WHERE Number = 'XS-20110112-0001'
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110115-0001', '2011-01-15', 11, '0000100002', '00002', '00002', '00001', 35, N'城西超市销售', 1)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('XS-20110116-0001', '2011-01-16', 11, '0000100001', '00001', '00001', '00001', 40, N'华东商场销售', 1)
+	INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, dtypeid, total, summary, draft)
+		VALUES ('JH-20110117-0001', '2011-01-17', 34, '0000200001', '00001', '00001', '00002', 84, N'明达食品厂进货', 1)
+	INSERT INTO VchAuditFlow (vchtype, AuditLevel, etypeid) VALUES (11, 1, '00001')
+	INSERT INTO VchAuditFlow (vchtype, AuditLevel, etypeid) VALUES (11, 2, '00000')
+	INSERT INTO VchAuditFlow (vchtype, AuditLevel, etypeid) VALUES (34, 1, '00001')
+	INSERT INTO VchAuditFlow (vchtype, AuditLevel, etypeid) VALUES (34, 2, '00000')
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 0 FROM DlyNdx WHERE Number = 'XS-20110112-0001'
+	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE Number = 'XS-20110112-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 2, '00000', 0 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
 	INSERT INTO VchAudit (Vchcode, AuditLevel, etypeid, Audited) SELECT Vchcode, 1, '00001', 1 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
@@ -280,6 +295,12 @@ BEGIN
 		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 80, 1.5, 120, 1.5, 120 FROM DlyNdx WHERE Number = 'JH-20110113-0001'
 	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
 		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 48, 2, 96, 2, 96 FROM DlyNdx WHERE Number = 'XS-20110114-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100002', 10, 3.5, 35, 3.5, 35 FROM DlyNdx WHERE Number = 'XS-20110115-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 20, 2, 40, 2, 40 FROM DlyNdx WHERE Number = 'XS-20110116-0001'
+	INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, qty, price, total, discountprice, discounttotal)
+		SELECT Vchcode, date, vchtype, btypeid, etypeid, ktypeid, '0000100001', 56, 1.5, 84, 1.5, 84 FROM DlyNdx WHERE Number = 'JH-20110117-0001'
 END
 GO
 
@@ -668,4 +689,27 @@ SELECT b.btypeid,
 FROM btype b
 WHERE (b.btypeid = @szTypeId OR b.btypeid LIKE @szTypeId + '_%') AND NOT EXISTS (SELECT * FROM btype c WHERE c.ParId = b.btypeid)
 ORDER BY b.btypeid
+GO
+
+-- The audit flow of bill type @VchType (@cFlowType 'VS'): InputN = its number of levels, with the auditor of
+-- each level. The other parameters are accepted and not used.
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'P_HH_GetBusinessFlow')
+DROP PROCEDURE P_HH_GetBusinessFlow
+GO
+CREATE PROCEDURE P_HH_GetBusinessFlow
+	@VchType int,
+	@Mode varchar(10) = '0',
+	@szBtypeID varchar(50) = '',
+	@szEtypeID varchar(50) = '',
+	@szKtypeID varchar(50) = '',
+	@szPtypeID varchar(50) = '',
+	@szDtypeID varchar(50) = '',
+	@szOperatorID varchar(50) = '',
+	@cFlowType varchar(10) = 'VS'
+AS
+SELECT ISNULL((SELECT MAX(f.AuditLevel) FROM VchAuditFlow f WHERE f.vchtype = @VchType), 0) AS InputN,
+	ISNULL((SELECT MAX(e.efullname) FROM VchAuditFlow f INNER JOIN employee e ON e.etypeid = f.etypeid
+		WHERE f.vchtype = @VchType AND f.AuditLevel = 1), '') AS InputName1,
+	ISNULL((SELECT MAX(e.efullname) FROM VchAuditFlow f INNER JOIN employee e ON e.etypeid = f.etypeid
+		WHERE f.vchtype = @VchType AND f.AuditLevel = 2), '') AS InputName2
 GO

@@ -798,6 +798,31 @@ IF NOT EXISTS (SELECT * FROM Mb_StartEnddate)
 SELECT TOP 1 begindate, enddate, limitday, billcount, usercount, rounding FROM Mb_StartEnddate
 GO
 
+-- 单据审核的明细：@cOperateType 为 bakdlyAudit 或 BakCount 时取草稿 @Vchcode 的商品行，为 bakbankcash 时取其现金银行科目行。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_loaddly')
+DROP PROCEDURE MB_p_hh_loaddly
+GO
+CREATE PROCEDURE MB_p_hh_loaddly
+	@cOperateType varchar(50),
+	@Vchcode int
+AS
+IF @cOperateType = 'bakbankcash'
+	SELECT d.Vchcode AS vchcode, a.ausercode, a.afullname, d.total, d.comment
+	FROM dlya d INNER JOIN atype a ON a.atypeid = d.atypeid
+	WHERE d.Vchcode = @Vchcode AND (d.atypeid LIKE '0000100001%' OR d.atypeid LIKE '0000100002%')
+	ORDER BY d.id
+ELSE
+	SELECT l.Vchcode AS vchcode, p.pusercode, p.pfullname, k.kusercode, k.kfullname,
+		CASE l.unit WHEN 2 THEN p.Unit2 WHEN 3 THEN p.Unit3 ELSE p.Unit1 END AS UName,
+		l.outfactorydate AS Prodate, l.jobnumber AS Blockno, l.qty AS QTY, l.price AS Price, l.total, l.discount AS Discount,
+		l.discountprice AS DiscountPrice, l.discounttotal AS DiscountTotal, l.costprice, l.costtotal, p.preprice4 AS RetailPrice
+	FROM BakDly l
+		LEFT JOIN ptype p ON p.ptypeid = l.ptypeid
+		LEFT JOIN stock k ON k.ktypeid = l.ktypeid
+	WHERE l.Vchcode = @Vchcode
+	ORDER BY l.id
+GO
+
 -- Saves the column layout (@configstr) of a product version and bill type, and returns the saved row.
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_AddConfigInfo')
 DROP PROCEDURE MB_AddConfigInfo
