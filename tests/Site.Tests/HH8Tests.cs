@@ -416,6 +416,100 @@ namespace Site.Tests
             }
         }
 
+        /// <summary>The line of a saved bill or order: unit, quantity, price, discount and discounted amount.</summary>
+        static object[] Line(string lines, string bills, string number)
+        {
+            DataTable rows = Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from " + lines + " l inner join " + bills
+                + " n on n.Vchcode = l.Vchcode where n.Number = @p0", number);
+            Assert.Equal(1, rows.Rows.Count);
+            DataRow r = rows.Rows[0];
+            return new object[] { Convert.ToInt32(r["unit"]), Convert.ToDecimal(r["qty"]), Convert.ToDecimal(r["price"]), Convert.ToDecimal(r["discount"]),
+                Convert.ToDecimal(r["discounttotal"]) };
+        }
+
+        [Fact]
+        public void The2008SaleBillTakesAQuantityInSeveralUnitsAndSavesItsLines()
+        {
+            Browser browser = Open(HH2, "Bill/SaleBillByhh2008.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "1.8", "0.95" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            browser.Post("cmdPriceForm");
+            browser.Post("CmdSetPrice");
+            Assert.Equal("1.8", Value(browser, "TBPrice"));
+            browser.Post("CmdNum");
+            browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
+            Assert.Equal("30", Value(browser, "txtNum"));
+            browser.Post("CommandAdd");
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "商品不能为空" }, browser.Alerts());
+            browser.PostEvent("PtypeLists", "0");
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+
+            Assert.Equal(new object[] { 1, 30m, 1.8m, 0.95m, 51.3m }, Line("BakDly", "DlyNdx", number));
+        }
+
+        [Fact]
+        public void The2008PurchaseBillTakesTheCasePriceAndAQuantityInSeveralUnits()
+        {
+            Browser browser = Open(HH2, "Buy/BuyBillByhh2008.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandBtype", "TBBtype", "明达");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            Assert.Equal(new[] { "1.2", "0.98" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            browser.Post("CmdSetPrice");
+            Assert.Contains("<option value=\"1\">箱</option>", browser.Html);
+            browser.Post("CmdPrice", "SelectionListPrice", "1");
+            Assert.Equal("36", Value(browser, "TBPrice"));
+            browser.Post("CmdNum");
+            browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
+            Assert.Equal("1.25", Value(browser, "txtNum"));
+            browser.Post("CommandAdd");
+            browser.Post("CommandConfirm");
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+
+            Assert.Equal(new object[] { 2, 1.25m, 36m, 0.98m, 44.1m }, Line("BakDly", "DlyNdx", number));
+        }
+
+        [Fact]
+        public void The2008SaleOrderTakesTheCustomersCasePriceAndAQuantityInSeveralUnits()
+        {
+            Browser browser = Open(HH2, "Sale/SaleOrderByhh2008.aspx");
+            string number = Value(browser, "TBCode");
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+            browser.Post("cmdPrice");
+            browser.Post("CmdSetPrice", "SelectionListPrice", "1");
+            Assert.Equal(new[] { "42", "0.9" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            browser.Post("CmdNum");
+            Assert.Equal(new[] { "0", "1" }, new[] { Value(browser, "txtUnit1"), Value(browser, "txtUnit2") });
+            browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
+            Assert.Equal("1.25", Value(browser, "txtNum"));
+            browser.Post("CommandAdd");
+            browser.Post("CommandConfirm");
+            Assert.Contains("保存成功！", browser.Alerts());
+
+            Assert.Equal(new object[] { 2, 1.25m, 42m, 0.9m, 47.25m }, Line("BakDlyOrder", "DlyNdxOrder", number));
+        }
+
+        [Fact]
+        public void The2008BillsAndOrderRefuseGoodsWithoutACustomer()
+        {
+            foreach (string page in new[] { "Bill/SaleBillByhh2008.aspx", "Buy/BuyBillByhh2008.aspx", "Sale/SaleOrderByhh2008.aspx" })
+            {
+                Browser browser = Open(HH2, page);
+                browser.Post("Commandbody");
+                browser.Post("CommandEntryCode", "TBBar", "6900000000011");
+                Assert.Contains("请选择往来单位！", browser.Alerts());
+                Assert.Equal("", Value(browser, "TBBtype"));
+            }
+        }
+
         [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {

@@ -57,7 +57,7 @@
     <mobile:Calendar id="Calendar2" runat="server" OnSelectionChanged="Calendar2_SelectionChanged" />
 </mobile:Form>
 <mobile:Form id="FormPtype" runat="server">
-    <mobile:ObjectList id="PtypeList" runat="server" TableFields="No;UserCode;FullName;Qty" AutoGenerateFields="true" OnItemSelect="BaseSelEd">
+    <mobile:ObjectList id="PtypeList" runat="server" TableFields="No;UserCode;FullName;factqty" AutoGenerateFields="true" OnItemSelect="BaseSelEd">
         <Field Name="No" DataField="No" Title="序号" />
         <Field Name="UserCode" DataField="UserCode" Title="编号" />
         <Field Name="EntryCode" DataField="EntryCode" Title="条码" />
@@ -65,11 +65,11 @@
         <Field Name="FullName" DataField="FullName" Title="名称" />
         <Field Name="unit1" DataField="unit1" Title="单位" />
         <Field Name="UnitRate1" DataField="UnitRate1" Visible="false" />
-        <Field Name="recPrice" DataField="recPrice" Title="单价" />
+        <Field Name="price" DataField="price" Title="单价" />
         <Field Name="unit2" DataField="unit2" Visible="false" />
         <Field Name="UnitRate2" DataField="UnitRate2" Visible="false" />
         <Field Name="unit3" DataField="unit3" Visible="false" />
-        <Field Name="Qty" DataField="Qty" Title="库存" />
+        <Field Name="factqty" DataField="factqty" Title="库存" />
         <Field Name="COSTMODE" DataField="COSTMODE" Visible="false" />
     </mobile:ObjectList>
 </mobile:Form>

@@ -15,7 +15,7 @@ BEGIN
 	INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00002', '00002')
 END
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00001')
-	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11) ORDER BY WebID
+	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00001', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 13, 14, 15, 16, 17) ORDER BY WebID
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00002')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00002', WebID FROM MB_WebMenu WHERE WebID IN (1, 2, 5) ORDER BY WebID
 -- Bills of this set take quantities in several units, the customer's own prices and discounts.
@@ -24,15 +24,16 @@ IF NOT EXISTS (SELECT * FROM Mb_SysConfig)
 	VALUES ('00001', '00001', 1, 1, '1', '1', 1, N'总仓', N'张三')
 GO
 -- List columns of the bill pages (lines), the stock count and the stock status pages, every one shown to
--- every operator (the 8.1 bill pages number their lines themselves).
+-- every operator (the *Byhh8* bill pages number their lines themselves).
 IF NOT EXISTS (SELECT * FROM MB_Fields)
 BEGIN
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'Qty' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'折扣', 'Discount' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
-	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'Total' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'Qty' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'折扣', 'Discount' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'Total' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID = 4
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'UserCode' FROM MB_WebMenu m WHERE m.WebID = 4
 	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID = 4

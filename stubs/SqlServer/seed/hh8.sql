@@ -15,15 +15,17 @@ CREATE TABLE stock (ktypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) 
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'btype')
 CREATE TABLE btype (btypeid varchar(50) NOT NULL PRIMARY KEY, ParId varchar(50) NOT NULL, busercode varchar(50) NOT NULL,
 	bfullname nvarchar(50) NOT NULL, TelAndAddress nvarchar(100) NOT NULL DEFAULT '', Area nvarchar(50) NOT NULL DEFAULT '',
-	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
+	price varchar(10) NOT NULL DEFAULT '1', sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'ptype')
 CREATE TABLE ptype (ptypeid varchar(50) NOT NULL PRIMARY KEY, parid varchar(50) NOT NULL, pusercode varchar(50) NOT NULL,
 	pfullname nvarchar(50) NOT NULL, pnamepy varchar(50) NOT NULL DEFAULT '', BarCode varchar(50) NOT NULL DEFAULT '',
 	Unit1 nvarchar(10) NOT NULL DEFAULT '', Unit2 nvarchar(10) NOT NULL DEFAULT '', Unit3 nvarchar(10) NOT NULL DEFAULT '',
 	UnitRate1 decimal(18, 4) NOT NULL DEFAULT 0, UnitRate2 decimal(18, 4) NOT NULL DEFAULT 0,
-	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice4 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0,
+	preprice1 decimal(18, 4) NOT NULL DEFAULT 0, preprice2 decimal(18, 4) NOT NULL DEFAULT 0, preprice3 decimal(18, 4) NOT NULL DEFAULT 0,
+	preprice4 decimal(18, 4) NOT NULL DEFAULT 0, costmode int NOT NULL DEFAULT 0,
 	sonnum int NOT NULL DEFAULT 0, soncount int NOT NULL DEFAULT 0)
--- Products: preprice1 = wholesale price, preprice4 = retail price. Units of a product beyond its first (UCode
+-- Customers: price = the price level they buy at (1 to 4). Products: preprice1 = wholesale price, preprice2
+-- and preprice3 = the second and third price levels, preprice4 = retail price. Units of a product beyond its first (UCode
 -- 2 = Unit2, 3 = Unit3; URate = first units in one), customer / supplier prices by unit (price) and the stock
 -- of each warehouse by batch (GoodsOrder 0 = no batch).
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'UnitPrice')
@@ -137,20 +139,20 @@ IF NOT EXISTS (SELECT * FROM btype)
 BEGIN
 	INSERT INTO btype (btypeid, ParId, busercode, bfullname, sonnum, soncount) VALUES ('00001', '00000', 'KH', N'客户', 2, 2)
 	INSERT INTO btype (btypeid, ParId, busercode, bfullname, Area) VALUES ('0000100001', '00001', 'KH001', N'华东商场', N'城东')
-	INSERT INTO btype (btypeid, ParId, busercode, bfullname, Area) VALUES ('0000100002', '00001', 'KH002', N'城西超市', N'城西')
+	INSERT INTO btype (btypeid, ParId, busercode, bfullname, Area, price) VALUES ('0000100002', '00001', 'KH002', N'城西超市', N'城西', '2')
 	INSERT INTO btype (btypeid, ParId, busercode, bfullname, sonnum, soncount) VALUES ('00002', '00000', 'GYS', N'供应商', 1, 1)
 	INSERT INTO btype (btypeid, ParId, busercode, bfullname) VALUES ('0000200001', '00002', 'GYS001', N'明达食品厂')
 END
 IF NOT EXISTS (SELECT * FROM ptype)
 BEGIN
 	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, sonnum, soncount) VALUES ('00001', '00000', 'SP', N'饮料', 3, 3)
-	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
-		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', 'KQS', '6900000000011', N'瓶', N'箱', 24, 2, 2.5)
-	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice4)
-		VALUES ('0000100002', '00001', 'SP002', N'绿茶', 'LC', '6900000000028', N'瓶', N'箱', 12, 3.5, 4.5)
+	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4)
+		VALUES ('0000100001', '00001', 'SP001', N'矿泉水', 'KQS', '6900000000011', N'瓶', N'箱', 24, 2, 2.2, 2.3, 2.5)
+	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, UnitRate1, preprice1, preprice2, preprice3, preprice4)
+		VALUES ('0000100002', '00001', 'SP002', N'绿茶', 'LC', '6900000000028', N'瓶', N'箱', 12, 3.5, 3.8, 4, 4.5)
 	-- Kept by batch (costmode 3), in cups, trays of 4 and cases of 24.
-	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, Unit3, UnitRate1, UnitRate2, preprice1, preprice4, costmode)
-		VALUES ('0000100003', '00001', 'SP003', N'酸奶', 'SN', '6900000000035', N'杯', N'板', N'箱', 4, 24, 5, 6, 3)
+	INSERT INTO ptype (ptypeid, parid, pusercode, pfullname, pnamepy, BarCode, Unit1, Unit2, Unit3, UnitRate1, UnitRate2, preprice1, preprice2, preprice3, preprice4, costmode)
+		VALUES ('0000100003', '00001', 'SP003', N'酸奶', 'SN', '6900000000035', N'杯', N'板', N'箱', 4, 24, 5, 5.3, 5.6, 6, 3)
 	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100001', 2, N'箱', 24, '6900000000110', 45, 55)
 	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100002', 2, N'箱', 12, '6900000000127', 40, 50)
 	INSERT INTO UnitPrice (ptypeID, UCode, UName, URate, BarCode, preprice1, preprice4) VALUES ('0000100003', 2, N'板', 4, '6900000000134', 19, 23)

@@ -127,6 +127,11 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 9) INSERT INTO MB_WebMenu 
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 10) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (10, N'单据审核', 'Check/CHkBillHH81.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 11) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (11, N'单据设置', 'Config/BillConfig.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (12, N'操作员设置', 'Config/OperatorConfig.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 13) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (13, N'销售单(2008)', 'Bill/SaleBillByhh2008.aspx?billtype=XK')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 14) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (14, N'销售订单(2008)', 'Sale/SaleOrderByhh2008.aspx?billtype=XD')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 15) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (15, N'进货单(2008)', 'Buy/BuyBillByhh2008.aspx?billtype=CG')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 16) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (16, N'经营利润(2008)', 'Account/GainReportByhh2008.aspx')
+IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 17) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (17, N'现金银行(2008)', 'Bank/CashBankByhh2008.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
@@ -526,8 +531,11 @@ WHERE (b.btypeid = @szTypeId OR b.btypeid LIKE @szTypeId + '_%') AND NOT EXISTS 
 ORDER BY b.btypeid
 GO
 
--- Product search of the HH bill pages by @NMODE: 0 = barcode, 1 = part of the code, 2 = part of the name;
--- the other parameters are accepted and not used. Columns of ptype, only products without children.
+-- Product search of the HH bill pages by @NMODE: 0 = part of the barcode, 1 = part of the code, name or
+-- 拼音码, 2 = part of the name; only products without children. Columns of ptype, and 条码 EntryCode、仓库
+-- @SZKTYPEID 的库存 factqty、往来单位 @SZBTYPEID 的首单位价格 price 与折扣 discount（客户取售价，供应商取进价；
+-- 无则取 preprice1 与 1），以及各单位的进价 recprice1、recprice2、recprice3（库存成本均价乘单位换算率）。
+-- @OPERATORID、@VipCode 接收而不用。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
 DROP PROCEDURE MB_hh_GetBSGoodsList
 GO
@@ -540,10 +548,19 @@ CREATE PROCEDURE MB_hh_GetBSGoodsList
 	@VipCode varchar(50) = ''
 AS
 SET @CUSTOM1 = ISNULL(@CUSTOM1, '')
-SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.* FROM ptype t
+SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.BarCode AS EntryCode, t.*,
+	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @SZKTYPEID), 0) AS factqty,
+	ISNULL((SELECT MAX(CASE WHEN r.saleprice > 0 THEN r.saleprice ELSE r.costPrice END) FROM price r
+		WHERE r.BtypeID = @SZBTYPEID AND r.PtypeID = t.ptypeid AND r.UCode = 1), t.preprice1) AS price,
+	ISNULL((SELECT MAX(CASE WHEN r.saleprice > 0 THEN r.salediscount ELSE r.buydiscount END) FROM price r
+		WHERE r.BtypeID = @SZBTYPEID AND r.PtypeID = t.ptypeid AND r.UCode = 1), 1) AS discount,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) AS recprice1,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) * t.UnitRate1 AS recprice2,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) * t.UnitRate2 AS recprice3
+FROM ptype t
 WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
-	AND ((@NMODE = 0 AND t.BarCode = @CUSTOM1)
-		OR (@NMODE = 1 AND t.pusercode LIKE '%' + @CUSTOM1 + '%')
+	AND ((@NMODE = 0 AND t.BarCode LIKE '%' + @CUSTOM1 + '%')
+		OR (@NMODE = 1 AND (t.pusercode LIKE '%' + @CUSTOM1 + '%' OR t.pfullname LIKE '%' + @CUSTOM1 + '%' OR t.pnamepy LIKE '%' + @CUSTOM1 + '%'))
 		OR (@NMODE = 2 AND t.pfullname LIKE '%' + @CUSTOM1 + '%'))
 ORDER BY t.pusercode
 GO
