@@ -511,6 +511,24 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void The2008ProfitReportShowsAnAccountsDetailsAndCashAndBankTheirBalances()
+        {
+            Browser browser = Open(HH2, "Account/GainReportByhh2008.aspx");
+            Assert.Contains("<td>301</td><td>销售收入</td>", browser.Html);
+            browser.PostEvent("GainList", "0");
+            browser.Post("CommandOk", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-12-31");
+            Assert.Contains("<td>XS-20110105-0001</td><td></td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
+            Follow(browser, "Account/GainReportByhh2008.aspx");
+            browser.PostEvent("GainList", "0");
+            browser.Post("CommandOk", "txtBeginDate", "2011-01-06", "txtEndDate", "2011-12-31");
+            Assert.DoesNotContain("XS-20110105-0001", browser.Html);
+
+            Follow(browser, "Bank/CashBankByhh2008.aspx");
+            Assert.Contains("<td>101</td><td>现金</td><td>1000.00</td><td>450.00</td><td>1450.00</td>", browser.Html);
+            Assert.Contains("<td>10201</td><td>工商银行</td><td>5000.00</td><td>-300.00</td><td>4700.00</td>", browser.Html);
+        }
+
+        [Fact]
         public void TheSaleBillRefusesGoodsWithoutACustomerAndCardsThatAreUnknownOrStopped()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");
