@@ -3,6 +3,8 @@
 -- procedures are rebuilt. Reads the product's own tables employee, stock, btype, ptype, DlyNdx,
 -- DlyNdxOrder, vipcards and vipcardtypes, with the 8.1 column names (etypeid, efullname, eusercode, ktypeid,
 -- kfullname, btypeid, bfullname, ptypeid, pfullname, ...).
+-- 单据、库存、往来与审核的过程另读 UnitPrice、price、GoodsStocks、dlya、atype，并把手机单据写入 DlyNdx、BakDly、
+-- DlyNdxOrder、BakDlyOrder。
 
 -- Operators of the mobile site: employees allowed to log in, with their password and defaults.
 -- MangerBTypeID '00001' = all customers, MangerKTypeID '00000' = all warehouses, '' = the rows of
@@ -531,11 +533,10 @@ WHERE (b.btypeid = @szTypeId OR b.btypeid LIKE @szTypeId + '_%') AND NOT EXISTS 
 ORDER BY b.btypeid
 GO
 
--- Product search of the HH bill pages by @NMODE: 0 = part of the barcode, 1 = part of the code, name or
--- 拼音码, 2 = part of the name; only products without children. Columns of ptype, and 条码 EntryCode、仓库
--- @SZKTYPEID 的库存 factqty、往来单位 @SZBTYPEID 的首单位价格 price 与折扣 discount（客户取售价，供应商取进价；
--- 无则取 preprice1 与 1），以及各单位的进价 recprice1、recprice2、recprice3（库存成本均价乘单位换算率）。
--- @OPERATORID、@VipCode 接收而不用。
+-- HH 单据页按 @NMODE 查商品：0 条码包含，1 编号、名称或拼音码包含，2 名称包含；只取末级商品。返回 ptype 各列，
+-- 及条码 EntryCode、仓库 @SZKTYPEID 的库存 factqty、往来单位 @SZBTYPEID 的首单位价格 price 与折扣 discount
+-- （客户取售价，供应商取进价；无则取 preprice1 与 1），以及各单位的进价 recprice1、recprice2、recprice3
+-- （库存成本均价乘单位换算率）。@OPERATORID、@VipCode 接收而不用。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
 DROP PROCEDURE MB_hh_GetBSGoodsList
 GO
