@@ -339,7 +339,8 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
     /// <returns></returns>
     public static DataTable GetDlyMemo(string szBtypeid, string szBeginDate, string szEndDate, int ntype)
     {
-        string aTypeId = "0000200001";
+        // 期初与明细用同一科目：应付 0000200001，应收 0000100005
+        string aTypeId = ntype == 2 ? "0000200001" : "0000100005";
         SqlParameter[] parameter = new SqlParameter[]{
                 new SqlParameter("@szSelect", "BTYPE"),
                 new SqlParameter("@szAtypeid", aTypeId) ,
@@ -386,8 +387,6 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         }
         else
         {
-            // Type 1 fetches the detail lines against this account rather than the one used for
-            // the opening total above.
             aTypeId = "0000100005";
         }
 
@@ -922,9 +921,9 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         sp[0].Value = "%" + fullname + "%";
         StringBuilder strSql = new StringBuilder();
 
-        if (App.softVertion == SoftVersion.hhII)
+        if (App.softVertion == SoftVersion.hhII_81)
         {
-            // Version hhII names the stock columns with a k prefix, so they are aliased to the
+            // Version hhII_81 names the stock columns with a k prefix, so they are aliased to the
             // names the other branch returns.
             strSql.Append(" select *,ktypeid as TypeId,kfullname as fullname,kusercode as usercode from stock ");
             strSql.Append(" where ");
@@ -971,7 +970,7 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
         DataTable dt = new DataTable();
         // The procedure name depends on the software version, and so do the result columns. That
         // is why the barcode filter below checks which barcode column exists.
-        if (App.softVertion == SoftVersion.hhII)
+        if (App.softVertion == SoftVersion.hhII_81)
         {
             dt = db.RunProceduerDt("Mb_p_hh_GetBSGoodsTree", sp);
         }

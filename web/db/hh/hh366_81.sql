@@ -2,6 +2,8 @@
 -- 可重复执行：表保留原有数据，存储过程重建。
 -- 读取产品自己的表 employee、stock、btype、ptype、DlyNdx、DlyNdxOrder、vipcards、vipcardtypes，
 -- 列名按 8.1（etypeid、efullname、eusercode、ktypeid、kfullname、btypeid、bfullname、ptypeid、pfullname 等）
+-- 单据、库存、往来与审核的过程另读 UnitPrice、price、GoodsStocks、dlya、atype，并把手机单据写入 DlyNdx、BakDly、
+-- DlyNdxOrder、BakDlyOrder。
 
 -- 手机版操作员：可登录的职员及其密码、默认值
 -- MangerBTypeID '00001' 为全部客户，MangerKTypeID '00000' 为全部仓库，'' 为 MB_BType_L / MB_KType_L 中的记录
@@ -125,11 +127,6 @@ IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 9) INSERT INTO MB_WebMenu 
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 10) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (10, N'单据审核', 'Check/CHkBillHH81.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 11) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (11, N'单据设置', 'Config/BillConfig.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 12) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (12, N'操作员设置', 'Config/OperatorConfig.aspx')
-IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 13) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (13, N'销售单(2008)', 'Bill/SaleBillByhh2008.aspx?billtype=XK')
-IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 14) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (14, N'销售订单(2008)', 'Sale/SaleOrderByhh2008.aspx?billtype=XD')
-IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 15) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (15, N'进货单(2008)', 'Buy/BuyBillByhh2008.aspx?billtype=CG')
-IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 16) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (16, N'经营利润(2008)', 'Account/GainReportByhh2008.aspx')
-IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 17) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (17, N'现金银行(2008)', 'Bank/CashBankByhh2008.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 20) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (20, N'软件注册', 'Reg.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 21) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (21, N'新用户注册', 'Register.aspx')
 IF NOT EXISTS (SELECT * FROM MB_WebMenu WHERE WebID = 22) INSERT INTO MB_WebMenu (WebID, WebName, WebUrl) VALUES (22, N'关于', 'MobileVersion.aspx')
@@ -488,7 +485,10 @@ ELSE
 	SELECT t.etypeid AS TypeId, t.eusercode AS UserCode, t.efullname AS FullName FROM employee t WHERE 1 = 0
 GO
 
--- 辉煌版单据页面的商品查询，按 @NMODE：0 条码，1 编号包含，2 名称包含；其他参数接受但不使用。返回 ptype 的列，只含无下级的商品
+-- HH 单据页按 @NMODE 查商品：0 条码包含，1 编号、名称或拼音码包含，2 名称包含；只取末级商品。返回 ptype 各列，
+-- 及条码 EntryCode、仓库 @SZKTYPEID 的库存 factqty、往来单位 @SZBTYPEID 的首单位价格 price 与折扣 discount
+-- （客户取售价，供应商取进价；无则取 preprice1 与 1），以及各单位的进价 recprice1、recprice2、recprice3
+-- （库存成本均价乘单位换算率）。@OPERATORID、@VipCode 接收而不用。
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_hh_GetBSGoodsList')
 DROP PROCEDURE MB_hh_GetBSGoodsList
 GO
@@ -501,14 +501,107 @@ CREATE PROCEDURE MB_hh_GetBSGoodsList
 	@VipCode varchar(50) = ''
 AS
 SET @CUSTOM1 = ISNULL(@CUSTOM1, '')
-SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.* FROM ptype t
+SELECT t.ptypeid AS TypeId, t.pusercode AS UserCode, t.pfullname AS FullName, t.BarCode AS EntryCode, t.*,
+	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @SZKTYPEID), 0) AS factqty,
+	ISNULL((SELECT MAX(CASE WHEN r.saleprice > 0 THEN r.saleprice ELSE r.costPrice END) FROM price r
+		WHERE r.BtypeID = @SZBTYPEID AND r.PtypeID = t.ptypeid AND r.UCode = 1), t.preprice1) AS price,
+	ISNULL((SELECT MAX(CASE WHEN r.saleprice > 0 THEN r.salediscount ELSE r.buydiscount END) FROM price r
+		WHERE r.BtypeID = @SZBTYPEID AND r.PtypeID = t.ptypeid AND r.UCode = 1), 1) AS discount,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) AS recprice1,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) * t.UnitRate1 AS recprice2,
+	ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid HAVING SUM(g.qty) <> 0), 0) * t.UnitRate2 AS recprice3
+FROM ptype t
 WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
-	AND ((@NMODE = 0 AND t.BarCode = @CUSTOM1)
-		OR (@NMODE = 1 AND t.pusercode LIKE '%' + @CUSTOM1 + '%')
+	AND ((@NMODE = 0 AND t.BarCode LIKE '%' + @CUSTOM1 + '%')
+		OR (@NMODE = 1 AND (t.pusercode LIKE '%' + @CUSTOM1 + '%' OR t.pfullname LIKE '%' + @CUSTOM1 + '%' OR t.pnamepy LIKE '%' + @CUSTOM1 + '%'))
 		OR (@NMODE = 2 AND t.pfullname LIKE '%' + @CUSTOM1 + '%'))
 ORDER BY t.pusercode
 GO
 
+-- 单据录入的商品列表：@szparid 下的末级商品（'00000' 为全部），附多单位、单价、成本方式（3 为批次）及仓库 @szktypeid 的库存数量；
+-- @bhaveqty、@operatorid、@displaystop 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_p_hh_GetBSGoodsTree')
+DROP PROCEDURE mb_p_hh_GetBSGoodsTree
+GO
+CREATE PROCEDURE mb_p_hh_GetBSGoodsTree
+	@szparid varchar(50) = '00000',
+	@szktypeid varchar(50) = '',
+	@bhaveqty varchar(10) = '1',
+	@operatorid varchar(50) = '',
+	@displaystop int = 0
+AS
+SELECT t.ptypeid, t.pusercode, t.pfullname, t.pnamepy, t.BarCode AS barcode, t.Unit1 AS unit1, t.Unit2 AS unit2, t.Unit3 AS unit3,
+	t.UnitRate1, t.UnitRate2, t.costmode, t.preprice1 AS recPrice, t.preprice4,
+	ISNULL((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid), 0) AS qty
+FROM ptype t
+WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+	AND (ISNULL(@szparid, '') IN ('', '00000') OR t.ptypeid LIKE @szparid + '%')
+ORDER BY t.pusercode
+GO
+
+-- 跟踪单价与折扣：@istraceprice = 1 时先取往来单位 @szBtypeId 该商品该单位（@nUCode）的价格（进货类 34、6 取进价与进货折扣，
+-- 其余取售价与销售折扣）；没有时销售取该单位的批发价 preprice1，进货取库存成本均价乘单位换算率，折扣 1。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_GetTracePrice')
+DROP PROCEDURE MB_p_hh_GetTracePrice
+GO
+CREATE PROCEDURE MB_p_hh_GetTracePrice
+	@szPtypeId varchar(50),
+	@nVchtype int,
+	@szBtypeId varchar(50),
+	@nUCode int = 1,
+	@istraceprice int = 0,
+	@dTracePrice numeric(18, 4) = 0 OUTPUT,
+	@dTraceDiscount numeric(18, 4) = 1 OUTPUT
+AS
+DECLARE @Buy int
+SET @Buy = CASE WHEN @nVchtype IN (34, 6) THEN 1 ELSE 0 END
+SET @dTracePrice = NULL
+SET @dTraceDiscount = NULL
+IF @istraceprice = 1
+	SELECT @dTracePrice = CASE WHEN @Buy = 1 THEN p.costPrice ELSE p.saleprice END,
+		@dTraceDiscount = CASE WHEN @Buy = 1 THEN p.buydiscount ELSE p.salediscount END
+	FROM price p WHERE p.BtypeID = @szBtypeId AND p.PtypeID = @szPtypeId AND p.UCode = @nUCode
+IF ISNULL(@dTracePrice, 0) = 0 AND @Buy = 1
+	SELECT @dTracePrice = CASE WHEN SUM(g.qty) = 0 THEN 0 ELSE SUM(g.total) / SUM(g.qty) END
+		* ISNULL((SELECT u.URate FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode), 1)
+	FROM GoodsStocks g WHERE g.ptypeid = @szPtypeId
+ELSE IF ISNULL(@dTracePrice, 0) = 0
+BEGIN
+	IF ISNULL(@nUCode, 1) = 1
+		SELECT @dTracePrice = t.preprice1 FROM ptype t WHERE t.ptypeid = @szPtypeId
+	ELSE
+		SELECT @dTracePrice = u.preprice1 FROM UnitPrice u WHERE u.ptypeID = @szPtypeId AND u.UCode = @nUCode
+END
+SET @dTracePrice = ISNULL(@dTracePrice, 0)
+SET @dTraceDiscount = ISNULL(@dTraceDiscount, 1)
+GO
+
+-- 仓库 @szktypeid 有库存的末级商品（@szPtypeid 下，'00000' 为全部）：数量、金额、预设售价 price、预设进价 preprice4；
+-- @szPeriod、@lPriceMode、@Ucode、@Operator 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_PkuCunList')
+DROP PROCEDURE MB_p_hh_PkuCunList
+GO
+CREATE PROCEDURE MB_p_hh_PkuCunList
+	@szPtypeid varchar(50) = '00000',
+	@szktypeid varchar(50),
+	@szPeriod char(1) = '',
+	@lPriceMode int = 1,
+	@Ucode int = 0,
+	@Operator varchar(50) = ''
+AS
+SELECT t.ptypeid, t.pusercode AS usercode, t.pfullname AS fullname, t.pnamepy AS namepy, t.BarCode AS barcode,
+	CAST((SELECT SUM(g.qty) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid) AS decimal(18, 4)) AS qty,
+	t.preprice1 AS price,
+	CAST((SELECT SUM(g.total) FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid) AS decimal(18, 4)) AS total,
+	t.preprice4
+FROM ptype t
+WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
+	AND (ISNULL(@szPtypeid, '') IN ('', '00000') OR t.ptypeid LIKE @szPtypeid + '%')
+	AND EXISTS (SELECT * FROM GoodsStocks g WHERE g.ptypeid = t.ptypeid AND g.ktypeid = @szktypeid)
+ORDER BY t.pusercode
+GO
+
+-- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
 -- 按单据名称取下一个单据编号：M-SHD（销售订单）、M-XS（销售单）、M-PD（盘点单）、M-DJ（其他）加 -yyyyMMdd-NNNN，
 -- 序号排在此前发出的及单据表中已有的所有编号之后
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetBillCode')
@@ -543,6 +636,133 @@ UPDATE MB_BillCodeNo SET LastNo = @No WHERE BillHead = @Head
 SET @BCode = @Head + '-' + RIGHT('000' + CONVERT(varchar(10), @No), 4)
 GO
 
+-- 手机单据存为草稿（DlyNdx.draft = 1）：单据名称定单据类型（销售单 11，入库单、进货单 34）；
+-- @MVipCode 为会员卡号或卡 ID，@MBillNumberID 返回新单据的 Vchcode。@Type 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertBillIndex')
+DROP PROCEDURE MB_InsertBillIndex
+GO
+CREATE PROCEDURE MB_InsertBillIndex
+	@Type int = 1,
+	@MBillDate varchar(10),
+	@MBillCode varchar(200),
+	@MBillName varchar(50),
+	@MExplain varchar(50) = '',
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MCheckE varchar(50) = '',
+	@MTotalMoney numeric(18, 4) = 0,
+	@MTotalQty numeric(18, 4) = 0,
+	@MVipCode varchar(50) = '',
+	@MVIPDisCount numeric(18, 4) = 0,
+	@MBillNumberID int = 0 OUTPUT,
+	@MSaveCardID int = 0
+AS
+INSERT INTO DlyNdx (Number, date, vchtype, btypeid, etypeid, ktypeid, total, summary, draft, checke, VipCardID, VipDiscount, SaveCardID)
+VALUES (@MBillCode, @MBillDate,
+	CASE WHEN @MBillName = N'销售单' THEN 11 WHEN @MBillName IN (N'入库单', N'进货单') THEN 34 ELSE 0 END,
+	ISNULL(@MBtypeId, ''), ISNULL(@MEtypeId, ''), ISNULL(@MKtypeId, ''), ISNULL(@MTotalMoney, 0), ISNULL(@MExplain, ''), 1,
+	ISNULL(@MCheckE, ''), CASE WHEN ISNUMERIC(@MVipCode) = 1 THEN CONVERT(int, @MVipCode) ELSE 0 END,
+	ISNULL(@MVIPDisCount, 0), ISNULL(@MSaveCardID, 0))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 草稿单据的一行商品（BakDly）：金额 total 为折前金额 @MSaleTotal，折后为 @Mdiscounttotal；@unit 为单位序号，
+-- @batchs、@batchnumber、@MProdate 为批次。@Type、@MTotal 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertSaleBill')
+DROP PROCEDURE MB_InsertSaleBill
+GO
+CREATE PROCEDURE MB_InsertSaleBill
+	@Type int = 1,
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@MBillName varchar(10),
+	@MDate varchar(10),
+	@MBillNumberId numeric(18, 0),
+	@MPtypeId varchar(50),
+	@MQty numeric(18, 4),
+	@MSalePrice numeric(18, 4),
+	@MTotal numeric(18, 4) = 0,
+	@MDiscount numeric(18, 4) = 1,
+	@MDiscountPrice numeric(18, 4) = 0,
+	@MnCostMode int = 0,
+	@Mdiscounttotal numeric(18, 4) = 0,
+	@MSaleTotal numeric(18, 4) = 0,
+	@unit int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(50) = '',
+	@MCostPrice numeric(18, 4) = 0,
+	@MCostTotal numeric(18, 4) = 0,
+	@MProdate varchar(10) = ''
+AS
+INSERT INTO BakDly (Vchcode, date, vchtype, btypeid, etypeid, ktypeid, ptypeid, unit, qty, price, total, discount, discountprice,
+	discounttotal, costmode, costprice, costtotal, goodsorder, jobnumber, outfactorydate)
+VALUES (@MBillNumberId, @MDate, CASE WHEN @MBillName = N'销售单' THEN 11 WHEN @MBillName IN (N'入库单', N'进货单') THEN 34 ELSE 0 END,
+	ISNULL(@Mbtypeid, ''), ISNULL(@Metypeid, ''), ISNULL(@Mktypeid, ''), @MPtypeId, ISNULL(@unit, 1), @MQty, @MSalePrice,
+	ISNULL(@MSaleTotal, 0), ISNULL(@MDiscount, 1), ISNULL(@MDiscountPrice, 0), ISNULL(@Mdiscounttotal, 0), ISNULL(@MnCostMode, 0),
+	ISNULL(@MCostPrice, 0), ISNULL(@MCostTotal, 0), ISNULL(@batchs, 0), ISNULL(@batchnumber, ''), ISNULL(@MProdate, ''))
+GO
+
+-- 销售订单（DlyNdxOrder，类型 151）：@MBillNumberID 返回新订单的 Vchcode。@Type、@MBillName 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_InsertOrderIndex')
+DROP PROCEDURE MB_InsertOrderIndex
+GO
+CREATE PROCEDURE MB_InsertOrderIndex
+	@Type int = 1,
+	@MBtypeId varchar(50),
+	@MEtypeId varchar(50),
+	@MKtypeId varchar(50),
+	@MBillDate varchar(50),
+	@MBillCode varchar(50),
+	@MBillName varchar(50) = '',
+	@MTotalMoney numeric(18, 4) = 0,
+	@MTotalQty numeric(18, 4) = 0,
+	@MComment varchar(200) = '',
+	@MChecke varchar(200) = '',
+	@MReachDate varchar(200) = '',
+	@MBillNumberID int = 0 OUTPUT
+AS
+INSERT INTO DlyNdxOrder (Number, date, vchtype, btypeid, etypeid, ktypeid, total, qty, summary, checke, ReachDate)
+VALUES (@MBillCode, @MBillDate, 151, ISNULL(@MBtypeId, ''), ISNULL(@MEtypeId, ''), ISNULL(@MKtypeId, ''), ISNULL(@MTotalMoney, 0),
+	ISNULL(@MTotalQty, 0), ISNULL(@MComment, ''), ISNULL(@MChecke, ''), ISNULL(@MReachDate, ''))
+SET @MBillNumberID = @@IDENTITY
+GO
+
+-- 销售订单的一行商品（BakDlyOrder）：@numTotal 为折前金额，@discounttotal 为折后金额，@intIsUnitTow 为单位序号。
+-- @Type 接收而不用。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_UpdateOrderBill')
+DROP PROCEDURE MB_UpdateOrderBill
+GO
+CREATE PROCEDURE MB_UpdateOrderBill
+	@Type int = 1,
+	@intBillNumberID numeric(18, 0),
+	@Mbtypeid varchar(50),
+	@Metypeid varchar(50),
+	@Mktypeid varchar(50),
+	@chvPTypeID varchar(50),
+	@numQty numeric(18, 4),
+	@numPrice numeric(18, 4),
+	@numTotal numeric(18, 4) = 0,
+	@numDiscount numeric(18, 4) = 1,
+	@numDiscountPrice numeric(18, 4) = 0,
+	@Mdate varchar(10),
+	@discounttotal numeric(18, 4) = 0,
+	@intIsUnitTow int = 1,
+	@batchs int = 0,
+	@batchnumber varchar(50) = '',
+	@MnCostMode int = 0,
+	@MCostPrice numeric(18, 4) = 0,
+	@MProdate varchar(10) = ''
+AS
+INSERT INTO BakDlyOrder (Vchcode, date, btypeid, etypeid, ktypeid, ptypeid, unit, qty, price, total, discount, discountprice,
+	discounttotal, costmode, costprice, goodsorder, jobnumber, outfactorydate)
+VALUES (@intBillNumberID, @Mdate, ISNULL(@Mbtypeid, ''), ISNULL(@Metypeid, ''), ISNULL(@Mktypeid, ''), @chvPTypeID,
+	ISNULL(@intIsUnitTow, 1), @numQty, @numPrice, ISNULL(@numTotal, 0), ISNULL(@numDiscount, 1), ISNULL(@numDiscountPrice, 0),
+	ISNULL(@discounttotal, 0), ISNULL(@MnCostMode, 0), ISNULL(@MCostPrice, 0), ISNULL(@batchs, 0), ISNULL(@batchnumber, ''),
+	ISNULL(@MProdate, ''))
+GO
+
 -- 会员卡折扣：卡号不存在时无记录；discount（百分数，第一列），EndDate（有效期至）
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetVippreference')
 DROP PROCEDURE MB_GetVippreference
@@ -573,6 +793,31 @@ IF NOT EXISTS (SELECT * FROM Mb_StartEnddate)
 	INSERT INTO Mb_StartEnddate (begindate, enddate, limitday, billcount, usercount, rounding)
 	VALUES (@BeginDate, @EndDate, @LimitDay, @BillCount, @UserCount, @Rounding);
 SELECT TOP 1 begindate, enddate, limitday, billcount, usercount, rounding FROM Mb_StartEnddate
+GO
+
+-- 单据审核的明细：@cOperateType 为 bakdlyAudit 或 BakCount 时取草稿 @Vchcode 的商品行，为 bakbankcash 时取其现金银行科目行。
+IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_p_hh_loaddly')
+DROP PROCEDURE MB_p_hh_loaddly
+GO
+CREATE PROCEDURE MB_p_hh_loaddly
+	@cOperateType varchar(50),
+	@Vchcode int
+AS
+IF @cOperateType = 'bakbankcash'
+	SELECT d.Vchcode AS vchcode, a.ausercode, a.afullname, d.total, d.comment
+	FROM dlya d INNER JOIN atype a ON a.atypeid = d.atypeid
+	WHERE d.Vchcode = @Vchcode AND (d.atypeid LIKE '0000100001%' OR d.atypeid LIKE '0000100002%')
+	ORDER BY d.id
+ELSE
+	SELECT l.Vchcode AS vchcode, p.pusercode, p.pfullname, k.kusercode, k.kfullname,
+		CASE l.unit WHEN 2 THEN p.Unit2 WHEN 3 THEN p.Unit3 ELSE p.Unit1 END AS UName,
+		l.outfactorydate AS Prodate, l.jobnumber AS Blockno, l.qty AS QTY, l.price AS Price, l.total, l.discount AS Discount,
+		l.discountprice AS DiscountPrice, l.discounttotal AS DiscountTotal, l.costprice, l.costtotal, p.preprice4 AS RetailPrice
+	FROM BakDly l
+		LEFT JOIN ptype p ON p.ptypeid = l.ptypeid
+		LEFT JOIN stock k ON k.ktypeid = l.ktypeid
+	WHERE l.Vchcode = @Vchcode
+	ORDER BY l.id
 GO
 
 -- 保存产品版本和单据类型的列布局（@configstr），并返回保存的一行
