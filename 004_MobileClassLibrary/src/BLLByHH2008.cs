@@ -923,8 +923,7 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
 
         if (App.softVertion == SoftVersion.hhII_81)
         {
-            // Version hhII_81 names the stock columns with a k prefix, so they are aliased to the
-            // names the other branch returns.
+            // hhII_81 版仓库列名带 k 前缀，取别名与另一分支返回的列名一致
             strSql.Append(" select *,ktypeid as TypeId,kfullname as fullname,kusercode as usercode from stock ");
             strSql.Append(" where ");
             strSql.Append(" (kFullName like @fullname or kNamepy like @fullname or kusercode like @fullname )");

@@ -476,8 +476,7 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
         bill.KtypeId = ((BaseObject)this.Session.Contents["ktype"]).TypeId;
         bill.BillCode = lblTag.Text;
 
-        // The last row of StockCheck is the total row added by MobileTable.AddTotalInfo, so the body
-        // array has one slot fewer than the table and the loop stops before that row.
+        // StockCheck 最后一行是 MobileTable.AddTotalInfo 加的合计行，表体少一行，循环到合计行之前为止
         BillBody[] bodyArr = new BillBody[StockCheck.Rows.Count - 1];//不要取最后一行
         for (int i = 0; i < StockCheck.Rows.Count - 1; i++)
         {

@@ -601,7 +601,6 @@ WHERE NOT EXISTS (SELECT * FROM ptype c WHERE c.parid = t.ptypeid)
 ORDER BY t.pusercode
 GO
 
--- Next bill number for a bill name: M-SHD (销售订单), M-XS (销售单), M-PD (盘点单), M-DJ (other) + -yyyyMMdd-NNNN,
 -- 按单据名称取下一个单据编号：M-SHD（销售订单）、M-XS（销售单）、M-PD（盘点单）、M-DJ（其他）加 -yyyyMMdd-NNNN，
 -- 序号排在此前发出的及单据表中已有的所有编号之后
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_GetBillCode')
