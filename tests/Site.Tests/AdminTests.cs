@@ -157,6 +157,18 @@ namespace Site.Tests
                 admin.Event("btn2", "");
                 admin.Event("btn1", "");
                 Assert.Equal(new[] { "商品", "数量" }, admin.CheckedLabels("SelectionColumnsList"));
+
+                // 张三's next sale bill lists its goods lines in the chosen columns alone.
+                FormBrowser zhangsan = FormBrowser.LogIn(V3, "zhangsan", "111");
+                zhangsan.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
+                zhangsan.Submit("TBBtype", "华东", "CommandBtype", "查往来单位");
+                zhangsan.Event("BtypeControl$BtypeList", "0");
+                zhangsan.Submit("Commandbody", "表体");
+                zhangsan.Submit("TBBar", "6901234500011", "CommandEntryCode", "条码查询");
+                zhangsan.Event("PtypeControl$PtypeList", "0");
+                zhangsan.Submit("TBQty", "10", "CommandAdd", "添加");
+                Assert.Contains("<tr><th>名称</th><th>数量</th></tr>", zhangsan.Html);
+                Assert.Equal(new[] { "矿泉水", "10" }, zhangsan.Rows()[0]);
             }
             finally
             {
