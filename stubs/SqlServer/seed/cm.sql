@@ -1,7 +1,8 @@
 -- Sample data for the SQL Server stand-in (not main code): the CM product's own tables that the mobile
 -- site's CM pages read and write (settings, employees, warehouses, customers and suppliers, goods, stock,
 -- price list, bill headers DlyNdx and lines bakdly), the procedures they call, and a few rows. Run into the
--- sample CM account database before web/db/v3/v3_41.sql (the project's MB objects); re-runnable.
+-- sample CM account database before web/db/v3/v3_41.sql and web/db/cm/cm.sql (the project's MB objects);
+-- re-runnable.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 't_gbl_sysdatacw')
 CREATE TABLE t_gbl_sysdatacw (SubName varchar(50) NOT NULL PRIMARY KEY, SubValue nvarchar(100) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'employee')
@@ -135,46 +136,6 @@ AS
 INSERT INTO DlyNdx (Date, Number, VchType, Summary, Comment, btypeid, etypeid, ktypeid, draft, redword, total)
 VALUES (@Date, @Number, @VchType, ISNULL(@Summary, ''), ISNULL(@Comment, ''), ISNULL(@btypeid, ''), ISNULL(@etypeid, ''),
 	ISNULL(@ktypeid, ''), @draft, ISNULL(@redword, ''), ISNULL(@dTotal, 0))
-GO
-
--- Stock of the goods in warehouse @ktypeid (goods with a quantity): quantity and value. @szParID '00000'
--- = every class, otherwise the goods below that class; @szDbname, @OperatorId, @Custom1 and @cMode are
--- accepted and not used.
-IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_p_jxc_GoodsStocLay')
-DROP PROCEDURE Mb_p_jxc_GoodsStocLay
-GO
-CREATE PROCEDURE Mb_p_jxc_GoodsStocLay
-	@szDbname varchar(50), @szParID varchar(50), @OperatorId varchar(50), @Custom1 int, @cMode varchar(10),
-	@ktypeid varchar(50)
-AS
-SELECT p.typeid, p.usercode, p.fullname, p.Namepy AS namepy, p.barcode, p.unit1,
-	CAST(g.qty AS decimal(18, 4)) AS qty, CAST(g.total AS decimal(18, 4)) AS total
-FROM goodsstocks g INNER JOIN ptype p ON p.typeid = g.ptypeid
-WHERE g.ktypeid = @ktypeid AND g.qty <> 0 AND (@szParID = '00000' OR p.typeid LIKE @szParID + '_%')
-ORDER BY p.usercode
-GO
-
--- Book quantity and average cost of every article in warehouse @szKtypeId as of @szEndDate: today's stock
--- less the lines of posted bills dated after it. @szPtypeId '00000' = every class; @cMode is accepted and
--- not used.
-IF EXISTS (SELECT * FROM sysobjects WHERE name = 'mb_p_jxc_CheckGoodsQtyNdxAvg')
-DROP PROCEDURE mb_p_jxc_CheckGoodsQtyNdxAvg
-GO
-CREATE PROCEDURE mb_p_jxc_CheckGoodsQtyNdxAvg
-	@szPtypeId varchar(50), @szKtypeId varchar(50), @szEndDate datetime, @cMode varchar(10)
-AS
-SELECT p.typeid AS TypeId, p.usercode AS UserCode, p.fullname AS FullName, p.Namepy AS namepy, p.barcode AS BarCode,
-	p.unit1 AS Unit1,
-	CAST(ISNULL((SELECT SUM(g.qty) FROM goodsstocks g WHERE g.ptypeid = p.typeid AND g.ktypeid = @szKtypeId), 0)
-		- ISNULL((SELECT SUM(CASE WHEN d.vchtype IN (34, 14) THEN b.qty WHEN d.vchtype IN (11, 9) THEN -b.qty ELSE 0 END)
-			FROM bakdly b INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode
-			WHERE b.ptypeid = p.typeid AND d.ktypeid = @szKtypeId AND d.draft = 0 AND d.Date > @szEndDate), 0)
-		AS decimal(18, 4)) AS qty,
-	CAST(ISNULL((SELECT SUM(g.total) / SUM(g.qty) FROM goodsstocks g
-		WHERE g.ptypeid = p.typeid AND g.ktypeid = @szKtypeId AND g.qty <> 0), 0) AS decimal(18, 4)) AS price
-FROM ptype p
-WHERE p.sonnum = 0 AND (@szPtypeId = '00000' OR p.typeid LIKE @szPtypeId + '_%')
-ORDER BY p.usercode
 GO
 
 -- Receivables (sales less receipts and sale returns) and payables (purchases less payments and purchase

@@ -1,7 +1,7 @@
 -- Sample data for the SQL Server stand-in (not main code): the QF product's own tables and procedures that
 -- the mobile site's QF pages call (sale bill, purchase return, stock count, stock status, receivables and
 -- payables), with a few rows. Run into each sample QF account database before web/db/v3/v3_41.sql, whose
--- add-on objects (MB_*) the QF sets use; then seed/qfdemo.sql. Re-runnable.
+-- add-on objects (MB_*) the QF sets use, and web/db/qf/qf.sql; then seed/qfdemo.sql. Re-runnable.
 -- Bills: BillIndex holds every header (Draft 1 = saved from the phone, not yet posted; only posted bills,
 -- Draft 0, move stock and balances), SaleBill / BuyBill / BuyBackBill their lines. Batches in stock:
 -- GoodsStocks (one row per batch and storage location, Klocation). A stock count is saved into
@@ -430,53 +430,6 @@ BEGIN
 		AND i.BillDate >= @BeginDate AND i.BillDate < @End
 	ORDER BY i.BillDate, i.BillNumberId
 END
-GO
-
--- The customers and suppliers below @Parid (only @typeid when given) with their balances: artotal
--- (receivable: opening plus sales less sale returns and receipts) and aptotal (payable: opening plus purchases
--- less purchase returns and payments), of posted bills. The other parameters are accepted and not used.
-IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_Gp_qrWl')
-DROP PROCEDURE MB_Gp_qrWl
-GO
-CREATE PROCEDURE MB_Gp_qrWl
-	@Parid varchar(50) = '00000',
-	@szPeriod char(10) = '',
-	@szFlag char(10) = '',
-	@szLoginUserId varchar(50) = '',
-	@typeid varchar(50) = ''
-AS
-SELECT b.typeid, b.parid AS Parid, b.usercode AS UserCode, b.fullname AS FullName,
-	CAST(b.artotal00 + ISNULL((SELECT SUM(CASE WHEN i.BillType = 11 THEN i.TotalMoney ELSE -i.TotalMoney END) FROM BillIndex i
-		WHERE i.btypeid = b.typeid AND i.Draft = 0 AND i.BillType IN (11, 45, 4)), 0) AS decimal(18, 4)) AS artotal,
-	CAST(b.aptotal00 + ISNULL((SELECT SUM(CASE WHEN i.BillType = 34 THEN i.TotalMoney ELSE -i.TotalMoney END) FROM BillIndex i
-		WHERE i.btypeid = b.typeid AND i.Draft = 0 AND i.BillType IN (34, 6, 66)), 0) AS decimal(18, 4)) AS aptotal
-FROM btype b
-WHERE b.parid = @Parid AND b.sonnum = 0 AND (ISNULL(@typeid, '') = '' OR b.typeid = @typeid)
-ORDER BY b.usercode
-GO
-
--- The stock of the products whose name, pinyin or code is like @fullname in warehouse @szKtypeId ('' or
--- '00000': every warehouse): typeid, usercode, fullname, barcode, units and qty (the sum of its batches).
--- The other parameters are accepted and not used.
-IF EXISTS (SELECT * FROM sysobjects WHERE name = 'Mb_Gp_qrStockAll')
-DROP PROCEDURE Mb_Gp_qrStockAll
-GO
-CREATE PROCEDURE Mb_Gp_qrStockAll
-	@fullname varchar(100) = '%%',
-	@szKtypeId varchar(50) = '',
-	@szPeriod varchar(10) = '',
-	@szFlag varchar(10) = '',
-	@userid varchar(50) = '',
-	@szBtypeId varchar(50) = '',
-	@szPtypeSource varchar(10) = ''
-AS
-SELECT p.typeid, p.usercode, p.fullname, p.BarCode AS barcode, p.Unit1 AS unit1, p.Unit2 AS unit2, p.UnitRate1 AS unitrate1,
-	CAST(SUM(g.qty) AS decimal(18, 4)) AS qty
-FROM ptype p INNER JOIN GoodsStocks g ON g.ptypeid = p.typeid
-WHERE (ISNULL(@szKtypeId, '') IN ('', '00000') OR g.ktypeid = @szKtypeId)
-	AND (p.fullname LIKE @fullname OR p.PinYinCode LIKE @fullname OR p.usercode LIKE @fullname)
-GROUP BY p.typeid, p.usercode, p.fullname, p.BarCode, p.Unit1, p.Unit2, p.UnitRate1
-ORDER BY p.usercode
 GO
 
 -- Header of a stock count; @CheckID returns its number.
