@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
-using DBUtility;
 using Xunit;
 
 namespace Site.Tests
@@ -28,17 +25,6 @@ namespace Site.Tests
             settings.Dispose();
         }
 
-        static DbHelperSQL Db(string database)
-        {
-            return new DbHelperSQL(string.Format("User ID={0};pwd={1};Data Source={2};Initial Catalog={3}",
-                SiteSettings.User, SiteSettings.Password, SiteSettings.Server, database));
-        }
-
-        static string[] Column(string database, string sql)
-        {
-            return Db(database).QueryTable(sql).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
-        }
-
         FormBrowser LogIn(string softType, string set, string user = "admin", string password = "123")
         {
             settings.Configure(softType);
@@ -50,7 +36,7 @@ namespace Site.Tests
         [InlineData("HHuang", HH, HHDb)]
         public void AddingAnOperatorIsAnsweredWithTheTrialMessage(string softType, string set, string db)
         {
-            string[] operators = Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId");
+            string[] operators = SampleDatabase.Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId");
             FormBrowser admin = LogIn(softType, set);
             admin.Get("Config/OperatorConfig.aspx");
             Assert.Equal(operators.Length, admin.Rows().Count);
@@ -59,14 +45,14 @@ namespace Site.Tests
             admin.Submit("CommandAdd", "添加");
             Assert.Equal(new[] { "对不起，试用版不能添加用户，请注册正式版！" }, admin.Alerts());
             Assert.Contains("name=\"CommandAdd\"", admin.Html);
-            Assert.Equal(operators, Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId"));
+            Assert.Equal(operators, SampleDatabase.Column(db, "SELECT ETypeId FROM MB_LoginUser ORDER BY ETypeId"));
         }
 
         [Fact]
         public void ADeletedOperatorLosesHisMenusAndRangesAndCannotLogIn()
         {
             // 王五 (00003 in the HH set) is made an operator with a menu and a warehouse for this test.
-            Db(HHDb).ExecuteSql("DELETE FROM MB_LoginUser WHERE ETypeId = '00003'; DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00003'; " +
+            SampleDatabase.Execute(HHDb, "DELETE FROM MB_LoginUser WHERE ETypeId = '00003'; DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00003'; " +
                 "DELETE FROM MB_KType_L WHERE etypeid = '00003'; INSERT INTO MB_LoginUser (ETypeId, PassWord, MangerKTypeID) VALUES ('00003', '444', ''); " +
                 "INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00003', 1); INSERT INTO MB_KType_L (etypeid, typeid) VALUES ('00003', '00001')");
             FormBrowser admin = LogIn("HHuang", HH);
@@ -80,7 +66,7 @@ namespace Site.Tests
             Assert.Equal(new[] { "删除用户成功！" }, admin.Alerts());
             Assert.DoesNotContain("王五", admin.Rows().Select(r => r[2]));
             Assert.Contains("张三", admin.Rows().Select(r => r[2]));
-            Assert.Empty(Column(HHDb, "SELECT ETypeId FROM MB_LoginUser WHERE ETypeId = '00003' UNION ALL " +
+            Assert.Empty(SampleDatabase.Column(HHDb, "SELECT ETypeId FROM MB_LoginUser WHERE ETypeId = '00003' UNION ALL " +
                 "SELECT ETypeId FROM MB_UserMenuRelation WHERE ETypeId = '00003' UNION ALL SELECT etypeid FROM MB_KType_L WHERE etypeid = '00003'"));
             Assert.Equal(new[] { "用户名或密码错误，请重新输入!" }, FormBrowser.LogIn(HH, "wangwu", "444").Alerts());
         }
@@ -106,14 +92,14 @@ namespace Site.Tests
             }
             finally
             {
-                Db(V3Db).ExecuteSql("UPDATE MB_LoginUser SET PassWord = '123' WHERE ETypeId = '00001'");
+                SampleDatabase.Execute(V3Db, "UPDATE MB_LoginUser SET PassWord = '123' WHERE ETypeId = '00001'");
             }
         }
 
         [Fact]
         public void TheMenusGrantedToAnOperatorAreHisMenuAtHisNextLogin()
         {
-            string[] menus = Column(HHDb, "SELECT WebID FROM MB_UserMenuRelation WHERE ETypeId = '00001' ORDER BY WebID");
+            string[] menus = SampleDatabase.Column(HHDb, "SELECT WebID FROM MB_UserMenuRelation WHERE ETypeId = '00001' ORDER BY WebID");
             try
             {
                 FormBrowser admin = LogIn("HHuang", HH);
@@ -130,16 +116,16 @@ namespace Site.Tests
             }
             finally
             {
-                Db(HHDb).ExecuteSql("DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00001'");
+                SampleDatabase.Execute(HHDb, "DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00001'");
                 foreach (string menu in menus)
-                    Db(HHDb).ExecuteSql("INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00001', " + int.Parse(menu) + ")");
+                    SampleDatabase.Execute(HHDb, "INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00001', " + int.Parse(menu) + ")");
             }
         }
 
         [Fact]
         public void AnOperatorsColumnsOfAMenuAreTheChosenOnes()
         {
-            string[] fields = Column(V3Db, "SELECT FieldID FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
+            string[] fields = SampleDatabase.Column(V3Db, "SELECT FieldID FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
             try
             {
                 FormBrowser admin = LogIn("V3", V3);
@@ -152,7 +138,7 @@ namespace Site.Tests
                     "SelectionColumnsList", admin.CheckBoxValue("SelectionColumnsList", "数量"), "CommandColConfig", "保存");
                 Assert.Equal(new[] { "修改用户类配置成功！" }, admin.Alerts());
 
-                Assert.Equal(new[] { "FullName", "Qty" }, Column(V3Db, "SELECT f.FieldData FROM MB_UserFieldRelation r INNER JOIN MB_Fields f " +
+                Assert.Equal(new[] { "FullName", "Qty" }, SampleDatabase.Column(V3Db, "SELECT f.FieldData FROM MB_UserFieldRelation r INNER JOIN MB_Fields f " +
                     "ON f.FieldID = r.FieldID WHERE r.EtypeID = '00002' AND r.WebID = 1 ORDER BY f.FieldID"));
                 admin.Event("btn2", "");
                 admin.Event("btn1", "");
@@ -172,9 +158,9 @@ namespace Site.Tests
             }
             finally
             {
-                Db(V3Db).ExecuteSql("DELETE FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
+                SampleDatabase.Execute(V3Db, "DELETE FROM MB_UserFieldRelation WHERE EtypeID = '00002' AND WebID = 1");
                 foreach (string field in fields)
-                    Db(V3Db).ExecuteSql("INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) VALUES ('00002', " + int.Parse(field) + ", 1)");
+                    SampleDatabase.Execute(V3Db, "INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) VALUES ('00002', " + int.Parse(field) + ", 1)");
             }
         }
 
@@ -186,7 +172,7 @@ namespace Site.Tests
         [Fact]
         public void AnOperatorsRangesAreListedDeletedAndGrantedWhole()
         {
-            Db(V3Db).ExecuteSql(LisiRanges);
+            SampleDatabase.Execute(V3Db, LisiRanges);
             try
             {
                 FormBrowser admin = LogIn("V3", V3);
@@ -200,19 +186,19 @@ namespace Site.Tests
                 admin.Event("GVLimArrange", "Delete$0");
                 Assert.Equal(new[] { "用户删除权限成功！" }, admin.Alerts());
                 Assert.Empty(admin.Rows("GVLimArrange"));
-                Assert.Empty(Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003'"));
+                Assert.Empty(SampleDatabase.Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003'"));
 
                 admin.Event("RBList$1", "", "RBList", "S");
                 Assert.Equal(new[] { "K02 门店仓" }, admin.Rows("GVLimArrange").Select(r => r[1] + " " + r[2]));
                 admin.Submit("ButtonAddList", "拥有所有【仓库】权限范围");
                 Assert.Equal(new[] { "添加所有仓库权限成功！" }, admin.Alerts());
                 Assert.Equal(new[] { "全部仓库" }, admin.Rows("GVLimArrange").Select(r => r[2]));
-                Assert.Equal(new[] { "00000" }, Column(V3Db, "SELECT MangerKTypeID FROM MB_LoginUser WHERE ETypeId = '00003'"));
-                Assert.Empty(Column(V3Db, "SELECT typeid FROM MB_KType_L WHERE etypeid = '00003'"));
+                Assert.Equal(new[] { "00000" }, SampleDatabase.Column(V3Db, "SELECT MangerKTypeID FROM MB_LoginUser WHERE ETypeId = '00003'"));
+                Assert.Empty(SampleDatabase.Column(V3Db, "SELECT typeid FROM MB_KType_L WHERE etypeid = '00003'"));
             }
             finally
             {
-                Db(V3Db).ExecuteSql(LisiRanges);
+                SampleDatabase.Execute(V3Db, LisiRanges);
             }
         }
 
@@ -220,7 +206,7 @@ namespace Site.Tests
         public void CustomersPickedOnTwoLevelsOfThePickerAreGrantedTogether()
         {
             // A second level of customers for this test: 华北区 with 北方商贸 under 客户.
-            Db(V3Db).ExecuteSql(LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'; " +
+            SampleDatabase.Execute(V3Db, LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'; " +
                 "INSERT INTO btype (typeid, parid, usercode, fullname, sonnum, soncount) VALUES ('0000100003', '00001', 'KH003', N'华北区', 1, 1); " +
                 "INSERT INTO btype (typeid, parid, usercode, fullname) VALUES ('000010000300001', '0000100003', 'KH00301', N'北方商贸')");
             try
@@ -239,11 +225,11 @@ namespace Site.Tests
                 admin.Submit("Add", "确定");
                 Assert.Equal(new[] { "添加用户权限成功" }, admin.Alerts());
                 Assert.Equal(new[] { "0000100001", "0000100002", "000010000300001" },
-                    Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003' ORDER BY typeid"));
+                    SampleDatabase.Column(V3Db, "SELECT typeid FROM MB_BType_L WHERE etypeid = '00003' ORDER BY typeid"));
             }
             finally
             {
-                Db(V3Db).ExecuteSql(LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'");
+                SampleDatabase.Execute(V3Db, LisiRanges + "; DELETE FROM btype WHERE typeid LIKE '0000100003%'");
             }
         }
 
@@ -252,7 +238,7 @@ namespace Site.Tests
         [InlineData("HHuang", HH, HHDb, "00002", "Bill/SaleBillByhh8.aspx?billtype=XK&webid=1", "txtNum")]
         public void TheBillDefaultsAnOperatorSavesAreOnTheNextBillHeOpens(string softType, string set, string db, string lisi, string bill, string quantity)
         {
-            DataRow config = Db(db).QueryTable("SELECT TOP 1 * FROM Mb_SysConfig ORDER BY id DESC").Rows[0];
+            DataRow config = SampleDatabase.Row(db, "SELECT TOP 1 * FROM Mb_SysConfig ORDER BY id DESC");
             bool v3 = softType == "V3";
             try
             {
@@ -276,25 +262,26 @@ namespace Site.Tests
                 Assert.Equal(new[] { "设置成功！" }, zhangsan.Alerts());
 
                 Assert.Equal(new[] { "00002", lisi, "1", "0", v3 ? "0" : "1", "3", "5" },
-                    Db(db).QueryTable("SELECT TOP 1 DefStockID, DefEtypeID, isUnit, isPriceTrack, isSalediscount, DefXsQty, DefRkQty FROM Mb_SysConfig ORDER BY id DESC").Rows[0].ItemArray.Select(o => o.ToString()));
+                    SampleDatabase.Row(db, "SELECT TOP 1 DefStockID, DefEtypeID, isUnit, isPriceTrack, isSalediscount, DefXsQty, DefRkQty FROM Mb_SysConfig ORDER BY id DESC").ItemArray.Select(o => o.ToString()));
                 zhangsan = FormBrowser.LogIn(set, "zhangsan", "111");
                 zhangsan.Get(bill);
-                Assert.Equal(new[] { "门店仓", "李四" }, new[] { zhangsan.Value("TBStock"), zhangsan.Value("TBE") });
+                Assert.Equal(new[] { "门店仓", "李四" }, new[] { zhangsan.Field("TBStock"), zhangsan.Field("TBE") });
                 zhangsan.Submit("Commandbody", "表体");
                 zhangsan.Submit("TBPtype", "", "CommandP", "查商品");
-                Assert.Equal("3", zhangsan.Value(quantity));
+                Assert.Equal("3", zhangsan.Field(quantity));
 
                 zhangsan.Get("Config/BillConfig.aspx?webid=11");
-                Assert.Equal(new[] { "3", "5" }, new[] { zhangsan.Value("txtDefXsQty"), zhangsan.Value("txtDefRkQty") });
+                Assert.Equal(new[] { "3", "5" }, new[] { zhangsan.Field("txtDefXsQty"), zhangsan.Field("txtDefRkQty") });
                 Assert.Equal(v3 ? "预设售价2" : null, zhangsan.Selected("PriceTypeList"));
             }
             finally
             {
-                Db(db).ExecuteSql("DELETE FROM Mb_SysConfig; UPDATE MB_LoginUser SET DefStock = '', DefEtype = '', isUnit = 0, isPriceTrack = 0, " +
+                SampleDatabase.Execute(db, "DELETE FROM Mb_SysConfig; UPDATE MB_LoginUser SET DefStock = '', DefEtype = '', isUnit = 0, isPriceTrack = 0, " +
                     "isSalediscount = 0, DefXsQty = '1', DefRkQty = '1', DefXsPrice = ''");
-                Db(db).ExecuteSql("INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype) " +
-                    "VALUES (@s, @e, @u, @t, @x, @r, @d, @sn, @en)", new[] { "@s", "@e", "@u", "@t", "@x", "@r", "@d", "@sn", "@en" }.Select((n, i) =>
-                    new System.Data.SqlClient.SqlParameter(n, config[new[] { "DefStockID", "DefEtypeID", "isUnit", "isPriceTrack", "DefXsQty", "DefRkQty", "isSalediscount", "DefStock", "DefEtype" }[i]])).ToArray());
+                SampleDatabase.Execute(db, "INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype) " +
+                    "VALUES (@s, @e, @u, @t, @x, @r, @d, @sn, @en)", "@s", config["DefStockID"], "@e", config["DefEtypeID"], "@u", config["isUnit"],
+                    "@t", config["isPriceTrack"], "@x", config["DefXsQty"], "@r", config["DefRkQty"], "@d", config["isSalediscount"],
+                    "@sn", config["DefStock"], "@en", config["DefEtype"]);
             }
         }
     }
@@ -304,25 +291,14 @@ namespace Site.Tests
     /// radio buttons and chosen options, names repeated where several boxes are checked; the administration pages need
     /// check-box lists, and the desktop pages (LimArrange, MultiBaseSel) carry ASP.NET's own hidden fields.
     /// </summary>
-    internal class FormBrowser
+    internal class FormBrowser : Browser
     {
-        readonly CookieContainer cookies = new CookieContainer();
-        Uri url;
-        public string Html { get; private set; }
-
         public static FormBrowser LogIn(string accountSet, string user, string password)
         {
             var browser = new FormBrowser();
             browser.Get("Default.aspx");
             browser.Submit("ZTList", LoginTests.OptionValue(browser.Html, accountSet), "TBUser", user, "TBPwd1", password, "CommandLogin", "登录");
             return browser;
-        }
-
-        /// <summary>Opens a page by its path from the site root.</summary>
-        public string Get(string path)
-        {
-            url = new Uri(new Uri(Browser.Site), path);
-            return Send(null);
         }
 
         /// <summary>Opens the page the code's redirect script names, relative to the current page.</summary>
@@ -363,107 +339,6 @@ namespace Site.Tests
         public string Event(string target, string argument, params string[] nameValues)
         {
             return Submit(new[] { "__EVENTTARGET", target, "__EVENTARGUMENT", argument }.Concat(nameValues).ToArray());
-        }
-
-        static string Attribute(string tag, string name)
-        {
-            Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
-            return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
-        }
-
-        string Send(byte[] body)
-        {
-            var request = (HttpWebRequest)WebRequest.Create(url);
-            request.CookieContainer = cookies;
-            request.AllowAutoRedirect = false;
-            request.Proxy = null;
-            if (body != null)
-            {
-                request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
-                using (Stream s = request.GetRequestStream())
-                    s.Write(body, 0, body.Length);
-            }
-            HttpWebResponse response;
-            try { response = (HttpWebResponse)request.GetResponse(); }
-            catch (WebException e) when (e.Response != null) { response = (HttpWebResponse)e.Response; }
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-                Html = reader.ReadToEnd();
-            return Html;
-        }
-
-        public List<string> Alerts()
-        {
-            return Regex.Matches(Html, @"alert\('([^']*)'\)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
-        }
-
-        public string RedirectTarget()
-        {
-            Match m = Regex.Match(Html, @"top\.location\.href='([^']*)'");
-            return m.Success ? m.Groups[1].Value : null;
-        }
-
-        /// <summary>The data rows (cell texts) of the page's first table, or of the table with the given id.</summary>
-        public List<string[]> Rows(string id = null)
-        {
-            Match table = Regex.Match(Html, id == null ? "<table.*?</table>" : "<table[^>]*id=\"" + id + "\".*?</table>", RegexOptions.Singleline);
-            return Regex.Matches(table.Value, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
-                .Where(r => !r.Value.Contains("<th"))
-                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(c => HttpUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]*>", "")).Trim()).ToArray())
-                .ToList();
-        }
-
-        /// <summary>The markup of the table row that shows the given text.</summary>
-        public string RowOf(string text)
-        {
-            Match row = Regex.Matches(Html, "<tr[^>]*>.*?</tr>", RegexOptions.Singleline).Cast<Match>().FirstOrDefault(r => r.Value.Contains(">" + text + "<"));
-            Assert.True(row != null, text + " in no row");
-            return row.Value;
-        }
-
-        /// <summary>The name of the check box in the grid row that shows the given text.</summary>
-        public string CheckBoxOfRow(string text)
-        {
-            return Regex.Match(RowOf(text), "type=\"checkbox\" name=\"([^\"]*)\"").Groups[1].Value;
-        }
-
-        /// <summary>The value of the page's input field with the given name.</summary>
-        public string Value(string name)
-        {
-            Match input = Regex.Match(Html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
-            Assert.True(input.Success, "no field " + name);
-            return Attribute(input.Value, "value");
-        }
-
-        /// <summary>The text of the chosen option of a drop-down list, or null.</summary>
-        public string Selected(string name)
-        {
-            Match m = Regex.Match(Html, "<select[^>]*name=\"" + Regex.Escape(name) + "\".*?</select>", RegexOptions.Singleline);
-            Match option = Regex.Match(m.Value, "<option[^>]*selected[^>]*>([^<]*)<");
-            return option.Success ? option.Groups[1].Value : null;
-        }
-
-        /// <summary>The post-back argument of the item of a mobile list whose row shows the given text.</summary>
-        public string ItemIndex(string list, string text)
-        {
-            Match m = Regex.Match(Html, "__doPostBack\\('" + Regex.Escape(list) + "','(\\d+)'\\)[^\\n]*>" + Regex.Escape(text) + "<");
-            Assert.True(m.Success, text + " not in " + list);
-            return m.Groups[1].Value;
-        }
-
-        /// <summary>The value of the check box of a check-box list with the given label.</summary>
-        public string CheckBoxValue(string list, string label)
-        {
-            Match m = Regex.Match(Html, "name=\"" + Regex.Escape(list) + "\" value=\"(\\d+)\"[^>]*/>" + Regex.Escape(label) + "<");
-            Assert.True(m.Success, label + " not in " + list);
-            return m.Groups[1].Value;
-        }
-
-        public IEnumerable<string> CheckedLabels(string list)
-        {
-            return Regex.Matches(Html, "name=\"" + Regex.Escape(list) + "\" value=\"\\d+\" checked=\"checked\"/>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value);
         }
     }
 }

@@ -1,8 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.Text.RegularExpressions;
-using System.Web;
 using Xunit;
 
 namespace Site.Tests
@@ -13,7 +9,7 @@ namespace Site.Tests
     /// </summary>
     public class CMTests : IDisposable
     {
-        const string AccountSet = "CM 示例账套";
+        const string AccountSet = "CM 示例账套", Db = "cmdemo";
         readonly SiteSettings settings = new SiteSettings();
 
         public CMTests()
@@ -26,92 +22,29 @@ namespace Site.Tests
             settings.Dispose();
         }
 
-        /// <summary>The rows of a query on the CM sample database, each value as text.</summary>
-        static List<string[]> Rows(string sql, params object[] nameValues)
+        /// <summary>Logs the administrator in and opens the menu page whose link begins with this address.</summary>
+        static Browser Open(string url)
         {
-            var rows = new List<string[]>();
-            using (var c = new SqlConnection(string.Format("User ID={0};pwd={1};Data Source={2};Initial Catalog=cmdemo",
-                SiteSettings.User, SiteSettings.Password, SiteSettings.Server)))
-            {
-                c.Open();
-                SqlCommand cmd = c.CreateCommand();
-                cmd.CommandText = sql;
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-                using (SqlDataReader r = cmd.ExecuteReader())
-                    while (r.Read())
-                    {
-                        var row = new string[r.FieldCount];
-                        for (int i = 0; i < r.FieldCount; i++)
-                            row[i] = r[i] is decimal ? ((decimal)r[i]).ToString("0.####") : r[i].ToString();
-                        rows.Add(row);
-                    }
-            }
-            return rows;
-        }
-
-        static string Field(Browser browser, string name)
-        {
-            Match m = Regex.Match(browser.Html, "name=\"" + name + "\" id=\"" + name + "\" value=\"([^\"]*)\"");
-            Assert.True(m.Success, "no field " + name);
-            return HttpUtility.HtmlDecode(m.Groups[1].Value);
-        }
-
-        /// <summary>The text of the cells of a list's rows, one string per row, cells separated by '|'.</summary>
-        static List<string> Lines(Browser browser)
-        {
-            var lines = new List<string>();
-            foreach (Match row in Regex.Matches(browser.Html, "<tr><td>(.*?)</tr>"))
-                lines.Add(Regex.Replace(Regex.Replace(row.Groups[1].Value, "<a [^>]*>.*?</a>", ""), "</td><td>|<td>|</td>", "|").Trim('|'));
-            return lines;
-        }
-
-        static Browser OpenMenuPage(string url)
-        {
-            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
-            browser.Get("Main.aspx");
-            Match link = Regex.Match(browser.Html, "<a href=\"(" + Regex.Escape(url) + "[^\"]*)\">");
-            Assert.True(link.Success, "no menu link " + url);
-            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-            Assert.DoesNotContain("Exception", browser.Html);
-            return browser;
-        }
-
-        [Fact]
-        public void TheOperatorLogsInToTheCMSetAndEveryMenuLinkOpens()
-        {
-            Browser browser = LoginTests.LogIn(AccountSet, "zhangsan", "111");
-
-            Assert.Equal(new[] { LoginTests.Trial }, browser.Alerts());
-            Assert.Equal("Main.aspx", browser.RedirectTarget());
-            browser.Get("Main.aspx");
-            MatchCollection links = Regex.Matches(browser.Html, "<a href=\"([^\"]*)\">([^<]*)</a>");
-            Assert.Equal(6, links.Count);
-            Assert.Contains("Bill/SaleBillByCM.aspx", browser.Html);
-            foreach (Match link in links)
-            {
-                string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-                Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
-            }
+            return LoginTests.LogIn(AccountSet, "admin", "123").OpenMenu(url);
         }
 
         [Fact]
         public void ASaleBillInTheSecondUnitIsSavedWithItsHeaderAndTaxedLineInBaseUnits()
         {
-            Browser browser = OpenMenuPage("Bill/SaleBillByCM.aspx");
+            Browser browser = Open("Bill/SaleBillByCM.aspx");
             browser.Post("CommandE", "TBE", "张三");
             browser.Post("CommandBtype", "TBBtype", "华联");
             browser.Post("CommandK", "TBStock", "总仓");
-            Assert.Equal("华联超市", Field(browser, "TBBtype"));
-            string number = Field(browser, "TBCode");
+            Assert.Equal("华联超市", browser.Field("TBBtype"));
+            string number = browser.Field("TBCode");
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "可乐");
             // 华联超市 buys at its price level preprice1.
-            Assert.Equal("2.5", Field(browser, "TBPrice"));
+            Assert.Equal("2.5", browser.Field("TBPrice"));
             browser.Post("cmdPriceForm");
             Assert.Contains(">箱</option>", browser.Html);
             browser.Post("CmdSetPrice", "SelectionListPrice", "1");
-            Assert.Equal("60", Field(browser, "TBPrice"));
+            Assert.Equal("60", browser.Field("TBPrice"));
             browser.Post("CommandAdd", "TBQty", "2", "txtTax", "13");
             Assert.Contains("<td>可乐</td><td>箱</td><td>60</td><td>2</td><td>1</td><td>120</td>", browser.Html);
 
@@ -119,56 +52,56 @@ namespace Site.Tests
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
             Assert.Equal(new[] { new[] { "11", "0000100001", "00002", "00001", "1", "120" } },
-                Rows("SELECT VchType, btypeid, etypeid, ktypeid, draft, total FROM DlyNdx WHERE Number = @n", "@n", number));
+                SampleDatabase.Texts(Db, "SELECT VchType, btypeid, etypeid, ktypeid, draft, total FROM DlyNdx WHERE Number = @n", "@n", number));
             // Two cases of 24 bottles at 60 a case are stored as 48 bottles at 2.5, taxed at 13%.
             Assert.Equal(new[] { new[] { "0000100001", "48", "2.5", "2", "13", "2.825", "135.6", "120", "11" } },
-                Rows("SELECT b.ptypeid, b.qty, b.price, b.unit, b.tax, b.taxprice, b.taxtotal, b.total, b.vchtype FROM bakdly b"
+                SampleDatabase.Texts(Db, "SELECT b.ptypeid, b.qty, b.price, b.unit, b.tax, b.taxprice, b.taxtotal, b.total, b.vchtype FROM bakdly b"
                     + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
         }
 
         [Fact]
         public void ASaleOrderTakesTheCustomersListPriceAndDiscountAndIsSavedWithItsLine()
         {
-            Browser browser = OpenMenuPage("Sale/SaleOrderByCM.aspx");
+            Browser browser = Open("Sale/SaleOrderByCM.aspx");
             browser.Post("CommandE", "TBE", "李四");
             browser.Post("CommandBtype", "TBBtype", "新华");
             browser.Post("CommandK", "TBStock", "门店");
-            string number = Field(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6901000000011");
-            Assert.Equal("可乐", Field(browser, "TBPtype"));
-            Assert.Equal("0.95", Field(browser, "TBDiscount"));
+            Assert.Equal("可乐", browser.Field("TBPtype"));
+            Assert.Equal("0.95", browser.Field("TBDiscount"));
             browser.Post("CommandAdd", "TBQty", "3", "txtTax", "17");
 
             browser.Post("CommandConfirm", "TBComment", "月底到货");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
             Assert.Equal(new[] { new[] { "151", "月底到货", "0000100002", "00003", "00002", "7.98" } },
-                Rows("SELECT VchType, Summary, btypeid, etypeid, ktypeid, total FROM DlyNdx WHERE Number = @n", "@n", number));
+                SampleDatabase.Texts(Db, "SELECT VchType, Summary, btypeid, etypeid, ktypeid, total FROM DlyNdx WHERE Number = @n", "@n", number));
             Assert.Equal(new[] { new[] { "0000100001", "3", "2.8", "0.95", "2.66", "7.98", "3.1122", "9.3366", "1" } },
-                Rows("SELECT b.ptypeid, b.qty, b.price, b.discount, b.discountprice, b.total, b.taxprice, b.taxtotal, b.unit FROM bakdly b"
+                SampleDatabase.Texts(Db, "SELECT b.ptypeid, b.qty, b.price, b.discount, b.discountprice, b.total, b.taxprice, b.taxtotal, b.unit FROM bakdly b"
                     + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
         }
 
         [Fact]
         public void AStockCountSavesASurplusDraftAndALossDraft()
         {
-            Browser browser = OpenMenuPage("Stock/StockCheckByCM.aspx");
+            Browser browser = Open("Stock/StockCheckByCM.aspx");
             browser.Post("CommandK", "TBStock", "总仓");
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "可乐");
-            Assert.Equal("120", Field(browser, "TBQty"));
+            Assert.Equal("120", browser.Field("TBQty"));
             browser.Post("CommandAdd", "PDQty", "118");
             browser.Post("CommandEntryCode", "TBBar", "6901000000028");
             browser.Post("CommandAdd", "PDQty", "43");
             Assert.Contains("<td>雪碧</td><td>瓶</td><td>40</td><td>43</td><td>3</td>", browser.Html);
-            string last = Rows("SELECT ISNULL(MAX(Vchcode), 0) FROM DlyNdx")[0][0];
+            int last = Convert.ToInt32(SampleDatabase.Value(Db, "SELECT ISNULL(MAX(Vchcode), 0) FROM DlyNdx"));
 
             browser.Post("CommandConfirm");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-            var drafts = Rows("SELECT d.VchType, d.Summary, d.ktypeid, d.draft, b.ptypeid, b.qty FROM DlyNdx d INNER JOIN bakdly b ON b.vchcode = d.Vchcode"
-                + " WHERE d.Vchcode > @last ORDER BY d.VchType", "@last", int.Parse(last));
+            var drafts = SampleDatabase.Texts(Db, "SELECT d.VchType, d.Summary, d.ktypeid, d.draft, b.ptypeid, b.qty FROM DlyNdx d INNER JOIN bakdly b ON b.vchcode = d.Vchcode"
+                + " WHERE d.Vchcode > @last ORDER BY d.VchType", "@last", last);
             Assert.Equal(new[] {
                 new[] { "9", "库存盘点生成的草稿", "00001", "1", "0000100001", "2" },
                 new[] { "14", "库存盘点生成的草稿", "00001", "1", "0000100002", "3" } }, drafts);
@@ -177,16 +110,16 @@ namespace Site.Tests
         [Fact]
         public void TheStockStatusListsTheGoodsInStockInTheChosenWarehouse()
         {
-            Browser browser = OpenMenuPage("Stock/StockStateByCM.aspx");
+            Browser browser = Open("Stock/StockStateByCM.aspx");
             browser.Post("CommandQurey", "TBPtype", "可乐");
             Assert.Equal(new[] { "请选择仓库！" }, browser.Alerts());
             browser.Post("CommandK", "TBStock", "");
             browser.PostEvent("StockList", "0");
-            Assert.Equal("总仓", Field(browser, "TBStock"));
+            Assert.Equal("总仓", browser.Field("TBStock"));
 
             browser.Post("CommandQurey", "TBPtype", "", "TBCode", "69010");
 
-            Assert.Equal(new[] { "SP001|可乐|120|2|240", "SP002|雪碧|40|2.5|100" }, Lines(browser));
+            Assert.Equal(new[] { "SP001|可乐|120|2|240", "SP002|雪碧|40|2.5|100" }, browser.Lines());
         }
 
         [Theory]
@@ -194,16 +127,16 @@ namespace Site.Tests
         [InlineData("yf", "光明食品厂", "GYS001|光明食品厂|300.0000|1000|600|700", "2011-01-03|JH-2011-01-03-0001|进货|1000|0|1300", "2011-01-25|FK-2011-01-25-0001|付货款|0|600|700")]
         public void ReceivablesAndPayablesShowTheBalanceAndTheBillsOfTheChosenParty(string type, string party, string balance, string first, string second)
         {
-            Browser browser = OpenMenuPage("Account/FArapCxListByCM.aspx?type=" + type);
+            Browser browser = Open("Account/FArapCxListByCM.aspx?type=" + type);
             browser.Post("CmdSelBase", "txtbtypeName", party);
             browser.Post("CmdSearch");
-            Assert.Equal(new[] { balance }, Lines(browser));
+            Assert.Equal(new[] { balance }, browser.Lines());
 
             browser.PostEvent("FArapCx", "0");
             browser.Post("CmdOK");
 
             Assert.Empty(browser.Alerts());
-            Assert.Equal(new[] { first, second }, Lines(browser));
+            Assert.Equal(new[] { first, second }, browser.Lines());
         }
     }
 }

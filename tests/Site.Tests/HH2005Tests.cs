@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,7 +11,7 @@ namespace Site.Tests
     /// </summary>
     public class HH2005Tests : IDisposable
     {
-        const string AccountSet = "HH2005 示例账套";
+        const string AccountSet = "HH2005 示例账套", Db = "hh2005demo";
         readonly SiteSettings settings = new SiteSettings();
 
         public HH2005Tests()
@@ -25,54 +24,12 @@ namespace Site.Tests
             settings.Dispose();
         }
 
-        /// <summary>Runs a query on the sample account set's database.</summary>
-        static DataTable Query(string sql, params object[] nameValues)
-        {
-            string constr = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog=hh2005demo",
-                SiteSettings.Server, SiteSettings.User, SiteSettings.Password);
-            using (var connection = new SqlConnection(constr))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-                var table = new DataTable();
-                new SqlDataAdapter(command).Fill(table);
-                return table;
-            }
-        }
-
         /// <summary>Logs in and opens an entry of the main menu by its caption.</summary>
         static Browser Open(string menu, string user = "zhangsan", string password = "111")
         {
             Browser browser = LoginTests.LogIn(AccountSet, user, password);
             Assert.Equal("Main.aspx", browser.RedirectTarget());
-            return Open(browser, menu);
-        }
-
-        static Browser Open(Browser browser, string menu)
-        {
-            browser.Get("Main.aspx");
-            Match link = Regex.Match(browser.Html, "<a href=\"([^\"]*)\">" + Regex.Escape(menu) + "</a>");
-            Assert.True(link.Success, "no menu entry " + menu);
-            browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
-            return browser;
-        }
-
-        static string Field(Browser browser, string name)
-        {
-            Match m = Regex.Match(browser.Html, "name=\"" + Regex.Escape(name) + "\"[^>]*value=\"([^\"]*)\"");
-            return m.Success ? System.Web.HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
-        }
-
-        /// <summary>The bill number a saved bill got: the one shown, or the one the save put in its place.</summary>
-        static string SavedNumber(Browser browser, string shown)
-        {
-            foreach (string alert in browser.Alerts())
-            {
-                Match m = Regex.Match(alert, "系统自动修改为(.+)$");
-                if (m.Success) return m.Groups[1].Value;
-            }
-            return shown;
+            return browser.OpenMenu(menu);
         }
 
         [Fact]
@@ -86,11 +43,11 @@ namespace Site.Tests
 
             // By barcode: the price and discount the customer last got; then the second unit, a box of 24.
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal("1.8", Field(browser, "TBPrice"));
-            Assert.Equal("0.95", Field(browser, "TBDiscount"));
+            Assert.Equal("1.8", browser.Field("TBPrice"));
+            Assert.Equal("0.95", browser.Field("TBDiscount"));
             browser.Post("cmdPriceForm", "TBQty", "2");
             browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
-            Assert.Equal("43.2", Field(browser, "TBPrice"));
+            Assert.Equal("43.2", browser.Field("TBPrice"));
             browser.Post("CommandAdd");
             // A product kept in batches, by barcode: the second batch; then one by name.
             browser.Post("CommandEntryCode", "TBBar", "6900000000035");
@@ -107,12 +64,12 @@ namespace Site.Tests
 
             browser.Post("CommandConfirm");
             Assert.Contains("保存成功！", browser.Alerts());
-            DataTable bill = Query("select Vchcode, vchtype, btypeid, etypeid, ktypeid, total, draft from DlyNdx where number = @n",
-                "@n", SavedNumber(browser, number));
+            DataTable bill = SampleDatabase.Query(Db, "select Vchcode, vchtype, btypeid, etypeid, ktypeid, total, draft from DlyNdx where number = @n",
+                "@n", browser.SavedNumber(number));
             Assert.Equal(1, bill.Rows.Count);
             Assert.Equal("11 0000100001 00001 00001 100.08 1", string.Join(" ", bill.Rows[0]["vchtype"], bill.Rows[0]["btypeid"],
                 bill.Rows[0]["etypeid"], bill.Rows[0]["ktypeid"], Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), bill.Rows[0]["draft"]));
-            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from BakDly where Vchcode = @v order by id",
+            DataTable lines = SampleDatabase.Query(Db, "select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from BakDly where Vchcode = @v order by id",
                 "@v", bill.Rows[0]["Vchcode"]);
             Assert.Equal(2, lines.Rows.Count);
             Assert.Equal("0000100001 48 1.8 0.95 82.08 2 ", Line(lines.Rows[0]));
@@ -139,14 +96,14 @@ namespace Site.Tests
             browser.Post("CommandBtype", "TBBtype", "城西", "TBComment", "会员购物");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000028");
-            Assert.Equal("3.5", Field(browser, "TBPrice"));
-            Assert.Equal("0.9", Field(browser, "TBDiscount"));
+            Assert.Equal("3.5", browser.Field("TBPrice"));
+            Assert.Equal("0.9", browser.Field("TBDiscount"));
             browser.Post("CommandAdd", "TBQty", "10");
             browser.Post("CommandConfirm");
 
             Assert.Contains("保存成功！", browser.Alerts());
-            DataTable bill = Query("select n.date, n.summary, n.btypeid, n.vipcardid, n.total, d.discount from DlyNdx n " +
-                "inner join BakDly d on d.Vchcode = n.Vchcode where n.number = @n", "@n", SavedNumber(browser, number));
+            DataTable bill = SampleDatabase.Query(Db, "select n.date, n.summary, n.btypeid, n.vipcardid, n.total, d.discount from DlyNdx n " +
+                "inner join BakDly d on d.Vchcode = n.Vchcode where n.number = @n", "@n", browser.SavedNumber(number));
             Assert.Equal(first, Convert.ToDateTime(bill.Rows[0]["date"]));
             Assert.Equal("会员购物 0000100002 1 31.5 0.9", string.Join(" ", bill.Rows[0]["summary"], bill.Rows[0]["btypeid"], bill.Rows[0]["vipcardid"],
                 Convert.ToDecimal(bill.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(bill.Rows[0]["discount"]).ToString("0.##")));
@@ -156,7 +113,7 @@ namespace Site.Tests
         public void ASaleOrderIsStoredWithItsArrivalDateAndLines()
         {
             Browser browser = Open("销售订单");
-            string number = Field(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandArrive");
             browser.PostEvent("Calendar2", "d20270115");
             browser.Post("CommandBtype", "TBBtype", "华东", "TBComment", "月底送货");
@@ -171,12 +128,12 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Contains("保存成功！", browser.Alerts());
-            DataTable order = Query("select Vchcode, vchtype, btypeid, total, qty, summary, reachdate from DlyNdxOrder where number = @n",
-                "@n", SavedNumber(browser, number));
+            DataTable order = SampleDatabase.Query(Db, "select Vchcode, vchtype, btypeid, total, qty, summary, reachdate from DlyNdxOrder where number = @n",
+                "@n", browser.SavedNumber(number));
             Assert.Equal("151 0000100001 97.08 5 月底送货", string.Join(" ", order.Rows[0]["vchtype"], order.Rows[0]["btypeid"],
                 Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(order.Rows[0]["qty"]).ToString("0.##"), order.Rows[0]["summary"]));
             Assert.Equal(new DateTime(2027, 1, 15), DateTime.Parse((string)order.Rows[0]["reachdate"], System.Globalization.CultureInfo.InvariantCulture));
-            DataTable lines = Query("select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from DlyOrder where Vchcode = @v order by id",
+            DataTable lines = SampleDatabase.Query(Db, "select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from DlyOrder where Vchcode = @v order by id",
                 "@v", order.Rows[0]["Vchcode"]);
             Assert.Equal(2, lines.Rows.Count);
             Assert.Equal("0000100001 48 1.8 0.95 82.08 2 ", Line(lines.Rows[0]));
@@ -199,8 +156,8 @@ namespace Site.Tests
             Assert.Equal(2, alerts.Length);
             Assert.StartsWith("单据编号XD-20110108-0001已存在，系统自动修改为M-SHD-", alerts[0]);
             Assert.Equal("保存成功！", alerts[1]);
-            Assert.Equal(1, Query("select Vchcode from DlyNdxOrder where number = 'XD-20110108-0001'").Rows.Count);
-            DataTable order = Query("select btypeid, total from DlyNdxOrder where number = @n", "@n", SavedNumber(browser, null));
+            Assert.Equal(1, SampleDatabase.Query(Db, "select Vchcode from DlyNdxOrder where number = 'XD-20110108-0001'").Rows.Count);
+            DataTable order = SampleDatabase.Query(Db, "select btypeid, total from DlyNdxOrder where number = @n", "@n", browser.SavedNumber(null));
             Assert.Equal("0000100002 21", order.Rows[0]["btypeid"] + " " + Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"));
         }
 
@@ -215,16 +172,16 @@ namespace Site.Tests
 
             browser.Post("Commandhead");
             browser.Post("CommandK", "TBStock", "总仓");
-            Assert.Equal("2011-01-31", Field(browser, "TBDate"));
+            Assert.Equal("2011-01-31", browser.Field("TBDate"));
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "矿泉水");
-            Assert.Equal("240.0000", Field(browser, "TBQty"));
+            Assert.Equal("240.0000", browser.Field("TBQty"));
             browser.Post("CommandAdd", "PDQty", "238");
             // A product kept in batches: its batches in the warehouse, the second one counted.
             browser.Post("CommandP", "TBPtype", "纯牛奶");
             Assert.Contains("B2011A", browser.Html);
             browser.PostEvent("BlockList", "1");
-            Assert.Equal("20", Field(browser, "TBQty"));
+            Assert.Equal("20", browser.Field("TBQty"));
             browser.Post("CommandAdd", "PDQty", "19");
             // One the back office's count has no row for.
             browser.Post("CommandP", "TBPtype", "绿茶");
@@ -233,7 +190,7 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Contains("保存成功！", browser.Alerts());
-            DataTable counted = Query("select PtypeID, jobNumber, StockQty, CheckedNumber from CheckedCount " +
+            DataTable counted = SampleDatabase.Query(Db, "select PtypeID, jobNumber, StockQty, CheckedNumber from CheckedCount " +
                 "where UpdateTag = 1 and KTypeID = '00001' and Date = '2011-01-31' order by id");
             Assert.Equal(new[] { "0000100001  240 238", "0000100003 B2011A 40 0", "0000100003 B2011B 20 19", "0000100002  60 61" },
                 new[] { Counted(counted.Rows[0]), Counted(counted.Rows[1]), Counted(counted.Rows[2]), Counted(counted.Rows[3]) });
@@ -279,7 +236,7 @@ namespace Site.Tests
             Assert.DoesNotContain("XS-20110115-0001", browser.Html);
             Assert.Contains("SK-20110120-0001</td><td>0</td><td>200</td><td>400</td>", browser.Html);
 
-            Open(browser, "应付款");
+            browser.OpenMenu("应付款");
             browser.Post("CmdSelBase", "txtbtypeName", "明达");
             browser.Post("CmdSearch");
             Assert.Contains("<td>GYS001</td><td>明达食品厂</td><td>0</td><td>150</td>", browser.Html);
@@ -300,7 +257,7 @@ namespace Site.Tests
                 "XS-20110115-0001</td><td>销售单</td><td>600</td><td>0.0000</td><td>1080</td>", browser.Html.Replace("\n", ""));
 
             browser.Post("Command1");
-            Open(browser, "经营利润");
+            browser.OpenMenu("经营利润");
             browser.PostEvent("GainList", "3");
             browser.Post("CmdEDate");
             browser.PostEvent("Calendar2", "d20110109");
@@ -322,7 +279,7 @@ namespace Site.Tests
         /// <summary>Opens the draft approval page with the drafts from 2011-01-01 on, in the columns it shows when none are chosen.</summary>
         static Browser OpenDrafts(string user, string password)
         {
-            Query("delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
+            SampleDatabase.Execute(Db, "delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
             Browser browser = Open("单据审核", user, password);
             browser.Post("CommandBegindate");
             browser.PostEvent("Calendar2", "d20110101");
@@ -331,7 +288,7 @@ namespace Site.Tests
 
         static string Audited(string number)
         {
-            DataTable steps = Query("select a.Audited from VchAudit a inner join DlyNdx n on n.Vchcode = a.Vchcode where n.number = @n order by a.AuditLevel",
+            DataTable steps = SampleDatabase.Query(Db, "select a.Audited from VchAudit a inner join DlyNdx n on n.Vchcode = a.Vchcode where n.number = @n order by a.AuditLevel",
                 "@n", number);
             return string.Join(" ", steps.Rows[0][0], steps.Rows[1][0]);
         }
@@ -376,13 +333,13 @@ namespace Site.Tests
             browser.Post("command2");
             browser.Post("ShowComumn", "ShowConfig", "1");
             browser.Post("Hide");
-            Open(browser, "单据审核");
+            browser.OpenMenu("单据审核");
             browser.Post("CommandBegindate");
             browser.PostEvent("Calendar2", "d20110101");
             browser.Post("Command_Qurrey");
             Assert.Contains("<tr><th>序号</th><th>单据编号</th></tr>", browser.Html);
             Assert.Contains("<td>JH-20110113-0001</td></tr>", browser.Html);
-            Query("delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
+            SampleDatabase.Execute(Db, "delete from Mb_SaveConfigInfo where producttype = 'hh2005'");
         }
 
         static string Counted(DataRow row)

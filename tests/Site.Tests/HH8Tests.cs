@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using System.Web;
 using Xunit;
 
 namespace Site.Tests
@@ -31,66 +29,21 @@ namespace Site.Tests
         /// <summary>Logs in and follows the menu link of the page.</summary>
         static Browser Open(string accountSet, string page, string user = "admin", string password = "123")
         {
-            return Follow(LoginTests.LogIn(accountSet, user, password), page);
-        }
-
-        /// <summary>Goes back to the menu and follows the link of the page.</summary>
-        static Browser Follow(Browser browser, string page)
-        {
-            browser.Get("Main.aspx");
-            Match link = Regex.Match(browser.Html, "<a href=\"(" + Regex.Escape(page) + "[^\"]*)\">");
-            Assert.True(link.Success, page + " is not on the menu");
-            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-            Assert.DoesNotContain("Exception", browser.Html);
-            return browser;
-        }
-
-        /// <summary>The value of a text box of the current page.</summary>
-        static string Value(Browser browser, string name)
-        {
-            Match m = Regex.Match(browser.Html, "<input type=\"text\" name=\"" + Regex.Escape(name) + "\"[^>]* value=\"([^\"]*)\"");
-            Assert.True(m.Success, "no text box " + name);
-            return HttpUtility.HtmlDecode(m.Groups[1].Value);
-        }
-
-        /// <summary>The number a bill was saved under: the one shown, or the one the page says it took instead.</summary>
-        static string SavedNumber(Browser browser, string shown)
-        {
-            Assert.Contains("保存成功！", browser.Alerts());
-            foreach (string alert in browser.Alerts())
-            {
-                Match m = Regex.Match(alert, "系统自动修改为(.+)$");
-                if (m.Success) return m.Groups[1].Value;
-            }
-            return shown;
-        }
-
-        /// <summary>Rows of a query on an account database of the stand-in (@p0, @p1, ... are the arguments).</summary>
-        static DataTable Query(string db, string sql, params object[] args)
-        {
-            using (var connection = new SqlConnection(string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}",
-                SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db)))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < args.Length; i++) command.Parameters.AddWithValue("@p" + i, args[i]);
-                var table = new DataTable();
-                new SqlDataAdapter(command).Fill(table);
-                return table;
-            }
+            return LoginTests.LogIn(accountSet, user, password).OpenMenu(page);
         }
 
         [Fact]
         public void ASaleBillIsSavedAsADraftWithItsLinesBatchAndStoredValueCard()
         {
             Browser browser = Open(HH366, "Bill/SaleBillByhh8.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandVip", "TBVip", "VIP002");
             browser.Post("cmdVipOK", "txtVipPwd", "000");
             Assert.Equal(new[] { "密码错误,请重新输入！" }, browser.Alerts());
             browser.Post("cmdVipOK", "txtVipPwd", "666");
             Assert.Equal(new[] { "会员卡操作成功。" }, browser.Alerts());
             browser.Post("CommandBtype", "TBBtype", "华东");
-            Assert.Equal("华东商场", Value(browser, "TBBtype"));
+            Assert.Equal("华东商场", browser.Field("TBBtype"));
             browser.Post("Commandbody");
 
             browser.Post("CommandP", "TBPtype", "酸奶");
@@ -98,23 +51,23 @@ namespace Site.Tests
             browser.PostEvent("HHBatchControl$BatchList", "1");
             browser.Post("CommandAdd", "TBQty", "5");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal("矿泉水", Value(browser, "TBPtype"));
-            Assert.Equal("0.85", Value(browser, "TBDiscount"));
+            Assert.Equal("矿泉水", browser.Field("TBPtype"));
+            Assert.Equal("0.85", browser.Field("TBDiscount"));
             browser.Post("CommandAdd", "TBQty", "3");
             browser.PostEvent("PtypeLists", "0");
             browser.Post("CommandAdd", "TBQty", "6");
             browser.PostEvent("PtypeLists", "1");
             browser.Post("CommandDel");
             browser.Post("CommandConfirm");
-            number = SavedNumber(browser, number);
+            number = browser.SavedNumber(number);
 
-            DataTable bill = Query(HH366Db, "select Vchcode, vchtype, btypeid, total, draft, SaveCardID from DlyNdx where Number = @p0", number);
+            DataTable bill = SampleDatabase.Query(HH366Db, "select Vchcode, vchtype, btypeid, total, draft, SaveCardID from DlyNdx where Number = @number", "@number", number);
             Assert.Equal(1, bill.Rows.Count);
             Assert.Equal(new object[] { 11, "0000100001", 25.5m, 1, 2 },
                 new object[] { Convert.ToInt32(bill.Rows[0]["vchtype"]), bill.Rows[0]["btypeid"], Convert.ToDecimal(bill.Rows[0]["total"]),
                     Convert.ToInt32(bill.Rows[0]["draft"]), Convert.ToInt32(bill.Rows[0]["SaveCardID"]) });
-            DataTable lines = Query(HH366Db, "select ptypeid, qty, price, discount, discounttotal, goodsorder, jobnumber from BakDly where Vchcode = @p0",
-                bill.Rows[0]["Vchcode"]);
+            DataTable lines = SampleDatabase.Query(HH366Db, "select ptypeid, qty, price, discount, discounttotal, goodsorder, jobnumber from BakDly where Vchcode = @vchcode",
+                "@vchcode", bill.Rows[0]["Vchcode"]);
             Assert.Equal(1, lines.Rows.Count);
             Assert.Equal(new object[] { "0000100003", 6m, 5m, 0.85m, 25.5m, 2, "B20110110" },
                 new object[] { lines.Rows[0]["ptypeid"], Convert.ToDecimal(lines.Rows[0]["qty"]), Convert.ToDecimal(lines.Rows[0]["price"]),
@@ -126,25 +79,25 @@ namespace Site.Tests
         public void ASaleBillLineTakesTheCustomersPriceOfAnotherUnitAndAQuantityInSeveralUnits()
         {
             Browser browser = Open(HH2, "Bill/SaleBillByhh8.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandBtype", "TBBtype", "华东");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal(new[] { "1.8", "0.95" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "1.8", "0.95" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
 
             browser.Post("cmdPriceForm");
             browser.Post("MultiUnitsControl1$CmdSetPrice", "MultiUnitsControl1$SelectionListPrice", "1");
-            Assert.Equal(new[] { "42", "0.9" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "42", "0.9" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
             browser.Post("CmdNum", "txtNum", "1");
-            Assert.Equal(new[] { "0", "1" }, new[] { Value(browser, "HelpWriteUnitControl1$txtUnit1"), Value(browser, "HelpWriteUnitControl1$txtUnit2") });
+            Assert.Equal(new[] { "0", "1" }, new[] { browser.Field("HelpWriteUnitControl1$txtUnit1"), browser.Field("HelpWriteUnitControl1$txtUnit2") });
             browser.Post("HelpWriteUnitControl1$Cmdsubmit", "HelpWriteUnitControl1$txtUnit1", "6", "HelpWriteUnitControl1$txtUnit2", "1");
-            Assert.Equal("1.25", Value(browser, "txtNum"));
+            Assert.Equal("1.25", browser.Field("txtNum"));
             browser.Post("CommandAdd");
             browser.Post("CommandConfirm");
-            number = SavedNumber(browser, number);
+            number = browser.SavedNumber(number);
 
-            DataTable lines = Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from BakDly l inner join DlyNdx n on n.Vchcode = l.Vchcode"
-                + " where n.Number = @p0", number);
+            DataTable lines = SampleDatabase.Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from BakDly l inner join DlyNdx n on n.Vchcode = l.Vchcode"
+                + " where n.Number = @number", "@number", number);
             Assert.Equal(1, lines.Rows.Count);
             Assert.Equal(new object[] { 2, 1.25m, 42m, 0.9m, 47.25m },
                 new object[] { Convert.ToInt32(lines.Rows[0]["unit"]), Convert.ToDecimal(lines.Rows[0]["qty"]), Convert.ToDecimal(lines.Rows[0]["price"]),
@@ -155,17 +108,17 @@ namespace Site.Tests
         public void APurchaseBillIsSavedAsADraftAtTheSuppliersPrice()
         {
             Browser browser = Open(HH2, "Buy/BuyBillByhh8.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandBtype", "TBBtype", "明达");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal(new[] { "1.2", "0.98" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "1.2", "0.98" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
             browser.Post("CommandAdd", "txtNum", "24");
             browser.Post("CommandConfirm");
-            number = SavedNumber(browser, number);
+            number = browser.SavedNumber(number);
 
-            DataTable bill = Query(HH2Db, "select n.vchtype, n.btypeid, n.total, l.ptypeid, l.qty, l.discounttotal from DlyNdx n"
-                + " inner join BakDly l on l.Vchcode = n.Vchcode where n.Number = @p0", number);
+            DataTable bill = SampleDatabase.Query(HH2Db, "select n.vchtype, n.btypeid, n.total, l.ptypeid, l.qty, l.discounttotal from DlyNdx n"
+                + " inner join BakDly l on l.Vchcode = n.Vchcode where n.Number = @number", "@number", number);
             Assert.Equal(1, bill.Rows.Count);
             Assert.Equal(new object[] { 34, "0000200001", 28.22m, "0000100001", 24m, 28.22m },
                 new object[] { Convert.ToInt32(bill.Rows[0]["vchtype"]), bill.Rows[0]["btypeid"], Convert.ToDecimal(bill.Rows[0]["total"]),
@@ -185,10 +138,10 @@ namespace Site.Tests
             browser.Post("CommandP", "TBPtype", "绿茶");
             browser.Post("CommandAdd", "TBQty", "12");
             browser.Post("CommandConfirm");
-            number = SavedNumber(browser, number);
+            number = browser.SavedNumber(number);
 
-            DataTable order = Query(HH366Db, "select n.btypeid, n.total, n.ReachDate, l.ptypeid, l.qty, l.price from DlyNdxOrder n"
-                + " inner join BakDlyOrder l on l.Vchcode = n.Vchcode where n.Number = @p0", number);
+            DataTable order = SampleDatabase.Query(HH366Db, "select n.btypeid, n.total, n.ReachDate, l.ptypeid, l.qty, l.price from DlyNdxOrder n"
+                + " inner join BakDlyOrder l on l.Vchcode = n.Vchcode where n.Number = @number", "@number", number);
             Assert.Equal(1, order.Rows.Count);
             Assert.Equal(new object[] { "0000100002", 42m, arrival, "0000100002", 12m, 3.5m },
                 new object[] { order.Rows[0]["btypeid"], Convert.ToDecimal(order.Rows[0]["total"]), order.Rows[0]["ReachDate"],
@@ -198,8 +151,8 @@ namespace Site.Tests
         /// <summary>The counted quantity of a product (and batch) in the open count 1 of 总仓, 0 when not counted yet.</summary>
         static decimal Counted(string db, string ptypeid, string jobNumber = "")
         {
-            DataTable rows = Query(db, "select CheckedNumber from CheckedCount where UpdateTag = 1 and KTypeID = '00001' and PtypeID = @p0 and jobNumber = @p1",
-                ptypeid, jobNumber);
+            DataTable rows = SampleDatabase.Query(db, "select CheckedNumber from CheckedCount where UpdateTag = 1 and KTypeID = '00001' and PtypeID = @ptypeid and jobNumber = @jobNumber",
+                "@ptypeid", ptypeid, "@jobNumber", jobNumber);
             return rows.Rows.Count == 0 ? 0 : Convert.ToDecimal(rows.Rows[0][0]);
         }
 
@@ -208,15 +161,15 @@ namespace Site.Tests
         {
             decimal water = 200 + DateTime.Now.Second, yoghurt = 40 + DateTime.Now.Minute % 10;
             Browser browser = Open(HH366, "Stock/StockCheckByhh8.aspx");
-            Assert.Equal(new[] { "总仓", "2011-01-31" }, new[] { Value(browser, "TBStock"), Value(browser, "TBDate") });
+            Assert.Equal(new[] { "总仓", "2011-01-31" }, new[] { browser.Field("TBStock"), browser.Field("TBDate") });
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal(240m, decimal.Parse(Value(browser, "TBQty")));
+            Assert.Equal(240m, decimal.Parse(browser.Field("TBQty")));
             browser.Post("CommandAdd", "PDQty", water.ToString());
             browser.Post("CommandP", "TBPtype", "酸奶");
             Assert.Contains("B20110110", browser.Html);
             browser.PostEvent("BlockList", "0");
-            Assert.Equal(48m, decimal.Parse(Value(browser, "TBQty")));
+            Assert.Equal(48m, decimal.Parse(browser.Field("TBQty")));
             browser.Post("CommandAdd", "PDQty", yoghurt.ToString());
             browser.Post("CommandConfirm");
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
@@ -230,10 +183,10 @@ namespace Site.Tests
             decimal before = Counted(HH2Db, "0000100001");
             Browser browser = Open(HH2, "Stock/StockCheckByhhII.aspx");
             browser.Post("CommandK", "TBStock", "总仓");
-            Assert.Equal("2011-01-31", Value(browser, "TBDate"));
+            Assert.Equal("2011-01-31", browser.Field("TBDate"));
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal("240", Value(browser, "TBQty"));
+            Assert.Equal("240", browser.Field("TBQty"));
             browser.Post("CommandAdd", "PDQty", "230");
             browser.Post("CommandConfirm");
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
@@ -251,7 +204,7 @@ namespace Site.Tests
             browser.PostEvent("Calendar1", "d20110131");
             Assert.Empty(browser.Alerts());
             browser.Post("CommandK", "TBStock", "门店");
-            Assert.Equal("", Value(browser, "TBDate"));
+            Assert.Equal("", browser.Field("TBDate"));
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
             Assert.Equal(new[] { "只能处理总量盘点模式，新盘点前，请先到后台系统上做“新盘点”的处理 " }, browser.Alerts());
@@ -261,7 +214,7 @@ namespace Site.Tests
         public void TheStockStatusShowsAProductsStockOfAWarehouseByNameOrBarcode()
         {
             Browser browser = Open(HH2, "Stock/StockStateBy8.aspx");
-            Assert.Equal("总仓", Value(browser, "TBStock"));
+            Assert.Equal("总仓", browser.Field("TBStock"));
             browser.Post("CommandQurey");
             Assert.Equal(new[] { "请输入商品条码或名称，否则数据过大影响你的查询！" }, browser.Alerts());
             browser.Post("CommandQurey", "TBPtype", "酸奶");
@@ -309,7 +262,7 @@ namespace Site.Tests
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-12-31");
             Assert.Contains("<td>XS-20110105-0001</td><td>销售单</td><td>张三</td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
-            Follow(browser, "Account/GainReportByhh8.aspx");
+            browser.OpenMenu("Account/GainReportByhh8.aspx");
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-02-01", "txtEndDate", "2011-12-31");
             Assert.DoesNotContain("XS-20110105-0001", browser.Html);
@@ -374,7 +327,7 @@ namespace Site.Tests
             Assert.Contains("二级审核人<br/>\n\n    管理员", browser.Html.Replace("\r", ""));
             Assert.DoesNotContain("三级审核人", browser.Html);
             browser.Post("AuditSave", "Audit", "0");
-            Assert.Equal(new[] { 1, 0 }, Array.ConvertAll(Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
+            Assert.Equal(new[] { 1, 0 }, Array.ConvertAll(SampleDatabase.Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
             Assert.Empty(Numbers(browser));
 
             browser.Post("Command_Qurrey", "AuditState", "2", "AuditSelect", "1");
@@ -382,7 +335,7 @@ namespace Site.Tests
             Assert.Contains("<td>审核中</td>", browser.Html);
             browser.PostEvent("draftList", "0");
             browser.Post("AuditSave", "Audit", "1");
-            Assert.Equal(new[] { 0, 0 }, Array.ConvertAll(Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
+            Assert.Equal(new[] { 0, 0 }, Array.ConvertAll(SampleDatabase.Query(HH2Db, steps).Select(), r => Convert.ToInt32(r["Audited"])));
         }
 
         [Fact]
@@ -412,15 +365,15 @@ namespace Site.Tests
             }
             finally
             {
-                Query(HH366Db, "delete from Mb_SaveConfigInfo where producttype = 'hh366_81'");
+                SampleDatabase.Execute(HH366Db, "delete from Mb_SaveConfigInfo where producttype = 'hh366_81'");
             }
         }
 
         /// <summary>The line of a saved bill or order: unit, quantity, price, discount and discounted amount.</summary>
         static object[] Line(string lines, string bills, string number)
         {
-            DataTable rows = Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from " + lines + " l inner join " + bills
-                + " n on n.Vchcode = l.Vchcode where n.Number = @p0", number);
+            DataTable rows = SampleDatabase.Query(HH2Db, "select l.unit, l.qty, l.price, l.discount, l.discounttotal from " + lines + " l inner join " + bills
+                + " n on n.Vchcode = l.Vchcode where n.Number = @number", "@number", number);
             Assert.Equal(1, rows.Rows.Count);
             DataRow r = rows.Rows[0];
             return new object[] { Convert.ToInt32(r["unit"]), Convert.ToDecimal(r["qty"]), Convert.ToDecimal(r["price"]), Convert.ToDecimal(r["discount"]),
@@ -431,17 +384,17 @@ namespace Site.Tests
         public void The2008SaleBillTakesAQuantityInSeveralUnitsAndSavesItsLines()
         {
             Browser browser = Open(HH2, "Bill/SaleBillByhh2008.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandBtype", "TBBtype", "华东");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal(new[] { "1.8", "0.95" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "1.8", "0.95" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
             browser.Post("cmdPriceForm");
             browser.Post("CmdSetPrice");
-            Assert.Equal("1.8", Value(browser, "TBPrice"));
+            Assert.Equal("1.8", browser.Field("TBPrice"));
             browser.Post("CmdNum");
             browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
-            Assert.Equal("30", Value(browser, "txtNum"));
+            Assert.Equal("30", browser.Field("txtNum"));
             browser.Post("CommandAdd");
             browser.Post("CommandConfirm");
             Assert.Equal(new[] { "商品不能为空" }, browser.Alerts());
@@ -456,18 +409,18 @@ namespace Site.Tests
         public void The2008PurchaseBillTakesTheCasePriceAndAQuantityInSeveralUnits()
         {
             Browser browser = Open(HH2, "Buy/BuyBillByhh2008.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandBtype", "TBBtype", "明达");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
-            Assert.Equal(new[] { "1.2", "0.98" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "1.2", "0.98" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
             browser.Post("CmdSetPrice");
             Assert.Contains("<option value=\"1\">箱</option>", browser.Html);
             browser.Post("CmdPrice", "SelectionListPrice", "1");
-            Assert.Equal("36", Value(browser, "TBPrice"));
+            Assert.Equal("36", browser.Field("TBPrice"));
             browser.Post("CmdNum");
             browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
-            Assert.Equal("1.25", Value(browser, "txtNum"));
+            Assert.Equal("1.25", browser.Field("txtNum"));
             browser.Post("CommandAdd");
             browser.Post("CommandConfirm");
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
@@ -479,17 +432,17 @@ namespace Site.Tests
         public void The2008SaleOrderTakesTheCustomersCasePriceAndAQuantityInSeveralUnits()
         {
             Browser browser = Open(HH2, "Sale/SaleOrderByhh2008.aspx");
-            string number = Value(browser, "TBCode");
+            string number = browser.Field("TBCode");
             browser.Post("CommandBtype", "TBBtype", "华东");
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
             browser.Post("cmdPrice");
             browser.Post("CmdSetPrice", "SelectionListPrice", "1");
-            Assert.Equal(new[] { "42", "0.9" }, new[] { Value(browser, "TBPrice"), Value(browser, "TBDiscount") });
+            Assert.Equal(new[] { "42", "0.9" }, new[] { browser.Field("TBPrice"), browser.Field("TBDiscount") });
             browser.Post("CmdNum");
-            Assert.Equal(new[] { "0", "1" }, new[] { Value(browser, "txtUnit1"), Value(browser, "txtUnit2") });
+            Assert.Equal(new[] { "0", "1" }, new[] { browser.Field("txtUnit1"), browser.Field("txtUnit2") });
             browser.Post("CmdSetNum", "txtUnit1", "6", "txtUnit2", "1");
-            Assert.Equal("1.25", Value(browser, "txtNum"));
+            Assert.Equal("1.25", browser.Field("txtNum"));
             browser.Post("CommandAdd");
             browser.Post("CommandConfirm");
             Assert.Contains("保存成功！", browser.Alerts());
@@ -506,7 +459,7 @@ namespace Site.Tests
                 browser.Post("Commandbody");
                 browser.Post("CommandEntryCode", "TBBar", "6900000000011");
                 Assert.Contains("请选择往来单位！", browser.Alerts());
-                Assert.Equal("", Value(browser, "TBBtype"));
+                Assert.Equal("", browser.Field("TBBtype"));
             }
         }
 
@@ -518,12 +471,12 @@ namespace Site.Tests
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-12-31");
             Assert.Contains("<td>XS-20110105-0001</td><td></td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
-            Follow(browser, "Account/GainReportByhh2008.aspx");
+            browser.OpenMenu("Account/GainReportByhh2008.aspx");
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-01-06", "txtEndDate", "2011-12-31");
             Assert.DoesNotContain("XS-20110105-0001", browser.Html);
 
-            Follow(browser, "Bank/CashBankByhh2008.aspx");
+            browser.OpenMenu("Bank/CashBankByhh2008.aspx");
             Assert.Contains("<td>101</td><td>现金</td><td>1000.00</td><td>450.00</td><td>1450.00</td>", browser.Html);
             Assert.Contains("<td>10201</td><td>工商银行</td><td>5000.00</td><td>-300.00</td><td>4700.00</td>", browser.Html);
         }
@@ -539,7 +492,7 @@ namespace Site.Tests
             browser.Post("Commandbody");
             browser.Post("CommandEntryCode", "TBBar", "6900000000011");
             Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
-            Assert.Equal("", Value(browser, "TBPtype"));
+            Assert.Equal("", browser.Field("TBPtype"));
         }
     }
 }

@@ -47,18 +47,20 @@ namespace Site.Tests
         }
 
         [Theory]
-        [InlineData("V3", "V3 4.1 示例账套")]
-        [InlineData("HHuang", "HH 366 8.1 示例账套")]
-        public void TheOperatorLogsInWithTheTrialMessageAndEveryMenuLinkOpens(string softType, string accountSet)
+        [InlineData("V3", "V3 4.1 示例账套", "admin", "123", 10)]
+        [InlineData("HHuang", "HH 366 8.1 示例账套", "admin", "123", 10)]
+        [InlineData("qfbj", "QF 示例账套", "admin", "123", 8)]
+        [InlineData("cmsq", "CM 示例账套", "zhangsan", "111", 6)]
+        public void TheOperatorLogsInWithTheTrialMessageAndEveryMenuLinkOpens(string softType, string accountSet, string user, string password, int leastMenuLinks)
         {
             settings.Configure(softType);
-            Browser browser = LogIn(accountSet, "admin", "123");
+            Browser browser = LogIn(accountSet, user, password);
 
             Assert.Equal(new[] { Trial }, browser.Alerts());
             Assert.Equal("Main.aspx", browser.RedirectTarget());
             browser.Get("Main.aspx");
             MatchCollection links = Regex.Matches(browser.Html, "<a href=\"([^\"]*)\">([^<]*)</a>");
-            Assert.True(links.Count >= 10);
+            Assert.True(links.Count >= leastMenuLinks);
             foreach (Match link in links)
             {
                 string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
@@ -83,7 +85,7 @@ namespace Site.Tests
         {
             // A server with no CM account set: the sample set is taken off master's list for the test.
             settings.Configure("CMSQ");
-            ExecuteOnMaster("UPDATE MB_GraspcwZt SET zttype = 'off-' + zttype WHERE zttype LIKE 'cm%'");
+            SampleDatabase.Execute("master", "UPDATE MB_GraspcwZt SET zttype = 'off-' + zttype WHERE zttype LIKE 'cm%'");
             try
             {
                 var browser = new Browser();
@@ -94,18 +96,7 @@ namespace Site.Tests
             }
             finally
             {
-                ExecuteOnMaster("UPDATE MB_GraspcwZt SET zttype = SUBSTRING(zttype, 5, 50) WHERE zttype LIKE 'off-%'");
-            }
-        }
-
-        static void ExecuteOnMaster(string sql)
-        {
-            string constr = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog=master", SiteSettings.Server, SiteSettings.User, SiteSettings.Password);
-            using (var connection = new System.Data.SqlClient.SqlConnection(constr))
-            using (var command = new System.Data.SqlClient.SqlCommand(sql, connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
+                SampleDatabase.Execute("master", "UPDATE MB_GraspcwZt SET zttype = SUBSTRING(zttype, 5, 50) WHERE zttype LIKE 'off-%'");
             }
         }
 
@@ -117,7 +108,7 @@ namespace Site.Tests
             Assert.Equal("Main.aspx", browser.RedirectTarget());
 
             browser.Get("Default.aspx");
-            Assert.Contains("name=\"TBUser\" id=\"TBUser\" value=\"lisi\"", browser.Html);
+            Assert.Equal("lisi", browser.Field("TBUser"));
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using System.Web;
 using Xunit;
 
 namespace Site.Tests
@@ -13,7 +11,7 @@ namespace Site.Tests
     /// </summary>
     public class QFTests : IDisposable
     {
-        const string AccountSet = "QF 示例账套";
+        const string AccountSet = "QF 示例账套", Db = "qfdemo";
         readonly SiteSettings settings = new SiteSettings();
 
         public QFTests()
@@ -29,51 +27,12 @@ namespace Site.Tests
         /// <summary>Logs the administrator in and opens the page of the main menu's entry with this name.</summary>
         static Browser Open(string menuEntry)
         {
-            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
-            browser.Get("Main.aspx");
-            Match link = Regex.Match(browser.Html, "<a href=\"([^\"]*)\">" + Regex.Escape(menuEntry) + "</a>");
-            Assert.True(link.Success, "no menu entry " + menuEntry);
-            browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-            return browser;
-        }
-
-        /// <summary>The first row of a query on the QF sample account database, or null.</summary>
-        static DataRow Row(string sql, params SqlParameter[] parameters)
-        {
-            string connection = string.Format("Persist Security Info=False;User ID={0};pwd={1};Data Source={2};Initial Catalog=qfdemo",
-                SiteSettings.User, SiteSettings.Password, SiteSettings.Server);
-            var table = new DataTable();
-            using (var adapter = new SqlDataAdapter(sql, connection))
-            {
-                adapter.SelectCommand.Parameters.AddRange(parameters);
-                adapter.Fill(table);
-            }
-            return table.Rows.Count == 0 ? null : table.Rows[0];
-        }
-
-        /// <summary>The text of a text box on the current page.</summary>
-        static string Value(Browser browser, string name)
-        {
-            Match m = Regex.Match(browser.Html, "<input[^>]* name=\"" + name + "\"[^>]* value=\"([^\"]*)\"");
-            Assert.True(m.Success, "no text box " + name);
-            return HttpUtility.HtmlDecode(m.Groups[1].Value);
+            return LoginTests.LogIn(AccountSet, "admin", "123").OpenMenu(menuEntry);
         }
 
         [Fact]
-        public void TheOperatorLogsInWithTheTrialMessageAndEveryMenuPageOpens()
+        public void TheOperatorPageOfTheQFMenuOpens()
         {
-            Browser browser = LoginTests.LogIn(AccountSet, "admin", "123");
-
-            Assert.Equal(new[] { LoginTests.Trial }, browser.Alerts());
-            Assert.Equal("Main.aspx", browser.RedirectTarget());
-            browser.Get("Main.aspx");
-            MatchCollection links = Regex.Matches(browser.Html, "<a href=\"([^\"]*)\">([^<]*)</a>");
-            Assert.True(links.Count >= 8);
-            foreach (Match link in links)
-            {
-                string html = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-                Assert.False(html.Contains("Server Error") || html.Contains("Exception"), link.Groups[2].Value + " " + link.Groups[1].Value);
-            }
             Assert.Contains("name=\"CommandQuery\"", Open("操作员设置").Html);
         }
 
@@ -81,31 +40,31 @@ namespace Site.Tests
         public void ASaleBillIsSavedWithItsNumberBatchStorageLocationAndTax()
         {
             Browser browser = Open("销售单");
-            string code = Value(browser, "TBCode");
+            string code = browser.Field("TBCode");
             Assert.StartsWith("M-XS-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
 
             browser.Post("CommandE");
             browser.PostEvent("EList", "1");
-            Assert.Equal("张三", Value(browser, "TBE"));
+            Assert.Equal("张三", browser.Field("TBE"));
             browser.Post("CommandBtype", "TBBtype", "华东");
             browser.Post("CommandK", "TBStock", "总仓");
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "矿泉水");
-            Assert.Equal("2", Value(browser, "TBPrice"));
-            Assert.Equal("13", Value(browser, "txtTax"));
+            Assert.Equal("2", browser.Field("TBPrice"));
+            Assert.Equal("13", browser.Field("txtTax"));
             browser.Post("CmdBH");
             browser.PostEvent("BatchOrderList", "0");
-            Assert.Equal("B2011A", Value(browser, "txtBH"));
+            Assert.Equal("B2011A", browser.Field("txtBH"));
             browser.Post("CmdSHHW");
             browser.PostEvent("SHHWList", "1");
-            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
+            Assert.Equal("A区02货架", browser.Field("txtSHHW"));
             browser.Post("CommandAdd", "TBQty", "10");
             browser.Post("CommandConfirm");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-            DataRow line = Row("select i.BillType, i.btypeid, i.etypeid, i.ktypeid, i.TotalMoney, i.Draft, s.Qty, s.SalePrice, s.Tax, s.TaxTotal, " +
+            DataRow line = SampleDatabase.Row(Db, "select i.BillType, i.btypeid, i.etypeid, i.ktypeid, i.TotalMoney, i.Draft, s.Qty, s.SalePrice, s.Tax, s.TaxTotal, " +
                 "s.JobNumber, s.GTypeID, s.StockUniqueID from BillIndex i join SaleBill s on s.BillNumberId = i.BillNumberId where i.BillCode = @code",
-                new SqlParameter("@code", code));
+                "@code", code);
             Assert.NotNull(line);
             Assert.Equal(11, Convert.ToInt32(line["BillType"]));
             Assert.Equal("0000100001", line["btypeid"]);
@@ -132,7 +91,7 @@ namespace Site.Tests
             browser.Post("CommandK", "TBStock", "总仓");
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "矿泉水");
-            Assert.Equal("1.9", Value(browser, "TBPrice"));
+            Assert.Equal("1.9", browser.Field("TBPrice"));
 
             browser.Post("CommandAdd", "TBQty", "10");
             Assert.Equal(new[] { "批号不能为空，请选择！" }, browser.Alerts());
@@ -144,7 +103,7 @@ namespace Site.Tests
         public void APurchaseReturnAboveTheBatchStockIsRefusedAndOneWithinItIsSaved()
         {
             Browser browser = Open("采购退货单");
-            string code = Value(browser, "TBCode");
+            string code = browser.Field("TBCode");
             Assert.StartsWith("M-JT-" + DateTime.Now.ToString("yyyyMMdd") + "-", code);
             browser.Post("CommandE");
             browser.PostEvent("EList", "1");
@@ -154,9 +113,9 @@ namespace Site.Tests
             browser.Post("CommandP", "TBPtype", "矿泉水");
             browser.Post("CmdBH");
             browser.PostEvent("BatchOrderList", "1");
-            Assert.Equal("B2011B", Value(browser, "txtBH"));
-            Assert.Equal("A区02货架", Value(browser, "txtSHHW"));
-            Assert.Equal("1.6", Value(browser, "TBPrice"));
+            Assert.Equal("B2011B", browser.Field("txtBH"));
+            Assert.Equal("A区02货架", browser.Field("txtSHHW"));
+            Assert.Equal("1.6", browser.Field("TBPrice"));
 
             browser.Post("CommandAdd", "TBQty", "50", "TBDiscount", "1");
             Assert.Equal(new[] { "矿泉水,数量50大于可销售量40!!!" }, browser.Alerts());
@@ -164,9 +123,9 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-            DataRow line = Row("select i.BillType, i.btypeid, i.ktypeid, i.TotalMoney, l.Qty, l.Price, l.TaxTotal, l.JobNumber, l.GTypeID, " +
+            DataRow line = SampleDatabase.Row(Db, "select i.BillType, i.btypeid, i.ktypeid, i.TotalMoney, l.Qty, l.Price, l.TaxTotal, l.JobNumber, l.GTypeID, " +
                 "l.ProviderId from BillIndex i join BuyBackBill l on l.BillNumberId = i.BillNumberId where i.BillCode = @code",
-                new SqlParameter("@code", code));
+                "@code", code);
             Assert.NotNull(line);
             Assert.Equal(6, Convert.ToInt32(line["BillType"]));
             Assert.Equal("0000200001", line["btypeid"]);
@@ -183,7 +142,7 @@ namespace Site.Tests
         [Fact]
         public void AStockCountByStorageLocationIsSavedWithTheBatchItsDatesAndTheLocationsBookStock()
         {
-            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckLocationM")[0]);
+            int before = Convert.ToInt32(SampleDatabase.Value(Db, "select isnull(max(CheckID), 0) from CheckLocationM"));
             Browser browser = Open("库存盘点");
             browser.Post("CommandE", "TBE", "张");
             browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "0");
@@ -193,8 +152,8 @@ namespace Site.Tests
             browser.PostEvent("SHHWList", "0");
             browser.Post("CmdBH");
             browser.PostEvent("BatchOrderList", "0");
-            Assert.Equal("L2011A", Value(browser, "txtBH"));
-            Assert.Equal("2011-01-01", Value(browser, "txtOutFactoryDate"));
+            Assert.Equal("L2011A", browser.Field("txtBH"));
+            Assert.Equal("2011-01-01", browser.Field("txtOutFactoryDate"));
             browser.Post("CmdValidityPeriod");
             browser.PostEvent("CalValidityPeriod", "d20110630");
             browser.Post("CommandAdd", "TBQty", "58");
@@ -203,9 +162,9 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-            DataRow line = Row("select m.CheckCode, m.KTypeID, m.LocationID, m.CheckE, m.Rows, d.PTypeID, d.JobNumber, d.OutFactoryDate, " +
+            DataRow line = SampleDatabase.Row(Db, "select m.CheckCode, m.KTypeID, m.LocationID, m.CheckE, m.Rows, d.PTypeID, d.JobNumber, d.OutFactoryDate, " +
                 "d.ValidityPeriod, d.CheckQty, d.BookQty, d.CostPrice from CheckLocationM m join CheckLocationD d on d.CheckID = m.CheckID " +
-                "where m.CheckID > @before", new SqlParameter("@before", before));
+                "where m.CheckID > @before", "@before", before);
             Assert.NotNull(line);
             Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["CheckCode"]);
             Assert.Equal("00001", line["KTypeID"]);
@@ -224,7 +183,7 @@ namespace Site.Tests
         [Fact]
         public void AStockCountWithoutStorageLocationsTakesItsNumberWhileItsTransactionIsOpenAndIsSaved()
         {
-            int before = Convert.ToInt32(Row("select isnull(max(CheckID), 0) from CheckStockM")[0]);
+            int before = Convert.ToInt32(SampleDatabase.Value(Db, "select isnull(max(CheckID), 0) from CheckStockM"));
             Browser browser = Open("库存盘点");
             browser.Post("CommandE", "TBE", "张");
             browser.Post("CommandK", "TBStock", "总仓", "drDownHW", "1");
@@ -236,8 +195,8 @@ namespace Site.Tests
             browser.Post("CommandConfirm");
 
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-            DataRow line = Row("select m.BillCode, m.KTypeID, d.PTypeID, d.JobNumber, d.OutFactoryDate, d.ValidityPeriod, d.CheckQty, d.CostPrice " +
-                "from CheckStockM m join CheckStockD d on d.CheckID = m.CheckID where m.CheckID > @before", new SqlParameter("@before", before));
+            DataRow line = SampleDatabase.Row(Db, "select m.BillCode, m.KTypeID, d.PTypeID, d.JobNumber, d.OutFactoryDate, d.ValidityPeriod, d.CheckQty, d.CostPrice " +
+                "from CheckStockM m join CheckStockD d on d.CheckID = m.CheckID where m.CheckID > @before", "@before", before);
             Assert.NotNull(line);
             Assert.StartsWith("M-PD-" + DateTime.Now.ToString("yyyyMMdd") + "-", (string)line["BillCode"]);
             Assert.Equal("00001", line["KTypeID"]);
@@ -260,7 +219,7 @@ namespace Site.Tests
             browser.PostEvent("StockStatusLineByQf", "0");
             Assert.Equal(2, Regex.Matches(browser.Html, "__doPostBack\\('PtypeListsPC'").Count);
             browser.PostEvent("PtypeListsPC", "0");
-            Assert.Equal("6901234500011", Value(browser, "TBCode"));
+            Assert.Equal("6901234500011", browser.Field("TBCode"));
             browser.Post("Command4", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-01-31");
 
             Assert.Empty(browser.Alerts());
@@ -279,7 +238,7 @@ namespace Site.Tests
         {
             Browser browser = Open(menuEntry);
             browser.Post("CmdSelBase", "txtbtypeName", party);
-            Assert.Equal(userCode, Value(browser, "txtUserCode"));
+            Assert.Equal(userCode, browser.Field("txtUserCode"));
             browser.Post("CmdSearch");
             Assert.Contains("<td>" + userCode + "</td><td>", browser.Html);
             Assert.Contains("</td><td>" + balance + "</td></tr>", browser.Html);

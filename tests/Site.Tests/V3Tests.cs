@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -25,38 +24,6 @@ namespace Site.Tests
             settings.Dispose();
         }
 
-        /// <summary>The first row of a query on an account database of the SQL Server stand-in.</summary>
-        static DataRow Row(string db, string sql, params object[] nameValues)
-        {
-            string connection = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}", SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db);
-            using (var adapter = new SqlDataAdapter(sql, connection))
-            {
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    adapter.SelectCommand.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-                var table = new DataTable();
-                adapter.Fill(table);
-                return table.Rows.Count == 0 ? null : table.Rows[0];
-            }
-        }
-
-        static int Count(string db, string sql, params object[] nameValues)
-        {
-            return Convert.ToInt32(Row(db, sql, nameValues)[0]);
-        }
-
-        static void Execute(string db, string sql, params object[] nameValues)
-        {
-            string connection = string.Format("Data Source={0};User ID={1};pwd={2};Initial Catalog={3}", SiteSettings.Server, SiteSettings.User, SiteSettings.Password, db);
-            using (var conn = new SqlConnection(connection))
-            using (var command = new SqlCommand(sql, conn))
-            {
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-                conn.Open();
-                command.ExecuteNonQuery();
-            }
-        }
-
         /// <summary>Runs a job that saves bills on an account set and gives it the set's trial bill count before.</summary>
         static void WithTrialCount(string db, Action<int> job)
         {
@@ -66,13 +33,13 @@ namespace Site.Tests
         /// <summary>The bills saved in the trial, as the site's trial check reads them.</summary>
         static int TrialBills(string db)
         {
-            return int.Parse(DBUtility.Encrypt.Decode((string)Row(db, "select top 1 rounding from Mb_StartEnddate")[0]));
+            return int.Parse(DBUtility.Encrypt.Decode((string)SampleDatabase.Value(db, "select top 1 rounding from Mb_StartEnddate")));
         }
 
         [Fact]
         public void TheProfitReportOpensTheDetailsOfTheChosenLine()
         {
-            Browser browser = LoginTests.LogIn("V3 4.1 示例账套", "admin", "123");
+            Browser browser = LoginTests.LogIn(V41, "admin", "123");
             browser.Get("Account/GainReport.aspx");
             Assert.Contains("<td>销售收入</td><td>480.00</td>", browser.Html);
 
@@ -122,11 +89,11 @@ namespace Site.Tests
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
                 Assert.Equal("../Main.aspx", browser.RedirectTarget());
-                DataRow bill = Row(db, "select * from billindex where billcode = @code", "@code", code);
+                DataRow bill = SampleDatabase.Row(db, "select * from billindex where billcode = @code", "@code", code);
                 Assert.Equal(new object[] { 11, "0000100001", "00002", "00002", 21.6m, 12m, "手机开单", "VIP001", day },
                     new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["totalqty"], bill["Comment"], bill["vipcode"], bill["billdate"] });
-                Assert.Equal(1, Count(db, "select count(*) from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]));
-                DataRow line = Row(db, "select * from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+                Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(db, "select count(*) from salebill where BillNumberID = @id", "@id", bill["BillNumberID"])));
+                DataRow line = SampleDatabase.Row(db, "select * from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]);
                 Assert.Equal(new object[] { "0000100001", 12m, 2m, 0.9m, 21.6m },
                     new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Discount"], line["Total"] });
                 Assert.Equal(trialBills + 1, TrialBills(db));
@@ -139,7 +106,7 @@ namespace Site.Tests
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
             WithTrialCount(Db41, trialBills =>
             {
-                int bills = Count(Db41, "select count(*) from billindex");
+                int bills = Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex"));
                 browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
                 browser.Post("CommandEtype", "TBE", "张三");
                 browser.PostEvent("EtypeControl1$EList", "0");
@@ -150,7 +117,7 @@ namespace Site.Tests
 
                 Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
                 Assert.Null(browser.RedirectTarget());
-                Assert.Equal(bills, Count(Db41, "select count(*) from billindex"));
+                Assert.Equal(bills, Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex")));
                 Assert.Equal(trialBills, TrialBills(Db41));
             });
         }
@@ -188,10 +155,10 @@ namespace Site.Tests
                 browser.Post("CommandConfirm");
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow order = Row(db, "select * from orderindex where billcode = @code", "@code", code);
+                DataRow order = SampleDatabase.Row(db, "select * from orderindex where billcode = @code", "@code", code);
                 Assert.Equal(new object[] { "0000100002", "00003", "00001", 21.38m, 3m, "周五送货", delivery },
                     new[] { order["btypeid"], order["etypeid"], order["ktypeid"], order["totalmoney"], order["totalqty"], order["Comment"], order["reachdate"] });
-                DataRow line = Row(db, "select * from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
+                DataRow line = SampleDatabase.Row(db, "select * from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
                 Assert.Equal(new object[] { "0000200002", 3m, 7.5m, 0.95m, 21.38m, taxPrice },
                     new[] { line["PtypeId"], line["Qty"], line["Price"], line["Discount"], line["Total"], line["TaxPrice"] });
                 Assert.Equal(trialBills + 1, TrialBills(db));
@@ -220,18 +187,18 @@ namespace Site.Tests
                 browser.Post("Commandbody");
                 browser.Post("CommandP", "TBPtype", "饼干");
                 browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Contains("name=\"TBPrice\" id=\"TBPrice\" value=\"5\"", browser.Html);
+                Assert.Equal("5", browser.Field("TBPrice"));
                 browser.Post("cmdPriceForm");
                 browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
-                Assert.Contains("name=\"TBPrice\" id=\"TBPrice\" value=\"100\"", browser.Html);
+                Assert.Equal("100", browser.Field("TBPrice"));
                 browser.Post("CommandAdd", "TBQty", "2");
                 browser.Post("CommandConfirm");
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow bill = Row(Db41, "select * from billindex where billcode = @code", "@code", code);
+                DataRow bill = SampleDatabase.Row(Db41, "select * from billindex where billcode = @code", "@code", code);
                 Assert.Equal(new object[] { 34, "0000200002", "00004", "00002", 200m, 0 },
                     new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["ifaudit"] });
-                DataRow line = Row(Db41, "select * from buybill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+                DataRow line = SampleDatabase.Row(Db41, "select * from buybill where BillNumberID = @id", "@id", bill["BillNumberID"]);
                 Assert.Equal(new object[] { "0000200002", 2m, 100m, 200m }, new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Total"] });
                 Assert.Equal(trialBills + 1, TrialBills(Db41));
             });
@@ -259,7 +226,7 @@ namespace Site.Tests
                 string code = StartStockCount(browser);
                 browser.Post("CommandP", "TBPtype", "矿泉水");
                 browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Contains("name=\"TBQty\" id=\"TBQty\" value=\"240\"", browser.Html);
+                Assert.Equal("240", browser.Field("TBQty"));
                 browser.Post("CommandAdd", "PDQty", "236");
                 browser.Post("CommandP", "TBPtype", "薯片");
                 browser.PostEvent("PtypeControl$PtypeList", "0");
@@ -269,9 +236,9 @@ namespace Site.Tests
                 browser.Post("CommandConfirm");
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow count = Row(Db41, "select * from StockCheckIndex where BillCode = @code", "@code", code);
+                DataRow count = SampleDatabase.Row(Db41, "select * from StockCheckIndex where BillCode = @code", "@code", code);
                 Assert.Equal(new object[] { "00004", "00001", 0 }, new[] { count["ETypeID"], count["KTypeID"], count["ifWX"] });
-                DataRow line = Row(Db41, "select sum(Qty), count(*) from StockCheck where StockCheckID = @id", "@id", count["StockCheckID"]);
+                DataRow line = SampleDatabase.Row(Db41, "select sum(Qty), count(*) from StockCheck where StockCheckID = @id", "@id", count["StockCheckID"]);
                 Assert.Equal(new object[] { 288m, 2 }, new[] { line[0], Convert.ToInt32(line[1]) });
                 Assert.Equal(trialBills + 1, TrialBills(Db41));
             });
@@ -294,7 +261,7 @@ namespace Site.Tests
                 browser.Post("CommandConfirm");
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow line = Row(Db60, "select l.* from StockCheck l inner join StockCheckIndex i on i.StockCheckID = l.StockCheckID where i.BillCode = @code", "@code", code);
+                DataRow line = SampleDatabase.Row(Db60, "select l.* from StockCheck l inner join StockCheckIndex i on i.StockCheckID = l.StockCheckID where i.BillCode = @code", "@code", code);
                 Assert.Equal(new object[] { "0000100001", 98m, "P20110106", "2011-01-06", 1.34m },
                     new[] { line["PTypeID"], line["Qty"], line["GoodsNumber"], line["ProduceDate"], line["GoodsCostPrice"] });
             });
@@ -319,7 +286,7 @@ namespace Site.Tests
                 browser.Post("CommandConfirm");
 
                 Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                Assert.Equal(1, Count(Db60, "select ifWX from StockCheckIndex where BillCode = @code", "@code", code));
+                Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(Db60, "select ifWX from StockCheckIndex where BillCode = @code", "@code", code)));
             });
         }
 
@@ -402,7 +369,7 @@ namespace Site.Tests
         public void ABillIsListedOpenedPassedTakenBackAndRefusedInTheApprovalPage(string accountSet, string db, string listed)
         {
             const string sale = "XS-20110112-0001";
-            Execute(db, "update billindex set ifaudit = 0 where billcode = @code", "@code", sale);
+            SampleDatabase.Execute(db, "update billindex set ifaudit = 0 where billcode = @code", "@code", sale);
             try
             {
                 Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
@@ -440,13 +407,13 @@ namespace Site.Tests
             }
             finally
             {
-                Execute(db, "update billindex set ifaudit = 0, auditexplain = '' where billcode = @code", "@code", sale);
+                SampleDatabase.Execute(db, "update billindex set ifaudit = 0, auditexplain = '' where billcode = @code", "@code", sale);
             }
         }
 
         static object[] Audit(string db, string billCode)
         {
-            DataRow bill = Row(db, "select ifaudit, auditexplain from billindex where billcode = @code", "@code", billCode);
+            DataRow bill = SampleDatabase.Row(db, "select ifaudit, auditexplain from billindex where billcode = @code", "@code", billCode);
             return new[] { bill[0], bill[1] };
         }
 
@@ -459,11 +426,11 @@ namespace Site.Tests
             Assert.Contains(">SP002</td><td>绿茶</td>", browser.Html);
             Assert.DoesNotContain("矿泉水", browser.Html);
             browser.PostEvent("PtypeControl1$PtypeList", "0");
-            Assert.Contains("name=\"txtPtypeCode\" id=\"txtPtypeCode\" value=\"6901234500028\"", browser.Html);
+            Assert.Equal("6901234500028", browser.Field("txtPtypeCode"));
 
             browser.Post("Command1", "txtPtypeName", "", "txtPtypeCode", "6901234500042");
             browser.PostEvent("PtypeControl1$PtypeList", "0");
-            Assert.Contains("name=\"txtPtypeName\" id=\"txtPtypeName\" value=\"饼干\"", browser.Html);
+            Assert.Equal("饼干", browser.Field("txtPtypeName"));
         }
     }
 }
