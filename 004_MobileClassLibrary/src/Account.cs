@@ -348,12 +348,8 @@ public class CMAccount : Account
 
     public override string getProductDogNo()
     {
-        DataRow row = DbHelperSQL.ProductDbHelper().QueryDataRow("select * from t_gbl_sysdatacw where subname='Reg_Dog'");
-        if (row == null)
-        {
-            return "";
-        }
-        return row["SubValue"].ToString();
+        string error = "";
+        return MobileClassLibrary.Reg.GetDogNum(AccountTtype.CMSQ, App.GetConStr(), ref error);
     }
 
     public override BaseReg GetRegBaseInfo()
