@@ -24,12 +24,6 @@ namespace Site.Tests
             settings.Dispose();
         }
 
-        /// <summary>Runs a job that saves bills on an account set and gives it the set's trial bill count before.</summary>
-        static void WithTrialCount(string db, Action<int> job)
-        {
-            job(TrialBills(db));
-        }
-
         /// <summary>The bills saved in the trial, as the site's trial check reads them.</summary>
         static int TrialBills(string db)
         {
@@ -57,69 +51,65 @@ namespace Site.Tests
         public void ASaleBillIsSavedWithItsHeaderAndEditedLinesInOneGo(string accountSet, string db)
         {
             Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
-            WithTrialCount(db, trialBills =>
-            {
-                browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
-                string code = Regex.Match(browser.Html, @"M-XK-\d{8}-\d{4}").Value;
-                DateTime day = DateTime.Today.AddDays(-1);
-                browser.Post("CommandDate");
-                browser.PostEvent("Calendar1", "d" + day.ToString("yyyyMMdd"));
-                browser.Post("CommandEtype", "TBE", "张三");
-                browser.PostEvent("EtypeControl1$EList", "0");
-                browser.Post("CommandBtype", "TBBtype", "华东");
-                browser.PostEvent("BtypeControl$BtypeList", "0");
-                browser.Post("CommandK", "TBStock", "门店");
-                browser.PostEvent("StypeControl$StockList", "0");
-                browser.Post("CommandVip", "TBVip", "VIP001", "TBComment", "手机开单");
-                Assert.Equal(new[] { "VIP卡号插入成功！" }, browser.Alerts());
+            int trialBills = TrialBills(db);
+            browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
+            string code = Regex.Match(browser.Html, @"M-XK-\d{8}-\d{4}").Value;
+            DateTime day = DateTime.Today.AddDays(-1);
+            browser.Post("CommandDate");
+            browser.PostEvent("Calendar1", "d" + day.ToString("yyyyMMdd"));
+            browser.Post("CommandEtype", "TBE", "张三");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("CommandBtype", "TBBtype", "华东");
+            browser.PostEvent("BtypeControl$BtypeList", "0");
+            browser.Post("CommandK", "TBStock", "门店");
+            browser.PostEvent("StypeControl$StockList", "0");
+            browser.Post("CommandVip", "TBVip", "VIP001", "TBComment", "手机开单");
+            Assert.Equal(new[] { "VIP卡号插入成功！" }, browser.Alerts());
 
-                browser.Post("Commandbody");
-                browser.Post("CommandEntryCode", "TBBar", "6901234500011");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Contains("value=\"0.9\"", browser.Html);
-                browser.Post("CommandAdd", "TBQty", "10");
-                browser.Post("CommandP", "TBPtype", "绿茶");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                browser.Post("CommandAdd", "TBQty", "5");
-                Assert.Contains(">绿茶</td>", browser.Html);
-                browser.PostEvent("PtypeLists", "0");
-                browser.Post("CommandAdd", "TBQty", "12");
-                browser.Post("CommandDel");
-                browser.Post("CommandConfirm");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6901234500011");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            Assert.Contains("value=\"0.9\"", browser.Html);
+            browser.Post("CommandAdd", "TBQty", "10");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            browser.Post("CommandAdd", "TBQty", "5");
+            Assert.Contains(">绿茶</td>", browser.Html);
+            browser.PostEvent("PtypeLists", "0");
+            browser.Post("CommandAdd", "TBQty", "12");
+            browser.Post("CommandDel");
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                Assert.Equal("../Main.aspx", browser.RedirectTarget());
-                DataRow bill = SampleDatabase.Row(db, "select * from billindex where billcode = @code", "@code", code);
-                Assert.Equal(new object[] { 11, "0000100001", "00002", "00002", 21.6m, 12m, "手机开单", "VIP001", day },
-                    new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["totalqty"], bill["Comment"], bill["vipcode"], bill["billdate"] });
-                Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(db, "select count(*) from salebill where BillNumberID = @id", "@id", bill["BillNumberID"])));
-                DataRow line = SampleDatabase.Row(db, "select * from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]);
-                Assert.Equal(new object[] { "0000100001", 12m, 2m, 0.9m, 21.6m },
-                    new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Discount"], line["Total"] });
-                Assert.Equal(trialBills + 1, TrialBills(db));
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            Assert.Equal("../Main.aspx", browser.RedirectTarget());
+            DataRow bill = SampleDatabase.Row(db, "select * from billindex where billcode = @code", "@code", code);
+            Assert.Equal(new object[] { 11, "0000100001", "00002", "00002", 21.6m, 12m, "手机开单", "VIP001", day },
+                new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["totalqty"], bill["Comment"], bill["vipcode"], bill["billdate"] });
+            Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(db, "select count(*) from salebill where BillNumberID = @id", "@id", bill["BillNumberID"])));
+            DataRow line = SampleDatabase.Row(db, "select * from salebill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+            Assert.Equal(new object[] { "0000100001", 12m, 2m, 0.9m, 21.6m },
+                new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Discount"], line["Total"] });
+            Assert.Equal(trialBills + 1, TrialBills(db));
         }
 
         [Fact]
         public void ASaleBillWithoutCustomerIsRefusedAndNothingIsStored()
         {
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
-            WithTrialCount(Db41, trialBills =>
-            {
-                int bills = Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex"));
-                browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
-                browser.Post("CommandEtype", "TBE", "张三");
-                browser.PostEvent("EtypeControl1$EList", "0");
-                browser.Post("Commandbody");
-                browser.Post("CommandEntryCode", "TBBar", "6901234500011");
-                Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
-                browser.Post("CommandConfirm");
+            int trialBills = TrialBills(Db41);
+            int bills = Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex"));
+            browser.Get("Bill/SaleBill.aspx?billtype=XK&webid=1");
+            browser.Post("CommandEtype", "TBE", "张三");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6901234500011");
+            Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
-                Assert.Null(browser.RedirectTarget());
-                Assert.Equal(bills, Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex")));
-                Assert.Equal(trialBills, TrialBills(Db41));
-            });
+            Assert.Equal(new[] { "请选择往来单位" }, browser.Alerts());
+            Assert.Null(browser.RedirectTarget());
+            Assert.Equal(bills, Convert.ToInt32(SampleDatabase.Value(Db41, "select count(*) from billindex")));
+            Assert.Equal(trialBills, TrialBills(Db41));
         }
 
         /// <summary>4.1 saves the order through the add-on's procedures, 6.0 through the product's (which fill the tax price).</summary>
@@ -129,79 +119,75 @@ namespace Site.Tests
         public void ASaleOrderIsSavedWithItsDeliveryDateWhichMayNotBeBeforeTheBillDate(string accountSet, string db, decimal taxPrice)
         {
             Browser browser = LoginTests.LogIn(accountSet, "admin", "123");
-            WithTrialCount(db, trialBills =>
-            {
-                browser.Get("Sale/SaleOrder.aspx?billtype=XD&webid=2");
-                string code = Regex.Match(browser.Html, @"M-XD-\d{8}-\d{4}").Value;
-                browser.Post("CommandBtype", "TBBtype", "城西");
-                browser.PostEvent("BtypeControl$BtypeList", "0");
-                browser.Post("CommandEtype", "TBE", "李四");
-                browser.PostEvent("EtypeControl1$EList", "0");
-                browser.Post("CommandK", "TBStock", "总仓");
-                browser.PostEvent("StypeControl$StockList", "0");
-                browser.Post("CommandArrive");
-                browser.PostEvent("Calendar2", "d" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd"));
-                browser.Post("Commandbody");
-                Assert.Equal(new[] { "发货日期不能小于录单日期" }, browser.Alerts());
+            int trialBills = TrialBills(db);
+            browser.Get("Sale/SaleOrder.aspx?billtype=XD&webid=2");
+            string code = Regex.Match(browser.Html, @"M-XD-\d{8}-\d{4}").Value;
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.PostEvent("BtypeControl$BtypeList", "0");
+            browser.Post("CommandEtype", "TBE", "李四");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.PostEvent("StypeControl$StockList", "0");
+            browser.Post("CommandArrive");
+            browser.PostEvent("Calendar2", "d" + DateTime.Today.AddDays(-1).ToString("yyyyMMdd"));
+            browser.Post("Commandbody");
+            Assert.Equal(new[] { "发货日期不能小于录单日期" }, browser.Alerts());
 
-                DateTime delivery = DateTime.Today.AddDays(7);
-                browser.Post("CommandArrive");
-                browser.PostEvent("Calendar2", "d" + delivery.ToString("yyyyMMdd"));
-                browser.Post("Commandbody", "TBComment", "周五送货");
-                Assert.Empty(browser.Alerts());
-                browser.Post("CmdBar", "TBBar", "LS00");
-                browser.PostEvent("PtypeControl$PtypeList", "1");
-                browser.Post("CommandAdd", "TBQty", "3", "TBDiscount", "0.95");
-                browser.Post("CommandConfirm");
+            DateTime delivery = DateTime.Today.AddDays(7);
+            browser.Post("CommandArrive");
+            browser.PostEvent("Calendar2", "d" + delivery.ToString("yyyyMMdd"));
+            browser.Post("Commandbody", "TBComment", "周五送货");
+            Assert.Empty(browser.Alerts());
+            browser.Post("CmdBar", "TBBar", "LS00");
+            browser.PostEvent("PtypeControl$PtypeList", "1");
+            browser.Post("CommandAdd", "TBQty", "3", "TBDiscount", "0.95");
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow order = SampleDatabase.Row(db, "select * from orderindex where billcode = @code", "@code", code);
-                Assert.Equal(new object[] { "0000100002", "00003", "00001", 21.38m, 3m, "周五送货", delivery },
-                    new[] { order["btypeid"], order["etypeid"], order["ktypeid"], order["totalmoney"], order["totalqty"], order["Comment"], order["reachdate"] });
-                DataRow line = SampleDatabase.Row(db, "select * from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
-                Assert.Equal(new object[] { "0000200002", 3m, 7.5m, 0.95m, 21.38m, taxPrice },
-                    new[] { line["PtypeId"], line["Qty"], line["Price"], line["Discount"], line["Total"], line["TaxPrice"] });
-                Assert.Equal(trialBills + 1, TrialBills(db));
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow order = SampleDatabase.Row(db, "select * from orderindex where billcode = @code", "@code", code);
+            Assert.Equal(new object[] { "0000100002", "00003", "00001", 21.38m, 3m, "周五送货", delivery },
+                new[] { order["btypeid"], order["etypeid"], order["ktypeid"], order["totalmoney"], order["totalqty"], order["Comment"], order["reachdate"] });
+            DataRow line = SampleDatabase.Row(db, "select * from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
+            Assert.Equal(new object[] { "0000200002", 3m, 7.5m, 0.95m, 21.38m, taxPrice },
+                new[] { line["PtypeId"], line["Qty"], line["Price"], line["Discount"], line["Total"], line["TaxPrice"] });
+            Assert.Equal(trialBills + 1, TrialBills(db));
         }
 
         [Fact]
         public void APurchaseBillTakesTheSupplierFromTheTreeAndThePurchasePriceInTheChosenUnit()
         {
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
-            WithTrialCount(Db41, trialBills =>
-            {
-                browser.Get("Buy/BuyBill.aspx?billtype=CG&webid=3");
-                string code = Regex.Match(browser.Html, @"M-JK-\d{8}-\d{4}").Value;
-                browser.Post("CommandBtype", "TBBtype", "");
-                Assert.Contains(">供应商</td>", browser.Html);
-                Assert.DoesNotContain("客户", browser.Html);
-                browser.PostEvent("BtypeControl$BtypeList", "0");
-                browser.PostEvent("BtypeControl$BtypeList", "back");
-                Assert.Contains(">明达食品厂</td>", browser.Html);
-                browser.PostEvent("BtypeControl$BtypeList", "1");
-                browser.Post("CommandEtype", "TBE", "王五");
-                browser.PostEvent("EtypeControl1$EList", "0");
-                browser.Post("CommandK", "TBStock", "");
-                browser.PostEvent("StypeControl$StockList", "1");
-                browser.Post("Commandbody");
-                browser.Post("CommandP", "TBPtype", "饼干");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Equal("5", browser.Field("TBPrice"));
-                browser.Post("cmdPriceForm");
-                browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
-                Assert.Equal("100", browser.Field("TBPrice"));
-                browser.Post("CommandAdd", "TBQty", "2");
-                browser.Post("CommandConfirm");
+            int trialBills = TrialBills(Db41);
+            browser.Get("Buy/BuyBill.aspx?billtype=CG&webid=3");
+            string code = Regex.Match(browser.Html, @"M-JK-\d{8}-\d{4}").Value;
+            browser.Post("CommandBtype", "TBBtype", "");
+            Assert.Contains(">供应商</td>", browser.Html);
+            Assert.DoesNotContain("客户", browser.Html);
+            browser.PostEvent("BtypeControl$BtypeList", "0");
+            browser.PostEvent("BtypeControl$BtypeList", "back");
+            Assert.Contains(">明达食品厂</td>", browser.Html);
+            browser.PostEvent("BtypeControl$BtypeList", "1");
+            browser.Post("CommandEtype", "TBE", "王五");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("CommandK", "TBStock", "");
+            browser.PostEvent("StypeControl$StockList", "1");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "饼干");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            Assert.Equal("5", browser.Field("TBPrice"));
+            browser.Post("cmdPriceForm");
+            browser.Post("MultiUnitsCtr$CmdSetPrice", "MultiUnitsCtr$SelectionListPrice", "1");
+            Assert.Equal("100", browser.Field("TBPrice"));
+            browser.Post("CommandAdd", "TBQty", "2");
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow bill = SampleDatabase.Row(Db41, "select * from billindex where billcode = @code", "@code", code);
-                Assert.Equal(new object[] { 34, "0000200002", "00004", "00002", 200m, 0 },
-                    new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["ifaudit"] });
-                DataRow line = SampleDatabase.Row(Db41, "select * from buybill where BillNumberID = @id", "@id", bill["BillNumberID"]);
-                Assert.Equal(new object[] { "0000200002", 2m, 100m, 200m }, new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Total"] });
-                Assert.Equal(trialBills + 1, TrialBills(Db41));
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow bill = SampleDatabase.Row(Db41, "select * from billindex where billcode = @code", "@code", code);
+            Assert.Equal(new object[] { 34, "0000200002", "00004", "00002", 200m, 0 },
+                new[] { bill["billtype"], bill["btypeid"], bill["etypeid"], bill["ktypeid"], bill["totalmoney"], bill["ifaudit"] });
+            DataRow line = SampleDatabase.Row(Db41, "select * from buybill where BillNumberID = @id", "@id", bill["BillNumberID"]);
+            Assert.Equal(new object[] { "0000200002", 2m, 100m, 200m }, new[] { line["PtypeId"], line["Qty"], line["SalePrice"], line["Total"] });
+            Assert.Equal(trialBills + 1, TrialBills(Db41));
         }
 
         /// <summary>Opens a stock count of the 总仓 warehouse by 王五 and goes to its lines; gives the count's number.</summary>
@@ -221,27 +207,25 @@ namespace Site.Tests
         public void AStockCountShowsTheBookQuantityAndTheSurplusOrLossAndIsSaved()
         {
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
-            WithTrialCount(Db41, trialBills =>
-            {
-                string code = StartStockCount(browser);
-                browser.Post("CommandP", "TBPtype", "矿泉水");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Equal("240", browser.Field("TBQty"));
-                browser.Post("CommandAdd", "PDQty", "236");
-                browser.Post("CommandP", "TBPtype", "薯片");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                browser.Post("CommandAdd", "PDQty", "52");
-                Assert.Contains("<td>瓶</td><td>240</td><td>236</td><td>-4</td>", browser.Html);
-                Assert.Contains("<td>袋</td><td>50</td><td>52</td><td>2</td>", browser.Html);
-                browser.Post("CommandConfirm");
+            int trialBills = TrialBills(Db41);
+            string code = StartStockCount(browser);
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            Assert.Equal("240", browser.Field("TBQty"));
+            browser.Post("CommandAdd", "PDQty", "236");
+            browser.Post("CommandP", "TBPtype", "薯片");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            browser.Post("CommandAdd", "PDQty", "52");
+            Assert.Contains("<td>瓶</td><td>240</td><td>236</td><td>-4</td>", browser.Html);
+            Assert.Contains("<td>袋</td><td>50</td><td>52</td><td>2</td>", browser.Html);
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow count = SampleDatabase.Row(Db41, "select * from StockCheckIndex where BillCode = @code", "@code", code);
-                Assert.Equal(new object[] { "00004", "00001", 0 }, new[] { count["ETypeID"], count["KTypeID"], count["ifWX"] });
-                DataRow line = SampleDatabase.Row(Db41, "select sum(Qty), count(*) from StockCheck where StockCheckID = @id", "@id", count["StockCheckID"]);
-                Assert.Equal(new object[] { 288m, 2 }, new[] { line[0], Convert.ToInt32(line[1]) });
-                Assert.Equal(trialBills + 1, TrialBills(Db41));
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow count = SampleDatabase.Row(Db41, "select * from StockCheckIndex where BillCode = @code", "@code", code);
+            Assert.Equal(new object[] { "00004", "00001", 0 }, new[] { count["ETypeID"], count["KTypeID"], count["ifWX"] });
+            DataRow line = SampleDatabase.Row(Db41, "select sum(Qty), count(*) from StockCheck where StockCheckID = @id", "@id", count["StockCheckID"]);
+            Assert.Equal(new object[] { 288m, 2 }, new[] { line[0], Convert.ToInt32(line[1]) });
+            Assert.Equal(trialBills + 1, TrialBills(Db41));
         }
 
         /// <summary>The 6.0 sample set costs by purchase batch: each counted product is counted for a batch picked from its batches.</summary>
@@ -249,22 +233,19 @@ namespace Site.Tests
         public void WithBatchCostingAStockCountLineIsForTheBatchPicked()
         {
             Browser browser = LoginTests.LogIn(V60, "admin", "123");
-            WithTrialCount(Db60, trialBills =>
-            {
-                string code = StartStockCount(browser);
-                browser.Post("CommandP", "TBPtype", "矿泉水");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                Assert.Contains(">P20101201</td><td>140.0000</td><td>1.1000</td>", browser.Html);
-                browser.PostEvent("BuySequenceControl1$BuySequenceList", "1");
-                browser.Post("CommandAdd", "PDQty", "98");
-                Assert.Contains("<td>100.0000</td><td>98</td><td>-2.0000</td>", browser.Html);
-                browser.Post("CommandConfirm");
+            string code = StartStockCount(browser);
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            Assert.Contains(">P20101201</td><td>140.0000</td><td>1.1000</td>", browser.Html);
+            browser.PostEvent("BuySequenceControl1$BuySequenceList", "1");
+            browser.Post("CommandAdd", "PDQty", "98");
+            Assert.Contains("<td>100.0000</td><td>98</td><td>-2.0000</td>", browser.Html);
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                DataRow line = SampleDatabase.Row(Db60, "select l.* from StockCheck l inner join StockCheckIndex i on i.StockCheckID = l.StockCheckID where i.BillCode = @code", "@code", code);
-                Assert.Equal(new object[] { "0000100001", 98m, "P20110106", "2011-01-06", 1.34m },
-                    new[] { line["PTypeID"], line["Qty"], line["GoodsNumber"], line["ProduceDate"], line["GoodsCostPrice"] });
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow line = SampleDatabase.Row(Db60, "select l.* from StockCheck l inner join StockCheckIndex i on i.StockCheckID = l.StockCheckID where i.BillCode = @code", "@code", code);
+            Assert.Equal(new object[] { "0000100001", 98m, "P20110106", "2011-01-06", 1.34m },
+                new[] { line["PTypeID"], line["Qty"], line["GoodsNumber"], line["ProduceDate"], line["GoodsCostPrice"] });
         }
 
         /// <summary>6.0 can count the goods in for repair instead: their book quantity, no batch, and the count marked so.</summary>
@@ -272,22 +253,19 @@ namespace Site.Tests
         public void ACountOfTheGoodsInForRepairUsesTheirQuantityAndIsMarked()
         {
             Browser browser = LoginTests.LogIn(V60, "admin", "123");
-            WithTrialCount(Db60, trialBills =>
-            {
-                browser.Get("Stock/StockCheck.aspx?billtype=pd&webid=4");
-                string code = Regex.Match(browser.Html, @"M-PD-\d{8}-\d{4}").Value;
-                browser.Post("CommandEtype", "TBE", "王五");
-                browser.PostEvent("EtypeControl1$EList", "0");
-                browser.Post("Commandbody", "ifwx", "0");
-                browser.Post("CommandP", "TBPtype", "矿泉水");
-                browser.PostEvent("PtypeControl$PtypeList", "0");
-                browser.Post("CommandAdd", "PDQty", "5");
-                Assert.Contains("<td>瓶</td><td>6</td><td>5</td><td>-1</td>", browser.Html);
-                browser.Post("CommandConfirm");
+            browser.Get("Stock/StockCheck.aspx?billtype=pd&webid=4");
+            string code = Regex.Match(browser.Html, @"M-PD-\d{8}-\d{4}").Value;
+            browser.Post("CommandEtype", "TBE", "王五");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("Commandbody", "ifwx", "0");
+            browser.Post("CommandP", "TBPtype", "矿泉水");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            browser.Post("CommandAdd", "PDQty", "5");
+            Assert.Contains("<td>瓶</td><td>6</td><td>5</td><td>-1</td>", browser.Html);
+            browser.Post("CommandConfirm");
 
-                Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
-                Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(Db60, "select ifWX from StockCheckIndex where BillCode = @code", "@code", code)));
-            });
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            Assert.Equal(1, Convert.ToInt32(SampleDatabase.Value(Db60, "select ifWX from StockCheckIndex where BillCode = @code", "@code", code)));
         }
 
         [Fact]
