@@ -11,6 +11,7 @@ namespace SqlServerStandIn
         {
             foreach (Type t in typeof(Functions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
                 if (t.IsSubclassOf(typeof(Fn)) && !t.IsAbstract) SqliteFunction.RegisterFunction(t);
+            SqliteFunction.RegisterFunction(typeof(DateCollation));
         }
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -122,6 +123,20 @@ namespace SqlServerStandIn
             {
                 object a = Arg(args[0]);
                 return a == null ? null : SqlType.ToText(a);
+            }
+        }
+
+        /// <summary>The collation of datetime columns: a datetime column compared (or sorted) with text compares the text
+        /// converted to datetime, as SQL Server converts a character value that meets a datetime. Text that is no date
+        /// compares as text.</summary>
+        [SqliteFunction(Name = "tsql_datetime", FuncType = FunctionType.Collation)]
+        sealed class DateCollation : SqliteFunction
+        {
+            public override int Compare(string a, string b)
+            {
+                DateTime x, y;
+                if (SqlType.TryToDateTime(a, out x) && SqlType.TryToDateTime(b, out y)) return x.CompareTo(y);
+                return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
             }
         }
 

@@ -498,7 +498,7 @@ namespace SqlServerStandIn
                         {
                             // datetime columns hold 'yyyy-MM-dd[ HH:mm:ss.fff]' whatever text a caller sends, as SQL Server converts it
                             string q = Token.Quote(table), set = string.Join(", ", dates.Select(d => Token.Quote(d) + " = tsql_date(" + Token.Quote(d) + ")"));
-                            string when = string.Join(" OR ", dates.Select(d => "NEW." + Token.Quote(d) + " IS NOT tsql_date(NEW." + Token.Quote(d) + ")"));
+                            string when = string.Join(" OR ", dates.Select(d => "NEW." + Token.Quote(d) + " COLLATE BINARY IS NOT tsql_date(NEW." + Token.Quote(d) + ")"));
                             foreach (string ev in new[] { "INSERT", "UPDATE" })
                                 Ddl("CREATE " + (temp ? "TEMP " : "") + "TRIGGER " + Token.Quote(table + "__dates_" + ev.ToLowerInvariant()) + " AFTER " + ev + " ON " + q
                                     + " FOR EACH ROW WHEN " + when + " BEGIN UPDATE " + q + " SET " + set + " WHERE rowid = NEW.rowid; END");

@@ -1,6 +1,7 @@
 // Stand-in for SQL Server: the T-SQL data types the callers use, conversions between them and
 // their TDS encoding. Values inside the stand-in are null, long, double, string or byte[];
-// dates are text 'yyyy-MM-dd' (midnight) or 'yyyy-MM-dd HH:mm:ss.fff' so they compare as text.
+// dates are text 'yyyy-MM-dd' (midnight) or 'yyyy-MM-dd HH:mm:ss.fff' so they compare as text;
+// a datetime column compares other text as the datetime it converts to (collation tsql_datetime).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -233,14 +234,20 @@ namespace SqlServerStandIn
                 || DateTime.TryParse(s, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out d);
         }
 
+        /// <summary>Text as SQL Server converts it to datetime: blank is 1900-01-01.</summary>
+        public static bool TryToDateTime(string s, out DateTime d)
+        {
+            d = BaseDate;
+            return s.Trim().Length == 0 || TryParseDate(s, out d);
+        }
+
         public static DateTime ToDateTime(object v)
         {
             v = Canon(v);
             if (v is string)
             {
                 DateTime d;
-                if (((string)v).Trim().Length == 0) return BaseDate;
-                if (TryParseDate((string)v, out d)) return d;
+                if (TryToDateTime((string)v, out d)) return d;
                 throw new SqlError(241, "Conversion failed when converting date and/or time from character string.");
             }
             if (v is long || v is double) return BaseDate.AddDays(Convert.ToDouble(v));

@@ -1068,6 +1068,7 @@ namespace SqlServerStandIn
                 if (notNull) sb.Append(" NOT NULL");
                 sb.Append(extra);
                 if (type.IsString) sb.Append(" COLLATE NOCASE");
+                if (type.IsDate) sb.Append(" COLLATE tsql_datetime");
                 cols.Add(sb.ToString());
             }
             if (pkColumn != null)

@@ -132,7 +132,7 @@ namespace Site.Tests
                 "@n", browser.SavedNumber(number));
             Assert.Equal("151 0000100001 97.08 5 月底送货", string.Join(" ", order.Rows[0]["vchtype"], order.Rows[0]["btypeid"],
                 Convert.ToDecimal(order.Rows[0]["total"]).ToString("0.##"), Convert.ToDecimal(order.Rows[0]["qty"]).ToString("0.##"), order.Rows[0]["summary"]));
-            Assert.Equal(new DateTime(2027, 1, 15), DateTime.Parse((string)order.Rows[0]["reachdate"], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(new DateTime(2027, 1, 15), order.Rows[0]["reachdate"]);
             DataTable lines = SampleDatabase.Query(Db, "select ptypeid, qty, price, discount, discounttotal, unit, JobNumber from DlyOrder where Vchcode = @v order by id",
                 "@v", order.Rows[0]["Vchcode"]);
             Assert.Equal(2, lines.Rows.Count);

@@ -130,10 +130,10 @@ namespace Site.Tests
         {
             Browser browser = Open(HH366, "Sale/SaleOrderByhh8.aspx");
             string number = Regex.Match(browser.Html, "M-SHD-\\d{8}-\\d{4}").Value;
-            string arrival = DateTime.Today.AddDays(7).ToString("yyyy-MM-dd");
+            DateTime arrival = DateTime.Today.AddDays(7);
             browser.Post("CommandBtype", "TBBtype", "城西");
             browser.Post("CommandArrive");
-            browser.PostEvent("Calendar2", "d" + arrival.Replace("-", ""));
+            browser.PostEvent("Calendar2", "d" + arrival.ToString("yyyyMMdd"));
             browser.Post("Commandbody");
             browser.Post("CommandP", "TBPtype", "绿茶");
             browser.Post("CommandAdd", "TBQty", "12");

@@ -153,7 +153,7 @@ namespace Site.Tests
             browser.Post("CmdBH");
             browser.PostEvent("BatchOrderList", "0");
             Assert.Equal("L2011A", browser.Field("txtBH"));
-            Assert.Equal("2011-01-01", browser.Field("txtOutFactoryDate"));
+            Assert.Equal(new DateTime(2011, 1, 1), DateTime.Parse(browser.Field("txtOutFactoryDate"), System.Globalization.CultureInfo.InvariantCulture));
             browser.Post("CmdValidityPeriod");
             browser.PostEvent("CalValidityPeriod", "d20110630");
             browser.Post("CommandAdd", "TBQty", "58");
@@ -173,8 +173,8 @@ namespace Site.Tests
             Assert.Equal(1, Convert.ToInt32(line["Rows"]));
             Assert.Equal("0000100002", line["PTypeID"]);
             Assert.Equal("L2011A", line["JobNumber"]);
-            Assert.Equal("2011-01-01", line["OutFactoryDate"]);
-            Assert.Equal(new DateTime(2011, 6, 30), DateTime.Parse((string)line["ValidityPeriod"], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(new DateTime(2011, 1, 1), line["OutFactoryDate"]);
+            Assert.Equal(new DateTime(2011, 6, 30), line["ValidityPeriod"]);
             Assert.Equal(58m, Convert.ToDecimal(line["CheckQty"]));
             Assert.Equal(60m, Convert.ToDecimal(line["BookQty"]));
             Assert.Equal(2.5m, Convert.ToDecimal(line["CostPrice"]));
@@ -202,8 +202,8 @@ namespace Site.Tests
             Assert.Equal("00001", line["KTypeID"]);
             Assert.Equal("0000100001", line["PTypeID"]);
             Assert.Equal("B2011B", line["JobNumber"]);
-            Assert.Equal("2011-01-25", line["OutFactoryDate"]);
-            Assert.Equal("2012-01-25", line["ValidityPeriod"]);
+            Assert.Equal(new DateTime(2011, 1, 25), line["OutFactoryDate"]);
+            Assert.Equal(new DateTime(2012, 1, 25), line["ValidityPeriod"]);
             Assert.Equal(39m, Convert.ToDecimal(line["CheckQty"]));
             Assert.Equal(1.6m, Convert.ToDecimal(line["CostPrice"]));
         }

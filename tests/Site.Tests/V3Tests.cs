@@ -45,6 +45,20 @@ namespace Site.Tests
             Assert.Contains("XS-20110105-0001", browser.Html);
         }
 
+        [Fact]
+        public void TheProfitReportTakesAnEndDatePickedOnTheCalendar()
+        {
+            Browser browser = LoginTests.LogIn(V60, "admin", "123");
+            browser.Get("Account/GainReport.aspx");
+            browser.PostEvent("GainList", "1");
+            browser.Post("CmdEDate", "txtBeginDate", "2011-01-01");
+            browser.PostEvent("Calendar2", "d20110131");
+            Assert.NotEqual("2011-01-31", browser.Field("txtEndDate"));
+            browser.Post("CommandOk");
+            Assert.Empty(browser.Alerts());
+            Assert.Contains("XS-20110105-0001", browser.Html);
+        }
+
         [Theory]
         [InlineData(V41, Db41)]
         [InlineData(V60, Db60)]

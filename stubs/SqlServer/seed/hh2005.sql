@@ -41,7 +41,7 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
 CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, number varchar(50) NOT NULL, date datetime NULL,
 	vchtype int NOT NULL DEFAULT 151, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
 	ktypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0, qty decimal(18, 4) NOT NULL DEFAULT 0,
-	summary nvarchar(200) NOT NULL DEFAULT '', inputno varchar(50) NOT NULL DEFAULT '', reachdate varchar(20) NOT NULL DEFAULT '')
+	summary nvarchar(200) NOT NULL DEFAULT '', inputno varchar(50) NOT NULL DEFAULT '', reachdate datetime NOT NULL DEFAULT '')
 -- Lines of the orders (DlyNdxOrder.Vchcode); unit 2 = entered in the second unit, qty in the first.
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyOrder')
 CREATE TABLE DlyOrder (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,

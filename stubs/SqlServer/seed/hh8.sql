@@ -61,7 +61,7 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'DlyNdxOrder')
 CREATE TABLE DlyNdxOrder (Vchcode int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Number varchar(50) NOT NULL, date datetime NULL,
 	vchtype int NOT NULL DEFAULT 151, btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '',
 	ktypeid varchar(50) NOT NULL DEFAULT '', total decimal(18, 4) NOT NULL DEFAULT 0, qty decimal(18, 4) NOT NULL DEFAULT 0,
-	summary nvarchar(200) NOT NULL DEFAULT '', checke varchar(50) NOT NULL DEFAULT '', ReachDate varchar(20) NOT NULL DEFAULT '')
+	summary nvarchar(200) NOT NULL DEFAULT '', checke varchar(50) NOT NULL DEFAULT '', ReachDate datetime NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BakDlyOrder')
 CREATE TABLE BakDlyOrder (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Vchcode int NOT NULL, date datetime NOT NULL,
 	btypeid varchar(50) NOT NULL DEFAULT '', etypeid varchar(50) NOT NULL DEFAULT '', ktypeid varchar(50) NOT NULL DEFAULT '',

@@ -37,8 +37,8 @@ IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'tracksaleprice')
 CREATE TABLE tracksaleprice (Btypeid varchar(50) NOT NULL, Ptypeid varchar(50) NOT NULL, SalePrice decimal(18, 4) NOT NULL)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'GoodsStocks')
 CREATE TABLE GoodsStocks (StockUniqueID varchar(50) NOT NULL PRIMARY KEY, ptypeid varchar(50) NOT NULL, ktypeid varchar(50) NOT NULL,
-	GTypeID varchar(50) NOT NULL DEFAULT '', JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '',
-	ValidityPeriod varchar(20) NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
+	GTypeID varchar(50) NOT NULL DEFAULT '', JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate datetime NOT NULL DEFAULT '',
+	ValidityPeriod datetime NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0, price decimal(18, 4) NOT NULL DEFAULT 0,
 	ProviderID varchar(50) NOT NULL DEFAULT '', GoodsOrder int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'billname')
 CREATE TABLE billname (billtype int NOT NULL PRIMARY KEY, billname nvarchar(50) NOT NULL)
@@ -56,7 +56,7 @@ CREATE TABLE SaleBill (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNumberId 
 	Qty decimal(18, 4) NOT NULL, SalePrice decimal(18, 4) NOT NULL DEFAULT 0, Discount decimal(18, 4) NOT NULL DEFAULT 1,
 	DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0, Total decimal(18, 4) NOT NULL DEFAULT 0, TaxPrice decimal(18, 4) NOT NULL DEFAULT 0,
 	TaxTotal decimal(18, 4) NOT NULL DEFAULT 0, Tax decimal(18, 4) NOT NULL DEFAULT 0, CostPrice decimal(18, 4) NOT NULL DEFAULT 0,
-	JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '',
+	JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '',
 	GoodsNo int NOT NULL DEFAULT 0, unit int NOT NULL DEFAULT 1, KtypeId varchar(50) NOT NULL DEFAULT '', GTypeID varchar(50) NOT NULL DEFAULT '',
 	StockUniqueID varchar(50) NOT NULL DEFAULT '', ProviderId varchar(50) NOT NULL DEFAULT '', SaleETypeID varchar(50) NOT NULL DEFAULT '',
 	Ord int NOT NULL DEFAULT 1)
@@ -69,7 +69,7 @@ CREATE TABLE BuyBackBill (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillNumber
 	Qty decimal(18, 4) NOT NULL, Price decimal(18, 4) NOT NULL DEFAULT 0, Discount decimal(18, 4) NOT NULL DEFAULT 1,
 	Total decimal(18, 4) NOT NULL DEFAULT 0, TaxPrice decimal(18, 4) NOT NULL DEFAULT 0, TaxTotal decimal(18, 4) NOT NULL DEFAULT 0,
 	Tax decimal(18, 4) NOT NULL DEFAULT 0, CostPrice decimal(18, 4) NOT NULL DEFAULT 0, JobNumber varchar(50) NOT NULL DEFAULT '',
-	OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '', GoodsNo int NOT NULL DEFAULT 0,
+	OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '', GoodsNo int NOT NULL DEFAULT 0,
 	unit int NOT NULL DEFAULT 1, KtypeId varchar(50) NOT NULL DEFAULT '', GTypeID varchar(50) NOT NULL DEFAULT '',
 	StockUniqueID varchar(50) NOT NULL DEFAULT '', ProviderId varchar(50) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'BillCodeNo')
@@ -79,13 +79,13 @@ CREATE TABLE CheckStockStatM (Statid int NOT NULL PRIMARY KEY, KTypeID varchar(5
 	AutoCheck int NOT NULL DEFAULT 0, checkend int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckStocktable')
 CREATE TABLE CheckStocktable (StatID int NOT NULL, PTypeID varchar(50) NOT NULL, jobnumber varchar(50) NOT NULL DEFAULT '',
-	OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0,
+	OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0,
 	stopUse int NOT NULL DEFAULT 0, JobCode varchar(50) NOT NULL DEFAULT '', CostPrice decimal(18, 4) NOT NULL DEFAULT 0,
 	GermJobNumber varchar(50) NOT NULL DEFAULT '', CheckReportNo varchar(50) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'GoodsLocationsCheck')
 CREATE TABLE GoodsLocationsCheck (Statid int NOT NULL DEFAULT 0, PTypeID varchar(50) NOT NULL, KTypeID varchar(50) NOT NULL,
-	GTypeID varchar(50) NOT NULL, jobnumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '',
-	ValidityPeriod varchar(20) NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0, stopuse int NOT NULL DEFAULT 0,
+	GTypeID varchar(50) NOT NULL, jobnumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate datetime NOT NULL DEFAULT '',
+	ValidityPeriod datetime NOT NULL DEFAULT '', qty decimal(18, 4) NOT NULL DEFAULT 0, stopuse int NOT NULL DEFAULT 0,
 	JobCode varchar(50) NOT NULL DEFAULT '', CostPrice decimal(18, 4) NOT NULL DEFAULT 0, GermJobNumber varchar(50) NOT NULL DEFAULT '',
 	CheckReportNo varchar(50) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckStockM')
@@ -94,7 +94,7 @@ CREATE TABLE CheckStockM (CheckID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, BillD
 	Comment nvarchar(200) NOT NULL DEFAULT '', AuditingE varchar(50) NOT NULL DEFAULT '')
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckStockD')
 CREATE TABLE CheckStockD (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, CheckID int NOT NULL, PTypeID varchar(50) NOT NULL,
-	JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '',
+	JobNumber varchar(50) NOT NULL DEFAULT '', OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '',
 	CheckQty decimal(18, 4) NOT NULL DEFAULT 0, Unit nvarchar(10) NOT NULL DEFAULT '', Rate int NOT NULL DEFAULT 1,
 	CostPrice decimal(18, 4) NOT NULL DEFAULT 0, Ord int NOT NULL DEFAULT 1)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckLocationM')
@@ -104,12 +104,12 @@ CREATE TABLE CheckLocationM (CheckID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, In
 	Rows int NOT NULL DEFAULT 0)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckLocationDTemp')
 CREATE TABLE CheckLocationDTemp (CheckID int NOT NULL, PTypeID varchar(50) NOT NULL, JobNumber varchar(50) NOT NULL DEFAULT '',
-	OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '', CheckQty decimal(18, 4) NOT NULL DEFAULT 0,
+	OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '', CheckQty decimal(18, 4) NOT NULL DEFAULT 0,
 	Unit nvarchar(10) NOT NULL DEFAULT '', CostPrice decimal(18, 4) NOT NULL DEFAULT 0, Ord int NOT NULL DEFAULT 1)
 IF NOT EXISTS (SELECT * FROM sysobjects WHERE name = 'CheckLocationD')
 CREATE TABLE CheckLocationD (id int IDENTITY(1, 1) NOT NULL PRIMARY KEY, CheckID int NOT NULL, KTypeID varchar(50) NOT NULL,
 	GTypeID varchar(50) NOT NULL, PTypeID varchar(50) NOT NULL, JobNumber varchar(50) NOT NULL DEFAULT '',
-	OutFactoryDate varchar(20) NOT NULL DEFAULT '', ValidityPeriod varchar(20) NOT NULL DEFAULT '', CheckQty decimal(18, 4) NOT NULL DEFAULT 0,
+	OutFactoryDate datetime NOT NULL DEFAULT '', ValidityPeriod datetime NOT NULL DEFAULT '', CheckQty decimal(18, 4) NOT NULL DEFAULT 0,
 	BookQty decimal(18, 4) NOT NULL DEFAULT 0, Unit nvarchar(10) NOT NULL DEFAULT '', CostPrice decimal(18, 4) NOT NULL DEFAULT 0)
 GO
 
