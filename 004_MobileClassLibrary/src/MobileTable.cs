@@ -265,9 +265,14 @@ public class MobileTable
 
         decimal SumQty = 0;
         decimal sumTotal = 0;
+        decimal sumJsTotal = 0;
 
         for (int i = 0; i < dt.Rows.Count; i++)
         {
+            // 有结算金额列（jsTotal）时一并合计，同 CalculateTotal，保存时表头金额取自合计行的 jsTotal
+            if (dt.Columns["jsTotal"] != null && dt.Rows[i]["jsTotal"].ToString().Trim().Length != 0)
+                sumJsTotal += Convert.ToDecimal(dt.Rows[i]["jsTotal"]);
+
             if (dt.Columns["qty"] != null)
             {
                 // Each cell is rewritten with its CutZero form and then parsed again, so that form
@@ -295,6 +300,9 @@ public class MobileTable
         {
             newRow["total"] = DataFormat.HHTotal(sumTotal).ToString();
         }
+
+        if (dt.Columns["jsTotal"] != null)
+            newRow["jsTotal"] = sumJsTotal;
 
         dt.Rows.Add(newRow);
     }

@@ -168,6 +168,36 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void ASaleOrderIsSavedWithTheLinesLeftAfterADeleteAndTheirTotal()
+        {
+            Browser browser = LoginTests.LogIn(V60, "admin", "123");
+            browser.Get("Sale/SaleOrder.aspx?billtype=XD&webid=2");
+            string code = Regex.Match(browser.Html, @"M-XD-\d{8}-\d{4}").Value;
+            browser.Post("CommandBtype", "TBBtype", "城西");
+            browser.PostEvent("BtypeControl$BtypeList", "0");
+            browser.Post("CommandEtype", "TBE", "李四");
+            browser.PostEvent("EtypeControl1$EList", "0");
+            browser.Post("CommandK", "TBStock", "总仓");
+            browser.PostEvent("StypeControl$StockList", "0");
+            browser.Post("Commandbody");
+            browser.Post("CommandP", "TBPtype", "饼干");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            browser.Post("CommandAdd", "TBQty", "3");
+            browser.Post("CommandP", "TBPtype", "绿茶");
+            browser.PostEvent("PtypeControl$PtypeList", "0");
+            browser.Post("CommandAdd", "TBQty", "5");
+            browser.Post("CommandDel");
+            browser.Post("CommandConfirm");
+
+            Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
+            DataRow order = SampleDatabase.Row(Db60, "select * from orderindex where billcode = @code", "@code", code);
+            DataTable lines = SampleDatabase.Query(Db60, "select PtypeId, Qty, Total from orderbill where BillNumberID = @id", "@id", order["BillNumberID"]);
+            Assert.Equal(1, lines.Rows.Count);
+            Assert.Equal(new object[] { "0000200002", 3m, order["totalmoney"], 3m },
+                new[] { lines.Rows[0]["PtypeId"], lines.Rows[0]["Qty"], lines.Rows[0]["Total"], order["totalqty"] });
+        }
+
+        [Fact]
         public void APurchaseBillTakesTheSupplierFromTheTreeAndThePurchasePriceInTheChosenUnit()
         {
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
