@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -30,10 +31,64 @@ namespace Site.Tests
             return LoginTests.LogIn(AccountSet, "admin", "123").OpenMenu(menuEntry);
         }
 
+        /// <summary>操作员设置 of the QF menu is the operator page every family shares: the operators, a trial refuses a new
+        /// one, an operator's menus and list columns at his next login, and the password with its checks.</summary>
         [Fact]
-        public void TheOperatorPageOfTheQFMenuOpens()
+        public void TheOperatorPageSetsAnOperatorsMenusAndColumnsAndThePassword()
         {
-            Assert.Contains("name=\"CommandQuery\"", Open("操作员设置").Html);
+            string[] menus = SampleDatabase.Column(Db, "SELECT WebID FROM MB_UserMenuRelation WHERE ETypeId = '00001' ORDER BY WebID");
+            string[] fields = SampleDatabase.Column(Db, "SELECT FieldID FROM MB_UserFieldRelation WHERE EtypeID = '00001' AND WebID = 3");
+            try
+            {
+                var admin = (FormBrowser)FormBrowser.LogIn(AccountSet, "admin", "123").OpenMenu("操作员设置");
+                Assert.Equal(new[] { "管理员", "张三", "李四" }, admin.Rows().Select(r => r[2]));
+                admin.Submit("CommandAdd", "添加");
+                Assert.Equal(new[] { "对不起，试用版不能添加用户，请注册正式版！" }, admin.Alerts());
+
+                admin.Event("OperatorList", admin.ItemIndex("OperatorList", "张三"));
+                admin.Submit("SaleConfigList", admin.CheckBoxValue("SaleConfigList", "销售单"),
+                    "SaleConfigList", admin.CheckBoxValue("SaleConfigList", "库存盘点"), "CommandYes", "确定");
+                Assert.Equal(new[] { "修改用户权限成功！" }, admin.Alerts());
+                admin.Event("OperatorList", admin.ItemIndex("OperatorList", "张三"));
+                admin.Submit("CommandColumnsConfig", "字段配置");
+                admin.Event("btn3", "");
+                Assert.Equal(new[] { "序号", "编号", "商品", "单位", "数量", "批号" }, admin.CheckedLabels("SelectionColumnsList"));
+                admin.Submit("SelectionColumnsList", admin.CheckBoxValue("SelectionColumnsList", "商品"),
+                    "SelectionColumnsList", admin.CheckBoxValue("SelectionColumnsList", "批号"), "CommandColConfig", "保存");
+                Assert.Equal(new[] { "修改用户类配置成功！" }, admin.Alerts());
+
+                FormBrowser zhangsan = FormBrowser.LogIn(AccountSet, "zhangsan", "111");
+                zhangsan.Get("Main.aspx");
+                Assert.Equal(new[] { "销售单", "库存盘点" }, Regex.Matches(zhangsan.Html, "<a href=\"[^\"]*\">([^<]*)</a>").Cast<Match>().Select(m => m.Groups[1].Value));
+                zhangsan.OpenMenu("库存盘点");
+                zhangsan.Post("CommandE", "TBE", "张");
+                zhangsan.Post("CommandK", "TBStock", "总仓", "drDownHW", "1");
+                zhangsan.Post("Commandbody");
+                zhangsan.Post("CommandP", "TBPtype", "矿泉水");
+                zhangsan.Post("CmdBH");
+                zhangsan.PostEvent("BatchOrderList", "1");
+                zhangsan.Post("CommandAdd", "TBQty", "39");
+                Assert.Equal(new[] { "矿泉水", "B2011B" }, zhangsan.Rows()[0]);
+
+                admin.Get("Config/OperatorConfig.aspx");
+                admin.Submit("CommandModifyPwd", "修改密码");
+                admin.Submit("TBPwdOld", "123", "TBpwdnew", "456", "TBpwdnew1", "465", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "两次输入的密码不一致！" }, admin.Alerts());
+                admin.Submit("TBPwdOld", "124", "TBpwdnew", "456", "TBpwdnew1", "456", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "旧密码错误，请重新输入!" }, admin.Alerts());
+                admin.Submit("TBPwdOld", "123", "TBpwdnew", "456", "TBpwdnew1", "456", "CommandInsertPwd", "确定");
+                Assert.Equal(new[] { "用户密码修改成功!" }, admin.Alerts());
+                Assert.Equal("Main.aspx", FormBrowser.LogIn(AccountSet, "admin", "456").RedirectTarget());
+            }
+            finally
+            {
+                SampleDatabase.Execute(Db, "UPDATE MB_LoginUser SET PassWord = '123' WHERE ETypeId = '00000'; " +
+                    "DELETE FROM MB_UserMenuRelation WHERE ETypeId = '00001'; DELETE FROM MB_UserFieldRelation WHERE EtypeID = '00001' AND WebID = 3");
+                foreach (string menu in menus)
+                    SampleDatabase.Execute(Db, "INSERT INTO MB_UserMenuRelation (ETypeId, WebID) VALUES ('00001', " + int.Parse(menu) + ")");
+                foreach (string field in fields)
+                    SampleDatabase.Execute(Db, "INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) VALUES ('00001', " + int.Parse(field) + ", 3)");
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
--- 手机版在CM账套数据库中另需的对象：库存查询及盘点账面数过程（读取产品自己的表 ptype、goodsstocks、DlyNdx、bakdly）。
+-- 手机版在CM账套数据库中另需的对象：库存查询及盘点账面数过程（读取产品自己的表 ptype、goodsstocks、DlyNdx、bakdly），
+-- CM的菜单及各页面列表的列。
 -- 登录、菜单、单据编号等共用对象取自 v3/v3_41.sql，先执行该脚本再执行本脚本；可重复执行，存储过程重建。
 
 -- 仓库 @ktypeid 中有数量的商品的库存数量与金额；@szParID '00000' 为全部类别，否则为该类下的商品；
@@ -37,4 +38,45 @@ SELECT p.typeid AS TypeId, p.usercode AS UserCode, p.fullname AS FullName, p.Nam
 FROM ptype p
 WHERE p.sonnum = 0 AND (@szPtypeId = '00000' OR p.typeid LIKE @szPtypeId + '_%')
 ORDER BY p.usercode
+GO
+
+-- CM 账套的菜单：v3_41.sql 写入的菜单项改为 CM 的页面；CM 没有进货、经营利润、现金银行及单据审核页面，
+-- 也没有新用户注册所需的账户资料，这几项删去
+UPDATE MB_WebMenu SET WebUrl = 'Bill/SaleBillByCM.aspx?billtype=XK' WHERE WebID = 1
+UPDATE MB_WebMenu SET WebUrl = 'Sale/SaleOrderByCM.aspx?billtype=XD' WHERE WebID = 2
+UPDATE MB_WebMenu SET WebUrl = 'Stock/StockCheckByCM.aspx?billtype=pd' WHERE WebID = 4
+UPDATE MB_WebMenu SET WebUrl = 'Stock/StockStateByCM.aspx' WHERE WebID = 5
+UPDATE MB_WebMenu SET WebUrl = 'Account/FArapCxListByCM.aspx?type=ys' WHERE WebID = 6
+UPDATE MB_WebMenu SET WebUrl = 'Account/FArapCxListByCM.aspx?type=yf' WHERE WebID = 7
+DELETE FROM MB_UserMenuRelation WHERE WebID IN (3, 8, 9, 10, 21)
+DELETE FROM MB_WebMenu WHERE WebID IN (3, 8, 9, 10, 21)
+GO
+-- 各菜单页面列表可显示的列（单据表体、库存盘点、库存状况）：换下 v3_41.sql 为 V3 页面写入的列，只做一次
+-- （CM 的列含库存状况 5）；管理员（00001）看到全部列，如同全部菜单
+IF NOT EXISTS (SELECT * FROM MB_Fields WHERE WebID = 5)
+BEGIN
+	DELETE FROM MB_UserFieldRelation
+	DELETE FROM MB_Fields
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'Qty' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'折扣', 'Discount' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'Total' FROM MB_WebMenu m WHERE m.WebID IN (1, 2)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'UserCode' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'Unit1' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'账面数量', 'QTY' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盘点数量', 'PDQty' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盈亏数量', 'YKQty' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'usercode' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'fullname' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'qty' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'price' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'total' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) SELECT '00001', FieldID, WebID FROM MB_Fields ORDER BY FieldID
+END
 GO

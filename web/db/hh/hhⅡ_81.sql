@@ -139,6 +139,37 @@ GO
 IF NOT EXISTS (SELECT * FROM MB_UserMenuRelation WHERE ETypeId = '00000')
 	INSERT INTO MB_UserMenuRelation (ETypeId, WebID) SELECT '00000', WebID FROM MB_WebMenu ORDER BY WebID
 GO
+-- 各菜单页面列表可显示的列（单据表体、库存盘点、库存状况），只写入一次；管理员看到全部列，如同全部菜单。
+-- *Byhh8* 单据页面自行编序号，不设序号列
+IF NOT EXISTS (SELECT * FROM MB_Fields)
+BEGIN
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID IN (13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'unit' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'recPrice' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'Qty' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'折扣', 'Discount' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'Total' FROM MB_WebMenu m WHERE m.WebID IN (1, 2, 3, 13, 14, 15)
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'序号', 'No' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'UserCode' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'商品', 'FullName' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单位', 'Unit1' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'账面数量', 'QTY' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盘点数量', 'PDQty' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'盈亏数量', 'YKQty' FROM MB_WebMenu m WHERE m.WebID = 4
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'仓库', 'stockname' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'编号', 'usercode' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'名称', 'fullname' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'数量', 'qty' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'成本均价', 'price1' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'金额', 'total' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'单价', 'price' FROM MB_WebMenu m WHERE m.WebID = 5
+	INSERT INTO MB_Fields (WebID, FieldName, FieldData) SELECT m.WebID, N'零售价', 'preprice4' FROM MB_WebMenu m WHERE m.WebID = 5
+END
+GO
+IF NOT EXISTS (SELECT * FROM MB_UserFieldRelation WHERE EtypeID = '00000')
+	INSERT INTO MB_UserFieldRelation (EtypeID, FieldID, WebID) SELECT '00000', FieldID, WebID FROM MB_Fields ORDER BY FieldID
+GO
 
 -- 登录：按全名或编号及密码查操作员，无记录即拒绝
 IF EXISTS (SELECT * FROM sysobjects WHERE name = 'MB_CheckLogin')
