@@ -597,7 +597,7 @@ public class DraftAuditPage : System.Web.UI.MobileControls.MobilePage, System.We
         string DisName = "";
         string filedNameGenerate = "";
         GoodsInfo getField = new GoodsInfo();
-        for (int i = 0; i < vConfig.Rows.Count - 1; i++)
+        for (int i = 0; i < vConfig.Rows.Count; i++)
         {
             if (Convert.ToInt32(vConfig.Rows[i][columnNeed]) == 1)
             {
