@@ -337,6 +337,7 @@ namespace BLL
                 }
                 catch (Exception)
                 {
+                    dr = null;
                 }
                 if (dr == null)
                 {
