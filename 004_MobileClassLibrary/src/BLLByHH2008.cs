@@ -1411,7 +1411,8 @@ btype b on v.btypeid = b.btypeid where  v.cardno=@cardno";
 
         DBHelper db = new DBHelper(App.GetConStr());
         string str = "select vchtype,vname from vchtype";
-        db.RunSqlDt(str);
+        DataTable dtV = db.RunSqlDt(str);
+        SetDtVchtypename(dt, dtV);
 
         if (App.softVertion == SoftVersion.hhII)
         {

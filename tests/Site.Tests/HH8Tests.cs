@@ -470,7 +470,7 @@ namespace Site.Tests
             Assert.Contains("<td>301</td><td>销售收入</td>", browser.Html);
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-01-01", "txtEndDate", "2011-12-31");
-            Assert.Contains("<td>XS-20110105-0001</td><td></td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
+            Assert.Contains("<td>XS-20110105-0001</td><td>销售单</td><td>480.0000</td><td>0.0000</td><td>480.0000</td>", browser.Html);
             browser.OpenMenu("Account/GainReportByhh2008.aspx");
             browser.PostEvent("GainList", "0");
             browser.Post("CommandOk", "txtBeginDate", "2011-01-06", "txtEndDate", "2011-12-31");
