@@ -414,7 +414,7 @@ public class BllByV3
                 // Any failure in the header or any line rolls back the whole bill and returns -1,
                 // so a caller can treat -1 as nothing saved.
                 tran.Rollback();
-                return result;
+                return -1;
             }
         }
     }
@@ -744,7 +744,7 @@ public class BllByV3
             catch
             {
                 tran.Rollback();
-                return result;
+                return -1;
             }
         }
     }

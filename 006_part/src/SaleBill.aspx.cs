@@ -679,8 +679,8 @@ public partial class MobileWeb_Bill_SaleBill : GoodsBill
             }
         }
 
-        // -2 means the bill date is before the period start and -4 means the date must equal
-        // today. Both stop here without clearing the session.
+        // -2 means the bill date is before the period start, -4 means the date must equal
+        // today and -1 means nothing was saved. Each stops here without clearing the session.
         int isSuccess = BllByV3.SaveBill(bill, billbody);
 
         if (isSuccess == -2)
@@ -691,6 +691,11 @@ public partial class MobileWeb_Bill_SaleBill : GoodsBill
         if (isSuccess == -4)
         {
             MobileClassLibrary.Common.MessageBox("录单日期必须与当前日期一致，请确认后重试！");
+            return;
+        }
+        if (isSuccess == -1)
+        {
+            MobileClassLibrary.Common.MessageBox("保存失败！");
             return;
         }
 

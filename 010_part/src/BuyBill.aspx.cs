@@ -538,8 +538,7 @@ public class MobileWeb_Buy_BuyBill : GoodsBill, System.Web.SessionState.IRequire
 			}
 		}
 		int num = BllByV3.BuyOrder(bill, array);
-		// -2 and -4 are the only failure codes handled here; any other return value is treated as
-		// success.
+		// -2, -4 and -1 (nothing saved) are the failure codes; any other return value is success.
 		if (num == -2)
 		{
 			Common.MessageBox("录单日期小于本期开始日期，不能保存！");
@@ -548,6 +547,11 @@ public class MobileWeb_Buy_BuyBill : GoodsBill, System.Web.SessionState.IRequire
 		if (num == -4)
 		{
 			Common.MessageBox("录单日期必须与当前日期一致，请确认后重试！");
+			return;
+		}
+		if (num == -1)
+		{
+			Common.MessageBox("保存失败！");
 			return;
 		}
 		if (!string.IsNullOrEmpty(text2))
