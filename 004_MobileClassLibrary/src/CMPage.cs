@@ -135,10 +135,10 @@ public class CMPage : GoodsBill
             price = decimal.Parse(TBPrice.Text) / ((PType)Session.Contents["ptype"]).UnitRate1;
         }
 
-        // The tax is applied to the discounted price and the discount is applied again to the
-        // total, so both totals scale by the discount. Example: price 10, tax 17, discount 0.9
-        // gives 10 + 0.9*10*0.17 = 11.53 per unit, and 2 units give 2*11.53*0.9 = 20.75.
-        decimal tempSumPrice = price + discount * price * (decimal.Parse(txtTax.Text) / 100);//价格中包含税
+        // The tax is applied to the price and the discount is applied to the total, so both
+        // totals scale by the discount. Example: price 10, tax 17, discount 0.9
+        // gives 10 + 10*0.17 = 11.70 per unit, and 2 units give 2*11.70*0.9 = 21.06.
+        decimal tempSumPrice = price + price * (decimal.Parse(txtTax.Text) / 100);//价格中包含税
         dr["TaxTotal"] = decimal.Round(qty * tempSumPrice * discount, digits); //含税
         // This total is built from the raw text boxes, so it uses the entered quantity and price,
         // not the unit-converted values above.
@@ -424,8 +424,12 @@ public class CMPage : GoodsBill
                 string ptypeid = ((PType)System.Web.HttpContext.Current.Session["ptype"]).TypeId;
                 string btypeid = ((BType)System.Web.HttpContext.Current.Session["btype"]).TypeId;
                 txtPrice.Text = PriceByBtype(ptypeid, btypeid, "Sale");
-                // The early return skips the unit-price refresh below, so the list items keep
-                // their earlier prices.
+                // The unit prices are refreshed here, since the early return skips the refresh below.
+                SelectionList drpUnitByBtype = (SelectionList)txtPrice.Parent.FindControl("SelectionListPrice");
+                if (drpUnitByBtype != null)
+                {
+                    RefreshUnitPrice(txtPrice.Text, drpUnitByBtype);
+                }
                 return;
             }
             if (obj is DataTable)
