@@ -8,9 +8,10 @@ using DBUtility;
 public class GP_BillAuditingDealV3
 { 
     /// <summary>
-    /// This field is static and shared. If two requests run at the same time, one can overwrite the
-    /// other's parameters between Set and Run.
+    /// This field is static but held per thread, so two requests running at the same time each keep
+    /// their own parameters between Set and Run.
     /// </summary>
+    [System.ThreadStatic]
     static SqlParameter[] parameters;
 
     private static void SetSqlParameters(CheckV3 check)
