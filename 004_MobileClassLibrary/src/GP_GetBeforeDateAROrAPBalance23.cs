@@ -49,7 +49,7 @@ public class GP_GetBeforeDateAROrAPBalance23
 
     }
     static string ProcedureName = "GP_GetBeforeDateAROrAPBalance23";
-    static ProParameter pparams;
+    ProParameter pparams;
 
 
     public GP_GetBeforeDateAROrAPBalance23()
