@@ -8,9 +8,9 @@ using DBUtility;
 public class GP_SelectBillIndex
 {
     /// <summary>
-    /// A static field that every request shares. Two calls running at once can swap each other's
-    /// parameters between SetParameters and the run.
+    /// A per-thread static field, so each call runs with the parameters it set in SetParameters.
     /// </summary>
+    [System.ThreadStatic]
     private static SqlParameter[] parameters;
     public GP_SelectBillIndex()
     {
