@@ -784,7 +784,7 @@ public partial class GoodsBill : System.Web.UI.MobileControls.MobilePage
 
     /// <summary>
     /// Recomputes whichever of price or discount the user left open, using the values
-    /// ValidateTableBody has just stored in session.
+    /// ValidateTableBody and this handler have just stored in session.
     /// </summary>
     protected void TBTotal_TextChanged(object sender, EventArgs e)
     {
@@ -792,6 +792,15 @@ public partial class GoodsBill : System.Web.UI.MobileControls.MobilePage
         // partly updated.
         if (!ValidateTableBody())
             return;
+        try
+        {
+            ValidateDataBody("TBTotal", "金额", "total");
+        }
+        catch (Exception ex)
+        {
+            Common.MessageBox(ex.Message);
+            return;
+        }
         // A price of zero means the price is to be derived from the total; otherwise the discount
         // is derived.
         if (Convert.ToDecimal(Session.Contents["price"]) == 0)

@@ -81,6 +81,19 @@ namespace Site.Tests
             Assert.Equal(new[] { new[] { "0000100001", "3", "2.8", "0.95", "2.66", "7.98", "3.1122", "9.3366", "1" } },
                 SampleDatabase.Texts(Db, "SELECT b.ptypeid, b.qty, b.price, b.discount, b.discountprice, b.total, b.taxprice, b.taxtotal, b.unit FROM bakdly b"
                     + " INNER JOIN DlyNdx d ON d.Vchcode = b.vchcode WHERE d.Number = @n", "@n", number));
+
+            // A total typed for the line gives its discount, and the case price is the customer's.
+            browser.OpenMenu("Sale/SaleOrderByCM.aspx");
+            browser.Post("CommandE", "TBE", "李四");
+            browser.Post("CommandBtype", "TBBtype", "新华");
+            browser.Post("CommandK", "TBStock", "门店");
+            browser.Post("Commandbody");
+            browser.Post("CommandEntryCode", "TBBar", "6901000000011");
+            browser.Post(null, "TBQty", "3", "TBTotal", "7.56");
+            Assert.Equal("0.9", browser.Field("TBDiscount"));
+            browser.Post("cmdPriceForm");
+            browser.Post("CmdSetPrice", "SelectionListPrice", "1");
+            Assert.Equal("67.2", browser.Field("TBPrice"));
         }
 
         [Fact]
