@@ -10,9 +10,10 @@ using DBUtility;
 public class Gp_BillAuditingQueryDetailV3
 {
     /// <summary>
-    /// The parameters are held in a static field, so concurrent calls to Exec can overwrite each
-    /// other's parameters between set and run.
+    /// The parameters are held in a per-thread static field, so concurrent calls to Exec on
+    /// different threads each keep their own parameters between set and run.
     /// </summary>
+    [System.ThreadStatic]
     private static System.Data.SqlClient.SqlParameter[] parameters = null;
     /// <summary>
     /// 设置实体Parameters参数
