@@ -7,8 +7,9 @@ public class Gp_UnCheckBillV3
 {
 
     /// <summary>
-    /// Static and shared across callers, so concurrent uncheck calls can swap parameters.
+    /// Static per thread, so concurrent uncheck calls each keep their own parameters.
     /// </summary>
+    [System.ThreadStatic]
     private static SqlParameter[] parameters;
 
     public static void SetSqlParameters(CheckV3 check)
