@@ -105,7 +105,7 @@ public class Gp_UpdateOrderBill
             }
             catch {
                 trans.Rollback();
-                return; 
+                throw;
             }
 
         }
