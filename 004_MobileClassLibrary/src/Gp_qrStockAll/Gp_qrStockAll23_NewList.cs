@@ -7,9 +7,10 @@ namespace Gp_qrStockAll
     public class Gp_qrStockAll23_NewList
     {
         /// <summary>
-        /// Shared static field: concurrent calls to Exec can overwrite each other's parameters
+        /// Per-thread static field: each thread calling Exec keeps its own parameters
         /// between SetParameters and the run.
         /// </summary>
+        [System.ThreadStatic]
         static private SqlParameter[] parameters;
         static private void SetParameters(string operatorID, string parid, string ktypeid)
         {
