@@ -5,6 +5,7 @@ namespace Gp_qrStockAll
         /// <summary>
         /// 存储过程参数
         /// </summary>
+        [System.ThreadStatic]
         static private System.Data.SqlClient.SqlParameter[] parameters;
 
         #region 设置存储过程参数
