@@ -10,8 +10,9 @@ namespace Gp_qrStockAll
     public class Gp_qrStockAll_List
     {
         /// <summary>
-        /// Shared static field, so concurrent calls to Exec can overwrite each other's parameters.
+        /// Per-thread static field, so concurrent calls to Exec each keep their own parameters.
         /// </summary>
+        [System.ThreadStatic]
         private static SqlParameter[] parameters;
         private static void SetParameters(string operatorID, string parid, string ktypeid)
         {
