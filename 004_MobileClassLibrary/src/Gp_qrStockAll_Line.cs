@@ -8,9 +8,10 @@ public class Gp_qrStockAll_Line
 {
   
     /// <summary>
-    /// This static array is shared by all callers. Each Exec overwrites it before running the
+    /// This static array is held per thread. Each Exec overwrites it before running the
     /// procedure.
     /// </summary>
+    [System.ThreadStatic]
     private static SqlParameter[] parameters;
  
 
