@@ -49,9 +49,11 @@ public class HH2005Common
                 MobileListItem ml3 = new MobileListItem();
                 ml3.Text = e.ListItem["unit2"].ToString();
                 // The unit2 price is the rate times the unit1 price, rounded to 4 places. For
-                // example, a rate of 12 and a price of 2.5 give 30. Empty or non-numeric text
-                // makes decimal.Parse throw.
-                ml3.Value = NumberUtils.toRoundTrz(decimal.Parse(e.ListItem["UnitRate1"].ToString()) * decimal.Parse(TBPrice.Text), 4); ;
+                // example, a rate of 12 and a price of 2.5 give 30. A price that does not parse
+                // counts as 0; a non-numeric rate makes decimal.Parse throw.
+                decimal unitPrice = new decimal(0);
+                decimal.TryParse(TBPrice.Text, out unitPrice);
+                ml3.Value = NumberUtils.toRoundTrz(decimal.Parse(e.ListItem["UnitRate1"].ToString()) * unitPrice, 4); ;
                 SelectionListPrice.Items.Add(ml3);
             }
         }
@@ -89,7 +91,9 @@ public class HH2005Common
             {
                 MobileListItem ml3 = new MobileListItem();
                 ml3.Text = dt.Rows[0]["unit2"].ToString();
-                ml3.Value = NumberUtils.toRoundTrz(decimal.Parse(dt.Rows[0]["UnitRate1"].ToString()) * decimal.Parse(TBPrice.Text), 4);
+                decimal unitPrice = new decimal(0);
+                decimal.TryParse(TBPrice.Text, out unitPrice);
+                ml3.Value = NumberUtils.toRoundTrz(decimal.Parse(dt.Rows[0]["UnitRate1"].ToString()) * unitPrice, 4);
                 SelectionListPrice.Items.Add(ml3);
             }
         }
