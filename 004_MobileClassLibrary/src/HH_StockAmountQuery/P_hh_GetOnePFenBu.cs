@@ -9,10 +9,11 @@ namespace HH_StockAmountQuery
 	public class P_hh_GetOnePFenBu
 	{
 		/// <summary>
-		/// Parameters live in a static field shared by all callers, so SetParameters and the run
-		/// that follows are not isolated between concurrent requests.
+		/// Parameters live in a per-thread static field, so SetParameters and the run
+		/// that follows are isolated between concurrent requests.
 		/// </summary>
 		private static string ProcedureName = "P_hh_GetOnePFenBu";
+		[System.ThreadStatic]
 		private static SqlParameter[] parameters;
 		public P_hh_GetOnePFenBu(){}
 
