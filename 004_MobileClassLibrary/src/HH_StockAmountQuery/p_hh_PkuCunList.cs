@@ -1,4 +1,5 @@
 using DBUtility;
+using System;
 using System.Data.SqlClient;
 using System.Data;
 
@@ -18,8 +19,9 @@ namespace HH_StockAmountQuery
 
         }
         /// <summary>
-        /// Static and shared between calls, so concurrent Exec calls can race on it.
+        /// Static per thread, so concurrent Exec calls each keep their own parameters.
         /// </summary>
+        [ThreadStatic]
         private static SqlParameter[] parameters = null;
         private static void SetParameters(string goodsParentId,string stockId)
         {
@@ -42,7 +44,7 @@ namespace HH_StockAmountQuery
         /// <returns></returns> 
         public static DataTable Exec(string goodsParentId, string stockId)
         {
-            // Parameters must be set before the run because the run reads the shared static field.
+            // Parameters must be set before the run because the run reads the per-thread static field.
             SetParameters(goodsParentId,stockId);
             DataTable dt = DbHelperSQL.ProductDbHelper().RunProdtable(ProcedureName, parameters);
             return dt;
