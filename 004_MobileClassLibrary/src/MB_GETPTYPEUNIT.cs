@@ -5,8 +5,9 @@ using System.Data;
 public class MB_GETPTYPEUNIT
 {
     /// <summary>
-    /// Static shared parameters, so concurrent calls can interleave between setting and running.
+    /// Per-thread parameters, so concurrent calls on other threads do not overwrite them between setting and running.
     /// </summary>
+    [System.ThreadStatic]
     static private SqlParameter[] parameters;
     public static void SetSqlParameters(bool isbuy,string ptypeid,string btypeid)
      {
