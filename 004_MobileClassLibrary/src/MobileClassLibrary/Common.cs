@@ -147,9 +147,9 @@ namespace MobileClassLibrary
         {
             StringBuilder sb = new System.Text.StringBuilder();
             sb.Append("<script language='javascript' defer>");
-            // Unlike MessageBox, the message and url are inserted as they are, so a single quote
-            // in either ends the string literal early.
-            sb.AppendFormat("alert('{0}');", msg);
+            // As in MessageBox, a single quote in the message is replaced so that it stays inside
+            // the string literal.
+            sb.AppendFormat("alert('{0}');", ReplaceStr(msg));
             sb.AppendFormat("top.location.href='{0}'", url);
             sb.Append("</script>");
             HttpContext.Current.Response.Write(sb.ToString());
