@@ -19,7 +19,7 @@ namespace MobileClassLibrary
                 };
             p[0].Value = baseType.ToString();
             p[1].Value = oldData;
-            eTypeId = "00001";
+            eTypeId = eTypeId ?? "00001";
             p[2].Value = eTypeId;
             DataTable dt =DbHelperSQL.ProductDbHelper().RunProdtable("Mb_SelBaseInfo", p);
             return dt;
@@ -34,7 +34,7 @@ namespace MobileClassLibrary
                 };
             p[0].Value = baseType.ToString();
             p[1].Value = oldData;
-            eTypeId = "00001";
+            eTypeId = eTypeId ?? "00001";
             p[2].Value = eTypeId;
             DataTable dt = DbHelperSQL.ProductDbHelper().RunProdtable("Mb_SelBaseInfo_FArapCxList", p);
             return dt;
