@@ -139,9 +139,9 @@ public class MobileTable
 
         for (int i = 0; i < dt.Rows.Count; i++)
         {
-            // This compares object references, not string contents, so a total row is only found
-            // if its value is the same string instance.
-            if (dt.Rows[i]["no"] == "合计")
+            // This compares the text of the value, so a total row is found whatever string
+            // instance holds it.
+            if (dt.Rows[i]["no"].ToString() == "合计")
             {
                 RemoveIndex = i;
             }
@@ -200,10 +200,10 @@ public class MobileTable
         // Dropping "No" first lets GeSumHH8, through AddNo, recreate it as a plain string column
         // with fresh numbers. It throws if the column is absent.
         dt.Columns.Remove("No");
-        dt.Rows[rowIndex].Delete();
-        // The total row is marked deleted, not removed. It still counts in Rows.Count and can
-        // still be indexed, so later loops here touch the deleted rows.
-        dt.Rows[dt.Rows.Count - 1].Delete();
+        dt.Rows.RemoveAt(rowIndex);
+        // The selected row and the total row are removed from the collection, so later loops here
+        // see only the remaining rows.
+        dt.Rows.RemoveAt(dt.Rows.Count - 1);
         GeSumHH8(dt);
     }
     #endregion
@@ -443,9 +443,9 @@ public class MobileTable
 
         for (int i = SavePTable.Rows.Count - 1; i >= 0; i--)
         {
-            // This compares object references, so a total row read from the data may not match.
+            // This compares the text of the value, so a total row read from the data matches.
             // The last row that does not match is removed.
-            if (SavePTable.Rows[i]["no"] != "合计")
+            if (SavePTable.Rows[i]["no"].ToString() != "合计")
             {
                 SavePTable.Rows.RemoveAt(i);
                 break;
