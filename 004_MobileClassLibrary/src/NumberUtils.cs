@@ -133,9 +133,8 @@ public class NumberUtils
         int s = strString.IndexOf('.');
         if (s == -1)
         {
-            // When there is no point, the unrounded value is returned; with 0 decimals 2.5 gives
-            // "2.5", not the rounded "2".
-            return value.ToString();
+            // When there is no point, the rounded text is returned as it is.
+            return strString;
         }
         for (int i = strString.Length - 1; i > 0; i--)
         {
@@ -171,9 +170,9 @@ public class NumberUtils
         int s = strString.IndexOf('.');
         if (s == -1)
         {
-            // As in toRoundTrz, this returns the unrounded value when the rounded text has no
+            // As in toRoundTrz, this returns the rounded value when the rounded text has no
             // point.
-            return value;
+            return decimal.Round(value, decimals);
         }
         for (int i = strString.Length - 1; i > 0; i--)
         {
@@ -207,7 +206,7 @@ public class NumberUtils
         int s = strString.IndexOf('.');
         if (s == -1)
         {
-            return decimal.Parse(value);
+            return decimal.Parse(strString);
         }
         for (int i = strString.Length - 1; i > 0; i--)
         {
@@ -267,9 +266,8 @@ public class NumberUtils
         int s = strString.IndexOf('.');
         if (s == -1)
         {
-            // When the rounded text has no point, the original input string is returned unchanged,
-            // including any leading zeros or spacing it had.
-            return strvalue;
+            // When the rounded text has no point, the rounded text is returned as it is.
+            return strString;
         }
         for (int i = strString.Length - 1; i > 0; i--)
         {
@@ -308,11 +306,12 @@ public class NumberUtils
         int s = strString.IndexOf('.');
         if (s == -1)
         {
-            return strvalue;
+            return strString;
         }
         // The loop stops just after the point, so zeros in the integer part are never reached;
         // "100.00" gives "100" and "1.50" gives "1.5".
-        for (int i = num; i > s; i--)
+        num = s;
+        for (int i = strString.Length - 1; i > s; i--)
         {
             if (strString.Substring(i, 1) != "0")
             {
