@@ -64,7 +64,7 @@ public class Procedure
         // itself succeeded.
         string curPath = AppDomain.CurrentDomain.BaseDirectory;
         string sqlFile = curPath + @"db\master.sql";
-        string sql = "EXEC   master..xp_cmdshell  'osql -S {0} -U {1}  -P {2} -d master -i {3}'";
+        string sql = "EXEC   master..xp_cmdshell  'osql -S {0} -U {1}  -P {2} -d master -i \"{3}\"'";
         sql = string.Format(sql, UserConfig.DBServer, UserConfig.DBUserName, UserConfig.DBPwd, QuoteSql(sqlFile));
         bool flags = DBUtility.DbHelperSQL.MasterDbHelper().IsExecuteSql(sql);
         return flags;
@@ -84,7 +84,8 @@ public class Procedure
         string curPath = AppDomain.CurrentDomain.BaseDirectory;
         string sqlFile = curPath + @"db\" + sqlpath;
 
-        string sql = "EXEC   master..xp_cmdshell  'osql -S {0} -U {1}  -P {2} -d {3} -i {4}'";
+        if ((AccountDBName ?? string.Empty).IndexOf('"') >= 0) return false;
+        string sql = "EXEC   master..xp_cmdshell  'osql -S {0} -U {1}  -P {2} -d \"{3}\" -i \"{4}\"'";
         sql = string.Format(sql, UserConfig.DBServer, UserConfig.DBUserName, UserConfig.DBPwd, QuoteSql(AccountDBName), QuoteSql(sqlFile));
         bool flag = DBUtility.DbHelperSQL.MasterDbHelper().IsExecuteSql(sql);
         return flag;
@@ -100,7 +101,7 @@ public class Procedure
         sb.Append(" col.prec as 'length',col.colorder as 'id',  (CASE WHEN col.colstat = 4 THEN '是' ELSE '否' END) N'isOutput' ");
         sb.Append(" from sysobjects obj ");
         sb.Append(" left join syscolumns col on col.id =obj.id ");
-        sb.Append(" left join systypes ctype on col.xtype = ctype.xtype ");
+        sb.Append(" left join systypes ctype on col.xusertype = ctype.xusertype ");
         sb.Append(" where obj.name ='" + QuoteSql(procName) + "' ");
         sb.Append(" order by 'id' ");
         return DBUtility.DbHelperSQL.ProductDbHelper().QueryTable(sb.ToString());
