@@ -16,10 +16,10 @@ namespace Procedures
         public static string ProcedureName = "P_HH_MyAudit";
 
         /// <summary>
-        /// Static fields: each new instance replaces the search criteria and state map for every
-        /// concurrent request.
+        /// Search criteria belong to each instance; the shared state map is replaced only once
+        /// fully built.
         /// </summary>
-        private static SearchHH81And05 searchhh81and05;
+        private SearchHH81And05 searchhh81and05;
 
         public static Hashtable hashtable;//状态值
 
@@ -27,11 +27,12 @@ namespace Procedures
         public P_HH_MyAudit(SearchHH81And05 sch81)
         {
             searchhh81and05 = sch81;
-            hashtable = new Hashtable();
-            hashtable.Add("0", "普通");
-            hashtable.Add("1", "待审核");
-            hashtable.Add("2", "审核中");
-            hashtable.Add("3", "审核完成");
+            Hashtable table = new Hashtable();
+            table.Add("0", "普通");
+            table.Add("1", "待审核");
+            table.Add("2", "审核中");
+            table.Add("3", "审核完成");
+            hashtable = table;
         }
         #endregion
 
