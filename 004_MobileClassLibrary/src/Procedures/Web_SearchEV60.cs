@@ -13,9 +13,10 @@ namespace Procedures
     public class Web_SearchEV60
     {
         /// <summary>
-        /// Static and shared by every request, so concurrent searches can overwrite each other's
-        /// parameters between SetsqlParameter and the read of the output value.
+        /// Static but held per thread, so concurrent searches each keep their own parameters
+        /// between SetsqlParameter and the read of the output value.
         /// </summary>
+        [ThreadStatic]
         private static SqlParameter[] paras;
         /// <summary>
         /// 设置参数
