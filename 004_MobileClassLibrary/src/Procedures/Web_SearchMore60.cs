@@ -13,9 +13,10 @@ namespace Procedures
     public class Web_SearchMore60
     {
         /// <summary>
-        /// Static and shared across requests, so parallel searches can overwrite each other's
-        /// parameters before the count is read.
+        /// Static but held per thread, so each request's search keeps its own parameters
+        /// until the count is read.
         /// </summary>
+        [ThreadStatic]
         private static SqlParameter[] paras;
         /// <summary>
         /// 设置参数
