@@ -10,7 +10,7 @@ namespace Procedures
 	/// </summary>
 	public class Web_SearchOneB
 	{
-		private static SearchBtype SBtype;
+		private SearchBtype SBtype;
 		string ProcedureName = "Web_SearchOneB";
 		public Web_SearchOneB(SearchBtype sbtype)
 		{
@@ -59,7 +59,7 @@ namespace Procedures
 			dtPruducts.Columns.Add("count");
 			// This reads index 16 without running the procedure, so the row holds the value set in
 			// GetParam.
-			dtPruducts.Rows.Add(param[16].Value);
+			dtPruducts.Rows.Add(param.Length > 16 ? param[16].Value : 0);
 			return dtPruducts;
 		}
 		///<summary>
@@ -73,7 +73,8 @@ namespace Procedures
 
 			// After the procedure runs, index 16 holds the record count. If it does not parse as
 			// an integer, recordcount is set to 0.
-			int.TryParse(param[16].Value.ToString(), out recordcount);
+			if (param.Length > 16)
+				int.TryParse(param[16].Value.ToString(), out recordcount);
 			return dt;
 		}
 		public DataTable ExecGetParam( int recordcount)

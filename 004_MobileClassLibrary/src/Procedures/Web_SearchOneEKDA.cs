@@ -108,8 +108,8 @@ namespace Procedures
             DataTable Rowscount = new DataTable();
             Rowscount.Columns.Add("count");
             // This reads index 16 without running the procedure, so it returns the input value
-            // "0". For ZTtype "41" the array has only 13 entries and index 16 is out of range.
-            Rowscount.Rows.Add(proc[16].Value);
+            // "0". For ZTtype "41" the array has only 13 entries and the row holds 0.
+            Rowscount.Rows.Add(proc.Length > 16 ? proc[16].Value : 0);
             return Rowscount;
         }
 
@@ -124,7 +124,8 @@ namespace Procedures
             DataTable info = DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable(ProcedureName, proc);
             // The row count comes from parameter 16, which exists only when ZTtype is not "41". A
             // non-numeric value leaves recordcount at 0.
-            int.TryParse(proc[16].Value.ToString(), out recordcount);
+            if (proc.Length > 16)
+                int.TryParse(proc[16].Value.ToString(), out recordcount);
             return info;
         }
         /// <summary>
