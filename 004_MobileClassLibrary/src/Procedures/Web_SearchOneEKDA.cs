@@ -17,16 +17,15 @@ namespace Procedures
         {
         }
         /// <summary>
-        /// Stype and paras are static, so every instance and every concurrent request share them,
-        /// and the last constructor or SetsqlParameter call wins.
+        /// Stype and paras belong to each instance, so concurrent requests do not share them.
         /// </summary>
-        private static Model.SearchStype Stype;
+        private Model.SearchStype Stype;
         public Web_SearchOneEKDA(Model.SearchStype sstype)
         {
             Stype = sstype;
         }
         readonly string ProcedureName = "Web_SearchOneEKDA";
-        private static SqlParameter[] paras;
+        private SqlParameter[] paras;
         public Web_SearchOneEKDA(Model.SearchStype sstype, string procName)
         {
             Stype = sstype;
