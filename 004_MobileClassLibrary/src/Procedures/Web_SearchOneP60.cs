@@ -11,6 +11,7 @@ namespace Procedures
     /// </summary>
     public class Web_SearchOneP60
     {
+        [ThreadStatic]
         private static SqlParameter[] parameters;
         #region 执行储存过程
 
