@@ -11,6 +11,7 @@ namespace Procedures
     /// </summary>
     public class Web_nVipcardExtend
     {
+        [System.ThreadStatic]
         private static SqlParameter[] parameters;//储存过程参数 
         #region 执行储存过程
 
