@@ -52,8 +52,10 @@ public class V3Common
                     System.Web.UI.MobileControls.MobileListItem lis4 = new System.Web.UI.MobileControls.MobileListItem();
                     lis4.Text = e.ListItem["unit2"].ToString();
                     // Second-unit price is rate times base price, rounded to 4 places, e.g. rate
-                    // 12 at price 2.5 gives 30. A non-numeric price box throws here.
-                    lis4.Value = NumberUtils.toRoundTrz(decimal.Parse(e.ListItem["UnitRate1"].ToString()) * decimal.Parse(TBPrice.Text), 4);
+                    // 12 at price 2.5 gives 30. A non-numeric price box counts as 0.
+                    decimal decPrice = new decimal(0);
+                    decimal.TryParse(TBPrice.Text, out decPrice);
+                    lis4.Value = NumberUtils.toRoundTrz(decimal.Parse(e.ListItem["UnitRate1"].ToString()) * decPrice, 4);
                     SelectionListPrice1.Items.Add(lis4);
                 }
             }
