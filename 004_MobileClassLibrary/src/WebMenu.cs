@@ -164,10 +164,10 @@ public class WebMenu
         #endregion
 
 
-        // Deletes run in their own transaction before the inserts, so a failed insert batch still
-        // leaves the old menu rows removed.
+        // Deletes and inserts run in one transaction, so a failed insert batch keeps the old
+        // menu rows.
+        lstI.AddRange(lstU);
         int WK = DBUtility.DbHelperSQL.ProductDbHelper().ExecuteSqlTran(lstI);
-        WK += DBUtility.DbHelperSQL.ProductDbHelper().ExecuteSqlTran(lstU);
         // lstI always holds the delete statement, so this test never passes and the method returns
         // true even when nothing changed.
         if (WK == 0 && lstI.Count == 0) //说明没有任何改变
