@@ -7,10 +7,11 @@ using System.Data;
 public class Web_StatDraftQuery
 {
     /// <summary>
-    /// This static field is shared by every caller. Exec fills it and reads it back, so two
-    /// requests running at the same time can overwrite each other's parameters.
+    /// This static field is shared by every caller. Exec fills it and reads it back under
+    /// parametersLock, so each request keeps its own parameters.
     /// </summary>
     private static SqlParameter[] parameters = null;
+    private static readonly object parametersLock = new object();
 	public Web_StatDraftQuery()
 	{
 	}
@@ -28,8 +29,13 @@ public class Web_StatDraftQuery
     public static DataTable Exec(string billid, string tablename, string vchnumber)
     {
         DataTable dt = null;
-        SetParameters(billid, tablename, vchnumber);
-        dt = DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable("Web_StatDraftQuery", parameters);
+        SqlParameter[] current;
+        lock (parametersLock)
+        {
+            SetParameters(billid, tablename, vchnumber);
+            current = parameters;
+        }
+        dt = DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable("Web_StatDraftQuery", current);
         return dt; 
     }
 
