@@ -8,10 +8,11 @@ using MobileClassLibrary;
 public class Web_StockGoodsNumber
 {
     /// <summary>
-    /// Shared static state: concurrent requests can overwrite each other's parameters between
-    /// SetSqlParameters and the procedure call.
+    /// Shared static state: Exec sets and takes the parameters under parametersLock, so
+    /// concurrent requests keep their own.
     /// </summary>
     private static SqlParameter[] parameters;//参数
+    private static readonly object parametersLock = new object();
     public Web_StockGoodsNumber()
     {  
     }
@@ -33,9 +34,14 @@ public class Web_StockGoodsNumber
     public static System.Data.DataTable Exec(string operatorid,string ktypeid, string ptypeid)
     {
         System.Data.DataTable retTable=null;
-        // Parameters must be set just before the call because Exec reads the shared static array.
-        SetSqlParameters(operatorid, ktypeid, ptypeid);
-        retTable = DbHelperSQL.ProductDbHelper().RunProdtable("Web_StockGoodsNumber", parameters);
+        // Parameters are set and taken from the shared static array together, under a lock.
+        SqlParameter[] callParameters;
+        lock (parametersLock)
+        {
+            SetSqlParameters(operatorid, ktypeid, ptypeid);
+            callParameters = parameters;
+        }
+        retTable = DbHelperSQL.ProductDbHelper().RunProdtable("Web_StockGoodsNumber", callParameters);
         return retTable;
         }
     #endregion
