@@ -505,8 +505,11 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
                     if (HiddenVariables["vip"] == null) {
                         ProductCommonByHH.SetBillPrice2008ByCtr(TBPrice, dt);
                     } else {
-                        // HiddenVariables["PriceType"] must hold an integer string here; this path
-                        // does not set a default for it.
+                        // A missing or empty PriceType falls back to "0" so the integer parse below
+                        // cannot fail.
+                        if (HiddenVariables["PriceType"] == null || string.IsNullOrEmpty(HiddenVariables["PriceType"].ToString())) {
+                            HiddenVariables["PriceType"] = "0";
+                        }
                         this.TBPrice.Text = DataFormat.CutZero(dt.Rows[0][GoodsBill.DealWithV3PriceTypeStr(Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
                         this.TBDiscount.Text = DataFormat.CutZero(this.LabelDiscount.Text).ToString();
                         // For V3 accounts, the row's own price and discount columns replace the
@@ -648,6 +651,9 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
                     if (HiddenVariables["vip"] == null) {
                         ProductCommonByHH.SetBillPrice2008ByCtr(TBPrice, dt);
                     } else {
+                        if (HiddenVariables["PriceType"] == null || string.IsNullOrEmpty(HiddenVariables["PriceType"].ToString())) {
+                            HiddenVariables["PriceType"] = "0";
+                        }
                         this.TBPrice.Text = DataFormat.CutZero(dt.Rows[0][GoodsBill.DealWithV3PriceTypeStr(Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
                         this.TBDiscount.Text = DataFormat.CutZero(this.LabelDiscount.Text).ToString();
                         if (App.LoginAccountTtype == AccountTtype.V3) {
@@ -878,9 +884,9 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             hsTable.Remove(Convert.ToString(Convert.ToInt32(HiddenVariables["RowNow"]) + 1));
             int i = 1;
             Hashtable newHsTable = new Hashtable();
-            foreach (DictionaryEntry key in hsTable) {
-                if (hsTable.ContainsKey(key.Key.ToString())) {
-                    GetUnitPrice pTypeUnit = (GetUnitPrice)hsTable[key.Key.ToString()];
+            foreach (object key in hsTable.Keys.Cast<object>().OrderBy(k => Convert.ToInt32(k)).ToList()) {
+                if (Convert.ToInt32(key) != Convert.ToInt32(HiddenVariables["RowNow"]) + 1) {
+                    GetUnitPrice pTypeUnit = (GetUnitPrice)hsTable[key];
                     newHsTable.Add(Convert.ToString(i++), pTypeUnit);
                 }
             }
@@ -1121,7 +1127,7 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             this.TBPrice.Text = this.SelectionListPrice.Selection.Value;
             string ptypeid = ((BaseObject)Session["ptype"]).TypeId;
             string btypeid = ((BaseObject)Session["btype"]).TypeId;
-            if (!App.LoginUser.HasPriceTrack) {
+            if (App.LoginUser.HasPriceTrack) {
                 //设置价格跟踪
                 this.SetPriceTrack(ptypeid, btypeid, (this.SelectionListPrice.SelectedIndex) + 1);
             }
