@@ -639,8 +639,10 @@ public partial class MobileWeb_Bill_SaleBill : GoodsBill
             {
                 bill.VipDisCount = 1;
             }
-
-            bill.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+            else
+            {
+                bill.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+            }
         }
 
         BillBody[] billbody = new BillBody[OrderList.Rows.Count - 1];
