@@ -324,17 +324,17 @@ public partial class MobileWeb_Bill_SaleBillByCM : CMPage
             // Keys are one-based row numbers stored as strings, so the removed key is RowNow + 1.
             hsUnit.Remove(Convert.ToString(Convert.ToInt32(HiddenVariables["RowNow"]) + 1));
 
-            // The remaining entries are renumbered from 1 so keys keep matching the row numbers
-            // after the deletion. Hashtable order is not guaranteed, so entries are not sure to
-            // keep their old relative order.
-            int rowPre = 1;
+            // The remaining entries after the removed row move down by one so keys keep matching
+            // the row numbers after the deletion.
+            int delNo = Convert.ToInt32(HiddenVariables["RowNow"]) + 1;
             Hashtable hsUnitTemp = new Hashtable();
             foreach (System.Collections.DictionaryEntry de in hsUnit)
             {
                 if (hsUnit.ContainsKey(de.Key.ToString()))
                 {
                     UnitNumByCM ux = (UnitNumByCM)hsUnit[de.Key.ToString()];
-                    hsUnitTemp.Add(Convert.ToString(rowPre++), ux);
+                    int oldNo = Convert.ToInt32(de.Key.ToString());
+                    hsUnitTemp.Add(Convert.ToString(oldNo > delNo ? oldNo - 1 : oldNo), ux);
                 }
             }
 
