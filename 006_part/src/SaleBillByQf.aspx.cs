@@ -427,18 +427,18 @@ public partial class MobileWeb_Bill_SaleBillByQf : GoodsBill, System.Web.Session
         if (this.ViewState["hsTable"] != null)
         {
             Hashtable ht = (Hashtable)this.ViewState["hsTable"];
-            ht.Remove(Convert.ToString(Convert.ToInt32(HiddenVariables["RowNow"]) + 1));
+            int delNo = Convert.ToInt32(HiddenVariables["RowNow"]) + 1;
             int i = 1;
             Hashtable htnew = new Hashtable();
-            foreach (DictionaryEntry de in ht)
+            List<object> keys = new List<object>();
+            foreach (object k in ht.Keys)
+                if (Convert.ToInt32(k) != delNo) keys.Add(k);
+            keys.Sort((a, b) => Convert.ToInt32(a).CompareTo(Convert.ToInt32(b)));
+            foreach (object k in keys)
             {
-                // Every key taken from ht is in ht, so each remaining entry is copied into htnew
-                // under the next number.
-                if (ht.ContainsKey(de.Key.ToString()))
-                {
-                    UnitNumByQF du = (UnitNumByQF)ht[de.Key.ToString()];
-                    htnew.Add(Convert.ToString(i++), du);
-                }
+                // Each remaining entry is copied into htnew in line order under the next number.
+                UnitNumByQF du = (UnitNumByQF)ht[k];
+                htnew.Add(Convert.ToString(i++), du);
             }
 
             this.ViewState["hsTable"] = htnew;

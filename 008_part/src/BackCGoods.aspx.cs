@@ -566,16 +566,15 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
             // Keys are removed here as strings. Entries added by GetDetails use dr["No"] as the
             // key, so removal only matches when those keys are stored as the same string.
             hsTable.Remove((Convert.ToInt32(HiddenVariables["RowNow"]) + 1).ToString());
-            int i = 1;
-            // The new table gets keys "1", "2", ... in the order the Hashtable enumerates, with no
-            // gaps left by the deleted row.
+            // Entries after the deleted row move down by one, so the keys follow the new row order.
             Hashtable newTable = new Hashtable();
             foreach (DictionaryEntry item in hsTable)
             {
                 if (hsTable.ContainsKey(item.Key.ToString()))
                 {
                     UnitNumByQF st = (UnitNumByQF)hsTable[item.Key.ToString()];
-                    newTable.Add((i++).ToString(), st);
+                    int k = Convert.ToInt32(item.Key);
+                    newTable.Add((k > Convert.ToInt32(HiddenVariables["RowNow"]) + 1 ? k - 1 : k).ToString(), st);
                 }
             }
             this.ViewState["hsTable"] = newTable;
