@@ -72,7 +72,7 @@ public partial class MobileWeb_BaseInfo_MultiBaseSel : System.Web.UI.Page
         dt = SelBaseInfo.GetBaseInfoForUserList(App.GetConStr(), App.LoginAccountTtype, baseType, typeId, flag, ref errText);
         if (dt == null)
             return;
-        this.ViewState["parid"] = dt.Rows[0]["parid"].ToString();
+        this.ViewState["parid"] = dt.Rows.Count > 0 ? dt.Rows[0]["parid"].ToString() : typeId;
         GVBase.DataSource = dt;
         GVBase.DataBind();      
         id.Value = "1";
