@@ -90,7 +90,11 @@ public partial class MobileWeb_Account_FArapCxList : V3Page, IRequiresSessionSta
         }
     }
 
-    private static BType btype;  
+    private BType btype
+    {
+        get { return Session["FArapCxList_btype"] as BType; }
+        set { Session["FArapCxList_btype"] = value; }
+    }
 
     
     /// <summary>
