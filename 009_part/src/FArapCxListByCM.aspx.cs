@@ -20,7 +20,11 @@ using System.Web.Profile;
 
 public partial class MobileWeb_Account_FArapCxListByCM : System.Web.UI.MobileControls.MobilePage
 {
-    private static BType btype;
+    private BType btype
+    {
+        get { return Session["FArapCxListByCM_btype"] as BType; }
+        set { Session["FArapCxListByCM_btype"] = value; }
+    }
 
     #region 自定义属性ProfileCommon Profile {get;}
     protected new DefaultProfile Profile
