@@ -21,10 +21,10 @@ using System.Web.Profile;
 public partial class MobileWeb_Account_FArapCxListByQf : System.Web.UI.MobileControls.MobilePage
 {
     /// <summary>
-    /// Static field, so one value is shared by every request to this page in the application
-    /// domain, not kept per user.
+    /// Instance field, restored on each postback from the values kept in ViewState, so each user
+    /// keeps their own partner.
     /// </summary>
-    private static BType btype;
+    private BType btype;
 
     #region 自定义属性ProfileCommon Profile {get;}
     protected new DefaultProfile Profile
@@ -70,6 +70,15 @@ public partial class MobileWeb_Account_FArapCxListByQf : System.Web.UI.MobileCon
             btype = null;
 
             GetOrderDate();
+        }
+        else if (ViewState["btype"] != null)
+        {
+            string[] b = (string[])ViewState["btype"];
+            btype = new BType();
+            btype.FullName = b[0];
+            btype.UserCode = b[1];
+            btype.TypeId = b[2];
+            btype.Parid = b[3];
         }
 
         base.OnLoad(e);
@@ -187,6 +196,7 @@ public partial class MobileWeb_Account_FArapCxListByQf : System.Web.UI.MobileCon
     {
         txtbtypeName.Text = btype.FullName;
         txtUserCode.Text = btype.UserCode;
+        ViewState["btype"] = new string[] { btype.FullName, btype.UserCode, btype.TypeId, btype.Parid };
     }
 
 
