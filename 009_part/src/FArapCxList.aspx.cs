@@ -223,15 +223,15 @@ public partial class MobileWeb_Account_FArapCxList : V3Page, IRequiresSessionSta
 
     protected void CmdSearch_Click(object sender, EventArgs e)
     {
-        // The name box must be filled, and btype must also be set, or the search does nothing and
-        // shows no message.
+        // The name box must be filled, and btype must hold the partner named there, or the search
+        // does nothing and shows no message.
         if (string.IsNullOrEmpty(txtbtypeName.Text.Trim()))
         {
             Common.MessageBox("请先选择一个单位！");
             return;
         }
         
-        if (btype != null)
+        if (btype != null && btype.FullName.Trim() == txtbtypeName.Text.Trim())
         {
             int types = 1;
             DataTable dt;

@@ -147,7 +147,7 @@ public partial class MobileWeb_Account_FArapCxListByCM : System.Web.UI.MobileCon
             Common.MessageBox("请先选择一个单位！");
             return;
         }
-        if (null != btype)
+        if (null != btype && btype.FullName.Trim() == txtbtypeName.Text.Trim())
         {
             DataTable dt;
             // The flag is 1 for receivables and 0 for payables. The query takes only the dates and

@@ -166,7 +166,7 @@ public partial class MobileWeb_Account_FArapCxListByQf : System.Web.UI.MobileCon
             Common.MessageBox("无记录！");
             return;
         }
-        if (null != btype)
+        if (null != btype && btype.FullName.Trim() == txtbtypeName.Text.Trim())
         {
             if (ViewState["type"].ToString() == "ys")
             {

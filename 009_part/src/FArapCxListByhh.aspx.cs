@@ -190,7 +190,7 @@ public partial class MobileWeb_Account_FArapCxListByhh : System.Web.UI.MobileCon
     protected void CmdSearch_Click(object sender, EventArgs e)
     {
         // Both checks are needed: text may be typed by hand without a matching lookup, which
-        // leaves btype null.
+        // leaves btype null or holding an earlier partner.
         if (string.IsNullOrEmpty(txtbtypeName.Text.Trim()))
         {
             MobileClassLibrary.Common.MessageBox("请选择正确的单位名称或者单位编号！");
@@ -198,7 +198,7 @@ public partial class MobileWeb_Account_FArapCxListByhh : System.Web.UI.MobileCon
         }
         else
         {
-            if (btype == null)
+            if (btype == null || btype.FullName == null || btype.FullName.Trim() != txtbtypeName.Text.Trim())
             {
                 MobileClassLibrary.Common.MessageBox("请选择正确的单位名称或者单位编码！");
                 return;
@@ -209,15 +209,20 @@ public partial class MobileWeb_Account_FArapCxListByhh : System.Web.UI.MobileCon
             DetailList.Fields[5].Title = "应付余额";
         }
         DataTable dt = BLLByHH2005.GetBTypeIni2(btype.TypeId);
-        // Any row whose receivable plus payable sums to zero stops the search, even when other
-        // rows carry balances. For example, ArTotal 100 and ApTotal -100 counts as no data.
+        // The search stops only when every row's receivable plus payable sums to zero. For
+        // example, a row with ArTotal 100 and ApTotal -100 counts as no data.
+        int zeroRows = 0;
         for (int i = 0; i < dt.Rows.Count; i++)
         {
             if (Convert.ToDecimal(dt.Rows[i]["ArTotal"]) + Convert.ToDecimal(dt.Rows[i]["ApTotal"]) == 0)
             {
-                MobileClassLibrary.Common.MessageBox("数据库中没有符合要求的数据");
-                return;
+                zeroRows++;
             }
+        }
+        if (dt.Rows.Count > 0 && zeroRows == dt.Rows.Count)
+        {
+            MobileClassLibrary.Common.MessageBox("数据库中没有符合要求的数据");
+            return;
         }
         // The raw table is kept so ActiveFormhead can rebind the summary after moving between
         // forms without querying again.

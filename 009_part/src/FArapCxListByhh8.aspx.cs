@@ -232,8 +232,8 @@ public partial class MobileWeb_Account_FArapCxListByhh8 : System.Web.UI.MobileCo
         }
         else
         {
-            // A typed name with no stored partner does nothing and shows no message.
-            if (btype != null)
+            // A typed name that is not the stored partner's does nothing and shows no message.
+            if (btype != null && btype.FullName.Trim() == txtbtypeName.Text.Trim())
             {
                 if (ViewState["type"].ToString() == "yf")
                 {

@@ -222,6 +222,9 @@ namespace Site.Tests
             browser.Post("CmdSelBase", "txtbtypeName", "城西");
             browser.Post("CmdSearch");
             Assert.Equal(new[] { "数据库中没有符合要求的数据" }, browser.Alerts());
+            // A name typed over the chosen partner's is not searched as that partner.
+            browser.Post("CmdSearch", "txtbtypeName", "华东商场");
+            Assert.Equal(new[] { "请选择正确的单位名称或者单位编码！" }, browser.Alerts());
 
             browser.Post("CmdSelBase", "txtbtypeName", "华东");
             browser.Post("CmdSearch");
