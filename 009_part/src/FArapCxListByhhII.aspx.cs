@@ -63,7 +63,11 @@ public partial class MobileWeb_Account_FArapCxListByhhII : MobilePage, IRequires
         }
     }
 
-    private static BType btype;
+    private BType btype
+    {
+        get { return Session["FArapCxListByhhII.btype"] as BType; }
+        set { Session["FArapCxListByhhII.btype"] = value; }
+    }
     protected override void OnLoad(EventArgs e)
     {
         // On first load "yf" retitles the payables columns. Fields 5 to 8 are addressed by
