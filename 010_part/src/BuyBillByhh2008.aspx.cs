@@ -366,10 +366,13 @@ public partial class MobileWeb_Buy_BuyBillByhh2008 : GoodsBill
                     }
                     else
                     {
-                        // Under v3 the price and discount are set and then replaced by the row
-                        // values, and GetVipPrice runs last.
-                        TBPrice.Text = DataFormat.CutZero(dt.Rows[0][DealWithV3PriceTypeStr(System.Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
-                        TBDiscount.Text = DataFormat.CutZero(LabelDiscount.Text).ToString();
+                        // Non-v3 accounts take the price from the column named by PriceType; under
+                        // v3 the row values are used, and GetVipPrice runs last.
+                        if (App.LoginAccountTtype != AccountTtype.v3)
+                        {
+                            TBPrice.Text = DataFormat.CutZero(dt.Rows[0][DealWithV3PriceTypeStr(System.Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
+                            TBDiscount.Text = DataFormat.CutZero(LabelDiscount.Text).ToString();
+                        }
                         if (App.LoginAccountTtype == AccountTtype.v3)
                         {
                             TBPrice.Text = DataFormat.CutZero(dt.Rows[0]["price"]).ToString();
@@ -532,8 +535,11 @@ public partial class MobileWeb_Buy_BuyBillByhh2008 : GoodsBill
                     }
                     else
                     {
-                        TBPrice.Text = DataFormat.CutZero(dt.Rows[0][DealWithV3PriceTypeStr(System.Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
-                        TBDiscount.Text = DataFormat.CutZero(LabelDiscount.Text).ToString();
+                        if (App.LoginAccountTtype != AccountTtype.v3)
+                        {
+                            TBPrice.Text = DataFormat.CutZero(dt.Rows[0][DealWithV3PriceTypeStr(System.Convert.ToInt32(HiddenVariables["PriceType"].ToString()))].ToString()).ToString();
+                            TBDiscount.Text = DataFormat.CutZero(LabelDiscount.Text).ToString();
+                        }
                         if (App.LoginAccountTtype == AccountTtype.v3)
                         {
                             TBPrice.Text = DataFormat.CutZero(dt.Rows[0]["price"]).ToString();
@@ -772,13 +778,18 @@ public partial class MobileWeb_Buy_BuyBillByhh2008 : GoodsBill
 
             int j = 1;
             Hashtable hsNew = new Hashtable();
-            // Entries are renumbered 1, 2, 3… in Hashtable enumeration order, which is not tied to
-            // key order, so the new keys may not match row order.
+            // Entries are renumbered 1, 2, 3… in ascending key order, so the new keys follow row
+            // order.
+            int maxKey = 0;
             foreach (DictionaryEntry de in hsTable)
             {
-                if (hsTable.ContainsKey(de.Key.ToString()))
+                maxKey = Math.Max(maxKey, Convert.ToInt32(de.Key));
+            }
+            for (int k = 1; k <= maxKey; k++)
+            {
+                if (hsTable.ContainsKey(Convert.ToString(k)))
                 {
-                    GetUnitPrice ptype = (GetUnitPrice)hsTable[de.Key.ToString()];
+                    GetUnitPrice ptype = (GetUnitPrice)hsTable[Convert.ToString(k)];
                     hsNew.Add(Convert.ToString(j++), ptype);
                 }
             }

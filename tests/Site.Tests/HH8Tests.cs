@@ -426,6 +426,22 @@ namespace Site.Tests
             Assert.Equal(new[] { "保存成功！" }, browser.Alerts());
 
             Assert.Equal(new object[] { 2, 1.25m, 36m, 0.98m, 44.1m }, Line("BakDly", "DlyNdx", number));
+
+            // After a line is deleted, the lines below it keep their own goods' unit prices.
+            browser.OpenMenu("Buy/BuyBillByhh2008.aspx");
+            browser.Post("CommandBtype", "TBBtype", "明达");
+            browser.Post("Commandbody");
+            foreach (string barcode in new[] { "6900000000011", "6900000000028", "6900000000011" })
+            {
+                browser.Post("CommandEntryCode", "TBBar", barcode);
+                browser.Post("CommandAdd");
+            }
+            browser.PostEvent("PtypeLists", "0");
+            browser.Post("CommandDel");
+            browser.PostEvent("PtypeLists", "0");
+            browser.Post("CmdSetPrice");
+            browser.Post("CmdPrice", "SelectionListPrice", "1");
+            Assert.Equal("33.6", browser.Field("TBPrice"));
         }
 
         [Fact]
