@@ -858,9 +858,11 @@ public partial class MobileWeb_Buy_BuyBillByhh2008 : GoodsBill
             {
                 model.VipDisCount = 1;
             }
-            // Overwrites the v4 value just set, so with a card the value always comes from the
-            // hidden "vipdiscount" field.
-            model.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+            else
+            {
+                // With a card on other account types the value comes from the hidden "vipdiscount" field.
+                model.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+            }
         }
         // One body line per table row except the closing totals row.
         BillBody[] body = new BillBody[((DataTable)ptypeDt).Rows.Count - 1];

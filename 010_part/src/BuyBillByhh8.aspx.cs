@@ -446,9 +446,12 @@ public partial class MobileWeb_Buy_BuyBillByhh8 : HHPage
                 {
                     bill.VipDisCount = 1;
                 }
-                // With a member code, the discount is read from the hidden variables.
-                // Convert.ToDecimal throws if "vipdiscount" is missing or is not a number.
-                bill.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+                else
+                {
+                    // With a member code on other account types, the discount is read from the hidden variables.
+                    // Convert.ToDecimal throws if "vipdiscount" is missing or is not a number.
+                    bill.VipDisCount = Convert.ToDecimal(HiddenVariables["vipdiscount"].ToString());
+                }
             }
             // The array has one slot fewer than OrderList because the final totals row is not a
             // product line. For example, 3 rows in the table give 2 bill bodies.
