@@ -203,9 +203,13 @@ public partial class WebControls_WebUserControl : System.Web.UI.MobileControls.M
     {
         Model.SearchEtype SEtype = GetSearchEtype(ViewState["SearchEtype"]);
         SEtype.intPageNo = cpage.ToString(); //修改为页码查询
-        // Paging always goes through GetEtypeSet with the page number set, whatever the soft
-        // version.
-        DataSet ds = BLL_ProductV3.GetEtypeSet(SEtype);
+        // Paging uses the same query as the listing for the soft version and search value, with
+        // the page number set.
+        DataSet ds;
+        if (App.softVertion == MobileClassLibrary.SoftVersion.V5)
+            ds = !string.IsNullOrEmpty(SEtype.SearchValue) ? BLL_ProductV3.GetSelectEtypeMore(SEtype) : BLL_ProductV3.GetEtypeSet(SEtype);
+        else
+            ds = !string.IsNullOrEmpty(SEtype.SearchValue) ? BLL_ProductV3.GetV6EtypeMore(SEtype) : BLL_ProductV3.GetV6EtypeSet(SEtype);
         EList.DataSource = MobileTable.GetDataTableNo(ds.Tables[1]);
         EList.DataBind();
 
