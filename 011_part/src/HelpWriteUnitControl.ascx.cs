@@ -17,14 +17,14 @@ public partial class WebControls_HelpWriteUnitControl : System.Web.UI.MobileCont
 {
 
     /// <summary>
-    /// These maps are static, so every request and user shares them; each InitialData and submit
+    /// These maps belong to this control instance; each InitialData and submit
     /// rebuilds or clears them for the current control instance.
     /// </summary>
-    private static IDictionary<int, System.Web.UI.MobileControls.Label> diunit = new Dictionary<int, System.Web.UI.MobileControls.Label>();
+    private IDictionary<int, System.Web.UI.MobileControls.Label> diunit = new Dictionary<int, System.Web.UI.MobileControls.Label>();
 
-    private static IDictionary<int, System.Web.UI.MobileControls.Label> direlation = new Dictionary<int, System.Web.UI.MobileControls.Label>();
+    private IDictionary<int, System.Web.UI.MobileControls.Label> direlation = new Dictionary<int, System.Web.UI.MobileControls.Label>();
 
-    private static IDictionary<int, System.Web.UI.MobileControls.TextBox> txtList = new Dictionary<int, System.Web.UI.MobileControls.TextBox>();
+    private IDictionary<int, System.Web.UI.MobileControls.TextBox> txtList = new Dictionary<int, System.Web.UI.MobileControls.TextBox>();
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -134,7 +134,7 @@ public partial class WebControls_HelpWriteUnitControl : System.Web.UI.MobileCont
         // plus 3 pieces is 27, and with the box as current unit 27 / 12 = 2.25.
         convertqty = tmp1 * relation1 + tmp2 * relation2 + tmp3 * relation3;
         // cuint is 1-based; a blank or zero code, or a zero rate, makes this step throw.
-        convertqty = convertqty / Convert.ToDecimal(direlation[cuint - 1].Text);
+        convertqty = convertqty / Convert.ToDecimal(new System.Web.UI.MobileControls.Label[] { lblrelation1, lblrelation2, lblrelation3 }[cuint - 1].Text);
         OnGetCurrentQty_Click(sender, e);
     }
     /// <summary>
