@@ -121,6 +121,12 @@ public partial class WebControls_MultiUnitsControl : System.Web.UI.MobileControl
     {
         //根据ID获取价格
         int unitindex = SelectionListPrice.SelectedIndex + 1;
+        if (unitindex == 0 && SelectionListPrice.Items.Count != 0)
+        {
+            // Nothing selected: fall back to the base unit, code 1.
+            SelectionListPrice.SelectedIndex = 0;
+            unitindex = 1;
+        }
         MB_p_hh_GetTracePrice.param p = new MB_p_hh_GetTracePrice.param();
         p.Billtype = Convert.ToInt32(lbbilltype.Text);
         p.Btypeid = lbbilltypeid.Text;
@@ -132,7 +138,7 @@ public partial class WebControls_MultiUnitsControl : System.Web.UI.MobileControl
             Hashtable rel = sp.Exec();
             currentprice = MobileClassLibrary.DataFormat.HHPrice(Convert.ToDecimal(rel["price"]));
             currentdiscount = MobileClassLibrary.DataFormat.HHDiscount(Convert.ToDecimal(rel["discount"]));
-            // Selection is null when nothing is selected, so this line throws in that case.
+            // Selection falls back to the base unit above when nothing was selected.
             currentunit = SelectionListPrice.Selection.Text;
             currentUnitCode = unitindex;
 
