@@ -169,10 +169,14 @@ public partial class WebControls_MultiUnitsControl2005 : System.Web.UI.MobileCon
 
             decimal orgPrice = currentprice;
             // A price passed in Arsg replaces the tracked price; when it does not parse, orgPrice
-            // becomes 0 from TryParse.
+            // keeps the tracked price.
             if (Decimal.TryParse(Arsg.Price, out orgPrice))
             {
                 currentprice = orgPrice;
+            }
+            else
+            {
+                orgPrice = currentprice;
             }
 
             // Going from the second unit to the first divides by the rate and going the other way
@@ -186,7 +190,7 @@ public partial class WebControls_MultiUnitsControl2005 : System.Web.UI.MobileCon
                 currentprice = DataFormat.HHPrice(orgPrice * tmpUnitReta);
             }
 
-            currentunit = this.SelectionListPrice.Selection.Text;
+            currentunit = this.SelectionListPrice.Selection != null ? this.SelectionListPrice.Selection.Text : string.Empty;
             currentUnitCode = intPriceType;
         }
     }
