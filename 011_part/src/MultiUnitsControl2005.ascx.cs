@@ -158,7 +158,8 @@ public partial class WebControls_MultiUnitsControl2005 : System.Web.UI.MobileCon
         decimal tmpUnitReta = 1;
         if (SelectionListPrice.Items.Count > 1)
         {
-            Decimal.TryParse(this.SelectionListPrice.Items[1].Value, out tmpUnitReta);
+            if (!Decimal.TryParse(this.SelectionListPrice.Items[1].Value, out tmpUnitReta) || tmpUnitReta == 0)
+                tmpUnitReta = 1;
         }
 
         DataTable DataPrice = BLLByHH2005.GetOneTrackPrice(sptypeid, skptypeid, sbilltypeid, int.Parse(sbilltype), mySaleTrace);

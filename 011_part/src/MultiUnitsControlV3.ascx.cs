@@ -178,9 +178,10 @@ public partial class WebControls_MultiUnitsControlV3 : System.Web.UI.MobileContr
         decimal bili = 1;
         if (SelectionListPrice.Items.Count>1)
         {
-            // The rate is the value of the second item; with one item, or an unparsable value, it
-            // stays at 1 and the price is unchanged.
-            decimal.TryParse(SelectionListPrice.Items[1].Value, out bili);
+            // The rate is the value of the second item; with one item, or an unparsable or zero
+            // value, it stays at 1 and the price is unchanged.
+            if (!decimal.TryParse(SelectionListPrice.Items[1].Value, out bili) || bili == 0)
+                bili = 1;
         }
         
         decimal Ad = currentprice;
@@ -203,7 +204,7 @@ public partial class WebControls_MultiUnitsControlV3 : System.Web.UI.MobileContr
             currentprice = MobileClassLibrary.DataFormat.HHPrice(Ad * bili);
         }
         //判断单位
-        currentunit = SelectionListPrice.Selection.Text;
+        currentunit = SelectionListPrice.Selection != null ? SelectionListPrice.Selection.Text : string.Empty;
         currentUnitCode = index;
         #endregion
     }
