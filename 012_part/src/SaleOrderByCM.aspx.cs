@@ -299,20 +299,19 @@ public partial class MobileWeb_Sale_SaleOrderByCM : CMPage
         {
             Hashtable hsTableOld = (Hashtable)ViewState["hsTable"];
             // The unit map uses 1-based string keys, so the deleted row index plus one is removed.
-            // The remaining entries are then renumbered from "1" so the keys follow the new row
-            // order.
+            // The remaining entries after the deleted row are then moved down by one so the keys
+            // follow the new row order.
             hsTableOld.Remove(Convert.ToString(Convert.ToInt32(this.HiddenVariables["RowNow"]) + 1));
-            int i = 1;
             Hashtable hsTableNew = new Hashtable();
             UnitNumByCM temp;
-            // Hashtable enumeration order is not the key order, so renumbered entries can end up
-            // under different keys than their rows.
+            // Hashtable enumeration order is not the key order, so each key is shifted on its own.
             foreach (DictionaryEntry item in hsTableOld)
             {
                 if (hsTableOld.ContainsKey(item.Key.ToString()))
                 {
                     temp = (UnitNumByCM)hsTableOld[item.Key.ToString()];
-                    hsTableNew.Add(Convert.ToString(i++), temp);
+                    int k = Convert.ToInt32(item.Key);
+                    hsTableNew.Add(Convert.ToString(k > Convert.ToInt32(this.HiddenVariables["RowNow"]) + 1 ? k - 1 : k), temp);
                 }
             }
             ViewState["hsTable"] = hsTableNew;
