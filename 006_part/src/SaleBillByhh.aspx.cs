@@ -456,7 +456,7 @@ public class MobileWeb_Bill_SaleBillByhh : GoodsBill, System.Web.SessionState.IR
         dr["Total"] = DataFormat.HHTotal((price * qty * discount)).ToString();//总额不处理，四舍五入在后台处理
         dr["jsTotal"] = DataFormat.HHTotal((price * qty * discount)).ToString();
         //保存单时 重算金额时使用
-        dr["costtotal"] = DataFormat.HHTotal(Ptype.CostPrice * qty * discount).ToString();
+        dr["costtotal"] = DataFormat.HHTotal(Ptype.CostPrice * qty).ToString();
         return dr;
     }
         #endregion

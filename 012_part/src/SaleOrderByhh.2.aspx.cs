@@ -581,8 +581,8 @@ public partial class MobileWeb_Sale_SaleOrderByhh : GoodsBill, IRequiresSessionS
         newrow["Discount"] = decDis.ToString();
         newrow["Total"] = DataFormat.HHTotal(decPrice * decQty * decDis).ToString();
         newrow["jsTotal"] = DataFormat.HHTotal(decPrice * decQty * decDis).ToString();
-        // Cost total uses the same discount factor as the sales total.
-        newrow["costtotal"] = DataFormat.HHTotal(Ptype.CostPrice * decQty * decDis).ToString();
+        // Cost total is cost price times quantity; the sales discount does not apply to cost.
+        newrow["costtotal"] = DataFormat.HHTotal(Ptype.CostPrice * decQty).ToString();
         return newrow;
     }
     private DataTable GetData(BaseType type, string oldData)
