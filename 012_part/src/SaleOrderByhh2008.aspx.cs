@@ -725,9 +725,9 @@ public partial class MobileWeb_Sale_SaleOrderByhh2008 : GoodsBill, IRequiresSess
             // hsTable keys are 1-based line numbers, so row index RowNow is key RowNow + 1.
             hs.Remove(Convert.ToString(Convert.ToInt32(HiddenVariables["RowNow"]) + 1));
             int i = 1;
-            // The remaining entries get new keys 1, 2, 3… in the order Hashtable enumerates them.
+            // The remaining entries get new keys 1, 2, 3… in the order of their old line numbers.
             Hashtable newhs = new Hashtable();
-            foreach (DictionaryEntry item in hs)
+            foreach (DictionaryEntry item in hs.Cast<DictionaryEntry>().OrderBy(d => Convert.ToInt32(d.Key)))
             {
                 if (hs.ContainsKey(item.Key.ToString()))
                 {
