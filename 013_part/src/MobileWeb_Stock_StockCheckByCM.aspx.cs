@@ -258,6 +258,12 @@ public partial class MobileWeb_Stock_StockCheckByCM : CMPage
 
         #endregion
 
+        PType sessionPtype = Session.Contents["ptype"] as PType;
+        if (sessionPtype == null || sessionPtype.FullName != TBPtype.Text)
+        {
+            Common.MessageBox("请先选择商品！");
+            return;
+        }
         string ptypeId = ((PType)Session.Contents["ptype"]).TypeId;
 
 
@@ -266,7 +272,7 @@ public partial class MobileWeb_Stock_StockCheckByCM : CMPage
         dr["UserCode"] = ((PType)Session.Contents["ptype"]).UserCode;
         dr["FullName"] = TBPtype.Text;
         dr["Unit1"] = lblUnitV3.Text;
-        dr["QTY"] = TBQty.Text;
+        dr["QTY"] = String.IsNullOrEmpty(TBQty.Text.Trim()) ? "0" : TBQty.Text;
         dr["PDQty"] = NumberUtils.toRoundTrz(PDQty.Text, digits);
         dr["Total"] = ((PType)Session.Contents["ptype"]).Total;
         if (String.IsNullOrEmpty(TBQty.Text.Trim()))

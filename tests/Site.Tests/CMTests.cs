@@ -102,6 +102,8 @@ namespace Site.Tests
             Browser browser = Open("Stock/StockCheckByCM.aspx");
             browser.Post("CommandK", "TBStock", "总仓");
             browser.Post("Commandbody");
+            browser.Post("CommandAdd", "TBPtype", "可乐", "PDQty", "1");
+            Assert.Equal(new[] { "请先选择商品！" }, browser.Alerts());
             browser.Post("CommandP", "TBPtype", "可乐");
             Assert.Equal("120", browser.Field("TBQty"));
             browser.Post("CommandAdd", "PDQty", "118");
