@@ -409,8 +409,8 @@ public partial class MobileWeb_Stock_StockCheckByQf : GoodsBill
         PtypeLists2.DataSource = ptypeDt;
         PtypeLists2.DataBind();
         HiddenVariables["Modify"] = "F";
-        HiddenVariables["RowNow"] = (ptypeDt.Rows.Count - 1).ToString();
         ClearPtype();
+        HiddenVariables["RowNow"] = (ptypeDt.Rows.Count - 1).ToString();
     }
     protected void CommandClear_Click(object sender, EventArgs e)
     {
@@ -552,6 +552,8 @@ public partial class MobileWeb_Stock_StockCheckByQf : GoodsBill
         aRow["OutFactoryDate"] = this.txtOutFactoryDate.Text;
         aRow["StockUniqueID"] = this.txtStockUniqueID.Text;
         aRow["GTypeID"] = this.txtGTypeID.Text;
+        aRow["shhw"] = this.txtSHHW.Text;
+        aRow["shhwid"] = this.txtSHHWID.Text;
         // For a new line No equals the current row count; for an edited line it is RowNow+1.
         if (HiddenVariables["Modify"].ToString() == "F")
             aRow["No"] = ptypeDt.Rows.Count;
