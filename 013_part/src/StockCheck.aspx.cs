@@ -23,11 +23,23 @@ public partial class MobileWeb_Stock_StockCheck : GoodsBill, System.Web.SessionS
     /// </summary>
     private const int digits = 2;
     //记下选择的商品是否要选择批次。
-    private static bool CheckPriceTrack = false;
+    private bool CheckPriceTrack
+    {
+        get { return this.ViewState["CheckPriceTrack"] != null && (bool)this.ViewState["CheckPriceTrack"]; }
+        set { this.ViewState["CheckPriceTrack"] = value; }
+    }
     //记下商品的成本价
-    private static string GoodsCostPrice = "-1";
+    private string GoodsCostPrice
+    {
+        get { return (this.ViewState["GoodsCostPrice"] as string) ?? "-1"; }
+        set { this.ViewState["GoodsCostPrice"] = value; }
+    }
     //记下商品的批号
-    private static string GoodsNumber = "";
+    private string GoodsNumber
+    {
+        get { return (this.ViewState["GoodsNumber"] as string) ?? ""; }
+        set { this.ViewState["GoodsNumber"] = value; }
+    }
     #endregion
 
     #region 加载事件
@@ -54,8 +66,7 @@ public partial class MobileWeb_Stock_StockCheck : GoodsBill, System.Web.SessionS
 
     void BuySequenceControl1_SelectedBuySequence_Click(object sender, ObjectListSelectEventArgs e)
     {
-        // These batch values live in static fields, so they are shared by every request and every
-        // user of the application, not kept per page or per session.
+        // These batch values are kept in the page's view state, so they belong to this page only.
         CheckPriceTrack = true;
         GoodsCostPrice = e.ListItem["Price"].ToString();
         GoodsNumber = e.ListItem["GoodsNumber"].ToString();
@@ -382,11 +393,13 @@ public partial class MobileWeb_Stock_StockCheck : GoodsBill, System.Web.SessionS
                 if (GoodsCostPrice == "-1")
                     throw new Exception("请选择批次.");
             // The batch flag is reset as soon as one row has used it, so the next product is not
-            // held to a batch chosen for this one. The price and batch number are not reset, and a
-            // later row without a batch choice carries the last values.
+            // held to a batch chosen for this one. The price and batch number are reset too, so a
+            // later row without a batch choice does not carry the last values.
             CheckPriceTrack = false;
             row["GoodsCostPrice"] = GoodsCostPrice;
             row["GoodsNumber"] = GoodsNumber;
+            GoodsCostPrice = "-1";
+            GoodsNumber = "";
 
             //数量为null
             if (String.IsNullOrEmpty(TBQty.Text.Trim()))
@@ -708,6 +721,8 @@ public partial class MobileWeb_Stock_StockCheck : GoodsBill, System.Web.SessionS
         // Changing the option swaps which stock figure is shown, so the rows already entered are
         // dropped and the list starts over.
         StockCheck = new MobileClassLibrary.StockCheckDT();
+        this.Session.Contents["SCDT"] = StockCheck;
+        this.ViewState["ptypeids"] = null;
         PtypeLists.DataSource = StockCheck;
         PtypeLists.DataBind();
         ClearPtype();
