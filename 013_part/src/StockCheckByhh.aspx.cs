@@ -519,6 +519,8 @@ public partial class MobileWeb_Stock_StockCheckByhh : GoodsBill
         NPtype.OutFactoryDate = StockCheck.Rows[rowNo]["OutFactoryDate"].ToString();
         NPtype.PreTotal = StockCheck.Rows[rowNo]["PreTotal"].ToString();
         NPtype.Batchnumber = StockCheck.Rows[rowNo]["JobNumber"].ToString();
+        NPtype.Price = StockCheck.Rows[rowNo]["Price"].ToString();
+        NPtype.PrePrice4 = StockCheck.Rows[rowNo]["PrePrice4"].ToString();
         int res1 = 0;
         int.TryParse(  StockCheck.Rows[rowNo]["costmode"].ToString(), out res1);
         NPtype.COSTMODE = res1;
@@ -829,7 +831,7 @@ public partial class MobileWeb_Stock_StockCheckByhh : GoodsBill
     /// </summary>
     private void GetDtdetail()
     {
-        // When no stock row is found the previous StockQty and Total in NPtype stay as they were.
+        // When no stock row is found StockQty and Total in NPtype are set to 0.
         DataTable dttemp = BLLByHH2005.P_HH_QueryOneGoodsStocks(NPtype, this.Ktype.TypeId, TBDate.Text);
         if (dttemp.Rows.Count != 0)
         {
@@ -842,6 +844,11 @@ public partial class MobileWeb_Stock_StockCheckByhh : GoodsBill
             int res = 0;
             int.TryParse(dttemp.Rows[0]["costmode"].ToString(), out res);
             NPtype.COSTMODE = res;
+        }
+        else
+        {
+            NPtype.StockQty = "0";
+            NPtype.Total = "0";
         }
 
     }

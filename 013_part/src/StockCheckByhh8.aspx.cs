@@ -635,10 +635,11 @@ public partial class MobileWeb_Stock_StockCheckByhh8 : GoodsBill
     void GetDtdetail()
     {
         DataTable DTgoods = BLLByHH2008.P_HH_QueryOneGoodsStocks(NPtype, this.Ktype.TypeId, TBDate.Text);
-        // When no stock row is found, NPtype keeps its earlier book quantity and total, which may
-        // be empty for a freshly chosen item.
+        // When no stock row is found, the book quantity and total are set to 0.
         if (DTgoods.Rows.Count == 0)
         {
+            NPtype.StockQty = "0";
+            NPtype.Total = "0";
             return;
         }
         else
