@@ -302,6 +302,11 @@ public partial class MobileWeb_Stock_StockCheckByQf : GoodsBill
                 return;
             }
         }
+        if (this.Session.Contents["ptype"] == null)
+        {
+            MobileClassLibrary.Common.MessageBox("商品不能为空！");
+            return;
+        }
         System.Data.DataRow aRow;
         int indexPtypeDt = 0;
 

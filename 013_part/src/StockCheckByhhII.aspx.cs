@@ -79,7 +79,7 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
             ptype.UserCode = dt.Rows[0]["UserCode"].ToString();
 
             // The book quantity and amount come from this stock query. When it returns no rows,
-            // TBQty keeps whatever value it had before.
+            // both are set to 0.
             DataTable dtStockInfo = BLLByHH2008.QueryOneGoodsStocks(ptype.TypeId);
             if (dtStockInfo.Rows.Count != 0)
             {
@@ -96,6 +96,11 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
                         ptype.Total = dtStockInfo.Rows[0]["Total"].ToString();
                         break;
                 }
+            }
+            else
+            {
+                TBQty.Text = "0";
+                ptype.Total = "0";
             }
             this.Session["ptype"] = ptype;
 
@@ -196,6 +201,11 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
                                 break;
                         }
                     }
+                    else
+                    {
+                        TBQty.Text = "0";
+                        ptype.Total = "0";
+                    }
                     this.Session["ptype"] = ptype;
                     break;
             }
@@ -268,6 +278,11 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
                             break;
                     }
                 }
+                else
+                {
+                    TBQty.Text = "0";
+                    ptype.Total = "0";
+                }
 
                 this.Session["ptype"] = ptype;
                 lblUnitV3.Text = e.ListItem["Unit1"];
@@ -308,7 +323,12 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
         }
 
         // Session "ptype" is set whenever an item is chosen or a row is picked; adding a line
-        // before any item was chosen fails here when the session value is null.
+        // before any item was chosen is refused here when the session value is null.
+        if (this.Session.Contents["ptype"] == null)
+        {
+            MobileClassLibrary.Common.MessageBox("商品不能为空！");
+            return;
+        }
         string tTypeId = ((PType)this.Session.Contents["ptype"]).TypeId;
 
         DataRow dr = StockCheck.NewRow();
@@ -316,9 +336,8 @@ public partial class MobileWeb_Stock_StockCheckByhhII : GoodsBill
         dr["UserCode"] = ((PType)this.Session.Contents["ptype"]).UserCode;
         dr["FullName"] = TBPtype.Text;
         dr["Unit1"] = lblUnitV3.Text;
-        // QTY is copied before blank values are replaced with "0", so a blank book quantity is
-        // stored in the row as an empty string.
-        dr["QTY"] = TBQty.Text;
+        // A blank book quantity is stored in the row as "0".
+        dr["QTY"] = string.IsNullOrEmpty(TBQty.Text.Trim()) ? "0" : TBQty.Text;
         dr["PDQty"] = NumberUtils.toRoundTrz(PDQty.Text, 2);
         dr["Total"] = ((PType)this.Session.Contents["ptype"]).Total;
 
