@@ -534,7 +534,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
         }
         else
         {
-            hsTable = (Hashtable)this.ViewState["hsTable"] as Hashtable;
+            hsTable = (Hashtable)this.ViewState["hsTable"];
         }
         // The unit info saved by GetDetails is keyed by the row's "No". If no entry exists for
         // that key, st is null when handed to SetDUnit.
@@ -562,7 +562,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
         MobileTable.DelRowInfo(ptypeDt, Convert.ToInt32(HiddenVariables["RowNow"]));
         if (this.ViewState["hsTable"] != null)
         {
-            Hashtable hsTable = (Hashtable)this.ViewState["hsTable"] as Hashtable;
+            Hashtable hsTable = (Hashtable)this.ViewState["hsTable"];
             // Keys are removed here as strings. Entries added by GetDetails use dr["No"] as the
             // key, so removal only matches when those keys are stored as the same string.
             hsTable.Remove((Convert.ToInt32(HiddenVariables["RowNow"]) + 1).ToString());
@@ -1306,7 +1306,7 @@ public class MobileWeb_Back_BackCGoods : GoodsBill, System.Web.SessionState.IReq
         }
         else
         {
-            hsTable = (Hashtable)this.ViewState["hsTable"] as Hashtable;
+            hsTable = (Hashtable)this.ViewState["hsTable"];
         }
         UnitNumByQF punit = new UnitNumByQF();
 
