@@ -65,8 +65,8 @@ public partial class MobileWeb_Account_FArapCxListByhhII : MobilePage, IRequires
 
     private BType btype
     {
-        get { return Session["FArapCxListByhhII.btype"] as BType; }
-        set { Session["FArapCxListByhhII.btype"] = value; }
+        get { return Session["FArapCxListByhhII_btype"] as BType; }
+        set { Session["FArapCxListByhhII_btype"] = value; }
     }
     protected override void OnLoad(EventArgs e)
     {
