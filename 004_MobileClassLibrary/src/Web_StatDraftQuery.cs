@@ -7,11 +7,11 @@ using System.Data;
 public class Web_StatDraftQuery
 {
     /// <summary>
-    /// This static field is shared by every caller. Exec fills it and reads it back under
-    /// parametersLock, so each request keeps its own parameters.
+    /// This static field is held per thread. Exec fills it and reads it back on the same thread,
+    /// so each request keeps its own parameters.
     /// </summary>
-    private static SqlParameter[] parameters = null;
-    private static readonly object parametersLock = new object();
+    [System.ThreadStatic]
+    private static SqlParameter[] parameters;
 	public Web_StatDraftQuery()
 	{
 	}
@@ -29,13 +29,8 @@ public class Web_StatDraftQuery
     public static DataTable Exec(string billid, string tablename, string vchnumber)
     {
         DataTable dt = null;
-        SqlParameter[] current;
-        lock (parametersLock)
-        {
-            SetParameters(billid, tablename, vchnumber);
-            current = parameters;
-        }
-        dt = DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable("Web_StatDraftQuery", current);
+        SetParameters(billid, tablename, vchnumber);
+        dt = DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable("Web_StatDraftQuery", parameters);
         return dt; 
     }
 

@@ -8,11 +8,11 @@ using MobileClassLibrary;
 public class Web_StockGoodsNumber
 {
     /// <summary>
-    /// Shared static state: Exec sets and takes the parameters under parametersLock, so
+    /// Static state held per thread: Exec sets and reads the parameters on the same thread, so
     /// concurrent requests keep their own.
     /// </summary>
+    [System.ThreadStatic]
     private static SqlParameter[] parameters;//参数
-    private static readonly object parametersLock = new object();
     public Web_StockGoodsNumber()
     {  
     }
@@ -34,14 +34,9 @@ public class Web_StockGoodsNumber
     public static System.Data.DataTable Exec(string operatorid,string ktypeid, string ptypeid)
     {
         System.Data.DataTable retTable=null;
-        // Parameters are set and taken from the shared static array together, under a lock.
-        SqlParameter[] callParameters;
-        lock (parametersLock)
-        {
-            SetSqlParameters(operatorid, ktypeid, ptypeid);
-            callParameters = parameters;
-        }
-        retTable = DbHelperSQL.ProductDbHelper().RunProdtable("Web_StockGoodsNumber", callParameters);
+        // Parameters must be set just before the call because Exec reads the per-thread static array.
+        SetSqlParameters(operatorid, ktypeid, ptypeid);
+        retTable = DbHelperSQL.ProductDbHelper().RunProdtable("Web_StockGoodsNumber", parameters);
         return retTable;
         }
     #endregion
