@@ -884,11 +884,9 @@ public class MobileWeb_Bill_SaleBillByhh2008 : GoodsBill, System.Web.SessionStat
             hsTable.Remove(Convert.ToString(Convert.ToInt32(HiddenVariables["RowNow"]) + 1));
             int i = 1;
             Hashtable newHsTable = new Hashtable();
-            foreach (object key in hsTable.Keys.Cast<object>().OrderBy(k => Convert.ToInt32(k)).ToList()) {
-                if (Convert.ToInt32(key) != Convert.ToInt32(HiddenVariables["RowNow"]) + 1) {
-                    GetUnitPrice pTypeUnit = (GetUnitPrice)hsTable[key];
-                    newHsTable.Add(Convert.ToString(i++), pTypeUnit);
-                }
+            foreach (object key in hsTable.Keys.Cast<object>().OrderBy(k => Convert.ToInt32(k))) {
+                GetUnitPrice pTypeUnit = (GetUnitPrice)hsTable[key];
+                newHsTable.Add(Convert.ToString(i++), pTypeUnit);
             }
             ViewState["hsTable"] = newHsTable;
         }
