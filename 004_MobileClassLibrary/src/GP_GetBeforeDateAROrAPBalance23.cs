@@ -71,7 +71,7 @@ public class GP_GetBeforeDateAROrAPBalance23
                 new SqlParameter("@BtypeID", PParams.Btypeid),          //客户
                 new SqlParameter("@ETypeId", PParams.Etypeid),          //部门
                 new SqlParameter("@showZero", PParams.ShowZero),        //显示为0
-                new SqlParameter("@PreTotal", SqlDbType.Decimal, 18, ParameterDirection.Output, true, 10, 0, "", DataRowVersion.Default, null)
+                new SqlParameter("@PreTotal", SqlDbType.Decimal, 18, ParameterDirection.Output, true, 18, 4, "", DataRowVersion.Default, null)
 			    };
         return Params;
     }

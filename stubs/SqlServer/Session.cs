@@ -699,8 +699,9 @@ namespace SqlServerStandIn
             for (int k = 0; k < bound.Length; k++)
                 if (bound[k] != null && bound[k].Output)
                 {
-                    bound[k].OutValue = f.Vars[proc.Params[k].Name].Value;
-                    bound[k].OutType = proc.Params[k].Type;
+                    // SQL Server hands an output back in the type the caller declared for it
+                    bound[k].OutType = bound[k].Type ?? proc.Params[k].Type;
+                    bound[k].OutValue = bound[k].OutType.Coerce(f.Vars[proc.Params[k].Name].Value);
                 }
             return f.Return ?? 0;
         }

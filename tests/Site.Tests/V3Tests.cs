@@ -362,6 +362,29 @@ namespace Site.Tests
         }
 
         [Fact]
+        public void ARunningBalanceKeepsTheCentsOfTheBalanceBeforeTheStartDate()
+        {
+            SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000.25 WHERE usercode = 'KH001'");
+            try
+            {
+                Browser browser = LoginTests.LogIn(V41, "admin", "123");
+                browser.Get("Account/FArapCxList.aspx?type=ys&webid=6");
+                browser.Post("CommandU", "txtbtypeName", "华东");
+                browser.PostEvent("BtypeControl$BtypeList", "0");
+                browser.Post("CmdSearch");
+                browser.PostEvent("FArapCx", "0");
+                browser.Post("CmdStart");
+                browser.PostEvent("Calendar1", "d20110110");
+                browser.Post("CmdOK");
+                Assert.Contains("<td>SK-20110120-0001</td><td>收款单</td><td>0</td><td>300</td><td>1180.25</td>", browser.Html);
+            }
+            finally
+            {
+                SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000 WHERE usercode = 'KH001'");
+            }
+        }
+
+        [Fact]
         public void CashAndBankShowTheAccountBalancesALayerDownAndBackUp()
         {
             Browser browser = LoginTests.LogIn(V41, "admin", "123");
