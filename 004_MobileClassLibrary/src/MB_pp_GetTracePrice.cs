@@ -25,8 +25,8 @@ public class MB_pp_GetTracePrice
                                     new SqlParameter("@szBtypeId",_param.Btypeid),
                                     new SqlParameter("@nUCode",_param.Unitindex),
                                     new SqlParameter("@istraceprice",(App.LoginUser.HasPriceTrack==true? 1:0)),
-                                    new SqlParameter("@dTracePrice", SqlDbType.Decimal,18,ParameterDirection.Output, true, 10, 0,"",DataRowVersion.Default, null),
-                                    new SqlParameter("@dTraceDiscount", SqlDbType.Decimal,18,ParameterDirection.Output, true, 10, 0,"", DataRowVersion.Default, null)
+                                    new SqlParameter("@dTracePrice", SqlDbType.Decimal,18,ParameterDirection.Output, true, 18, 4,"",DataRowVersion.Default, null),
+                                    new SqlParameter("@dTraceDiscount", SqlDbType.Decimal,18,ParameterDirection.Output, true, 18, 4,"", DataRowVersion.Default, null)
                                   };
 
         return parameters;
