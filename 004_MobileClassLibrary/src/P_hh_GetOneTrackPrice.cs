@@ -28,8 +28,8 @@ public  class p_hh_GetOneTrackPrice
                                       new SqlParameter("@nVchtype",_param.Billtype) ,
                                       new SqlParameter("@szBtypeId",_param.Btypeid),
                                       new SqlParameter("@nUCode",_param.Unitindex) ,
-                                      new SqlParameter("@dTracePrice",SqlDbType.Decimal,18,ParameterDirection.Output,true,10,0,"",DataRowVersion.Default,null) ,
-                                      new SqlParameter("@dTraceDiscount",SqlDbType.Decimal,18,ParameterDirection.Output,true,10,0,"",DataRowVersion.Default,null)
+                                      new SqlParameter("@dTracePrice",SqlDbType.Decimal,18,ParameterDirection.Output,true,18,4,"",DataRowVersion.Default,null) ,
+                                      new SqlParameter("@dTraceDiscount",SqlDbType.Decimal,18,ParameterDirection.Output,true,18,4,"",DataRowVersion.Default,null)
                                      };
         return parameters;
     }
