@@ -48,7 +48,7 @@ public partial class MobileWeb_Config_LimArrange : System.Web.UI.Page
             Response.Write("<script>alert('请选择一个用户！');window.location.href='OperatorConfig.aspx';</script>");
             return;
         }
-        Label1.Text = "【" + HttpUtility.HtmlDecode(Request.QueryString["FullName"].ToString()) + "】 所拥有的权限范围";
+        Label1.Text = "【" + HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(Request.QueryString["FullName"].ToString())) + "】 所拥有的权限范围";
         FullName.Value = Request.QueryString["FullName"];
         Type.Value = "K";
         int flag = 0;//客商

@@ -195,6 +195,10 @@ namespace Site.Tests
                 Assert.Equal(new[] { "全部仓库" }, admin.Rows("GVLimArrange").Select(r => r[2]));
                 Assert.Equal(new[] { "00000" }, SampleDatabase.Column(V3Db, "SELECT MangerKTypeID FROM MB_LoginUser WHERE ETypeId = '00003'"));
                 Assert.Empty(SampleDatabase.Column(V3Db, "SELECT typeid FROM MB_KType_L WHERE etypeid = '00003'"));
+
+                // The name shows as text
+                admin.Get("Config/LimArrange.aspx?ETypeId=00003&FullName=" + Uri.EscapeDataString("李四<组长>"));
+                Assert.Contains("【李四&lt;组长&gt;】 所拥有的权限范围", admin.Html);
             }
             finally
             {
