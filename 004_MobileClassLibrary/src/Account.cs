@@ -85,8 +85,7 @@ public abstract class Account
     public static bool AddMasterAccount(string AccountName, string AccountDBName, string AccountVersion)
     {
         string StoreName = "MB_solmevel_addzt";
-        // Index 2 is the return value and is never read, so success only means no exception was
-        // thrown.
+        // Index 2 is the return value: 0 means the account was added.
         SqlParameter[] parameters =
         {
             new SqlParameter("@FullName", SqlDbType.VarChar,100),
@@ -102,7 +101,7 @@ public abstract class Account
         try
         {
             DBUtility.DbHelperSQL.MasterDbHelper().RunProcedure(StoreName, parameters);
-            return true;
+            return Convert.ToInt32(parameters[2].Value) == 0;
         }
         catch (Exception)
         {
