@@ -30,9 +30,9 @@ public class BLL_ProductCM
         {
             string dbname = alldt.Rows[i]["dbname"].ToString().ToLower();
 
-            // The query does not depend on dbname, so every row is judged by the same product
-            // database.
-            dr = DbHelperSQL.ProductDbHelper().RunSqlDr("select * from t_gbl_sysdatacw where SubName='version'");
+            // 每行按其自己的数据库判断
+            DbHelperSQL db = new DbHelperSQL(DbHelperSQL.ServerConnectionString + dbname);
+            dr = db.RunSqlDr("select * from t_gbl_sysdatacw where SubName='version'");
             string select2 = "SELECT  SubValue FROM dbo.T_GBL_SysDataCW WHERE SubName = 'Versionno'";
             if (dr == null)
             {
@@ -47,7 +47,7 @@ public class BLL_ProductCM
                 {
                     // Throws when there is no Versionno row, since the row is used without a null
                     // check.
-                    DataRow drRow = DbHelperSQL.ProductDbHelper().RunSqlDr(select2);
+                    DataRow drRow = db.RunSqlDr(select2);
                     object obj = drRow["SubValue"].ToString();
                     string myver = "";
                     // Codes other than the two listed leave the version blank.
