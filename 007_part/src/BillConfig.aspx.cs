@@ -36,7 +36,7 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);
-        if (App.LoginAccountTtype == AccountTtype.FULL)
+        if (App.LoginAccountTtype != AccountTtype.LIGHT)
         {
             this.StockList.Visible = true;
             this.EList.Visible = true;
@@ -127,13 +127,15 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
         if (App.LoginAccountTtype == AccountTtype.QUASI)
         {
             dt = BLLByQF.GetLegalStock(condition);
+            this.StockList.DataSource = dt;
+            this.StockList.DataBind();
         }
         if (App.LoginAccountTtype == AccountTtype.COMMON)
         {
             dt = BLLByCM.GetStock(condition);
+            this.StockList.DataSource = dt;
+            this.StockList.DataBind();
         }
-        // For QUASI and COMMON accounts the data table is filled but never bound to StockList
-        // here, so the stock form opens with whatever it held before.
         ActiveForm = FormStock;
     }
     private void EtypeControl1_SelectedEtype_Click(object sender, EventArgs e)
@@ -642,8 +644,8 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
     #region 按钮选择仓库、往来
     protected void CommandEtype_Click(object sender, EventArgs e)
     {
-        // The LIGHT branch hands display to the user control, while FULL binds the results to
-        // EList; both then show FormE.
+        // The LIGHT branch hands display to the user control, while FULL, QUASI and COMMON bind
+        // the results to EList; all then show FormE.
         if (App.LoginAccountTtype == AccountTtype.LIGHT)
         {
             Model.SearchEtype search = new Model.SearchEtype();
@@ -658,6 +660,18 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
             string errorList = "";
             string condition = this.TBE.Text.Trim();
             dt = SelBaseInfo.ReturnDt(App.GetConStr(), App.LoginAccountTtype, BaseType.ETYPE, condition, ((Model.User)this.Session.Contents["CurUser"]).TypeId, ref errorList);
+            this.EList.DataSource = dt;
+            this.EList.DataBind();
+        }
+        if (App.LoginAccountTtype == AccountTtype.QUASI)
+        {
+            dt = BLLByQF.GetEmployee(this.TBE.Text.Trim());
+            this.EList.DataSource = dt;
+            this.EList.DataBind();
+        }
+        if (App.LoginAccountTtype == AccountTtype.COMMON)
+        {
+            dt = BLLByCM.GetEmployeeTree(this.TBE.Text.Trim());
             this.EList.DataSource = dt;
             this.EList.DataBind();
         }

@@ -91,6 +91,31 @@ namespace Site.Tests
             }
         }
 
+        /// <summary>单据设置 picks the default warehouse and staff member from their lists and saves them.</summary>
+        [Fact]
+        public void TheBillDefaultsTakeAWarehouseAndAStaffMemberPickedFromTheirLists()
+        {
+            try
+            {
+                Browser browser = Open("单据设置");
+                browser.Post("CommandEtype", "TBE", "");
+                browser.PostEvent("EList", browser.ItemIndex("EList", "李四"));
+                browser.Post("CommandK", "TBStock", "");
+                browser.PostEvent("StockList", browser.ItemIndex("StockList", "门店仓"));
+                browser.Post("CommandConfirm");
+
+                Assert.Equal(new[] { "设置成功！" }, browser.Alerts());
+                Assert.Equal(new[] { "00002", "00002", "门店仓", "李四" }, SampleDatabase.Row(Db,
+                    "SELECT TOP 1 DefStockID, DefEtypeID, DefStock, DefEtype FROM Mb_SysConfig ORDER BY id DESC").ItemArray.Select(o => o.ToString()));
+            }
+            finally
+            {
+                SampleDatabase.Execute(Db, "DELETE FROM Mb_SysConfig; UPDATE MB_LoginUser SET DefStock = '', DefEtype = ''; " +
+                    "INSERT INTO Mb_SysConfig (DefStockID, DefEtypeID, isUnit, isPriceTrack, DefXsQty, DefRkQty, isSalediscount, DefStock, DefEtype) " +
+                    "VALUES ('00001', '00001', 0, 0, '1', '1', 0, N'总仓', N'张三')");
+            }
+        }
+
         [Fact]
         public void ASaleBillIsSavedWithItsNumberBatchStorageLocationAndTax()
         {
