@@ -26,12 +26,10 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
 
     DataTable dt;
     /// <summary>
-    /// Static fields are shared by every request and every user of this page, not held per page
-    /// instance, so one user's selection or text change sets the flag seen by all others until it
-    /// is set again.
+    /// 是否保存默认仓库、职员的名称；存于本页的 ViewState，各用户互不影响
     /// </summary>
-    static bool HasDefatltStock;
-    static bool HasDefaultEType;
+    bool HasDefatltStock { get { return ViewState["HasDefatltStock"] != null && (bool)ViewState["HasDefatltStock"]; } set { ViewState["HasDefatltStock"] = value; } }
+    bool HasDefaultEType { get { return ViewState["HasDefaultEType"] != null && (bool)ViewState["HasDefaultEType"]; } set { ViewState["HasDefaultEType"] = value; } }
 
     protected override void OnLoad(EventArgs e)
     {

@@ -277,6 +277,13 @@ namespace Site.Tests
                 zhangsan.Get("Config/BillConfig.aspx?webid=11");
                 Assert.Equal(new[] { "3", "5" }, new[] { zhangsan.Field("txtDefXsQty"), zhangsan.Field("txtDefRkQty") });
                 Assert.Equal(v3 ? "预设售价2" : null, zhangsan.Selected("PriceTypeList"));
+
+                // Another operator typing in his own warehouse box leaves this page's default name as it is
+                FormBrowser admin = FormBrowser.LogIn(set, "admin", "123");
+                admin.Get("Config/BillConfig.aspx?webid=11");
+                admin.Submit("TBStock", "门", "CommandK", "选择仓库");
+                zhangsan.Submit("CommandConfirm", "确定");
+                Assert.Equal("门店仓", SampleDatabase.Value(db, "SELECT TOP 1 DefStock FROM Mb_SysConfig ORDER BY id DESC"));
             }
             finally
             {
