@@ -239,13 +239,9 @@ public partial class MobileWeb_Config_BillConfig : GoodsBill, System.Web.Session
             switch (baseType)
             {
                 case BaseType.ETYPE:
-                    // Only the ViewState ID is set here; HasDefaultEType is left as it was, so a
-                    // name taken this way is saved only if the flag is already true.
-                    this.TBE.Text = dt.Rows[0]["FullName"].ToString(); ViewState["EtypeID"] = dt.Rows[0]["typeid"].ToString(); break;
+                    this.TBE.Text = dt.Rows[0]["FullName"].ToString(); ViewState["EtypeID"] = dt.Rows[0]["typeid"].ToString(); HasDefaultEType = true; break;
                 case BaseType.STOCK:
-                    // Like the staff case, HasDefatltStock is not set here, so DefStock may still
-                    // return an empty name.
-                    TBStock.Text = dt.Rows[0]["FullName"].ToString(); ViewState["StockID"] = dt.Rows[0]["typeid"].ToString(); break;
+                    TBStock.Text = dt.Rows[0]["FullName"].ToString(); ViewState["StockID"] = dt.Rows[0]["typeid"].ToString(); HasDefatltStock = true; break;
                 default: break;
             }
             return;
