@@ -128,8 +128,7 @@ public partial class Stock_StockStateV3 : GoodsBill
         TBStock.Text = stockName;
 
 
-        // Looks up by fullname, which is not set earlier in this handler.
-        this.Session.Contents["ktype"] = BaseConvert.GetBaseByName(fullname, BaseType.StockInfo, App.GetConStr(), ref szErrorMessage);
+        this.Session.Contents["ktype"] = BaseConvert.GetBaseByName(stockName, BaseType.StockInfo, App.GetConStr(), ref szErrorMessage);
         this.ActiveForm = FormStockStatus;
     }
 
