@@ -197,7 +197,7 @@ public partial class Stock_StockStateV3 : GoodsBill
             }
             // Saves the criteria so drilling into a lower layer can run the same query again.
             SetViewState();
-            DataTable dt = GetV3DataTable(usercode, fullname, ktypeId);
+            DataTable dt = GetV3DataTable(usercode, fullname, ktypeId, "00000");
             if (dt == null || dt.Rows.Count == 0)
             {
                 Common.MessageBox("库存中无此数据！");
@@ -218,10 +218,10 @@ public partial class Stock_StockStateV3 : GoodsBill
         this.ViewState["kTypeId"] = ktypeId;
     }
 
-    private static DataTable GetV3DataTable(string usercode, string fullname, string ktypeId)
+    private static DataTable GetV3DataTable(string usercode, string fullname, string ktypeId, string parid)
     {
         DataTable dt = new DataTable();
-        SearchKtype modelKtype = GetSearchKtype(usercode, fullname, ktypeId);
+        SearchKtype modelKtype = GetSearchKtype(usercode, fullname, ktypeId, parid);
         // V15 installs use a different stored query; both are given the same search model.
         if( App.softVertion == MobileClassLibrary.SoftVersion.V15 )
         {
@@ -236,12 +236,12 @@ public partial class Stock_StockStateV3 : GoodsBill
     }
 
 
-    private static SearchKtype GetSearchKtype(string usercode, string fullname, string ktypeId)
+    private static SearchKtype GetSearchKtype(string usercode, string fullname, string ktypeId, string parid)
     {
         SearchKtype modelKtype = new SearchKtype();
         modelKtype.OperatorID = App.LoginUser.TypeId;
-        // The parent id is always "00000", the root level.
-        modelKtype.Parid = "00000";
+        // 上级编号：查询时为根 "00000"，进入下层时为所选行的 TypeId
+        modelKtype.Parid = parid;
         modelKtype.SzPEntryCode = usercode;
         modelKtype.Fullname = fullname;
         modelKtype.SzKtypeId = ktypeId;
@@ -333,9 +333,9 @@ public partial class Stock_StockStateV3 : GoodsBill
             // The current page set is pushed before it is replaced so "back a layer" can restore
             // it.
             AddCache(pds);
-            string typeId = GetCellValue(pds, 0, "TypeId").ToString();
+            string typeId = GetCellValue(pds, index, "TypeId").ToString();
             SetPagedDataSource(  //修改数据集
-                GetV3DataTable(this.ViewState["userCode"].ToString(), this.ViewState["fullname"].ToString(), this.ViewState["kTypeId"].ToString()));
+                GetV3DataTable(this.ViewState["userCode"].ToString(), this.ViewState["fullname"].ToString(), this.ViewState["kTypeId"].ToString(), typeId));
 
         }
 
