@@ -447,8 +447,7 @@ public partial class Stock_StockStateV3 : GoodsBill
         if (user.DefaultStock != "")
         {
             this.ViewState["StockName"] = user.DefaultStock;
-            // Only ViewState is filled, so TBStock stays empty until a warehouse is picked; with
-            // an empty TBStock the query runs without a warehouse filter.
+            // TBStock is filled with the same default name by GoodsBill when the page loads.
             this.ViewState["ktypeId"] = BLL.BLL_ProductV3.GetStockTypeID(user.DefaultStock);
         }
     }
