@@ -556,10 +556,10 @@ public partial class MobileWeb_Sale_SaleOrderByhh2008 : GoodsBill, IRequiresSess
 
                 if (App.LoginAccountTtype == AccountTtype.牵牛星)
                 {
-                    // LabelDiscount must hold an integer text here, or Convert.ToInt32 throws.
+                    // 折扣可带小数（如 0.95），先按 decimal 读入再转为整数
                     ptype = (PType)(BaseConvert.GetBaseByName(
                         e.ListItem[4], BaseType.PType, App.GetConStr(),
-                        Convert.ToInt32(this.LabelDiscount.Text),
+                        Convert.ToInt32(Convert.ToDecimal(this.LabelDiscount.Text)),
                         ref strError)
                         );
                 }
