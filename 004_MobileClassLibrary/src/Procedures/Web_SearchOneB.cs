@@ -55,10 +55,10 @@ namespace Procedures
 		public DataTable ExecGetParam()
 		{
 			SqlParameter[] param = GetParam();
+			DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable(ProcedureName, param);
 			DataTable dtPruducts = new DataTable();
 			dtPruducts.Columns.Add("count");
-			// This reads index 16 without running the procedure, so the row holds the value set in
-			// GetParam.
+			// The procedure returns the row count in index 16.
 			dtPruducts.Rows.Add(param.Length > 16 ? param[16].Value : 0);
 			return dtPruducts;
 		}

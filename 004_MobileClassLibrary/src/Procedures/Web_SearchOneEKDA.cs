@@ -104,10 +104,11 @@ namespace Procedures
         public System.Data.DataTable ExecGetParam()
         {
             var proc = GetParam();
+            DBUtility.DbHelperSQL.ProductDbHelper().RunProdtable(ProcedureName, proc);
             DataTable Rowscount = new DataTable();
             Rowscount.Columns.Add("count");
-            // This reads index 16 without running the procedure, so it returns the input value
-            // "0". For ZTtype "41" the array has only 13 entries and the row holds 0.
+            // The procedure returns the row count in index 16. For ZTtype "41" the array has only
+            // 13 entries and the row holds 0.
             Rowscount.Rows.Add(proc.Length > 16 ? proc[16].Value : 0);
             return Rowscount;
         }
