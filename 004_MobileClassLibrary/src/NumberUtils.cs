@@ -125,9 +125,7 @@ public class NumberUtils
     /// <returns></returns>
     public static string toRoundTrz(decimal value, int decimals)
     {
-        // Rounds with decimal.Round, whose default is banker's rounding: 2.345 at 2 places gives
-        // 2.34.
-        string strString = decimal.Round(value, decimals).ToString();
+        string strString = decimal.Round(value, decimals, MidpointRounding.AwayFromZero).ToString();
         //去掉数值后面的0
         int num = strString.Length - 1;
         int s = strString.IndexOf('.');
@@ -164,7 +162,7 @@ public class NumberUtils
     {
         // The same trimming as toRoundTrz; the string is parsed back so the decimal loses its
         // trailing scale.
-        string strString = decimal.Round(value, decimals).ToString();
+        string strString = decimal.Round(value, decimals, MidpointRounding.AwayFromZero).ToString();
         //去掉数值后面的0
         int num = strString.Length - 1;
         int s = strString.IndexOf('.');
@@ -172,7 +170,7 @@ public class NumberUtils
         {
             // As in toRoundTrz, this returns the rounded value when the rounded text has no
             // point.
-            return decimal.Round(value, decimals);
+            return decimal.Round(value, decimals, MidpointRounding.AwayFromZero);
         }
         for (int i = strString.Length - 1; i > 0; i--)
         {
@@ -200,7 +198,7 @@ public class NumberUtils
     {
         // Only an empty string is mapped to 0; null or whitespace makes decimal.Parse throw.
         value = (value == "" ? "0" : value);
-        string strString = decimal.Round(decimal.Parse(value), decimals).ToString();
+        string strString = decimal.Round(decimal.Parse(value), decimals, MidpointRounding.AwayFromZero).ToString();
         //去掉数值后面的0
         int num = strString.Length - 1;
         int s = strString.IndexOf('.');
@@ -260,7 +258,7 @@ public class NumberUtils
             return "0";
         }
         decimal value = decimal.Parse(strvalue);
-        string strString = decimal.Round(value, decimals).ToString();
+        string strString = decimal.Round(value, decimals, MidpointRounding.AwayFromZero).ToString();
         //去掉数值后面的0
         int num = strString.Length - 1;
         int s = strString.IndexOf('.');
@@ -300,7 +298,7 @@ public class NumberUtils
             return "0";
         }
         decimal value = decimal.Parse(strvalue);
-        string strString = decimal.Round(value, decimals).ToString();
+        string strString = decimal.Round(value, decimals, MidpointRounding.AwayFromZero).ToString();
         //去掉数值后面的0
         int num = strString.Length - 1;
         int s = strString.IndexOf('.');

@@ -135,6 +135,18 @@ namespace Site.Tests
             browser.Post("CommandQurey", "TBPtype", "", "TBCode", "69010");
 
             Assert.Equal(new[] { "SP001|可乐|120|2|240", "SP002|雪碧|40|2.5|100" }, browser.Lines());
+
+            // An amount rounds half up to the cent
+            SampleDatabase.Execute(Db, "UPDATE goodsstocks SET total = 100.125 WHERE ptypeid = '0000100002' AND ktypeid = '00001'");
+            try
+            {
+                browser.Post("CommandQurey", "TBPtype", "", "TBCode", "69010");
+                Assert.EndsWith("|100.13", browser.Lines()[1]);
+            }
+            finally
+            {
+                SampleDatabase.Execute(Db, "UPDATE goodsstocks SET total = 100 WHERE ptypeid = '0000100002' AND ktypeid = '00001'");
+            }
         }
 
         [Theory]

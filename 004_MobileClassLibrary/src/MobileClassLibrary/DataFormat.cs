@@ -138,7 +138,7 @@ namespace MobileClassLibrary
         /// <returns></returns>
         public static decimal RetDecimal(decimal dec, int dig)
         {
-            dec = decimal.Round(dec, dig);
+            dec = decimal.Round(dec, dig, MidpointRounding.AwayFromZero);
             return DataFormat.CutZero(dec);
         }
 
