@@ -333,54 +333,39 @@ namespace Site.Tests
 
         /// <summary>
         /// A partner's balance, then its bills from the start date with the running balance, which begins at the balance
-        /// before that date; payables show as positive amounts owed.
+        /// before that date, cents included; payables show as positive amounts owed.
         /// </summary>
         [Theory]
-        [InlineData("ys", "华东", "KH001</td><td>华东商场</td><td>1180</td>", "20110110", "<td>SK-20110120-0001</td><td>收款单</td><td>0</td><td>300</td><td>1180</td>")]
-        [InlineData("yf", "明达", "GYS001</td><td>明达食品厂</td><td>800</td>", "20110105", "<td>CG-20110106-0001</td><td>采购入库单</td><td>300</td><td>0</td><td>800</td>")]
+        [InlineData("ys", "华东", "KH001</td><td>华东商场</td><td>1180.25</td>", "20110110", "<td>SK-20110120-0001</td><td>收款单</td><td>0</td><td>300</td><td>1180.25</td>")]
+        [InlineData("yf", "明达", "GYS001</td><td>明达食品厂</td><td>800.25</td>", "20110105", "<td>CG-20110106-0001</td><td>采购入库单</td><td>300</td><td>0</td><td>800.25</td>")]
         public void APartnersBalanceAndItsBillsSinceADateAreShownAndTheDatesMustBeInOrder(string type, string partner, string balance, string start, string bill)
         {
-            Browser browser = LoginTests.LogIn(V41, "admin", "123");
-            browser.Get("Account/FArapCxList.aspx?type=" + type + "&webid=6");
-            browser.Post("CommandU", "txtbtypeName", partner);
-            browser.PostEvent("BtypeControl$BtypeList", "0");
-            browser.Post("CmdSearch");
-            Assert.Contains(balance, browser.Html);
-
-            browser.PostEvent("FArapCx", "0");
-            browser.Post("CmdStart");
-            browser.PostEvent("Calendar1", "d" + start);
-            browser.Post("CmdOK");
-            Assert.Empty(browser.Alerts());
-            Assert.Contains(bill, browser.Html);
-            Assert.Equal(1, Regex.Matches(browser.Html, "__doPostBack\\('DetailList'").Count);
-
-            browser.Post("CmdEnd");
-            browser.PostEvent("Calendar2", "d20101231");
-            browser.Post("CmdOK");
-            Assert.Equal(new[] { "开始日期不能大于结束日期" }, browser.Alerts());
-        }
-
-        [Fact]
-        public void ARunningBalanceKeepsTheCentsOfTheBalanceBeforeTheStartDate()
-        {
-            SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000.25 WHERE usercode = 'KH001'");
+            SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000.25 WHERE usercode = 'KH001'; UPDATE btype SET apTotal00 = 500.25 WHERE usercode = 'GYS001'");
             try
             {
                 Browser browser = LoginTests.LogIn(V41, "admin", "123");
-                browser.Get("Account/FArapCxList.aspx?type=ys&webid=6");
-                browser.Post("CommandU", "txtbtypeName", "华东");
+                browser.Get("Account/FArapCxList.aspx?type=" + type + "&webid=6");
+                browser.Post("CommandU", "txtbtypeName", partner);
                 browser.PostEvent("BtypeControl$BtypeList", "0");
                 browser.Post("CmdSearch");
+                Assert.Contains(balance, browser.Html);
+
                 browser.PostEvent("FArapCx", "0");
                 browser.Post("CmdStart");
-                browser.PostEvent("Calendar1", "d20110110");
+                browser.PostEvent("Calendar1", "d" + start);
                 browser.Post("CmdOK");
-                Assert.Contains("<td>SK-20110120-0001</td><td>收款单</td><td>0</td><td>300</td><td>1180.25</td>", browser.Html);
+                Assert.Empty(browser.Alerts());
+                Assert.Contains(bill, browser.Html);
+                Assert.Equal(1, Regex.Matches(browser.Html, "__doPostBack\\('DetailList'").Count);
+
+                browser.Post("CmdEnd");
+                browser.PostEvent("Calendar2", "d20101231");
+                browser.Post("CmdOK");
+                Assert.Equal(new[] { "开始日期不能大于结束日期" }, browser.Alerts());
             }
             finally
             {
-                SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000 WHERE usercode = 'KH001'");
+                SampleDatabase.Execute(Db41, "UPDATE btype SET arTotal00 = 1000 WHERE usercode = 'KH001'; UPDATE btype SET apTotal00 = 500 WHERE usercode = 'GYS001'");
             }
         }
 
